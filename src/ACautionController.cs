@@ -1,0 +1,9 @@
+using UnityEngine;
+
+#pragma warning disable 618
+
+public class ACautionController : MonoBehaviour {
+
+	[SerializeField] protected GameObject root;
+
+}

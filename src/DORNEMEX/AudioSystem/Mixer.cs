@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace DORNEMEX.AudioSystem
+{
+    /// <summary>
+    /// MAX (4) gives the number of mixers and sizes per-mixer arrays.
+    /// </summary>
+    public enum Mixer
+    {
+        MUSIC,
+        EFFECTS,
+        SPOTTER,
+        JINGLE,
+
+        MAX
+    }
+}

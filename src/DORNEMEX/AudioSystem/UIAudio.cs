@@ -1,0 +1,58 @@
+using UnityEngine;
+using DORNEMEX.AudioSystem;
+
+namespace DORNEMEX.AudioSystem
+{
+    /// <summary>
+    /// Values are used as indices, so append new sounds before MAX to keep existing values the
+    /// same.
+    /// </summary>
+    public enum UISound
+    {
+        Action,
+        AltAction,
+        Back,
+        Bonk,
+        Count,
+        GoalPassed,
+        PageFlip,
+        Pause,
+        PopupPresent,
+        PopupUnpresent,
+        PositionIncrease,
+        PresentBig,
+        PresentLong,
+        Present,
+        Purchase,
+        Select,
+        Tadah,
+        Unpause,
+        Unpresent,
+        Warning,
+        AdvanceBlock,
+        BlockAdvance,
+        BlockAppear,
+        BlockDisappear,
+        EventAppear,
+        OfferReceived,
+        PageFlipLeft,
+        PageFlipRight,
+        PhoneRing,
+        ScreenTransitionIn,
+        ScreenTransitionOut,
+        Tick,
+        NewsTicker,
+        CountFast,
+        InRaceUI,
+        PracticeGoalHit,
+
+        MAX
+    }
+
+    public enum UILoop
+    {
+        Typing,
+
+        MAX
+    }
+}

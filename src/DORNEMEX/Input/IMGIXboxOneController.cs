@@ -1,0 +1,8 @@
+namespace DORNEMEX.Input
+{
+    public interface IMGIXboxOneController
+    {
+        ulong   GetControllerId();
+        uint    GetUserId();
+    }
+}

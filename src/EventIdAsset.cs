@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// A type that is used by launch screen events. Suitable for animators and editable by designers.
+///
+public class EventIdAsset : BaseIdAsset< string, EventId >
+{
+}

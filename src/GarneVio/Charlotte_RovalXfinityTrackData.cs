@@ -1,0 +1,199 @@
+using NHostData;
+
+namespace GarneVio
+{
+    /// <summary>
+    /// Xfinity twin of Charlotte_RovalTruckTrackData. Every value matches except rear_end_ratio,
+    /// which is 3.7 in all three setups. Change both classes together unless the series are meant
+    /// to drift apart.
+    /// </summary>
+    public class Charlotte_RovalXfinityTrackData : ID2DLeagueSpecificTrackData, ID2DCarSetups
+    {
+        /// <summary>
+        /// Player starting setup. The only difference from the advanced setup is in swaybars,
+        /// springs and nose weight.
+        /// </summary>
+        GarageSetup ID2DCarSetups.GetDefaultSetup()
+        {
+            GarageSetup setup = new GarageSetup();
+
+            setup.front.swaybar = 0.5074226f;
+            setup.front.toe = 0.525f;
+            setup.front.height = 0.0625f;
+            setup.front.spoiler = 0.35f;
+            setup.rear.swaybar = 0;
+            setup.rear.toe = 0.6f;
+            setup.rear.height = 0.0625f;
+            setup.rear.spoiler = 1;
+            setup.wheel_lf.spring = 0.875f;
+            setup.wheel_lf.bump = 0.2916667f;
+            setup.wheel_lf.rebound = 0.4166667f;
+            setup.wheel_lf.camber = 0.41f;
+            setup.wheel_lf.tire_pressure = 20;
+            setup.wheel_rf.spring = 0.875f;
+            setup.wheel_rf.bump = 0.2916667f;
+            setup.wheel_rf.rebound = 0.4166667f;
+            setup.wheel_rf.camber = 0.41f;
+            setup.wheel_rf.tire_pressure = 20;
+            setup.wheel_lr.spring = 0.425f;
+            setup.wheel_lr.bump = 0.2916667f;
+            setup.wheel_lr.rebound = 0.4166667f;
+            setup.wheel_lr.camber = 0.466667f;
+            setup.wheel_lr.tire_pressure = 17;
+            setup.wheel_rr.spring = 0.425f;
+            setup.wheel_rr.bump = 0.2916667f;
+            setup.wheel_rr.rebound = 0.4166667f;
+            setup.wheel_rr.camber = 0.466667f;
+            setup.wheel_rr.tire_pressure = 17;
+            setup.wheel_lock = 0.3428572f;
+            setup.brake_bias = 0.85f;
+            setup.gearbox_0 = 2.8f;
+            setup.gearbox_1 = 1.8f;
+            setup.gearbox_2 = 1.3f;
+            setup.gearbox_3 = 1f;
+            setup.gearbox_4 = 0.6f;
+            setup.gearbox_5 = 0.2f;
+            setup.gearbox_6 = 0.5f;
+            // The one value that sets Xfinity apart from the truck roval data. Keep it the same in
+            // all three getters.
+            setup.rear_end_ratio = 3.7f;
+            setup.wedge = 0.5f;
+            setup.left_weight = 0.5f;
+            setup.nose_weight = 0.51f;
+            setup.fuel_level = 22;
+            setup.trim = 0;
+            setup.trackbar_l = 0;
+            setup.trackbar_r = 0;
+            setup.tilt = 0;
+            setup.reserved0 = 0f;
+            setup.reserved1 = 0f;
+            setup.qualify_time = 0f;
+
+            return setup;
+        }
+
+        /// <summary>
+        /// Softer front swaybar, a small rear swaybar and moved spring split compared with the
+        /// default setup. Everything else is shared with it.
+        /// </summary>
+        GarageSetup ID2DCarSetups.GetAdvancedSetup()
+        {
+            GarageSetup setup = new GarageSetup();
+
+            setup.front.swaybar = 0.1001129f;
+            setup.front.toe = 0.525f;
+            setup.front.height = 0.0625f;
+            setup.front.spoiler = 0.35f;
+            setup.rear.swaybar = 0.0625f;
+            setup.rear.toe = 0.6f;
+            setup.rear.height = 0.0625f;
+            setup.rear.spoiler = 1;
+            setup.wheel_lf.spring = 0.75f;
+            setup.wheel_lf.bump = 0.2916667f;
+            setup.wheel_lf.rebound = 0.4166667f;
+            setup.wheel_lf.camber = 0.41f;
+            setup.wheel_lf.tire_pressure = 20;
+            setup.wheel_rf.spring = 0.75f;
+            setup.wheel_rf.bump = 0.2916667f;
+            setup.wheel_rf.rebound = 0.4166667f;
+            setup.wheel_rf.camber = 0.41f;
+            setup.wheel_rf.tire_pressure = 20;
+            setup.wheel_lr.spring = 0.5f;
+            setup.wheel_lr.bump = 0.2916667f;
+            setup.wheel_lr.rebound = 0.4166667f;
+            setup.wheel_lr.camber = 0.466667f;
+            setup.wheel_lr.tire_pressure = 17;
+            setup.wheel_rr.spring = 0.5f;
+            setup.wheel_rr.bump = 0.2916667f;
+            setup.wheel_rr.rebound = 0.4166667f;
+            setup.wheel_rr.camber = 0.466667f;
+            setup.wheel_rr.tire_pressure = 17;
+            setup.wheel_lock = 0.3428572f;
+            setup.brake_bias = 0.85f;
+            setup.gearbox_0 = 2.8f;
+            setup.gearbox_1 = 1.8f;
+            setup.gearbox_2 = 1.3f;
+            setup.gearbox_3 = 1.0f;
+            setup.gearbox_4 = 0.6f;
+            setup.gearbox_5 = 0.2f;
+            setup.gearbox_6 = 0.5f;
+            setup.rear_end_ratio = 3.7f;
+            setup.wedge = 0.5f;
+            setup.left_weight = 0.5f;
+            setup.nose_weight = 0.5f;
+            setup.fuel_level = 22;
+            setup.trim = 0;
+            setup.trackbar_l = 0;
+            setup.trackbar_r = 0;
+            setup.tilt = 0;
+            setup.reserved0 = 0f;
+            setup.reserved1 = 0f;
+            setup.qualify_time = 0f;
+
+            return setup;
+        }
+
+        /// <summary>
+        /// Asymmetric setup for computer drivers. It is the same as the truck roval AI setup apart
+        /// from the rear end ratio.
+        /// </summary>
+        GarageSetup ID2DCarSetups.GetAISetup()
+        {
+            GarageSetup setup = new GarageSetup();
+
+            setup.front.swaybar = 0.435806f;
+            setup.front.toe = 0.5f;
+            setup.front.height = 0;
+            setup.front.spoiler = 0.45f;
+            setup.rear.swaybar = 0.178506f;
+            setup.rear.toe = 0.5f;
+            setup.rear.height = 0;
+            setup.rear.spoiler = 1;
+            setup.wheel_lf.spring = 0.725f;
+            setup.wheel_lf.bump = 0.269231f;
+            setup.wheel_lf.rebound = 0.410256f;
+            setup.wheel_lf.camber = 0.655f;
+            setup.wheel_lf.tire_pressure = 26;
+            setup.wheel_rf.spring = 0.95f;
+            setup.wheel_rf.bump = 0.333333f;
+            setup.wheel_rf.rebound = 0.474359f;
+            setup.wheel_rf.camber = 0.335f;
+            setup.wheel_rf.tire_pressure = 31.75f;
+            setup.wheel_lr.spring = 0.55f;
+            setup.wheel_lr.bump = 0.230769f;
+            setup.wheel_lr.rebound = 0.358974f;
+            setup.wheel_lr.camber = 0.366667f;
+            setup.wheel_lr.tire_pressure = 27.25f;
+            setup.wheel_rr.spring = 0.85f;
+            setup.wheel_rr.bump = 0.230769f;
+            setup.wheel_rr.rebound = 0.358974f;
+            setup.wheel_rr.camber = 0.3f;
+            setup.wheel_rr.tire_pressure = 31.75f;
+            // Wheel lock and brake bias differ from the player setups, as in the truck roval AI
+            // setup.
+            setup.wheel_lock = 0.8f;
+            setup.brake_bias = 0.75f;
+            setup.gearbox_0 = 2.8f;
+            setup.gearbox_1 = 1.8f;
+            setup.gearbox_2 = 1.3f;
+            setup.gearbox_3 = 1.0f;
+            setup.gearbox_4 = 0.6f;
+            setup.gearbox_5 = 0.2f;
+            setup.gearbox_6 = 0.5f;
+            setup.rear_end_ratio = 3.7f;
+            setup.wedge = 0.456f;
+            setup.left_weight = 0.542f;
+            setup.nose_weight = 0.51f;
+            setup.fuel_level = 22;
+            setup.trim = 0;
+            setup.trackbar_l = 0;
+            setup.trackbar_r = 0;
+            setup.tilt = 0;
+            setup.reserved0 = 0f;
+            setup.reserved1 = 0f;
+            setup.qualify_time = 0f;
+
+            return setup;
+        }
+    }
+}

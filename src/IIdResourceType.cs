@@ -1,0 +1,7 @@
+/// <summary>
+/// Base for resources looked up by a typed id.
+/// </summary>
+public interface IIdResourceType<TId>
+{
+    TId id { get; }
+}

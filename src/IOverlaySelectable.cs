@@ -1,0 +1,10 @@
+/// <summary>
+/// Selection state for one overlay element.
+/// </summary>
+public interface IOverlaySelectable
+{
+    void SetUnselectable();
+    void SetSelectable();
+
+    void SetSelected();
+}

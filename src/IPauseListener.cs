@@ -1,0 +1,7 @@
+/// <summary>
+/// Told when the game pauses or resumes.
+/// </summary>
+public interface IPauseListener
+{
+    void NotifyPauseStatus(bool is_paused);
+}

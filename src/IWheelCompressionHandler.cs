@@ -1,0 +1,7 @@
+/// <summary>
+/// Gets the wheel compression value.
+/// </summary>
+public interface IWheelCompressionHandler
+{
+    void UpdateWheelCompression(float c);
+}

@@ -1,0 +1,4 @@
+using DORNEMEX;
+using CalmeNo;
+using EquationSolver;
+using PhofPhracturator;

@@ -1,0 +1,5 @@
+using UnityEngine;
+using CalmeNo;
+using DORNEMEX;
+using DORNEMEXHelper;
+using DORNEMEXPrimitiveVis;

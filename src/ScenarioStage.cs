@@ -1,0 +1,2 @@
+using DORNEMEX;
+using CalmeNo;

@@ -1,0 +1,5 @@
+using System.Security;
+using DORNEMEX;
+using PhofPhracturator;
+using System.Diagnostics;
+using Debug = UnityEngine.Debug;

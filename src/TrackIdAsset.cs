@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset wrapper so a TrackId can be referenced from assets.
+/// </summary>
+public class TrackIdAsset : BaseIdAsset<string, TrackId>
+{
+}

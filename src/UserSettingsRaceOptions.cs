@@ -1,0 +1,3 @@
+using PhofPhracturator;
+using DORNEMEX;
+using GarneVio;

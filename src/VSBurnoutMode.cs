@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Overlay;
+
+public class VSBurnoutMode : MonoBehaviour
+{
+    // ######################## MonoBehaviour ########################
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,439 @@
+using System;
+using System.Text;
+
+using WebAPI.ApplicationData;
+using WebAPI.InternalResponse;
+
+#region application data
+
+namespace WebAPI.ApplicationData
+{
+    public class LapData
+    {
+        public System.Double laptime;
+        public System.Int32 clean_driver_rating;
+    }
+
+    public class RaceTimeData
+    {
+        public System.Double racetime;
+        public System.Int32 laps_down;
+        public System.Int32 finish_place;
+    }
+}
+
+#endregion
+
+#region webapi responses
+namespace WebAPI.Responses
+{
+    public class TRNPastEvent
+    {
+        public String EventId;
+        public String StartDate;
+        public String EndDate;
+        public DORNEMEX.GameState.TournamentClass RSClass;
+        public int Rank;
+
+        public Double RaceTime;
+
+        /// <summary>
+        /// A race time above 1e36 or below 1 counts as no result. A time of 0 is therefore bogus
+        /// here.
+        /// </summary>
+        public bool IsBogus() {
+            return RaceTime > 1e36 || RaceTime < 1;
+        }
+
+        public EventId GetEventId() {
+            // The event id arrives as a string and is turned into an EventId by
+            // NGUtil.DeserializeId.
+            return DORNEMEX.NG.NGUtil.DeserializeId<EventId>(this.EventId);
+        }
+    }
+
+    public class TRNHistory
+    {
+        public TRNPastEvent[] PastEvents;
+    }
+
+    public class TRNRank
+    {
+        /// <summary>
+        /// Integer describing the regular season class. 1-7 are valid numbers.
+        /// </summary>
+        public DORNEMEX.GameState.TournamentClass RSClass;
+
+        /// <summary>
+        /// Rank within the regular season class.
+        /// </summary>
+        public Int32 Rank;
+
+        /// <summary>
+        /// Racetime within the regular season class. If this is above 1e36, then it's bogus.
+        /// </summary>
+        public System.Double RaceTime;
+
+        /// <summary>
+        /// Only the upper bound is checked here, so a RaceTime of 0 passes as a real time.
+        /// </summary>
+        public bool IsBogus() {
+            return RaceTime > 1e36;
+        }
+    }
+
+    public class TRNEventConfig
+    {
+        /// <summary>
+        /// These fields come as strings and are parsed by the getters below. LapCount and TrackName
+        /// have no getter.
+        /// </summary>
+        public String EventId;
+        public String RaceLength;  // TrackSettingsConfig.RaceLengthType
+        public String WearFactor;  // TrackSettingsConfig.WearFactorType
+        public String DraftEffect; // PhysType.DraftInfluenceFactor
+        public String LapCount; // int
+        public String TrackName; // possibly unnecessary
+        public String League; // LeagueType
+        public EventId GetEventId() {
+            return DORNEMEX.NG.NGUtil.DeserializeId<EventId>(this.EventId);
+        }
+
+        /// <summary>
+        /// Enum.Parse is case-sensitive. It throws ArgumentException on an unknown or empty name
+        /// and ArgumentNullException on null. A numeric string parses as the raw value.
+        /// </summary>
+        public DORNEMEX.TrackSettingsConfig.RaceLengthType GetRaceLength() {
+            return (DORNEMEX.TrackSettingsConfig.RaceLengthType)Enum.Parse(
+                typeof(DORNEMEX.TrackSettingsConfig.RaceLengthType), RaceLength);
+        }
+
+        /// <summary>
+        /// Same parse rules as GetRaceLength, so a missing WearFactor throws.
+        /// </summary>
+        public DORNEMEX.TrackSettingsConfig.WearFactorType GetWearFactor() {
+            return (DORNEMEX.TrackSettingsConfig.WearFactorType)Enum.Parse(
+                typeof(DORNEMEX.TrackSettingsConfig.WearFactorType), WearFactor);
+        }
+
+        /// <summary>
+        /// Same parse rules as GetRaceLength, so a missing DraftEffect throws.
+        /// </summary>
+        public PhysType.DraftInfluenceFactor GetDraftEffect() {
+            return (PhysType.DraftInfluenceFactor)Enum.Parse(
+                typeof(PhysType.DraftInfluenceFactor), DraftEffect);
+        }
+
+        /// <summary>
+        /// A null or empty league maps to LeagueType.MAX, the value LeaderboardHelper treats as no
+        /// league. Any other unknown name still throws.
+        /// </summary>
+        public DORNEMEX.LeagueType GetLeague()
+        {
+            if (string.IsNullOrEmpty(League)) {
+                return DORNEMEX.LeagueType.MAX;
+            }
+
+            return (DORNEMEX.LeagueType)Enum.Parse(
+                            typeof(DORNEMEX.LeagueType), League);
+        }
+    }
+
+    public class TRNClassBracket
+    {
+        public Int32 PlayerCount;
+    }
+
+    public class TRNActiveEventInfo
+    {
+        public TRNRaceStartPermission RaceStartPermission;
+        public TRNEventState State;
+        public Int32 MinutesRemainingInState;
+        public TRNEventConfig Config;
+        public TRNClassBracket[] ClassBrackets;
+
+        /// <summary>
+        /// Not on the server -- generated by GetActiveEventInfo
+        /// </summary>
+        public String FriendlyMinutesRemaining()
+        {
+            // 1565 minutes gives "1d 2h 5m": 1565 / 1440 is 1 day with 125 left, and 125 / 60 is 2
+            // hours with 5 left. When no minutes remain, "None" is appended, so 120 gives "2h
+            // None". Zero or negative input gives just "None".
+            var friendlyTime = new System.Text.StringBuilder(128);
+            int time = MinutesRemainingInState;
+            // 24 * 60 = 1440 minutes per day.
+            int days = time / (24 * 60);
+            if (days > 0) {
+                friendlyTime.AppendFormat("{0}d ", days);
+                time = time - (days * 24 * 60);
+            }
+
+            int hours = time / 60;
+            if (hours > 0) {
+                friendlyTime.AppendFormat("{0}h ", hours);
+                time = time - (hours * 60);
+            }
+
+            if (time > 0) {
+                friendlyTime.AppendFormat("{0}m", time);
+            } else {
+                friendlyTime.Append("None");
+            }
+
+            return friendlyTime.ToString();
+        }
+    }
+
+    public class TRNEventInfoResponse
+    {
+        /// <summary>
+        /// Configuration for the active event, or null if there is no active event.
+        /// </summary>
+        public TRNActiveEventInfo EventInfo;
+
+        /// <summary>
+        /// Player's regular season rank for this event.
+        /// </summary>
+        public TRNRank RegularSeasonRank;
+
+        /// <summary>
+        /// Player's final rank for this event, can be null.
+        /// </summary>
+        public TRNRank FinalRank;
+
+        /// <summary>
+        /// Which regular season class leaderboard this is returning.
+        /// </summary>
+        public DORNEMEX.GameState.TournamentClass LeaderboardClass;
+
+        /// <summary>
+        /// A list of players in this regular season class bracket (AND player's friends),
+        /// sorted by their rank, best race first. Can be null if a race has finished and there is no active event.
+        /// </summary>
+        public LeaderboardEntry[] Leaderboard;
+
+        /// <summary>
+        /// An array of integers that counts how many finished events in each regular season
+        /// class the player has (might be more than actual past events)
+        /// </summary>
+        public Int32[] CompletedEventsPerClass;
+
+        /// <summary>
+        /// The lowest ranked leaderboard entry.
+        /// </summary>
+        public LeaderboardEntry WorstResultInLeaderboard;
+
+        /// <summary>
+        /// A message string that the UI can use to inform the player of something.
+        /// </summary>
+        public String PopupMessage;
+    }
+}
+
+#endregion
+
+#region platform tracker
+
+namespace WebAPI.Responses
+{
+    /// <summary>
+    /// Server-wide counters. They have no link to the current player.
+    /// </summary>
+    public class StatsResponse
+    {
+        public Int32 active_players;
+        public Int32 active_lobbies;
+        public Int32 races_in_last_24hours;
+        public Int32 total_races;
+    }
+}
+
+
+#endregion
+
+#region leaderboard
+    
+namespace WebAPI.Responses
+{
+    public class LeaderboardEntry
+    {
+        public string platform_user_id;
+        public string display_name;
+        public float val;
+        public bool is_verified_user;
+        /// <summary>
+        /// val is a float, so 1e36 is still below float's maximum of about 3.4e38. Values above it
+        /// mark an empty entry.
+        /// </summary>
+        public bool IsBogus() {
+            return val > 1e36;
+        }
+    }
+
+    public class LeaderboardQueryResponse
+    {
+        public LeaderboardEntry[] entries;
+    }
+}
+
+#endregion
+
+#region news
+
+namespace WebAPI.Responses
+{
+  /// <summary>
+  /// Serializable, so Unity's and .NET's serializers can store the whole item, image bytes
+  /// included.
+  /// </summary>
+  [System.Serializable]
+  public class NewsItem {
+      public Int32 Id;
+      public Int32 Version;
+      public Int32 Order;
+      public String Title;
+      public String Brief;
+      public String Text;
+      public String TextAttribution;
+      public String TextSource;
+      public Byte[] ImageData;
+      public String ImageAttribution; 
+      public String Category;
+  }
+
+  // the "version" array element in newsfeed/list 
+  public class NewsfeedItemVersion
+  {
+      /// <summary>
+      /// Pairs an item Id with its Version, the same two fields NewsItem carries.
+      /// </summary>
+      public Int32 Id;
+      public Int32 Version;
+  }
+
+  public class NewsfeedListResponse
+  {
+      public bool is_store_enabled;
+      public bool is_ps4_store_enabled;
+      public NewsfeedItemVersion[] version;
+  }
+
+  public class NewsfeedItemResponse
+  {
+      public NewsItem post;
+  }
+}
+
+#endregion
+
+#region multiplayer
+namespace WebAPI.Responses
+{
+    public class GameSessionCreateResponse
+    {
+        public String id;
+    }
+
+    /// <summary>
+    /// For now, you'll never see fields other than users and cap -- your input space for
+    /// queries will be "*", which will return the "*" keepalive response...
+    /// </summary>
+    public class SessionKeepaliveData
+    {
+        public Int32 users;
+        public Int32 cap;
+    }
+
+    public class SessionUserListEntry
+    {
+        public String user;
+        public Int32 idx;
+    }
+
+    public class GameSessionInfo
+    {
+        public String id;
+        public SessionKeepaliveData srv;
+        public String[] fields;
+    }
+
+    public class BrowseResponse
+    {
+        public GameSessionInfo[] games;
+    }
+
+    public class InitialSequenceNumbers
+    {
+        public UInt32 srv_seq;
+        public UInt32 cli_seq;
+    }
+
+    public class CipherData
+    {
+        public Byte[] iv;
+        public Byte[] aes_key;
+        public Byte[] hmac_key;
+        public Byte[] conn_suffix;
+        /// <summary>
+        /// raw bytes, not base64
+        /// </summary>
+        public Byte[] conn_message;
+        /// <summary>
+        /// raw bytes, not base64
+        /// </summary>
+        public Byte[] resp_message;
+    }
+
+    public class BackendAddUserResponse
+    {
+        public ErrorResponse error;
+        public int mpidx;
+        public CipherData cipher;
+        public InitialSequenceNumbers isn;
+        public String ip;
+    }
+
+    public class JoinResponse
+    {
+        public String game_id;
+        public BackendAddUserResponse backend;
+
+        /// <summary>
+        /// Needs backend with cipher, isn and ip all present. game_id, mpidx and backend.error are
+        /// not checked.
+        /// </summary>
+        public bool IsValid()
+        {
+            return backend != null && backend.cipher != null && backend.isn != null && backend.ip != null;
+        }
+    }
+
+    public class ReservationResponse
+    {
+        public String id;
+    }
+
+    public class EmptyResponse
+    {
+    }
+
+    public class OperationResponse
+    {
+        public String error;
+    }
+
+    public class UserSessionInfo
+    {
+        public SessionUserListEntry user;
+        public String[] fields;
+    }
+
+    public class UserSessionInfoList
+    {
+        public UserSessionInfo[] users;
+    }
+
+
+}
+#endregion

@@ -1,0 +1,61 @@
+// Stand-in for the Unity player: it plays the engine's part and no more. It loads the game
+// assembly, runs its [RuntimeInitializeOnLoadMethod] methods around the first scene's load, then
+// steps frames until Application.Quit or the frame count given on the command line, printing the
+// game's log as it goes.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+static class Program
+{
+	const string FirstScene = "Boot";
+
+	static int Main(string[] args)
+	{
+		int frames = -1;
+		string start_ui_scene = "UIInit";
+		foreach (string a in args)
+		{
+			if (int.TryParse(a, out int n)) frames = n;
+			else if (a.StartsWith("--start-ui-scene=")) start_ui_scene = a.Substring("--start-ui-scene=".Length);
+		}
+
+		Application.logMessageReceived += (condition, stack, type) =>
+		{
+			Console.WriteLine("[" + type + "] " + condition);
+			if (type == LogType.Exception) Console.WriteLine(stack);
+		};
+
+		Assembly game = Assembly.Load("Assembly-CSharp");
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.SubsystemRegistration);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterAssembliesLoaded);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSplashScreen);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSceneLoad);
+
+		// The first scene holds one root object: LoadAfterAppManagerInits, with the start UI scene's name.
+		SceneManager.SceneContents = scene =>
+		{
+			if (scene.name != FirstScene) return;
+			Type boot = game.GetType("LoadAfterAppManagerInits", true);
+			GameObject root = new GameObject(boot.Name);
+			root.SetActive(false);
+			Component c = root.AddComponent(boot);
+			boot.GetField("m_startUiScene", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, start_ui_scene);
+			root.SetActive(true);
+		};
+		Engine.LoadFirstScene(FirstScene);
+
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
+
+		for (int frame = 0; frames < 0 || frame < frames; frame++)
+		{
+			if (Engine.QuitRequested) break;
+			Engine.Step();
+		}
+		Engine.Shutdown();
+		Console.WriteLine("[Player] stopped after " + Time.frameCount + " frames" + (Engine.QuitRequested ? " (Application.Quit)" : ""));
+		return Application.ExitCode;
+	}
+}

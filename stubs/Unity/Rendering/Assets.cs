@@ -2,6 +2,7 @@
 // set on them and draw nothing.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -31,8 +32,8 @@ namespace UnityEngine
 			m_pixels = new Color[Math.Max(0, width * height)];
 		}
 		public TextureFormat format { get; private set; }
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(System.Linq.Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(System.Linq.Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
+		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
+		public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
 		public Color GetPixel(int x, int y) { return m_pixels.Length == 0 ? Color.clear : m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }

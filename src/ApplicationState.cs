@@ -21,7 +21,8 @@ public class ApplicationState : Singleton<ApplicationState>
         NONE,
         TITLE,
         MAIN_MENU,
-        BEYOND_MAIN_MENU
+        BEYOND_MAIN_MENU,
+        OTHER
     }
 
     ErrorState m_error_state;

@@ -17,7 +17,7 @@ internal class DORNEMEXAnimSequence : IAnimatable
     //////////////////////////////////////////////////////////////////////////////
     // CONSTRUCTORS 
 
-    public DORNEMEXAnimSequence(List<IAnimatableSequenceBlock> anim_seq, bool loop)
+    public DORNEMEXAnimSequence(List<IAnimatableSequenceBlock> anim_seq, bool loop = false)
     {
         sequence = anim_seq;
         m_cur_stage = 0;
@@ -188,7 +188,7 @@ internal class DORNEMEXAnimSequenceAnimator : IAnimatableSequenceBlock
     DORNEMEXAnimator m_anim;
     bool launch_as_a_coroutine;
 
-    public DORNEMEXAnimSequenceAnimator(DORNEMEXAnimator anim, bool blocks_until_done)
+    public DORNEMEXAnimSequenceAnimator(DORNEMEXAnimator anim, bool blocks_until_done = true)
     {
         this.m_anim = anim;
         // When false, Animate starts the animator and returns at once, letting the sequence move

@@ -126,7 +126,7 @@ public class DORNEMEXAnimationSystem
 
     #region PublicFunctions
 
-    public IEnumerator PlayTransition(IAnimatable anim, bool allows_skipping)
+    public IEnumerator PlayTransition(IAnimatable anim, bool allows_skipping = false)
     {
         yield return play_transition(anim, allows_skipping, 0);
     }

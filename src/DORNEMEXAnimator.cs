@@ -16,7 +16,7 @@ public class DORNEMEXAnimator : IAnimatable
     bool m_has_started;
 
     // construct
-    public DORNEMEXAnimator(Animator animator, string state_name, bool loop)
+    public DORNEMEXAnimator(Animator animator, string state_name, bool loop = false)
     {
         m_animator = animator;
         m_anim_hash = Animator.StringToHash(state_name);

@@ -7,8 +7,7 @@ using System.Linq;
 using DORNEMEX;
 using DORNEMEX.Types;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Util;
-using DORNEMEX.Interface;
+using static DORNEMEX.Util;
 
 /// <summary>
 /// Top level class that represents a set of related selectors that form a multi selector box that can be displayed

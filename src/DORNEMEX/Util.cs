@@ -70,13 +70,13 @@ namespace DORNEMEX
 		/// Unlike the select helpers, this has no null check, so a null list throws. An empty list
 		/// gives false.
 		/// </summary>
-		public static bool DORNEMEXAny<T>(List<T> list, Func<T, bool> predicate)
+		public static bool DORNEMEXAny<T>(this List<T> list, Func<T, bool> predicate)
 		{
 			for(var i = 0; i < list.Count; i++) { if(predicate(list[i])) { return true; } }
 			return false;
 		}
 
-		public static bool DORNEMEXAny<T>(T[] array, Func<T, bool> predicate)
+		public static bool DORNEMEXAny<T>(this T[] array, Func<T, bool> predicate)
 		{
 			for(var i = 0; i < array.Length; i++) { if(predicate(array[i])) { return true; } }
 			return false;

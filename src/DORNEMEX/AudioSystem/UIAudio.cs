@@ -46,7 +46,11 @@ namespace DORNEMEX.AudioSystem
         InRaceUI,
         PracticeGoalHit,
 
-        MAX
+        MAX,
+
+        // Names the career status display uses for the count-up and its last tick.
+        MONEY_FIELD_UP = Count,
+        COMPLETE_CAREER_RACE = Tadah
     }
 
     public enum UILoop

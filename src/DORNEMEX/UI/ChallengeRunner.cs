@@ -1,9 +1,6 @@
 using System.Collections;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Common.Controller.Input;
-using DORNEMEX.Data;
 using DORNEMEX.Input;
-using DORNEMEX.Misc.Manager;
 using DORNEMEX.Types;
 using DORNEMEX.Platform.PC;
 using DORNEMEX.UI.Attach;

@@ -1,15 +1,11 @@
 using System.Collections;
-using DORNEMEX.Common.Controller.Input;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.Misc.Manager;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Screens;
 using DORNEMEX.UI.Screens.Championship_MachChampionshipSelection;
 using DORNEMEX.UI.Screens.Championship_MachSeasonHome;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Common.DataModel;
-using DORNEMEX.SceneManagement;
 using DORNEMEX.UI.Screens.Championship_SeasonScheduleUpdate;
 using DORNEMEX.UI.Screens.Common_MachDriverSelection;
 using DORNEMEX.UI.Screens.Common_SeasonStandings;
@@ -17,14 +13,11 @@ using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.UI.Screens.Options_TabRoot;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility;
-using DORNEMEX.Utility.Audio;
 using DORNEMEX.Utility.Coroutines;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
 using ScreenSource = DORNEMEX.UI.Screens.Options_MachAdjustSettings.ScreenSource;
 
-using Continue_Options_TabRoot = DORNEMEX.UI.Screens.Continue_Options_TabRoot;
-using Game_MachSetupTabRoot = DORNEMEX.UI.Screens.Game_MachSetupTabRoot;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.Game;
 

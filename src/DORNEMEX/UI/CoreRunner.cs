@@ -4,7 +4,6 @@ using DORNEMEX.Globals;
 using DORNEMEX.CarManager;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Types;
-using DORNEMEX.AppLoader;
 
 namespace DORNEMEX.UI
 {

@@ -6,27 +6,19 @@ using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using DORNEMEX.Types;
 using DORNEMEX.GameState;
-using DORNEMEX.LaunchArgs;
 using DORNEMEX.TrackData;
 using DORNEMEX.CarManager;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.DownloadMgr;
-using DORNEMEX.VersionSupport;
-using DORNEMEX.Input.JoyConfig;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.Utility;
 using DORNEMEX.Input;
 using DORNEMEX.TrophyManager;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Attach;
-using DORNEMEX.UI.Bundles;
-using DORNEMEX.UI.Screens.Common_Timeout;
 using DORNEMEX.UI.Screens.Common_LoadingAssets;
 using DORNEMEX.Utility.Coroutines;
 using DORNEMEX.Utility.AssetBundles;
 using DORNEMEX.TrackSupport;
-using DORNEMEXTypes;
-using Logging;
 using Overlay;
 
 namespace DORNEMEX.UI

@@ -1,5 +1,5 @@
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Common_MachWinJingle;
 using DORNEMEX.UI.Screens.Intro_InputSelection;

@@ -315,7 +315,7 @@ namespace DORNEMEX.UI
 
                         // The trial info is forced to display at the end of every TITLE pass,
                         // whichever state was chosen.
-                        yield return GameTrial.MaybeDisplayTrialInfo(force_display: true);
+                        yield return GameTrial.MaybeDisplayTrialInfo(display_races_remaining: true);
 
 						break;
 
@@ -478,7 +478,7 @@ namespace DORNEMEX.UI
                                         if (our_news.Count > 0)
                                         {
                                             var handler = new Common_NewsHandler(retval.news_article_highlighted);
-                                            yield return MachUIWindowManager.DoScreen(handler, ModeTopBar.Instance.SetStartingMode(ModeTopBar.BarMode.ONLINE, ModeTopBar.BlurMode.ON, bar_heading_mode_sustainer_0: "NEWS FEED", title_bar: string.Empty));
+                                            yield return MachUIWindowManager.DoScreen(handler, ModeTopBar.Instance.SetStartingMode(ModeTopBar.BarMode.ONLINE, ModeTopBar.BlurMode.ON, root_heading: "NEWS FEED", first_screen_heading: string.Empty));
                                             ModeTopBar.Instance.RemoveAllHeadings();
                                         }
                                         else

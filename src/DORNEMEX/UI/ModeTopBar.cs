@@ -91,7 +91,7 @@ namespace DORNEMEX.UI
             m_career_post_season_progress_bar.SetVisiblity(false);
         }
 
-        public void SetMode(BarMode new_mode, BlurMode blur)
+        public void SetMode(BarMode new_mode, BlurMode blur = BlurMode.OFF)
         {
             m_current_mode = new_mode;
             // The bar snaps fully on or off here instead of fading in Update.

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DORNEMEX.VideoPlayback;
 using DORNEMEX.Types;
 
 namespace DORNEMEX.UI
@@ -23,7 +22,7 @@ namespace DORNEMEX.UI
 		{
 			if (should_play_intro())
 			{
-				yield return BaseSingleton<MoviePlayer>.Instance.PlayFullscreenMovie("Intros/GameIntro", VideoPlayback.MoviePlayer.PlaybackFlags.ALLOW_SKIP);
+				yield return BaseSingleton<MoviePlayer>.Instance.PlayFullscreenMovie("Intros/GameIntro", MoviePlayer.PlaybackFlags.ALLOW_SKIP);
 			}
 			// One extra frame passes before the done flag is set.
 			yield return null;

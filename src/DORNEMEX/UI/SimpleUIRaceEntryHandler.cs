@@ -1,6 +1,5 @@
 using UnityEngine;
 using DORNEMEX.Globals;
-using DORNEMEX.NUI;
 using DORNEMEX.Game;
 using FullSerializer;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DORNEMEX.Types;
-using DORNEMEX.Sound;
 using DORNEMEX.UI.Attach;
 
 namespace DORNEMEX.UI

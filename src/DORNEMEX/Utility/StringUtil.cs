@@ -11,7 +11,7 @@ namespace DORNEMEX.Utility {
         /// Examples: 1 gives "1st", 12 "12th", 23 "23rd", 111 "111th". 0 gets no suffix. Negative
         /// numbers give negative digits, so -1 also stays "-1".
         /// </summary>
-        public static string MakeOrdinalString(int num) {
+        public static string MakeOrdinalString(this int num) {
             int lastDigit = num % 10;
             int lastTwoDigits = num % 100;
 
@@ -55,14 +55,14 @@ namespace DORNEMEX.Utility {
         /// N0 puts its minus sign after the dollar sign: -1500 gives "$-1,500". The group separator
         /// follows the current culture.
         /// </summary>
-        public static string MakeCashString(int amount) {
+        public static string MakeCashString(this int amount) {
 
             string sign = "$";
 
             return sign + amount.ToString("N0");
         }
 
-        public static string MakeCashString(long amount) {
+        public static string MakeCashString(this long amount) {
 
             // The sign goes before the dollar sign: -1500 gives "-$1,500".
             string sign = amount < 0 ? "-$" : "$";
@@ -84,7 +84,7 @@ namespace DORNEMEX.Utility {
         /// <summary>
         /// 1200 gives "+1,200", -3 gives "-3", and 0 gives "0" with no sign.
         /// </summary>
-        public static string MakeSignedString(int amount) {
+        public static string MakeSignedString(this int amount) {
             if ( amount == 0 ) {
                 return amount.ToString( "N0" );
             }

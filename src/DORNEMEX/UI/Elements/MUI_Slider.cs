@@ -5,8 +5,6 @@ using DORNEMEX.Input;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
-using DORNEMEX.UI.Popup;
-using DORNEMEX.UI.Screen;
 using Swordfish.PlayerData;
 using System;
 using UnityEngine;

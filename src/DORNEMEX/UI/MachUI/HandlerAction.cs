@@ -19,5 +19,11 @@ namespace DORNEMEX.UI.MachUI {
         /// Reserved for error reporting.
         /// </summary>
         HA_ERROR, //only for error reporting. Not for normal screens!
+        HA_CAREER_VIEW_CONTRACT,
+        HA_CAREER_OVERWRITE_CONTRACT,
+        // Entry names: a plain entry, and the slides in from either side (the right one plays the alternate transition on).
+        HA_THIS = HA_PRESENT,
+        SCREEN_SLIDE_LEFT = HA_PRESENT,
+        SCREEN_SLIDE_RIGHT = HA_PRESENT_ALT,
     }
 }

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using DORNEMEX.Utility.Coroutines;
 using UnityEngine;
 
-using Screen = UnityEngine.Screen;
 
 namespace DORNEMEX.UI.MachUI
 {

@@ -4,10 +4,8 @@ using UnityEngine;
 
 using DORNEMEX.UI.Elements.MachElements;
 
-using DORNEMEX.UI.Menu.ChallengePack;
 
 using DORNEMEX.UI.Elements;
-using DORNEMEX.UI.Menu;
 
 
 

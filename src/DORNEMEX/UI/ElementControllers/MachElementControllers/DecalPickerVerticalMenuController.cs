@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using DORNEMEX.Modules.Input;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Types;

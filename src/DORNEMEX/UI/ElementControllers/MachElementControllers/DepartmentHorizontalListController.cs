@@ -7,7 +7,6 @@ using TMPro;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.XRPlayer;
 
 namespace DORNEMEX.UI.ElementControllers.MachElementControllers
 {	

@@ -8,7 +8,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.XRPlayer;
 
 namespace DORNEMEX.UI.ElementControllers.MachElementControllers
 {

@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using DORNEMEX.Common.DataBroker;
 using DORNEMEX.GameState;
 
-using DORNEMEX.Common.UI.Data;
 
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using DORNEMEX.Common.DataBroker;   
 
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
@@ -14,7 +13,6 @@ using DORNEMEX.GameState;
 using DORNEMEX.Types;
 
 using DORNEMEX.CarManager;
-using DORNEMEX.CarManager.UI;
 
 using DORNEMEX.AudioSystem;
 

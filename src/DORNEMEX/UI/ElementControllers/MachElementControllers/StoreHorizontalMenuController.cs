@@ -1,12 +1,9 @@
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.Common.UI.Data;
-using DORNEMEX.UI.Decorations;
 
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using DORNEMEX.Common.DataBroker;
 
 using DORNEMEX.UI.Elements;
 

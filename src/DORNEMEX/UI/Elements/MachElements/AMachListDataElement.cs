@@ -1,4 +1,3 @@
-using WaitForEndOfFrame = DORNEMEX.CoYield.WaitForEndOfFrame;
 using UnityEngine;
 using DORNEMEX.GameState;
 

@@ -4,41 +4,6 @@ using System.Collections.Generic;
 namespace DORNEMEX.UI.Elements.MachElements
 {
     /// <summary>
-    /// One choice in a vertical list control. id is used for selection lookup and label is the
-    /// displayed text.
-    /// </summary>
-    public class MachVListBasicControlNode
-    {
-        public int int_value;
-        public string string_value;
-        public string id;
-        public string label;
-        public object payload;
-
-        public MachVListBasicControlNode(int int_val, string string_val, string id, string label, object payload)
-        {
-            this.int_value = int_val;
-            this.string_value = string_val;
-            this.id = id;
-            this.label = label;
-            this.payload = payload;
-        }
-
-        /// <summary>
-        /// Without an explicit id, the label doubles as the id, so labels then need to be unique
-        /// for selection by id.
-        /// </summary>
-        public MachVListBasicControlNode(int int_val, string string_val, string label, object payload)
-        {
-            this.int_value = int_val;
-            this.string_value = string_val;
-            this.id = label;
-            this.label = label;
-            this.payload = payload;
-        }
-    }
-
-    /// <summary>
     /// A basic selector that controls being able to select a label given a 
     /// list of labels from a list of MachListSubDataElements.
     /// </summary>

@@ -1,4 +1,3 @@
-using DORNEMEX.Scripting;
 using System;
 using System.Collections;
 using UnityEngine;

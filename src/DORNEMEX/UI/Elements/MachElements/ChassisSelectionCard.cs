@@ -1,5 +1,4 @@
 using System;
-using DORNEMEX.Scripting;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using DORNEMEX.Scripting;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using DORNEMEX.GameState;
-using DORNEMEX.Scripting;
 using DORNEMEX.Utility;
 using System.Collections;
 using UnityEngine;

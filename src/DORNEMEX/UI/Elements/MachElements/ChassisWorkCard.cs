@@ -2,9 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using DORNEMEX;
-using DORNEMEX.Core;
 using DORNEMEX.GameState;
-using DORNEMEX.Sim;
 
 namespace DORNEMEX.UI.Elements.MachElements {
     /// <summary>

@@ -1,10 +1,8 @@
 using System.Collections;
-using DORNEMEX.Core.UI;
 using DORNEMEX.GameState;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DORNEMEX.Core.Event;
 using DORNEMEX.Utility;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DORNEMEX.Core.Strings;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DORNEMEX.Core.UI.Data;
 using DORNEMEX.GameState;
 
 namespace DORNEMEX.UI.Elements.MachElements

@@ -1,4 +1,3 @@
-using DORNEMEX.Core.Messaging;
 using System.Collections;
 using TMPro;
 using UnityEngine;

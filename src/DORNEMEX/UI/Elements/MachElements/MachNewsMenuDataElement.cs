@@ -1,6 +1,5 @@
 using UnityEngine;
 using DORNEMEX;
-using DORNEMEX.Common.Scene;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DORNEMEX.Core.UI;
 using DORNEMEX.Utility;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections;
-using DORNEMEX.UI.Input;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;

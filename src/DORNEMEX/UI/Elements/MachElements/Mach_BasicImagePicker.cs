@@ -1,5 +1,4 @@
 using System.Collections;
-using DORNEMEX.UI.Input;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

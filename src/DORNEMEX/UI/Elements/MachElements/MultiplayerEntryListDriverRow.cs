@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DORNEMEX.Core.UI;
 using DORNEMEX.Utility;
 using TMPro;
 using UnityEngine;

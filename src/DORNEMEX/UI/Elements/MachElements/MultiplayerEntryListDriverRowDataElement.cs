@@ -1,6 +1,4 @@
 using UnityEngine;
-using Glossary = DORNEMEX.Common.GlossaryHelper;
-using DORNEMEX.Common.Scene;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

@@ -1,10 +1,4 @@
 using System.Collections;
-using Mach.Elements;
-using Mach.Supply;
-using Mach.Types;
-using Mach.UI;
-using Mach.Util;
-using DORNEMEX.Bridge;
 using DORNEMEX.GameState;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Glossary = DORNEMEX.Common.GlossaryHelper;
-using DORNEMEX.Common.Scene;
-using DORNEMEX.Core.UI;
 using DORNEMEX.UI.Screens.Common_PaintKit;
 
 namespace DORNEMEX.UI.Elements.MachElements

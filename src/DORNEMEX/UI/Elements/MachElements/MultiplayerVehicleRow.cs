@@ -1,6 +1,4 @@
 using System.Collections;
-using Mach.Elements;
-using Mach.Types;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

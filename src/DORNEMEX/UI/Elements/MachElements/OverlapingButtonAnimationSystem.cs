@@ -1,12 +1,8 @@
 using System.Collections;
 using DORNEMEX.Types;
-using DORNEMEX.UI.MenuBuilder;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Mach.Supply;
-using Mach.Elements;
-using Mach.Types;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

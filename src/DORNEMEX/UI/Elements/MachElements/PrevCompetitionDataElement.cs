@@ -1,5 +1,4 @@
 using UnityEngine;
-using Glossary = DORNEMEX.Common.GlossaryHelper;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

@@ -1,5 +1,4 @@
 using DORNEMEX.Game;
-using DORNEMEX.Game.DORNEMEXDatabase;
 using DORNEMEX.Utility;
 
 using System.Collections;

@@ -4,8 +4,6 @@ using System.Collections;
 using UnityEngine;
 using TMPro;
 
-using Logger = DORNEMEX.Utility.Logger;
-using DORNEMEX.Game.Rollback;
 
 namespace DORNEMEX.UI.Elements.MachElements{
 

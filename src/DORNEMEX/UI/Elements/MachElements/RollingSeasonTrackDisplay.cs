@@ -1,4 +1,3 @@
-using DORNEMEX.Game.Rollback;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.Utility;
 
@@ -8,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using Logger = DORNEMEX.Utility.Logger;
 
 namespace DORNEMEX.UI.Elements.MachElements
 {

@@ -138,7 +138,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
                 yield return MachUIWindowManager.DoScreen(mach_pop_up_handler);
 
                 //new Employee hire screen shortcut from the popup
-                if (mach_pop_up_handler.GetReturnValue().option == MachPopupReturnData.ReturnOption.MPRO_ACCEPT)
+                if (mach_pop_up_handler.GetReturnValue().Accepted())
                 {
                     var hire_screen = new Career_TabRootReturn(HandlerAction.HA_ACCEPT);
                     hire_screen.selection = Career_TabRootReturn.ReturnValue.EMPLOYEE_HIRE;

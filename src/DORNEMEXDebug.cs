@@ -16,4 +16,12 @@ public class DORNEMEXDebug
 
   public static void Assert(bool v, string fmt, params object[] args) {
   }
+
+  public static void DBG_LOG(string message) {
+    Debug.Log(message);
+  }
+
+  public static void DBG_LOG_ERROR(string message) {
+    Debug.LogError(message);
+  }
 }

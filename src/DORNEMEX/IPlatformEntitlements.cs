@@ -2,6 +2,18 @@ using System.Collections;
 
 namespace DORNEMEX
 {
+    public enum EntitlementLicenseType
+    {
+        NONE,
+        TRIAL,
+        FULL,
+    }
+
+    public enum EntitlementType
+    {
+        TRIAL_RACE,
+    }
+
     /// <summary>
     /// Run UpdateEntitlements before reading counts or the license type; ConsumeEntitlement uses up
     /// one consumable.

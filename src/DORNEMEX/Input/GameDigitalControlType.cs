@@ -85,6 +85,7 @@ namespace DORNEMEX.Input
         /// <summary>
         /// The count, and not a control in its own right.
         /// </summary>
-        MAX
+        MAX,
+        NUM_CONTROLS = MAX
     }
 }

@@ -6,6 +6,7 @@ namespace DORNEMEX.Utility.MemCard {
     {
         AGNOSTIC, // e.g. settings
         DEPENDENT, // e.g. careers, multiplayer leagues, etc
-        MAX
+        MAX,
+        COUNT = MAX
     }
 }

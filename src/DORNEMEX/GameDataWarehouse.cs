@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+namespace DORNEMEX
+{
+    /// <summary>
+    /// The "GameDataWarehouse" resource: holds the shared game data assets so they are owned
+    /// together, whatever order the objects are destroyed in.
+    /// </summary>
+    [Serializable]
+    public class GameDataWarehouse : ScriptableObject, IGameDataWarehouse
+    {
+        [SerializeField]
+        private TweetResourceList m_tweet_list;
+        [SerializeField]
+        private CareerCarNumberResourceList m_career_car_number_list;
+        [SerializeField]
+        private RaceStoryAssetManager m_race_story_asset_manager;
+        [SerializeField]
+        private ChallengeUnlockList m_challenge_unlocks;
+
+        TweetResourceList IGameDataWarehouse.GetTweetResourceList() { return m_tweet_list; }
+        CareerCarNumberResourceList IGameDataWarehouse.GetCareerCarNumberResourceList() { return m_career_car_number_list; }
+        IRaceStoryAssetManager IGameDataWarehouse.GetRaceStoryAssetManager() { return m_race_story_asset_manager; }
+        ChallengeUnlockList IGameDataWarehouse.GetChallengeUnlocks() { return m_challenge_unlocks; }
+
+        /// <summary>
+        /// The assets are ready once loaded; nothing more is built here.
+        /// </summary>
+        void IGameDataWarehouse.InitializeGameData()
+        {
+        }
+    }
+}

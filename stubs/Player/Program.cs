@@ -3,19 +3,46 @@
 // steps frames until Application.Quit or the frame count given on the command line, printing the
 // game's log as it goes.
 using System;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Program
+public static class Player
 {
-	const string FirstScene = "Boot";
+	public const string FirstScene = "Boot";
+	public const string DefaultStartUiScene = "UIInit";
+
+	/// <summary>Loads the game and its first scene, as the engine does before the first frame.</summary>
+	public static Assembly Start(string start_ui_scene)
+	{
+		Assembly game = Assembly.Load("Assembly-CSharp");
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.SubsystemRegistration);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterAssembliesLoaded);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSplashScreen);
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSceneLoad);
+
+		// The first scene holds one root object: LoadAfterAppManagerInits, with the start UI scene's name.
+		Action<Scene> contents = SceneManager.SceneContents;
+		SceneManager.SceneContents = scene =>
+		{
+			if (scene.name != FirstScene) { contents?.Invoke(scene); return; }
+			Type boot = game.GetType("LoadAfterAppManagerInits", true);
+			GameObject root = new GameObject(boot.Name);
+			root.SetActive(false);
+			Component c = root.AddComponent(boot);
+			boot.GetField("m_startUiScene", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, start_ui_scene);
+			root.SetActive(true);
+		};
+		Engine.LoadFirstScene(FirstScene);
+
+		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
+		return game;
+	}
 
 	static int Main(string[] args)
 	{
 		int frames = -1;
-		string start_ui_scene = "UIInit";
+		string start_ui_scene = DefaultStartUiScene;
 		foreach (string a in args)
 		{
 			if (int.TryParse(a, out int n)) frames = n;
@@ -27,28 +54,9 @@ static class Program
 			Console.WriteLine("[" + type + "] " + condition);
 			if (type == LogType.Exception) Console.WriteLine(stack);
 		};
+		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Player] scene loaded: " + scene.name + " (" + mode + ")");
 
-		Assembly game = Assembly.Load("Assembly-CSharp");
-		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.SubsystemRegistration);
-		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterAssembliesLoaded);
-		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSplashScreen);
-		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSceneLoad);
-
-		// The first scene holds one root object: LoadAfterAppManagerInits, with the start UI scene's name.
-		SceneManager.SceneContents = scene =>
-		{
-			if (scene.name != FirstScene) return;
-			Type boot = game.GetType("LoadAfterAppManagerInits", true);
-			GameObject root = new GameObject(boot.Name);
-			root.SetActive(false);
-			Component c = root.AddComponent(boot);
-			boot.GetField("m_startUiScene", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, start_ui_scene);
-			root.SetActive(true);
-		};
-		Engine.LoadFirstScene(FirstScene);
-
-		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.AfterSceneLoad);
-
+		Start(start_ui_scene);
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			if (Engine.QuitRequested) break;

@@ -11,7 +11,6 @@ using DORNEMEX.UI;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 
-using DORNEMEX.Utility.MapLocalization;
 
 namespace DORNEMEX.Globals
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Timeline;
-using MarkLight;
 using TMPro;
 
 // Top-right of Primary Viewport

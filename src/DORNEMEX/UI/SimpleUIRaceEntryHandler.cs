@@ -2,7 +2,6 @@ using UnityEngine;
 using DORNEMEX.Globals;
 using DORNEMEX.NUI;
 using DORNEMEX.Game;
-using FullSerializer;
 
 namespace DORNEMEX.UI {
     /// <summary>

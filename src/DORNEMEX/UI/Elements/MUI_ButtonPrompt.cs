@@ -1,8 +1,6 @@
-using ISxB.StandardUnityUtil;
 using DORNEMEX;
 using DORNEMEX.Input;
 using DORNEMEX.UI.Elements;
-using Swordfish.PlayerData;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

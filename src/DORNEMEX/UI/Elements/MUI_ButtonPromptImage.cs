@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Swordfish.PlayerData;
 using DORNEMEX.UI.Elements;
 
 namespace DORNEMEX.UI.Elements

@@ -2,8 +2,6 @@ using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.PaintKitTextureBuilder;
-using Swordfish.PlayerData;
-using ISxB.StandardUnityUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

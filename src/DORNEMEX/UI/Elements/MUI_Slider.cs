@@ -1,4 +1,3 @@
-using ISxB.StandardUnityUtil;
 using DORNEMEX;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Input;
@@ -7,7 +6,6 @@ using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Popup;
 using DORNEMEX.UI.Screen;
-using Swordfish.PlayerData;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Swordfish.PlayerData;
 using DORNEMEX.Types;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.Elements;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Tweaker.Core;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;

@@ -13,7 +13,6 @@ using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Types;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
-using FullSerializer;
 
 namespace DORNEMEX.UI.Screens.Career_FuturePlans
 {

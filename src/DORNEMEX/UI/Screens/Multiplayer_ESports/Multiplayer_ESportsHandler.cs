@@ -26,7 +26,6 @@ using DORNEMEX.UI.Screens.Multiplayer_BrowsePatternTab;
 using DORNEMEX.UI.Screens.NR2_LoadingUI;
 using UnityEngine;
 using DL = DORNEMEX.Common.Localization.DynamicLocalization;
-using com.ootii.Messages;
 using WebAPI.Responses;
 #if WINDOWS_UWP
 using Windows.Networking;

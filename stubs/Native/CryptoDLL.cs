@@ -1,0 +1,82 @@
+// Stand-in for the wrapper of the native networking library (chat, LAN discovery, live status).
+// There is no network service here: discovery never starts, no chat activity is reported and
+// nothing is sent.
+using WebAPI.Responses;
+
+public static class CryptoDLL
+{
+	/// <summary>One slot per multiplayer index (a race has at most 64 cars).</summary>
+	public const int MAX_CHAT_USERS = 64;
+
+	public class ChatActivity
+	{
+		public byte[] activity = new byte[MAX_CHAT_USERS];
+	}
+
+	public class ChatEnvironment
+	{
+		public int channel;
+
+		public ChatEnvironment(int channel)
+		{
+			this.channel = channel;
+		}
+	}
+
+	public class Service
+	{
+		public bool is_valid;
+		public string endpoint_address;
+	}
+
+	/// <summary>What the title connection is opened with: the join answer, the port and the chat choice.</summary>
+	public class StaticConnectionData
+	{
+		public JoinResponse join;
+		public uint port;
+		public bool enable_chat;
+		public int local_user_platform_id;
+
+		public StaticConnectionData(JoinResponse join, uint port, bool enable_chat, int local_user_platform_id)
+		{
+			this.join = join;
+			this.port = port;
+			this.enable_chat = enable_chat;
+			this.local_user_platform_id = local_user_platform_id;
+		}
+	}
+
+	static ChatEnvironment s_chat_environment = new ChatEnvironment(0xFF);
+
+	public static ChatEnvironment CurrentChatEnvironment { get { return s_chat_environment; } }
+
+	/// <summary>False: no chat session, so the activity is left as it is.</summary>
+	public static bool GetChatActivity(ChatActivity activity)
+	{
+		return false;
+	}
+
+	public static void UpdateChatEnvironment(ChatEnvironment env)
+	{
+		s_chat_environment = env;
+	}
+
+	/// <summary>No connection: the packet is dropped.</summary>
+	public static void LiveStatusSendPacket(FrameworkNetPacket packet)
+	{
+	}
+
+	public static bool DiscoveryBegin(int port, string key)
+	{
+		return false;
+	}
+
+	public static void DiscoveryPoll(Service s)
+	{
+		s.is_valid = false;
+	}
+
+	public static void DiscoveryShutdown()
+	{
+	}
+}

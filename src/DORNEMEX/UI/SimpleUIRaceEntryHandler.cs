@@ -1,7 +1,6 @@
 using UnityEngine;
 using DORNEMEX.Globals;
 using DORNEMEX.Game;
-using FullSerializer;
 
 namespace DORNEMEX.UI {
     /// <summary>

@@ -1,11 +1,9 @@
-using ISxB.StandardUnityUtil;
 using DORNEMEX;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Input;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
-using Swordfish.PlayerData;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

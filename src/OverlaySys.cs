@@ -25,12 +25,12 @@ public class OverlaySys : UnityEngine.MonoBehaviour {
 			return;
 		}
 		bool should_force_exit = DORNEMEX.ApplicationState.ShouldReturnToScreen();
-		if (!Overlay.OverlayFactory.IsMultiplayerConnectionActive()) {
+		if (!OverlayFactory.IsMultiplayerConnectionActive()) {
 			should_force_exit = should_force_exit || gm.ShouldPlayerBeDisconnectedForDrivingBackwards();
 		}
 
 		if (should_force_exit) {
-			Overlay.OverlayFactory.DisconnectFromMultiplayerGameSession();
+			OverlayFactory.DisconnectFromMultiplayerGameSession();
 			Overlay.OverlayHelper.LeaveContest();
 			DORNEMEXRaceMessageRelayer.Instance.KillBlackScreen();
 		}
@@ -50,15 +50,15 @@ public class OverlaySys : UnityEngine.MonoBehaviour {
 	/// </summary>
 	private void Start() {
 		Globals.LoadingIndicator.TryPopLoad("ToBePoppedByOverlaySys");
-		var vl = Overlay.VisualFactory.CreateVisualLibrary();
-		var ol = Overlay.OverlayFactory.CreateOverlayLibrary(vl);
+		var vl = VisualFactory.CreateVisualLibrary();
+		var ol = OverlayFactory.CreateOverlayLibrary(vl);
 		init_ingame_scaler();
 
 		m_or = new Overlay.OverlayRunner(CarList.GetGlobal().CountPlayers());
 		m_vm = new Overlay.VisualManager();
 		m_fw = new Overlay.Framework(ol, m_vm);
     var os = new Overlay.OverlaySet("top", null, new[] {
-			Overlay.OverlayFactory.MakeBeginOverlay(ol, vl, Overlay.OverlayPolicy.GetRaceDayStartMode())
+			OverlayFactory.MakeBeginOverlay(ol, vl, Overlay.OverlayPolicy.GetRaceDayStartMode())
     });
 
 		os.InitialPresent();
@@ -68,9 +68,9 @@ public class OverlaySys : UnityEngine.MonoBehaviour {
 		if (Overlay.OverlayHelper.IsMultiplayer() && CarList.GetGlobal().CountPlayers() != 0) {
 			root = new PopupOverlay(
 				"mp-top",
-				Overlay.OverlayFactory.GetMPEscMenuOverlay(ol, vl),
+				OverlayFactory.GetMPEscMenuOverlay(ol, vl),
 				os,
-				Overlay.OverlayFactory.ShouldMPEscMenuConsumeKeys
+				OverlayFactory.ShouldMPEscMenuConsumeKeys
 				);
 		}
 		m_vm.Update();

@@ -3,20 +3,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using DORNEMEX;
 using DORNEMEX.Types;
-using DORNEMEX.Gameplay;
-using DORNEMEX.Gameplay.Car;
-using DORNEMEX.Gameplay.Input;
-using DORNEMEX.Gameplay.Webdata;
-using DORNEMEX.Presentation.World;
-using DORNEMEX.Presentation.Camera;
-using DORNEMEX.Track;
 using DORNEMEX.TrackSupport;
-using DORNEMEXMath = DORNEMEX.Math;
-using DORNEMEXMirror = DORNEMEX.Mirror;
-using DORNEMEXGrid = DORNEMEX.Mirror.Grid;
-using CalmeNo = DORNEMEX.Mirror.Geometry;
-using DORNEMEXPhys = DORNEMEX.Mirror.PhysTypes;
-using ControllerGroupType = DORNEMEX.Gameplay.Input.AlphaDebugPad.ControllerGroupType;
 
 namespace  AIDebug
 {

@@ -135,7 +135,7 @@ public class DORNEMEXWheelDrawer : MonoSingleton<DORNEMEXWheelDrawer> {
     bool should_draw_wheel_in_viewport(GfxWheel wheel, int cam_idx) {
         if (wheel.m_visible)
             return true;
-        if (BaseMonoSingleton<RaceCameraPackage, RaceCameraPackage>.Instance.GetMode() == CameraMode.SINGLE)
+        if (BaseMonoSingleton<RaceCameraPackage, RaceCameraPackage>.Instance.GetMode() == VIEW_MODE.SINGLE)
             return false;
         bool pit_stop_tasks_running = false;
         if (DORNEMEXPitboxController.isInstantiated) {
@@ -241,7 +241,7 @@ public class DORNEMEXWheelDrawer : MonoSingleton<DORNEMEXWheelDrawer> {
         m_motion_vector_commands[cam_idx].Clear();
         m_motion_vector_commands[cam_idx].SetRenderTarget(UnityEngine.Rendering.BuiltinRenderTextureType.MotionVectors, UnityEngine.Rendering.BuiltinRenderTextureType.CameraTarget);
 
-        Camera cam_to_pass_during_draw = (BaseMonoSingleton<RaceCameraPackage, RaceCameraPackage>.Instance.GetMode() == CameraMode.SINGLE ? null : cam);
+        Camera cam_to_pass_during_draw = (BaseMonoSingleton<RaceCameraPackage, RaceCameraPackage>.Instance.GetMode() == VIEW_MODE.SINGLE ? null : cam);
         for (int i = 0; i < WHEELS_PER_CAR; ++i) {
             // Set inside the loop alongside the draws; the values do not depend on i.
             m_mpb.SetMatrix("_NonJitteredVP", GL.GetGPUProjectionMatrix(cam.nonJitteredProjectionMatrix, true) * cam.worldToCameraMatrix);
@@ -280,7 +280,7 @@ public class DORNEMEXWheelDrawer : MonoSingleton<DORNEMEXWheelDrawer> {
         m_prev_xforms_buffer.SetData(m_prev_xforms);
         m_clip_transparency_buffer.SetData(m_clip_transparencies);
         RaceCameraPackage pkg = BaseMonoSingleton<RaceCameraPackage, RaceCameraPackage>.Instance;
-        if (pkg.GetMode() == CameraMode.SINGLE) {
+        if (pkg.GetMode() == VIEW_MODE.SINGLE) {
             update_xforms_and_indices_for_camera(0);
             // Uploads indices only after every camera's lists are built, since both cameras share
             // one buffer.

@@ -24,7 +24,7 @@ public class PitAnimSnapProvider : MonoBehaviour
     [SerializeField]
     Transform m_new_tire_back_right;
 
-    public enum TireSnapType { OLD = 0, NEW }
+    public enum TireSnapType { OLD = 0, NEW, Old = OLD, New = NEW }
     public enum TireLocation { BACK_LEFT = 0, BACK_RIGHT, FRONT_LEFT, FRONT_RIGHT }
 
     public Transform GetCarSnap()

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using PhysType;
 using DORNEMEX.Types;
-using CalmeNo = NHostData.CalmeNo;
-using Replay;
 
 using DORNEMEX.CarManager;
 

@@ -424,9 +424,9 @@ public class ViewportManager
 	}
 	public int GetCurrentViewportCount()
 	{
-		RaceCameraMode mode = MonoSingleton<RaceCameraPackage>.Instance.GetMode();						
+		VIEW_MODE mode = MonoSingleton<RaceCameraPackage>.Instance.GetMode();						
 		// In single-player camera mode only viewport 0 is counted, however many viewports exist.
-		return mode == RaceCameraMode.RCM_SINGLE_PLAYER ? 1 : m_viewports.Length;
+		return mode == VIEW_MODE.SINGLE ? 1 : m_viewports.Length;
 	}
 	public bool IsFocusCar(int car_idx)
 	{		

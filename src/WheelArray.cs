@@ -1,9 +1,6 @@
 using UnityEngine;
 using DORNEMEX;
-using DORNEMEX.Gameplay.Phys;
-using DORNEMEX.PhysicsSupport;
 using DORNEMEX.Types;
-using DORNEMEXMath = DORNEMEX.Math;
 
 /// <summary>
 /// Owns four wheel roots, their skid controllers and either drawer handles or per-wheel meshes.

@@ -9,6 +9,7 @@ namespace DORNEMEX
     {
         DOESNT_MATTER,
         DID_WIN,
-        DID_NOT_WIN
+        DID_NOT_WIN,
+        DONT_CARE = DOESNT_MATTER
     };
 }

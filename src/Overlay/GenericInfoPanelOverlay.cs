@@ -5,7 +5,7 @@ using UnityEngine;
 
 using DORNEMEX;
 using Message = Overlay.Message;
-using RaceMode = DLDefs.PhysType.RaceMode;
+using RaceMode = PhysType.RaceMode;
 
 namespace Overlay {
 	internal class InfoPanelConfig {

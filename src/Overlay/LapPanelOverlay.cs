@@ -53,8 +53,8 @@ namespace Overlay {
 		}
 
 		private static bool qualify_is_time_limited() {
-			DLDefs.PhysType.QualifyStatus qs;
-			DLDefs.PhysDLL.QMGetQualifyStatus(out qs);
+			PhysType.QualifyStatus qs;
+			PhysDLL.QMGetQualifyStatus(out qs);
 			return qs.is_time_limited;
 		}
 
@@ -66,7 +66,7 @@ namespace Overlay {
 			// Lap zero is ignored except in qualifying without a time limit, where the first timed
 			// lap is still reported.
 			if (lap == 0 &&
-			    (DLDefs.PhysDLL.GetRaceMode() != DLDefs.PhysType.RaceMode.RM_QUALIFY ||
+			    (PhysDLL.GetRaceMode() != PhysType.RaceMode.RM_QUALIFY ||
 			     qualify_is_time_limited())) {
 				return;
 			}

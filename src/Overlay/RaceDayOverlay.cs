@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DORNEMEX;
 using DORNEMEX.Types;
-using RaceMode = DLDefs.PhysType.RaceMode;
+using RaceMode = PhysType.RaceMode;
 using Message = Overlay.Message;
 using UISound = DORNEMEX.AudioSystem.UISound;
 
@@ -36,9 +36,9 @@ namespace Overlay {
 		/// </summary>
 		private bool should_restart_qualify_sequence() {
 			if (m_rm == RaceMode.RM_QUALIFY) {
-				DLDefs.PhysType.QualifyStatus qs;
-				DLDefs.PhysDLL.QMGetQualifyStatus(out qs);
-				return qs.state == DLDefs.PhysType.QMState.Uninitialized;
+				PhysType.QualifyStatus qs;
+				PhysDLL.QMGetQualifyStatus(out qs);
+				return qs.state == PhysType.QMState.Uninitialized;
 			}
 			return false;
 		}
@@ -48,12 +48,12 @@ namespace Overlay {
 		/// physics reports it complete; a qualify that is not in progress is left alone.
 		/// </summary>
 		private static void ensure_qualify_mode_is_completed() {
-			DLDefs.PhysType.QualifyStatus qs;
-			DLDefs.PhysDLL.QMGetQualifyStatus(out qs);
-			if (qs.state == DLDefs.PhysType.QMState.InProgress) {
+			PhysType.QualifyStatus qs;
+			PhysDLL.QMGetQualifyStatus(out qs);
+			if (qs.state == PhysType.QMState.InProgress) {
 			do {
-    		DLDefs.PhysDLL.QMNotifyQualifyStageIsComplete(false);
-			} while (DLDefs.PhysDLL.QMAdvance() != DLDefs.PhysType.QMAdvanceResult.IS_COMPLETE);
+    		PhysDLL.QMNotifyQualifyStageIsComplete(false);
+			} while (PhysDLL.QMAdvance() != PhysType.QMAdvanceResult.IS_COMPLETE);
     }
 		}
 
@@ -85,8 +85,8 @@ namespace Overlay {
 
 		private static int get_player_qualify_place(int player_idx) {
 			var gm = DORNEMEXGameMaster.GetGlobal();
-			DLDefs.PhysType.DetailedQualifyResult dqr;
-			DLDefs.PhysDLL.QMGetQualifyResult(out dqr, gm.GetPlayerCar(player_idx));
+			PhysType.DetailedQualifyResult dqr;
+			PhysDLL.QMGetQualifyResult(out dqr, gm.GetPlayerCar(player_idx));
 			if (dqr.is_valid) {
 				return dqr.place;
 			} else {
@@ -130,7 +130,7 @@ namespace Overlay {
 			if (should_restart_qualify_sequence()) {
 				// We need to start from uninitialized or selection so we go to last two stages with only fastest eligible for
 				// GP* and other qualify-all stages skipped.
-				DLDefs.PhysDLL.QMStartQualifySequence();
+				PhysDLL.QMStartQualifySequence();
 				OverlayHelper.SkipPointlessQualifyStages();
 			}
       OverlayHelper.LeaveSplitscreenMode();

@@ -1,0 +1,656 @@
+/*
+ * Stand-in for the game's native race simulation "phys" (imported by src/PhysDLL.cs).
+ *
+ * No physics is simulated. The library keeps the race state the setters give (options, stage
+ * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
+ * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the
+ * racing cars run laps at constant, slightly different lap times, so they keep grid order.
+ * Lap and finish events go to the host's record provider, and setups are read from the host's
+ * car data provider (both handed over by CPhysInitializer through the PhysHost* exports).
+ *
+ * The structs below mirror the sequential layouts declared in src/PhysType.cs.
+ */
+#include <stdint.h>
+#include <string.h>
+
+#define EXPORT __attribute__((visibility("default")))
+
+#define MAX_CARS 64
+#define MAX_VIEWPORTS 4
+#define MAX_STAGES 3
+#define MAX_DAMAGE 10
+
+#define TICK_DT 0.02f
+#define BASE_LAP_TIME 30.0f
+#define LAP_TIME_STEP 0.25f
+#define ROLLING_START_TIME 2.0f
+#define STAGE_YELLOW_TIME 5.0f
+
+/* PhysType enums */
+enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
+       VRM_PLAYER_ENTERING_ACTIVE_EVENT, VRM_RACE_LONG_INTRO,
+       VRM_RESTARTING_INTERACTIVE_PRACTICE_MODE, VRM_RESTARTING_INTERACTIVE_RACE_MODE,
+       VRM_SLEEPY_PRACTICE };
+enum { RF_INVALID = -1, RF_PRACTICE = 0, RF_GREEN, RF_YELLOW_ROLLING_START, RF_YELLOW_MAYHEM,
+       RF_YELLOW_STAGE, RF_YELLOW_END_OF_RACE, RF_WHITE, RF_CHECKERED };
+enum { StageInactive, StageGreen, StageYellow, StageComplete };
+enum { PLAYER_CAR, AI_CAR, NET_CAR, GHOST_CAR, PACE_CAR };
+enum { QMS_Uninitialized, QMS_InProgress, QMS_Complete };
+enum { QMA_IS_COMPLETE = 0 };
+enum { PRT_COMPLETE, PRT_ONLY_PROVIDERS, PRT_CONTINUE };
+enum { DRIVERSTATUS_IS_PLAYER = 1 };
+enum { MRP_TOTAL_DLL_FAILURE = 3 };
+
+typedef int BOOL32;
+typedef struct { float x, y, z; } Point3D;
+typedef struct { float x, y, z, w; } Quat;
+typedef struct { Point3D pos; Quat q; } LFrame;
+
+typedef struct {
+	int race_laps, race_mode, rules, qualify_type, damage_mode, breakdown_mode, field_type,
+	    ghost_type, ai_strength, ai_custom_strength, ai_pack_spread, ai_tire_wear,
+	    ai_fuel_consumption, player_tire_wear, player_tire_wear_grip_falloff,
+	    draft_influence_factor;
+	float physics_wear_factor;
+	int flags;
+	BOOL32 start_race_in_carlist_order, mandatory_pitting, is_mp_trn;
+} GameOptions;
+
+typedef struct { int stage_cnt; int end_lap[MAX_STAGES]; } StageConfiguration;
+typedef struct { StageConfiguration cfg; int cur_stage; int state; } StageStatus;
+
+typedef struct {
+	int size, _offset, cartype, phobtype, flags;
+	float mass, mx, my, mz;
+	int body_style, car_number, extra, carname;
+} CarPhobConstructionData;
+
+typedef struct { Point3D pos, forward, up, v; float fov; } LCamera;
+typedef struct { int focus_car; uint32_t camera_flags; int ahead_car0; LCamera camera; } LViewportInfo;
+typedef struct { int tick; float approximate_time_to_green; float time_to_syf; } LGameInfo;
+typedef struct { LGameInfo gameinfo; LViewportInfo viewport[MAX_VIEWPORTS]; } LPhysicsPacket;
+
+typedef struct {
+	LFrame f;
+	float speed, wheel_slip, wheel_speed_diff, wheel_vert_pressure, brake_pressure, skid_amount,
+	      lat_terrain_speed;
+	int wheel_flags, surface;
+} LWheelPacket;
+
+typedef struct {
+	LFrame rigidbody_f;
+	Point3D velocity;
+	float speed, alpha, steering, throttle, engine_load, ui_damage_redline_adjusted_rpm,
+	      draft_gauge, draft_ahead_pct, transwhine_load, transwhine_in_RPM, transwhine_out_RPM,
+	      longitude;
+	int gear, lap, cur_lap, place, status_flags;
+	LWheelPacket wheel[4];
+} LCarPacket;
+
+typedef struct {
+	int place, cur_lap;
+	float fastest_lap, last_laptime, elapsed_lap_time, time_from_leader;
+	int driver_status;
+	BOOL32 has_finished_stage, questionable_stage_finish_time, is_pit_open;
+} LCarStats;
+
+typedef struct {
+	float fuel, est_fuel_per_lap, oil_temp;
+	float damage_amount[MAX_DAMAGE];
+	float tire_status[4];
+} LCarComponentStatus;
+
+typedef struct { int status; float total_pit_time, elapsed_time; } LCarPitStopStatus;
+typedef struct { int cnt; int car_by_place[MAX_CARS]; } LPlaceList;
+typedef struct { int car_idx, place; float time_from_focus_car; } LAheadBehindElement;
+typedef struct { LAheadBehindElement elem[4]; } LAheadBehindList;
+typedef struct {
+	int fastest_lap_car; float fastest_lap_time; int most_laps_led_car, most_laps_led,
+	most_improved, unluckiest;
+} LRaceSummary;
+typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; } LDeityMessage;
+typedef struct { int car_cnt; int cars[MAX_CARS]; } DeityYellowFlagMayhemReport;
+typedef struct { int place; float lap_time; int round; BOOL32 is_valid; } DetailedQualifyResult;
+typedef struct {
+	int state, current_round, round_cnt; BOOL32 is_time_limited; int place_required_to_advance;
+	float time_required_to_advance;
+} QualifyStatus;
+typedef struct {
+	int car, place, laps_down, place_change_during_this_yellow; BOOL32 intends_to_pit;
+	int action_summary, msg;
+} YFLeaderboardElement;
+typedef struct { int cnt; YFLeaderboardElement e[MAX_CARS]; } YFLeaderboard;
+typedef struct { float estimated_repair_time; int laps_remaining; float fuel_laps_remaining; float tire_wear[4]; } YFCarStatus;
+typedef struct { int buddies[4]; } DraftBuddyInfo;
+typedef struct { int active_camera_index; } TVCamInfo;
+typedef struct { int sync_id; double global_time; } SyncPointPair;
+
+/* NHostData.GarageSetup: 8 axle floats, 4 x 5 wheel floats, then the rest. */
+typedef struct {
+	float front[4], rear[4];
+	float wheel[4][5];
+	float wheel_lock, brake_bias, gearbox[7], rear_end_ratio, wedge, left_weight, nose_weight,
+	      fuel_level, trim, trackbar_l, trackbar_r, tilt, reserved0, reserved1, qualify_time;
+} GarageSetup;
+
+/* Host callbacks (CPhysInitializer). */
+typedef void (*record_reset_f)(void);
+typedef void (*record_new_lap_f)(int car, int lap, float time, int pos);
+typedef void (*record_race_over_f)(int car, int laps_down, int laps_led, float racetime, int place);
+typedef void (*cardata_get_setup_f)(GarageSetup *dst, int car);
+
+static record_reset_f g_rec_reset;
+static record_new_lap_f g_rec_new_lap;
+static record_race_over_f g_rec_race_over;
+static cardata_get_setup_f g_get_setup;
+
+typedef struct {
+	CarPhobConstructionData d;
+	int racing;          /* takes part in the contest (not pace or ghost car) */
+	float lap_time;      /* constant lap time: grid order is kept */
+	float progress;      /* laps run in the current contest, fractional */
+	int laps_done;
+	int laps_led;
+	float lap_start, last_lap, fastest_lap;
+	int finished, finish_place;
+	float race_time;
+	GarageSetup setup;
+	int has_setup;
+	int camera_type;
+} Car;
+
+static struct {
+	GameOptions opts;
+	StageConfiguration stages;
+	int cur_stage, stage_state;
+	float stage_yellow_left;
+	Car car[MAX_CARS];
+	int car_cnt;
+	int begun, started, paused, raceday;
+	int mode;
+	int tick;
+	float clock;         /* seconds of contest time */
+	float green_time;    /* contest time at which the field goes green */
+	int flag;
+	int leader_finished, finish_cnt, race_over;
+	int qm_state;
+	int goal_place;
+	int viewport_focus[MAX_VIEWPORTS];
+	int viewport_camera[MAX_VIEWPORTS];
+} S;
+
+static int is_contest(void) {
+	return S.mode == RM_PRACTICE || S.mode == RM_QUALIFY || S.mode == RM_RACE;
+}
+
+static int racing_count(void) {
+	int n = 0;
+	for (int i = 0; i < S.car_cnt; ++i) n += S.car[i].racing;
+	return n;
+}
+
+/* Cars ordered by distance run (finish order first once finished); ties keep grid order. */
+static int place_list(int *dst) {
+	int n = 0;
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (S.car[i].racing) dst[n++] = i;
+	for (int i = 1; i < n; ++i) {
+		int c = dst[i], j = i - 1;
+		while (j >= 0) {
+			const Car *a = &S.car[dst[j]], *b = &S.car[c];
+			int b_ahead;
+			if (a->finished && b->finished) b_ahead = b->finish_place < a->finish_place;
+			else if (a->finished != b->finished) b_ahead = b->finished;
+			else b_ahead = b->progress > a->progress;
+			if (!b_ahead) break;
+			dst[j + 1] = dst[j];
+			--j;
+		}
+		dst[j + 1] = c;
+	}
+	return n;
+}
+
+static int place_of(int car) {
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	for (int i = 0; i < n; ++i)
+		if (pl[i] == car) return i;
+	return n;
+}
+
+static void fetch_setup(int car) {
+	if (g_get_setup && car < S.car_cnt && S.car[car].racing) {
+		g_get_setup(&S.car[car].setup, car);
+		S.car[car].has_setup = 1;
+	}
+}
+
+static void reset_contest(void) {
+	int grid = 0;
+	S.clock = 0;
+	S.green_time = (S.mode == RM_RACE) ? ROLLING_START_TIME : 0;
+	S.flag = (S.mode == RM_RACE) ? RF_YELLOW_ROLLING_START : (is_contest() ? RF_GREEN : RF_PRACTICE);
+	S.leader_finished = S.finish_cnt = S.race_over = 0;
+	S.cur_stage = 0;
+	S.stage_state = (S.mode == RM_RACE && S.stages.stage_cnt > 0) ? StageGreen : StageInactive;
+	S.stage_yellow_left = 0;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		Car *c = &S.car[i];
+		c->progress = 0;
+		c->laps_done = c->laps_led = 0;
+		c->lap_start = c->last_lap = c->fastest_lap = 0;
+		c->finished = 0;
+		c->finish_place = -1;
+		c->race_time = 0;
+		if (c->racing) c->lap_time = BASE_LAP_TIME + LAP_TIME_STEP * grid++;
+	}
+}
+
+static void car_completes_lap(int i, float t) {
+	Car *c = &S.car[i];
+	int lap = ++c->laps_done;
+	float lt = t - c->lap_start;
+	c->last_lap = lt;
+	if (c->fastest_lap <= 0 || lt < c->fastest_lap) c->fastest_lap = lt;
+	c->lap_start = t;
+
+	/* The first car to complete a lap led it. */
+	int first = 1;
+	for (int j = 0; j < S.car_cnt; ++j)
+		if (j != i && S.car[j].racing && S.car[j].laps_done >= lap) first = 0;
+	if (first) c->laps_led++;
+
+	if (g_rec_new_lap) g_rec_new_lap(i, lap, lt, place_of(i));
+
+	if (S.mode != RM_RACE) return;
+
+	if (S.leader_finished || lap >= S.opts.race_laps) {
+		if (!S.leader_finished) {
+			S.leader_finished = 1;
+			S.flag = RF_CHECKERED;
+		}
+		c->finished = 1;
+		c->finish_place = S.finish_cnt++;
+		c->race_time = t - S.green_time;
+		if (g_rec_race_over)
+			g_rec_race_over(i, S.opts.race_laps - lap, c->laps_led, c->race_time, c->finish_place);
+		if (S.finish_cnt == racing_count()) S.race_over = 1;
+		return;
+	}
+
+	/* Stage ends when the leader completes its end lap. */
+	if (first && S.stage_state == StageGreen && S.cur_stage < S.stages.stage_cnt
+	    && lap == S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps) {
+		S.stage_state = StageYellow;
+		S.stage_yellow_left = STAGE_YELLOW_TIME;
+		S.flag = RF_YELLOW_STAGE;
+	}
+}
+
+static void advance(float dt) {
+	if (!S.started || S.paused || S.raceday || !is_contest() || S.race_over) return;
+	S.clock += dt;
+	if (S.clock < S.green_time) return;
+	if (S.flag == RF_YELLOW_ROLLING_START) S.flag = RF_GREEN;
+	if (S.stage_state == StageYellow) {
+		S.stage_yellow_left -= dt;
+		if (S.stage_yellow_left <= 0) {
+			S.cur_stage++;
+			S.stage_state = StageGreen;
+			if (!S.leader_finished) S.flag = RF_GREEN;
+		}
+	}
+	float t = S.clock - S.green_time;
+	/* Cars cross the line in time order within the step. */
+	for (;;) {
+		int next = -1;
+		float next_t = 0;
+		for (int i = 0; i < S.car_cnt; ++i) {
+			Car *c = &S.car[i];
+			if (!c->racing || c->finished) continue;
+			float cross = (c->laps_done + 1) * c->lap_time;
+			if (cross <= t && (next < 0 || cross < next_t)) { next = i; next_t = cross; }
+		}
+		if (next < 0) break;
+		car_completes_lap(next, next_t);
+		if (S.race_over) break;
+	}
+	for (int i = 0; i < S.car_cnt; ++i) {
+		Car *c = &S.car[i];
+		if (c->racing && !c->finished) c->progress = t / c->lap_time;
+	}
+}
+
+/* Host registration (called by CPhysInitializer). */
+EXPORT void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new_lap, record_race_over_f race_over) {
+	g_rec_reset = reset; g_rec_new_lap = new_lap; g_rec_race_over = race_over;
+}
+EXPORT void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup) { g_get_setup = get_setup; }
+
+/* Race state. */
+EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
+EXPORT void PhysicsCreate(void *phob, void *offset) {}
+EXPORT void PhysicsMemInit(void *p, intptr_t size) {}
+EXPORT void PhysicsMemDestroy(void) {}
+EXPORT int ShimReset(void) { memset(&S, 0, sizeof S); return 0; }
+EXPORT void ShimUnloadDLL(void) {}
+EXPORT BOOL32 PhysicsIsDLLFailed(void) { return 0; }
+EXPORT BOOL32 _PhysicsIsPaused(void) { return S.paused; }
+EXPORT void PhysTaskSetUnityEnabled(void) {}
+
+EXPORT void PhysicsBegin(const GameOptions *opts, const char *track, const char *rules, int seed) {
+	StageConfiguration st = S.stages;
+	memset(&S, 0, sizeof S);
+	S.stages = st;
+	S.opts = *opts;
+	S.begun = 1;
+	S.mode = RM_PRACTICE;
+	S.flag = RF_PRACTICE;
+	S.goal_place = 0;
+}
+
+EXPORT void PhysicsCreateCar(const CarPhobConstructionData *d) {
+	if (!S.begun || S.car_cnt >= MAX_CARS) return;
+	Car *c = &S.car[S.car_cnt++];
+	memset(c, 0, sizeof *c);
+	c->d = *d;
+	c->racing = d->cartype == PLAYER_CAR || d->cartype == AI_CAR || d->cartype == NET_CAR;
+	c->camera_type = 0;
+}
+
+EXPORT void PhysicsStart(void) {
+	if (!S.begun) return;
+	S.started = 1;
+	for (int v = 0; v < MAX_VIEWPORTS; ++v) S.viewport_focus[v] = v < S.car_cnt ? v : 0;
+	for (int i = 0; i < S.car_cnt; ++i) fetch_setup(i);
+	reset_contest();
+}
+
+EXPORT void PhysicsUpdatePlayerSetups(void) {
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (S.car[i].d.cartype == PLAYER_CAR) fetch_setup(i);
+}
+
+EXPORT void PhysicsRestartNewRaceMode(int mode, int restart_type) {
+	if (!S.begun) return;
+	S.mode = mode;
+	if (restart_type != PRT_CONTINUE && g_rec_reset) g_rec_reset();
+	reset_contest();
+}
+
+EXPORT void PhysicsPause(void) { S.paused = 1; }
+EXPORT void PhysicsUnpause(void) { S.paused = 0; }
+EXPORT void PhysicsSetRaceday(BOOL32 on) { S.raceday = on != 0; }
+EXPORT void PhysicsPostRace(void) {}
+EXPORT void PhysicsStop(void) { S.started = 0; }
+EXPORT void PhysicsEnd(void) { S.begun = 0; S.car_cnt = 0; }
+EXPORT void PhysicsAbortRace(void) { S.race_over = 1; }
+
+/* The leader takes the checkered flag now; every car finishes in its current place. */
+EXPORT void PhysicsForceRaceOver(void) {
+	if (S.mode != RM_RACE || S.race_over) return;
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	float t = S.clock - S.green_time;
+	S.leader_finished = 1;
+	S.flag = RF_CHECKERED;
+	for (int k = 0; k < n; ++k) {
+		Car *c = &S.car[pl[k]];
+		if (c->finished) continue;
+		c->finished = 1;
+		c->finish_place = S.finish_cnt++;
+		c->race_time = t;
+		if (g_rec_race_over)
+			g_rec_race_over(pl[k], S.car[pl[0]].laps_done - c->laps_done, c->laps_led, t, c->finish_place);
+	}
+	S.race_over = 1;
+}
+
+EXPORT void StageConfigure(const StageConfiguration *cfg) { S.stages = *cfg; }
+EXPORT void StageGetStatus(StageStatus *st) {
+	st->cfg = S.stages;
+	st->cur_stage = S.cur_stage;
+	st->state = S.stage_state;
+}
+
+/* Ticks. */
+EXPORT void LMPhysicsUpdate(void) {}
+EXPORT void PhysTaskPXSectionA_BeginTick(void) {}
+EXPORT int PhysTaskPXSectionA_EndTick(void) {
+	if (S.started && !S.paused) {
+		S.tick++;
+		advance(TICK_DT);
+	}
+	return 0;
+}
+EXPORT void PhysTaskPXSectionB(void) {}
+EXPORT int PhysTaskPXUpdateReplay(void) { return 0; }
+EXPORT void PhysTaskReloadAISkill(int strength, int custom) { S.opts.ai_strength = strength; S.opts.ai_custom_strength = custom; }
+EXPORT void PhysPXNotifyContact(void *user, Point3D *impulse, Point3D *pos, int surf, void *other) {}
+EXPORT void PhysPXNotifyTrigger(void *user, int surf) {}
+EXPORT void PhysPXUpdatePXObject(void *user, LFrame *f, Point3D *v, Point3D *av) {}
+EXPORT void PhysTaskNotifyCollisionCallbacksAreComplete(void) {}
+EXPORT void PhysTaskNotifyPhysicsUpdateIsComplete(void) {}
+
+/* Packets. */
+EXPORT void LMPhysicsGetPacket(LPhysicsPacket *p, int num_viewports) {
+	memset(p, 0, sizeof *p);
+	p->gameinfo.tick = S.tick;
+	p->gameinfo.approximate_time_to_green = S.clock < S.green_time ? S.green_time - S.clock : 0;
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	for (int v = 0; v < MAX_VIEWPORTS; ++v) {
+		int focus = S.viewport_focus[v];
+		p->viewport[v].focus_car = focus;
+		p->viewport[v].camera.fov = 60;
+		int pos = place_of(focus);
+		p->viewport[v].ahead_car0 = pos > 0 && pos < n ? pl[pos - 1] : -1;
+	}
+}
+
+EXPORT void LMPhysicsGetCarPacket(LCarPacket *p, int car) {
+	memset(p, 0, sizeof *p);
+	p->rigidbody_f.q.w = 1;
+	if (car < 0 || car >= S.car_cnt) return;
+	const Car *c = &S.car[car];
+	p->lap = c->laps_done;
+	p->cur_lap = c->laps_done + 1;
+	p->place = c->racing ? place_of(car) : -1;
+	for (int w = 0; w < 4; ++w) p->wheel[w].f.q.w = 1;
+}
+
+EXPORT void LMPhysicsGetPlaceList(LPlaceList *dst) {
+	memset(dst, 0, sizeof *dst);
+	dst->cnt = place_list(dst->car_by_place);
+}
+
+EXPORT void LMPhysicsGetCarStats(LCarStats *st, int car) {
+	memset(st, 0, sizeof *st);
+	if (car < 0 || car >= S.car_cnt) return;
+	const Car *c = &S.car[car];
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	st->place = place_of(car);
+	st->cur_lap = c->laps_done + 1;
+	st->fastest_lap = c->fastest_lap;
+	st->last_laptime = c->last_lap;
+	float t = S.clock - S.green_time;
+	st->elapsed_lap_time = (c->finished || t < 0) ? 0 : t - c->lap_start;
+	if (n > 0 && c->racing)
+		st->time_from_leader = (S.car[pl[0]].progress - c->progress) * c->lap_time;
+	st->driver_status = c->d.cartype == PLAYER_CAR ? DRIVERSTATUS_IS_PLAYER : 0;
+	st->has_finished_stage = S.stage_state == StageYellow;
+}
+
+EXPORT void LMPhysicsGetPitStopStatus(LCarPitStopStatus *st, int car) { memset(st, 0, sizeof *st); }
+
+EXPORT void LMPhysicsGetRaceSummary(LRaceSummary *s) {
+	memset(s, 0, sizeof *s);
+	s->fastest_lap_car = s->most_laps_led_car = s->most_improved = s->unluckiest = -1;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		const Car *c = &S.car[i];
+		if (!c->racing) continue;
+		if (c->fastest_lap > 0 && (s->fastest_lap_car < 0 || c->fastest_lap < s->fastest_lap_time)) {
+			s->fastest_lap_car = i; s->fastest_lap_time = c->fastest_lap;
+		}
+		if (c->laps_led > s->most_laps_led) { s->most_laps_led_car = i; s->most_laps_led = c->laps_led; }
+	}
+}
+
+EXPORT void DeityGetMessage(LDeityMessage *m) {
+	m->race_flag = S.begun ? S.flag : RF_INVALID;
+	m->num_laps = S.mode == RM_RACE ? S.opts.race_laps : 0;
+	m->time_remaining = 0;
+	m->hard_time_remaining = 0;
+}
+
+EXPORT void DeityGetYellowFlagMayhemReport(DeityYellowFlagMayhemReport *r) { memset(r, 0, sizeof *r); }
+
+EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	int focus = S.viewport_focus[viewport < 0 || viewport >= MAX_VIEWPORTS ? 0 : viewport];
+	int pos = place_of(focus);
+	int offs[4] = { -2, -1, 1, 2 };
+	memset(dst, 0, sizeof *dst);
+	for (int k = 0; k < 4; ++k) {
+		int p = pos + offs[k];
+		LAheadBehindElement *e = &dst->elem[k];
+		if (p < 0 || p >= n) { e->car_idx = -1; e->place = -1; continue; }
+		e->car_idx = pl[p];
+		e->place = p;
+		e->time_from_focus_car = (S.car[focus].progress - S.car[pl[p]].progress) * S.car[focus].lap_time;
+	}
+}
+
+/* Fuel is the setup's fuel level (nothing burns it: no physics). */
+EXPORT void LMPhysicsGetCarComponentStatus(LCarComponentStatus *st, int car) {
+	memset(st, 0, sizeof *st);
+	if (car < 0 || car >= S.car_cnt) return;
+	const Car *c = &S.car[car];
+	if (c->has_setup) st->fuel = c->setup.fuel_level;
+	for (int w = 0; w < 4; ++w) st->tire_status[w] = 1.0f;
+}
+
+/* Cameras. */
+EXPORT void CameraConfigureTV(uint32_t flags) {}
+EXPORT void CameraGetTVCamInfo(TVCamInfo *dst, int vid) { dst->active_camera_index = -1; }
+EXPORT void CameraSetType(int camera, int vid) { if (vid >= 0 && vid < MAX_VIEWPORTS) S.viewport_camera[vid] = camera; }
+EXPORT void CameraSetFocusCar(int car, int vid) { if (vid >= 0 && vid < MAX_VIEWPORTS) S.viewport_focus[vid] = car; }
+EXPORT void CameraMoveBlimpCamera(Point3D *v, Point3D *av, float dfov, int vid) {}
+EXPORT void CameraSetBlimpCameraIndex(int idx, int vid) {}
+EXPORT void CameraToggleBlimpCameraRelativeToCar(int vid) {}
+EXPORT void CameraSetPitboxCameraFrame(void *f, float fov, int vid) {}
+
+/* Qualifying: the field qualifies in grid order at its constant lap times. */
+EXPORT void QMStartQualifySequence(void) { S.qm_state = QMS_InProgress; }
+EXPORT void QMNotifyQualifyStageIsComplete(BOOL32 abandoned) { if (!abandoned) S.qm_state = QMS_Complete; }
+EXPORT int QMAdvance(void) { S.qm_state = QMS_Complete; return QMA_IS_COMPLETE; }
+EXPORT BOOL32 QMIsAnyPlayerParticipatingInCurrentStage(void) { return S.qm_state == QMS_InProgress; }
+EXPORT void QMGetQualifyResult(DetailedQualifyResult *r, int car) {
+	memset(r, 0, sizeof *r);
+	int grid = 0;
+	for (int i = 0; i < S.car_cnt && i < car; ++i) grid += S.car[i].racing;
+	r->place = grid;
+	r->round = 0;
+	r->is_valid = S.qm_state == QMS_Complete && car >= 0 && car < S.car_cnt && S.car[car].racing;
+	r->lap_time = r->is_valid ? S.car[car].lap_time : 0;
+}
+EXPORT void QMGetQualifyStatus(QualifyStatus *s) {
+	memset(s, 0, sizeof *s);
+	s->state = S.qm_state;
+	s->round_cnt = 1;
+	s->place_required_to_advance = S.goal_place;
+}
+EXPORT void QMSetGoalPlace(int place) { S.goal_place = place; }
+EXPORT float QMGetGoalTime(void) {
+	int grid = 0;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		if (!S.car[i].racing) continue;
+		if (grid++ == S.goal_place) return S.car[i].lap_time;
+	}
+	return 0;
+}
+EXPORT void QMDisallowQualifyTime(int car) {}
+
+/* Yellow flags: only stage cautions exist; they end by themselves. */
+EXPORT BOOL32 DeityCanSkipYellowFlag(void) { return S.stage_state == StageYellow; }
+EXPORT BOOL32 DeitySkipYellowFlag(BOOL32 requested) {
+	if (!requested || S.stage_state != StageYellow) return 0;
+	S.stage_yellow_left = 0;
+	return 1;
+}
+EXPORT void YF_PlayerCarRequestPit(int player, int intent) {}
+EXPORT BOOL32 YF_PlayerCarWillPit(int player) { return 0; }
+EXPORT void YFDebugTriggerYellowFlag(void) {}
+EXPORT void YFGetLeaderboard(YFLeaderboard *l) {
+	int pl[MAX_CARS];
+	memset(l, 0, sizeof *l);
+	l->cnt = place_list(pl);
+	for (int i = 0; i < l->cnt; ++i) {
+		l->e[i].car = pl[i];
+		l->e[i].place = i;
+		l->e[i].laps_down = S.car[pl[0]].laps_done - S.car[pl[i]].laps_done;
+	}
+}
+EXPORT void YFGetCarStatus(YFCarStatus *s, int car) {
+	memset(s, 0, sizeof *s);
+	if (car >= 0 && car < S.car_cnt && S.mode == RM_RACE) s->laps_remaining = S.opts.race_laps - S.car[car].laps_done;
+	for (int w = 0; w < 4; ++w) s->tire_wear[w] = 0;
+}
+
+/* AI. */
+EXPORT void PlayerCarForceAI(BOOL32 b) {}
+EXPORT void PlayerCarSetLitePhysics(BOOL32 b) {}
+EXPORT void AIConfigureDraftBuddy(int car, float a, float b) {}
+EXPORT void AIGetDiags(void *dst, int car) {}
+EXPORT int AIGetCustomSkillForLapTime(float laptime) { return S.opts.ai_custom_strength; }
+EXPORT void AIGetDraftBuddies(DraftBuddyInfo *dst, int car) { for (int i = 0; i < 4; ++i) dst->buddies[i] = -1; }
+EXPORT void AIAdjustSkillPosition(int car, int delta) {}
+EXPORT void AIDebugCommand(int car, const char *cmd, int arg) {}
+EXPORT void AISetHatingCar(int car, int hated) {}
+EXPORT int AIIsAngryIncidentTriggered(int car) { return 0; }
+EXPORT float AIGetPlayerTireWearPerLap(void) { return 0; }
+EXPORT float AIGetPlayerFuelConsumptionPerLap(void) { return 0; }
+EXPORT BOOL32 ILResGetCenterlinePoint(void *dst, int idx) { return 0; }
+EXPORT int SpotterGrabNextPhrase(void) { return -1; }
+EXPORT float SpotterGetCheerTimeRemaining(void) { return 0; }
+EXPORT void CarDisableAntiTorque(void) {}
+EXPORT void CarSetDrivingAids(const void *factors) {}
+
+/* Replay: nothing is recorded. */
+EXPORT BOOL32 PhysReplayPlayBegin(void) { return 0; }
+EXPORT void PhysReplayRewind(void) {}
+EXPORT void PhysReplayFastForward(void) {}
+EXPORT void PhysReplayPause(void) {}
+EXPORT void PhysReplayResume(void) {}
+EXPORT BOOL32 PhysReplayIsAtEnd(void) { return 1; }
+EXPORT void PhysReplayShuttle(float dt) {}
+EXPORT BOOL32 PhysReplayIsCompletelyHosed(void) { return 0; }
+
+/* Utility. */
+EXPORT void UtilDisableWindowsCrashDialog(void) {}
+EXPORT void UtilStringCopy(char *dst, const char *src, intptr_t n) {
+	if (n <= 0) return;
+	strncpy(dst, src, (size_t)n - 1);
+	dst[n - 1] = 0;
+}
+EXPORT const char *VersionGetString(void) { return "phys stand-in"; }
+EXPORT int VersionGetNumber(void) { return 0; }
+
+/* Multiplayer: the stand-in has no network session. */
+EXPORT BOOL32 MultiIsEveryoneElseDisconnected(void) { return 1; }
+EXPORT BOOL32 MultiSendPacket(void *p) { return 0; }
+EXPORT BOOL32 MultiIsResponsibleForLiveInfo(void) { return 0; }
+EXPORT BOOL32 MultiGetLiveStatusPacket(void *p) { return 0; }
+EXPORT int MultiReceivePacket(const void *p, SyncPointPair *sp) { return MRP_TOTAL_DLL_FAILURE; }
+EXPORT int MultiGetPhysicsTickError(void) { return 0; }
+EXPORT void MultiNotifyDisconnection(void) {}
+EXPORT void MultiNotifySyncPoint(int id) {}
+EXPORT int MultiRequestNewSyncPoint(int msec) { return -1; }
+
+/* Scenarios. */
+EXPORT void ScenarioSetConfig(void *cfg) {}
+EXPORT void ScenarioSetCarConfig(int idx, void *cfg) {}
+EXPORT void ScenarioAddEvent(void *evt) {}

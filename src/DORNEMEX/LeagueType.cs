@@ -14,5 +14,8 @@ namespace DORNEMEX
         DIRT,
         MAX,
         INVALID = MAX,
+        NUM = MAX,
+        COUNT = MAX,
+        Challenge = MAX,
     }
 }

@@ -34,7 +34,8 @@ namespace DORNEMEX
 		{
 			NO_DAMAGE,
 			LIGHT_DAMAGE,
-			FULL_DAMAGE
+			FULL_DAMAGE,
+			None = NO_DAMAGE
 		}
 
 		public enum EnableStagesType

@@ -90,6 +90,18 @@ namespace DORNEMEX
         int FindCountByUpgradeType(UpgradeData.UpgradeType upgrade_type);
     }
 
+    public interface IPersonaList : IDataList<IPersona, PersonaId> { }
+    public interface ITeamList : IDataList<ITeamInfo, TeamId> { }
+    public interface ITrackList : IDataList<ITrackInfo, TrackId> { }
+    public interface ISeasonList : IDataList<ISeasonInfo, SeasonId> { }
+    public interface IEventList : IDataList<IEventInfo, EventId> { }
+    public interface IHotSeatList : IDataList<IHotSeat, HotSeatId> { }
+    public interface IIncentiveList : IDataList<IIncentiveInfo, IncentiveId> { }
+    public interface IIncentiveOfferList : IDataList<IIncentiveOfferInfo, IncentiveOfferId> { }
+    public interface ISponsorInfoList : IDataList<ISponsorInfo, SponsorId> { }
+    public interface ICustomTeamLogoList : IDataList<ICustomTeamLogo, CustomTeamLogoId> { }
+    public interface ICareerCarNumberList : IDataList<ICareerCarNumberInfo, CareerCarNumberId> { }
+
     /// <summary>
     /// LoadDLC is a coroutine and must be run to completion before the DLC data is used.
     /// </summary>

@@ -10,5 +10,8 @@ namespace DORNEMEX.GameState
         PSS_WORK,
         PSS_PAINT,
         PSS_COMPLETE,
+        ENTERING_FROM_LEAGUE = PSS_TEAM,
+        PSS_TEMPLATING = PSS_TRAINING,
+        FINISHED_WITH_LEAGUE = PSS_COMPLETE,
     }
 }

@@ -19,7 +19,8 @@ namespace DORNEMEX.GameState
         TCT_DIRT_FLAT,
         TCT_DIRT_FLAT_2,
         TCT_DIRT_ROAD,
-        TCT_INVALID = -1
+        TCT_INVALID = -1,
+        None = TCT_INVALID
     };
 
     public enum TeamDepartmentType

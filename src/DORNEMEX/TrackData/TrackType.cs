@@ -14,6 +14,7 @@ public enum TrackType
 	/// Equals 4, the number of paved types before it; it is a count and not a track type.
 	/// </summary>
 	NONDIRT_COUNT,
+	DIRT = NONDIRT_COUNT,
 
 	/// <summary>
 	/// 65536 | 0 gives 65536.

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using DORNEMEX;
-using DORNEMEX.Data.Config;
 using DORNEMEX.CarManager;
-using DORNEMEX.ItemRender;
 
 /// <summary>
 /// Read-only sponsor data authored as an asset; properties expose the serialized fields below.

@@ -1,18 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using DORNEMEX.AssetBundles;
-using DORNEMEX.Common.Data.Player;
-using DORNEMEX.Common.Network.Challenge;
 using PhysTypeAIIncidentType = PhysType.AIIncidentType;
 using PhysTypePersonaType = PhysType.PersonaType;
 
 using UnityEngine;
 using DORNEMEX.Types;
-using DORNEMEX.Common.Asset.Device;
 using DORNEMEX.Game;
-using DORNEMEX.Geo;
-using DORNEMEX.Helpers;
 namespace DORNEMEX
 {
     namespace GameState

@@ -1,8 +1,6 @@
 using System;
-using DORNEMEX.Sim;
 using DORNEMEX.Types;
 
-using DORNEMEX.UI.MachUI.Widget;
 
 namespace DORNEMEX
 {

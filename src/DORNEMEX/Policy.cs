@@ -1,7 +1,6 @@
 using DORNEMEX.Globals;
 using UnityEngine;
 using UnityEngine.Rendering;
-using DORNEMEX.Core.Networking.Services;
 
 namespace DORNEMEX
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEX.Data.Config;
 
 namespace DORNEMEX
 {

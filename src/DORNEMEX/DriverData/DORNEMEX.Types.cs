@@ -1,4 +1,3 @@
-using DORNEMEX.Data.Structs;
 using UnityEngine;
 
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DORNEMEX.Phys.AI;
-using DORNEMEX.Phys;
 
 namespace DORNEMEX.Game
 {

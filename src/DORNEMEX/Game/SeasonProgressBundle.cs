@@ -1,5 +1,4 @@
 using DORNEMEX.GameState;
-using DORNEMEX.Types.Scene;
 
 
 namespace DORNEMEX.Game {

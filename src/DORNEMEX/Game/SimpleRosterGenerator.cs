@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEX.AI.SPT;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using UnityEngine;

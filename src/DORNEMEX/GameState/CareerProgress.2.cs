@@ -4,7 +4,6 @@ using UnityEngine;
 using DORNEMEX.Game;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
-using DORNEMEX.Flow;
 using NHostData;
 
 namespace DORNEMEX.GameState

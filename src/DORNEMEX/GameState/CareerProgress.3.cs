@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using DORNEMEX;
 using DORNEMEX.Game;
-using DORNEMEX.Rules;
-using DORNEMEX.Serialization;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
 

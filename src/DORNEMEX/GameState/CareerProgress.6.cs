@@ -4,18 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using DORNEMEX.AI;
 using DORNEMEX.Game;
 using DORNEMEX.Utility;
 using DORNEMEX.Utility.Coroutines;
 
-using Events;
 using DORNEMEX.Types;
-using DORNEMEX.GameLoader;
 using DORNEMEX.GameState;
-using DORNEMEX.Version;
-using DORNEMEX.GameState.Implementations;
-using DORNEMEX.GameState.Interfaces;
 using PhysType;
 
 namespace DORNEMEX.GameState

@@ -1,20 +1,10 @@
-using Assets.Scripts.DORNEMEX.Data;
-using DORNEMEX.Common.Sim;
-using DORNEMEX.Core.Data;
-using DORNEMEX.Core.Type;
-using DORNEMEX.Data.Types;
-using DORNEMEX.Engine.Profiles;
 using DORNEMEX.Game;
 using DORNEMEX.Types;
-using DORNEMEX.Types.Traits;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using DORNEMEX.Data.PerSectionEndOfYear;
-using DORNEMEX.Core.Util;
-using SampleClassLibrary;
 
 namespace DORNEMEX.GameState {
   public partial class CareerProgress : ICareerProgress, IStandingsResultsHandler, IParticipantAngerCoordinator {

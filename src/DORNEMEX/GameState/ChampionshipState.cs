@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DORNEMEX.Gamedata;
 
 namespace DORNEMEX.GameState
 {

@@ -3,10 +3,6 @@ using System.Linq;
 using DORNEMEX.Game;
 using System.Collections;
 using System.Collections.Generic;
-using DORNEMEX.Phys;
-using DORNEMEX.Phys.AI;
-using DORNEMEX.Shared;
-using DORNEMEX.Data.Structs;
 using UnityEngine;
 
 namespace DORNEMEX.GameState

@@ -2,7 +2,6 @@ using UnityEngine;
 using DORNEMEX.UI;
 using DORNEMEX.Types;
 using DORNEMEX.Game;
-using DORNEMEX.UI.Menus;
 
 namespace DORNEMEX.GameState
 {

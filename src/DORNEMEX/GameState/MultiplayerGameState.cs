@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using DORNEMEX.CareerDataTypes;
-using DORNEMEX.Database;
 using DORNEMEX.Game;
 using DORNEMEX.UI;
 using DORNEMEX.Types;

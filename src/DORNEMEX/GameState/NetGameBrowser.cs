@@ -3,7 +3,6 @@ using System.Collections;
 
 using DORNEMEX.NG;
 using DORNEMEX.Debug;
-using DORNEMEX.UI.Lobbies.Models;
 
 namespace DORNEMEX.GameState {
 	internal class NetGameBrowser : INetGameBrowser {

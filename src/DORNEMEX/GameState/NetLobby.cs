@@ -1,10 +1,7 @@
 using System.Text;
 
 using DORNEMEX.NG;
-using DORNEMEX.UI.Lobbies;
-using DORNEMEX.UI.Lobbies.Models;
 using DORNEMEX.Types;
-using DORNEMEX.Modes.Multiplayer;
 
 namespace DORNEMEX.GameState {
 	public class NetLobby : INetLobby {

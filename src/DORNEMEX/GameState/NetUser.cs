@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using DORNEMEX.NG;
-using DORNEMEX.UI.Lobbies.Models;
 using DORNEMEX.Types;
 
 using CarAppearanceId = BaseIdType<string, DORNEMEX.CarAppearanceIdType>;

@@ -8,6 +8,7 @@ using DORNEMEX.GameState;
 using DORNEMEX.Utility;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.Types;
+using NMGIEngineCore;
 
 /// <summary>
 /// Holds one ChampionshipSeasonSlot per default season plus the saved node list. A slot's

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using NMGIEngineCore;
 
 /// <summary>
 /// Tracks the current scenario pack and scenario, marks completion and launches scenarios.

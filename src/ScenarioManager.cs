@@ -5,6 +5,7 @@ using DORNEMEX;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using UnityEngine;
+using NMGIEngineCore;
 
 /// <summary>
 /// Holds which scenarios are completed in each pack and the grid built for the current scenario. It

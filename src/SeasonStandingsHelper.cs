@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Overlay;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using NMGIEngineCore;
 
 public class SeasonStandingsHelper
 {

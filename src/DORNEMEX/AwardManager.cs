@@ -132,7 +132,7 @@ namespace DORNEMEX
                 var track = track_list[i];
 
                 var track_idx = (int)track.trackType;
-                if (TrackData.TrackDataUtil.IsTrackTypeDirt(track.trackType))
+                if (TrackDataUtil.IsTrackTypeDirt(track.trackType))
                 {
                     track_idx = (int)TrackData.TrackType.DIRT;
                 }
@@ -204,7 +204,7 @@ namespace DORNEMEX
 			// The platform gets cumulative totals, not increments, so a repeat call does no harm.
 			var stats = GameState.GSProxy.playerState.GetGameYearAgnosticStats();	
 
-            IPlatStats s = PlatformProxy.platformUserFeatures.GetStats();
+            IPlatformStats s = PlatformProxy.platformUserFeatures.GetStats();
             s.UpdateStats(stats.races, stats.wins, stats.miles_raced);
 		}
 
@@ -218,7 +218,7 @@ namespace DORNEMEX
 			{
 				LeagueType league = (LeagueType)i;
                 TrackList track_list = Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(league).trackList;
-                foreach (var track in track_list)
+                foreach (ITrackInfo track in track_list)
                 {
                     if (!list.Contains(track))
                     {

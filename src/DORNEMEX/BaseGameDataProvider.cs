@@ -43,7 +43,7 @@ namespace DORNEMEX
         public virtual IIncentivePayoutSchedule incentivePayoutSchedule { get { return get_current_league_dp().incentivePayoutSchedule; } }
 
         public virtual IIncentiveList incentiveList { get { return get_current_league_dp().incentiveList; } }
-        public virtual DORNEMEX.PayoutSchedule payoutSchedule { get { return get_current_league_dp().payoutSchedule; } }
+        public virtual PayoutSchedule payoutSchedule { get { return get_current_league_dp().payoutSchedule; } }
 
         // misc
         public virtual ICustomTeamLogoList customTeamLogoList { get { return get_current_league_dp().customTeamLogoList; } }

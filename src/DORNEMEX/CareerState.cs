@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using NMGIEngineCore;
 
 
 namespace DORNEMEX
@@ -24,7 +25,7 @@ public partial class CareerState : BaseGameState, Utility.MemCard.IMemCardSavabl
 
 	private bool m_shown_team_explanation = false;
 
-	private GameStatePolicy m_policy = null;
+	private GameStatePolicy m_policy;
 
 	private SimpleStageResultHandler m_stage_result_handler = null;
 

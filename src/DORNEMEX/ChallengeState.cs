@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DORNEMEX.Utility.MemCard;
+using NMGIEngineCore;
 
 
 namespace DORNEMEX

@@ -3,7 +3,7 @@ using DORNEMEX.Types;
 using System.Diagnostics.Contracts;
 using UnityEngine;
 
-using RaceStoryApplyTime = DORNEMEX.RaceStoryCategory.RaceStoryApplyTime;
+using RaceStoryApplyTime = DORNEMEX.RaceStoryApplyTime;
 
 namespace DORNEMEX
 {

@@ -6,7 +6,7 @@ using DORNEMEX.Types;
 using DORNEMEX.Globals;
 using DORNEMEX.Game;
 
-using RaceStoryApplyTime = DORNEMEX.RaceStoryCategory.RaceStoryApplyTime;
+using RaceStoryApplyTime = DORNEMEX.RaceStoryApplyTime;
 
 
 namespace DORNEMEX
@@ -28,7 +28,7 @@ namespace DORNEMEX
 
         static private IRaceStoryAssetManager get_asset_manager()
         {
-            GameState.IGameDataProvider gameDataProvider = GameState.GSProxy.gameState.GetGameDataProvider();
+            IGameDataProvider gameDataProvider = GameState.GSProxy.gameState.GetGameDataProvider();
             IRaceStoryAssetManager ram = gameDataProvider.raceStoryAssetManager;
             return ram;
         }

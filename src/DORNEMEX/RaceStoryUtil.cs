@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using DORNEMEX.Types;
 using DORNEMEX.GameState;
 using DORNEMEX.Game;
+using NMGIEngineCore;
 
-using RaceStoryApplyTime = DORNEMEX.RaceStoryCategory.RaceStoryApplyTime;
+using RaceStoryApplyTime = DORNEMEX.RaceStoryApplyTime;
 
 // this class has all the general race story parts
 namespace DORNEMEX

@@ -4,6 +4,7 @@ using DORNEMEX.Types;
 using System.Collections.Generic;
 using DORNEMEX.TrackSupport;
 using UnityEngine;
+using NMGIEngineCore;
 
 namespace DORNEMEX.Game
 {

@@ -3,6 +3,7 @@ using DORNEMEX;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using UnityEngine;
+using NMGIEngineCore;
 
 namespace DORNEMEX.Game
 {

@@ -6,6 +6,7 @@ using UnityEngine;
 
 using DORNEMEX;
 using DORNEMEX.GameState;
+using NMGIEngineCore;
 
 namespace DORNEMEX.Game
 {

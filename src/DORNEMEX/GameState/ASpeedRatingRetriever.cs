@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DORNEMEX.GameState
 {
-	public abstract class ASpeedRatingRetriever : DORNEMEX.ISpeedRatingRetriever
+	public abstract class ASpeedRatingRetriever : ISpeedRatingRetriever
 	{
 		public abstract int GetEffectiveSpeedRating(int rating, int[] recent_ratings, TrackSettingsConfig.AIFactorType difficulty_choice, bool is_qualifying, bool is_forced, bool is_super_speedway, int current_base_rating);
 
@@ -166,7 +166,7 @@ namespace DORNEMEX.GameState
 
 		#region ISpeedRatingRetriever Implementation
 
-		int DORNEMEX.ISpeedRatingRetriever.GetOldRating(int new_rating)
+		int ISpeedRatingRetriever.GetOldRating(int new_rating)
 		{
 			// Values of 85 or more are shifted down by 85. The result must still fall in 0..20 for
 			// the lookup.

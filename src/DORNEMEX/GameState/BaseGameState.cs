@@ -1,6 +1,7 @@
 using PhysType;
 using System.Collections.Generic;
 using UnityEngine;
+using NMGIEngineCore;
 
 
 namespace DORNEMEX.GameState

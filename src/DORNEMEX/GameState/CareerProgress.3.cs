@@ -5,6 +5,7 @@ using DORNEMEX;
 using DORNEMEX.Game;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState {
     public partial class CareerProgress : ICareerProgress, IStandingsResultsHandler, IParticipantAngerCoordinator {
@@ -174,7 +175,7 @@ namespace DORNEMEX.GameState {
             var participant_handler = (IStandingsResultsHandler)season_progress;
             participant_handler.CommitRaceResults(race_results_handler);
             add_event_and_team_money();
-            TeamDayInfo team_day_info = m_current_week.days[(int)m_current_day];
+            CalendarDay team_day_info = m_current_week.days[(int)m_current_day];
             LeagueType team_league = team_day_info.eventsLeague;
             TeamFacility team_facility = m_current_team_facility_bundle.GetByLeague(team_league);
             ICareerPlayerStateController cpsc = m_career_player_state;

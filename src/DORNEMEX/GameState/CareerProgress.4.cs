@@ -9,6 +9,7 @@ using DORNEMEX.Utility.Coroutines;
 using UnityS = UnityEngine;
 using UnityEngine.SceneManagement;
 using DORNEMEX.HotSeatData;
+using NMGIEngineCore;
 
 
 namespace DORNEMEX.GameState

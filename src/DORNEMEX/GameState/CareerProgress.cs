@@ -332,7 +332,7 @@ namespace DORNEMEX.GameState {
       for (int index = 0; index < 4; index++) {
         LeagueType league = (LeagueType)index;
 
-        List<TeamId> teams = get_team_contracts(league);
+        List<TeamContractDisplay> teams = get_team_contracts(league);
 
         int team_count = teams.Count;
         bool has_league = team_count > 0;
@@ -688,7 +688,7 @@ namespace DORNEMEX.GameState {
         // appearance of the hot seat's league is set to the default for the persona being
         // replaced.
         for (int i = 0; i < m_current_week.days.Length; i++) {
-          DORNEMEX.GameState.CareerProgress.CalendarDay calendarDay = m_current_week.days[i];
+          CalendarDay calendarDay = m_current_week.days[i];
           if (calendarDay.isHotSeat) {
             int player_rank = controller.GetHotSeatRank();
 
@@ -812,7 +812,7 @@ namespace DORNEMEX.GameState {
     }
 
     private void add_events_to_calendar(List<SeasonEvent> event_list, LeagueType league, EventCalendarFilter filter) {
-      Sprite league_logo = DORNEMEX.Types.InterfaceSingleton<DORNEMEX.Game.LeagueManager, ILeagueManager>.Instance.GetLeagueInfo(league).logo;
+      Sprite league_logo = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueInfo(league).logo;
 
       ICareerPlayerState player_state = m_career_player_state;
       bool is_league_hot_seat = player_state.PlayerIsInHotSeatLeague() ? player_state.GetHotSeatLeague() == league : false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {
@@ -141,7 +142,7 @@ public class ChampionshipState : BaseGameState
 
 	private SeasonProgressViewModel m_season_progress_view_model = null;
 	private SeasonProgressPlayerViewModel m_season_progress_player_view_model = null;
-	private GameStatePolicy m_policy = null;
+	private GameStatePolicy m_policy;
 	private SimpleStageResultHandler m_stage_result_handler = null;
 
 

@@ -4,6 +4,7 @@ using DORNEMEX.Game;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

@@ -5,6 +5,7 @@ using DORNEMEX.Game;
 using DORNEMEX.UI;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

@@ -4,6 +4,7 @@ using DORNEMEX.NG;
 using UnityEngine;
 using WebAPI;
 using WebAPI.Responses;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

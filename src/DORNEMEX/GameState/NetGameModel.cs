@@ -1,3 +1,4 @@
+using NMGIEngineCore;
 namespace DORNEMEX.GameState
 {
 	using System;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState {
 // Meant for test code etc. where we need a game state of some sort, but don't really

@@ -7,6 +7,7 @@ using DORNEMEX.UI;
 using DORNEMEX.UI.PaintKitTextureBuilder;
 using LDOptions = DORNEMEX.LoudnessDefaultOptions;
 using DORNEMEX.CarManager;
+using NMGIEngineCore;
 
 // Object that contains highest level persistent data.
 // All save/load things that require SaveGame must access it from here.

@@ -4,6 +4,7 @@ using UnityEngine;
 using DORNEMEX.Utility.FileIO;
 using DORNEMEX.Types;
 using DORNEMEX.Game;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState {
     #region SeasonProgressClass
@@ -957,7 +958,7 @@ namespace DORNEMEX.GameState {
 
             // Debug.Assert does not stop execution, so a missing participant still yields null.
             // Callers treat null as a driver absent from that race.
-            Debug.Assert( false, "Failed to find the participant in the race results." );
+            UnityEngine.Debug.Assert( false, "Failed to find the participant in the race results." );
             return null;
         }
 
@@ -975,7 +976,7 @@ namespace DORNEMEX.GameState {
                 }
             }
             // not valid, but need to find a way to return something
-            Debug.Assert( false, "Failed to find the current bracket since the current event index isn't within the races of any bracket" );
+            UnityEngine.Debug.Assert( false, "Failed to find the current bracket since the current event index isn't within the races of any bracket" );
             return 0;
         }
 
@@ -1271,7 +1272,7 @@ namespace DORNEMEX.GameState {
         /// gives 34, and from index 35 on the minimum of 1 applies.
         /// </summary>
         private int calc_points_for_finish_position( ISPParticipantRaceResults participant_results ) {
-            Debug.Assert( participant_results.finishPosition >= 0 );
+            UnityEngine.Debug.Assert( participant_results.finishPosition >= 0 );
             return calc_points_by_position_first_place_special( participant_results.finishPosition,
                                                                 40, //first_place_points,
                                                                 35, //second_place_points,
@@ -1432,7 +1433,7 @@ namespace DORNEMEX.GameState {
                 case LeagueType.DIRT:
                     return 19;
                 default:
-                    Debug.Assert( false, "Invalid league expecting Cup, Xfinity or Truck" );
+                    UnityEngine.Debug.Assert( false, "Invalid league expecting Cup, Xfinity or Truck" );
                     return -1;
             }
         }

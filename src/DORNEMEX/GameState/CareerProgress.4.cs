@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using PhysType;
 using DORNEMEX;
 using DORNEMEX.Game;
-using DORNEMEXProfile;
-using Teams;
-using Types;
 using DORNEMEX.Utility;
-using DORNEMEX.SceneData;
 using DORNEMEX.Utility.Coroutines;
 using UnityS = UnityEngine;
 using UnityEngine.SceneManagement;
 using DORNEMEX.HotSeatData;
+using NMGIEngineCore;
 
 
 namespace DORNEMEX.GameState

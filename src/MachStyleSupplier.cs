@@ -824,11 +824,11 @@ public class MachStyleSupplier : MonoPersistentSingleton<MachStyleSupplier>
     {
         get
         {
-            if ( GameState.GSProxy.IsMultiplayerMode() )
+            if ( DORNEMEX.GameState.GSProxy.IsMultiplayerMode() )
             {
                 return MachStyleSupplier.Instance.m_nh19_mode_top_bar_online;
             }
-            else if ( GameState.GSProxy.IsCareerMode() )
+            else if ( DORNEMEX.GameState.GSProxy.IsCareerMode() )
             {
                 return MachStyleSupplier.Instance.m_nh19_mode_top_bar_career;
             }
@@ -843,7 +843,7 @@ public class MachStyleSupplier : MonoPersistentSingleton<MachStyleSupplier>
     { 
         get 
         { 
-            return (GameState.GSProxy.IsCareerMode()) ? 
+            return (DORNEMEX.GameState.GSProxy.IsCareerMode()) ? 
                 MachStyleSupplier.Instance.m_nh19_mode_top_bar_career : MachStyleSupplier.Instance.m_nh19_mode_top_bar_local; 
         } 
     }

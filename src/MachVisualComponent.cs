@@ -37,7 +37,7 @@ public class MachVisualComponent : VisualComponent
 				}
 				if (this.m_play_sound && is_transitioning_on)
 				{
-					Overlay.OverlayHelper.PlaySound(AudioSystem.UISound.InRaceUI);
+					Overlay.OverlayHelper.PlaySound(DORNEMEX.AudioSystem.UISound.InRaceUI);
 				}
 				yield return this.m_anim_system.PlayTransition(animator, is_instant);
 			}

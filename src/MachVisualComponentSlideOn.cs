@@ -36,7 +36,7 @@ public class MachVisualComponentSlideOn : VisualComponent
 				}
 				if (this.m_play_sound && is_transitioning_on)
 				{
-					Overlay.OverlayHelper.PlaySound(AudioSystem.UISound.Present);
+					Overlay.OverlayHelper.PlaySound(DORNEMEX.AudioSystem.UISound.Present);
 				}
 				yield return this.m_anim_system.PlayTransition(animator, is_instant);
 			}

@@ -20,7 +20,7 @@ public class OverlaySys : UnityEngine.MonoBehaviour {
 		if (!gm.HasPhysicsStarted()) {
 			return;
 		}
-		bool should_force_exit = DORNEMEX.ApplicationState.ShouldReturnToScreen();
+		bool should_force_exit = ApplicationState.ShouldReturnToScreen();
 		if (!OverlayFactory.IsMultiplayerConnectionActive()) {
 			should_force_exit = should_force_exit || gm.ShouldPlayerBeDisconnectedForDrivingBackwards();
 		}
@@ -45,7 +45,7 @@ public class OverlaySys : UnityEngine.MonoBehaviour {
 	/// updated once so the first overlay's visuals are in place before the first tick.
 	/// </summary>
 	private void Start() {
-		Globals.LoadingIndicator.TryPopLoad("ToBePoppedByOverlaySys");
+		DORNEMEX.Globals.LoadingIndicator.TryPopLoad("ToBePoppedByOverlaySys");
 		var vl = VisualFactory.CreateVisualLibrary();
 		var ol = OverlayFactory.CreateOverlayLibrary(vl);
 		init_ingame_scaler();

@@ -1514,7 +1514,7 @@ namespace DORNEMEX.UI
       LeagueType league =
           LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 
-      TrackRecord trackRecord = GSProxy.playerState.GetTrackRecord(league, trackId);
+      TrackRecord trackRecord = GSProxy.playerState.GetTrackRecord(league, trackId, 0);
       m_race_return = new RaceResultsHandler(trackId, nextEvent.id, trackRecord);
 
       MUI_ScreenFader fader = BaseMonoSingleton<UI_Attach, UI_Attach>.Instance

@@ -186,11 +186,11 @@ namespace DORNEMEX.UI
                                 var spotterOverride = scenario.GetWinningFinishPositionThreshold();
                                 DORNEMEXAudio.spotterPlayer.phraseOverride =
                                     spotterOverride == 1
-                                    ? SpotterPhraseOverride.FIRST_CHALLENGE
+                                    ? SpotterPhraseOverride.CH_WIN
                                     : spotterOverride == 5
-                                      ? SpotterPhraseOverride.TOP_FIVE_CHALLENGE
+                                      ? SpotterPhraseOverride.CH_TOP5
                                       : spotterOverride == 10
-                                        ? SpotterPhraseOverride.TOP_TEN_CHALLENGE
+                                        ? SpotterPhraseOverride.CH_TOP10
                                         : SpotterPhraseOverride.NONE;
                             }
                             yield return UIRaceEntryPoint.DoRace(race_handler, eventInfo);

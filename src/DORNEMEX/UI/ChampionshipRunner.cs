@@ -326,7 +326,7 @@ namespace DORNEMEX.UI
             TrackId track_id = lastEvent.track.id;
 
             LeagueType currentLeagueType = InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetCurrentLeagueInfo().leagueType;
-            TrackRecord previous_track_record = GSProxy.playerState.GetTrackRecord(currentLeagueType, track_id);
+            TrackRecord previous_track_record = GSProxy.playerState.GetTrackRecord(currentLeagueType, track_id, 0);
 
             m_race_return = new RaceResultsHandler(track_id, lastEvent.id, previous_track_record);
 

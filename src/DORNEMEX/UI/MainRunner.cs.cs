@@ -140,7 +140,7 @@ namespace DORNEMEX.UI
         {
             PaintKitCarTextureBuilder pkb = PaintKitCarTextureBuilder.Instance;
             // Cache the current leagues paintkit for future usage
-            for (int league_idx = (int)LeagueType.NASCAR; league_idx < (int)LeagueType.MAX; league_idx++)
+            for (int league_idx = (int)LeagueType.CUP; league_idx < (int)LeagueType.MAX; league_idx++)
             {
                 LeagueType league = (LeagueType)league_idx;
                 // A league whose Singleplayer texture is already cached is skipped entirely, so

@@ -170,7 +170,7 @@ namespace DORNEMEX.UI
 						ModeTopBar.Instance.SetStartingMode(ModeTopBar.BarMode.LOCAL,ModeTopBar.BlurMode.ON, m_player_cnt > 1 ? "SPLIT SCREEN" : "QUICK RACE", "SERIES SELECTION"));
 
 					var retVal = handler.GetReturnValue().selection;
-					if (retVal == Common_MachLeagueSelectionReturnValue.BACK_TO_MENU)
+					if (retVal == Common_MachLeagueSelectionReturnValue.NONE)
 					{
 						ModeTopBar.Instance.RemoveAllHeadings();
 						state = STATE.EXIT;

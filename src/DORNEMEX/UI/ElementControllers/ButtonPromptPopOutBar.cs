@@ -91,7 +91,7 @@ public class ButtonPromptPopOutBar : AElementController<IButtonPromptElement>
   else
   {
 #if !FINAL
-  Debug.LogWarning(GetType().Name + " no animator, cannot use anim stuff bro");
+  UnityEngine.Debug.LogWarning(GetType().Name + " no animator, cannot use anim stuff bro");
 #endif
   }
   }
@@ -107,7 +107,7 @@ public class ButtonPromptPopOutBar : AElementController<IButtonPromptElement>
   {
   yield return null;
 #if !FINAL
-  Debug.LogWarning(GetType().Name + " no animator, cannot use anim stuff bro");
+  UnityEngine.Debug.LogWarning(GetType().Name + " no animator, cannot use anim stuff bro");
 #endif
   }
   }

@@ -32,7 +32,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
 
         float SMALL_LIST_SCROLL_AMT = 0;
         float BIG_LIST_SCROLL_AMT = 0;
-        List<MachElements.MachDecalListDataElement> m_our_decals = new List<MachElements.MachDecalListDataElement>();
+        List<Elements.MachElements.MachDecalListDataElement> m_our_decals = new List<Elements.MachElements.MachDecalListDataElement>();
 
         /// <summary>
         /// A one-item step and a full-list wrap take the same time, so a wrap moves much faster on
@@ -73,16 +73,16 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
             {
                 if (i == -1)
                 {
-                    m_our_decals.Add(new MachElements.MachDecalListDataElement(i.ToString(), string.Empty, new global::DORNEMEX.UI.Screens.Common_PaintKit.PaintKitSpriteChooserData()));
+                    m_our_decals.Add(new Elements.MachElements.MachDecalListDataElement(i.ToString(), string.Empty, new global::DORNEMEX.UI.Screens.Common_PaintKit.PaintKitSpriteChooserData()));
                 }
                 else if (i >= PaintKitCarTextureBuilder.Instance.GetTotalDecalsInSet())
                 {
-                    m_our_decals.Add(new MachElements.MachDecalListDataElement(i.ToString(), string.Empty, new global::DORNEMEX.UI.Screens.Common_PaintKit.PaintKitSpriteChooserData()));
+                    m_our_decals.Add(new Elements.MachElements.MachDecalListDataElement(i.ToString(), string.Empty, new global::DORNEMEX.UI.Screens.Common_PaintKit.PaintKitSpriteChooserData()));
                 }
                 else
                 {
                     Screens.Common_PaintKit.PaintKitSpriteChooserData local_data = PaintKitCarTextureBuilder.Instance.GetDecalFromCurrentSet(i);
-                    m_our_decals.Add(new MachElements.MachDecalListDataElement(i.ToString(), GetDecalName(local_data.sfd), local_data));
+                    m_our_decals.Add(new Elements.MachElements.MachDecalListDataElement(i.ToString(), GetDecalName(local_data.sfd), local_data));
                     if (our_sprite_picker.sfd != null)
                     {
                         // All three fields must match. The same idx_in_set occurs in several sets,
@@ -494,7 +494,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
             return m_large_decal_picker_controller.GetCurrentSelectedID();
         }
 
-        public MachElements.MachDecalListDataElement GetSelectedPayload()
+        public Elements.MachElements.MachDecalListDataElement GetSelectedPayload()
         {
             // Ids are the list positions minus one (the blank entry is "-1"), so adding 1 turns
             // the id back into the index into m_our_decals. For example, id "5" gives index 6.

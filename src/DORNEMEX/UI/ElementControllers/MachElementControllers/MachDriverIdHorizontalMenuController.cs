@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
+using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.Screens.Common_MachDriverSelection;
 using DORNEMEX.Types;
@@ -83,7 +84,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
             {
                 float x = (i - 1) * m_button_width;
                 MachHorizontalMenuTwoLineButton btn = make_visual_element(true, m_highlight_buttons_attach_point, x);
-                btn.OnSelected();
+                ((IMachListable<IMachMenuButtonDisplayable>)btn).OnSelected();
                 highlighted_btns.Add(btn);
             }
 

@@ -37,11 +37,11 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
             {
                 if (enabled)
                 {
-                    m_display_btns[m_selected_display_idx].OnSelected();
+                    ((IMachListable<IMachMenuButtonDisplayable>)m_display_btns[m_selected_display_idx]).OnSelected();
                 }
                 else
                 {
-                    m_display_btns[m_selected_display_idx].OnDeselected();
+                    ((IMachListable<IMachMenuButtonDisplayable>)m_display_btns[m_selected_display_idx]).OnDeselected();
                 }
             }
             m_is_enabled = enabled;

@@ -1,4 +1,3 @@
-using PlatformType;
 using System.Collections;
 using TMPro;
 using UnityEngine;
@@ -38,14 +37,14 @@ namespace DORNEMEX.UI.Elements.MachElements
 
             // PS4 shows the PS4 controller, and every other platform shows the Xbox one. Either
             // object may be left unassigned.
-            Platform platformType = PlatformProxy.platformFeatures.GetPlatformType().platform;
+            PlatformType.Platform platformType = PlatformProxy.platformFeatures.GetPlatformType().platform;
             if (m_ps4_Controller != null)
             {
-                m_ps4_Controller.SetActive(platformType == Platform.PS4);
+                m_ps4_Controller.SetActive(platformType == PlatformType.Platform.PS4);
             }
             if (m_xbox_Controller != null)
             {
-                m_xbox_Controller.SetActive(platformType != Platform.PS4);
+                m_xbox_Controller.SetActive(platformType != PlatformType.Platform.PS4);
             }
 
 

@@ -110,14 +110,14 @@ namespace DORNEMEX.UI.MachUI
         /// </summary>
         static IEnumerator start_transition_offs()
         {
-            for (int i = m_instance.m_ready_for_trans_off_handlers.Count - 1; i >= 0; i--)
+            for (int i = Instance.m_ready_for_trans_off_handlers.Count - 1; i >= 0; i--)
             {
-                IMachScreenHandler h = m_instance.m_ready_for_trans_off_handlers[i];
+                IMachScreenHandler h = Instance.m_ready_for_trans_off_handlers[i];
 
-                m_instance.m_trans_off_handlers.Add(h);
+                Instance.m_trans_off_handlers.Add(h);
                 // Remove by reference, not by index, because the list can change while this waits
                 // on a blocking transition.
-                m_instance.m_ready_for_trans_off_handlers.Remove(h);
+                Instance.m_ready_for_trans_off_handlers.Remove(h);
 
                 Coroutine crt_transition_off = DORNEMEXCoroutine.StartCoroutine(h.TransitionOff());
 
@@ -136,9 +136,9 @@ namespace DORNEMEX.UI.MachUI
         {
             // The override must be set before the check-out starts, because RegisterScreen reads
             // it while the scene loads and then clears it.
-            m_instance.m_screen_attach_override = attach_screen_here;
+            Instance.m_screen_attach_override = attach_screen_here;
 
-            var check_out = new ProductiveCoroutine<IMachScreen>(m_instance.m_screen_library.CheckOutScreen(screen_handler));
+            var check_out = new ProductiveCoroutine<IMachScreen>(Instance.m_screen_library.CheckOutScreen(screen_handler));
 
             yield return check_out;
             IMachScreen screen = check_out.Value();
@@ -165,7 +165,7 @@ namespace DORNEMEX.UI.MachUI
         /// </summary>
         public static void UnloadSubScreen(IMachScreenHandler screen_handler)
         {
-            m_instance.m_screen_library.CheckInScreen(screen_handler);
+            Instance.m_screen_library.CheckInScreen(screen_handler);
         }
 
         /// <summary>
@@ -188,9 +188,9 @@ namespace DORNEMEX.UI.MachUI
 
             // The handler is pushed before the load, so for the whole load the handler on top of
             // the stack is one whose screen is not loaded yet.
-            m_instance.m_screen_handler_stack.Push(screen_handler);
+            Instance.m_screen_handler_stack.Push(screen_handler);
 
-            var check_out = new ProductiveCoroutine<IMachScreen>(m_instance.m_screen_library.CheckOutScreen(screen_handler));
+            var check_out = new ProductiveCoroutine<IMachScreen>(Instance.m_screen_library.CheckOutScreen(screen_handler));
 
             yield return check_out;
             IMachScreen screen = check_out.Value();
@@ -225,14 +225,14 @@ namespace DORNEMEX.UI.MachUI
 
             UIScreenHistory.Instance.LeavingScreen();
 
-            m_instance.m_screen_handler_stack.Pop();
+            Instance.m_screen_handler_stack.Pop();
             if (Instance.m_screen_handler_stack.Count > 0)
             {
                 Instance.m_screen_handler_stack.Peek().SetInterruptible(top_screen_was_interruptible);
             }
 
             // now that we're done with this screen we need to teardown the trans-on
-            m_instance.m_ready_for_trans_off_handlers.Add(screen_handler);
+            Instance.m_ready_for_trans_off_handlers.Add(screen_handler);
             // Screens that wait stay in the ready list until the next DoScreen or
             // StartTransitionOffs.
             if (!screen_handler.TransOffWaitsForNextScreen())
@@ -245,13 +245,13 @@ namespace DORNEMEX.UI.MachUI
         {
             // The override is used for exactly one registration and then cleared, so later screens
             // get their normal parent.
-            m_instance.m_screen_library.NotifyScreenLoaded(screen, m_instance.m_screen_attach_override);
-            m_instance.m_screen_attach_override = null;
+            Instance.m_screen_library.NotifyScreenLoaded(screen, Instance.m_screen_attach_override);
+            Instance.m_screen_attach_override = null;
         }
 
         public static void SetUIAttachPoint(IUIAttachPoint ui_attach_point)
         {
-            m_instance.m_screen_library.SetUIAttachPoint(ui_attach_point);
+            Instance.m_screen_library.SetUIAttachPoint(ui_attach_point);
         }
 
         public static void StartTransitionOffs()
@@ -271,7 +271,7 @@ namespace DORNEMEX.UI.MachUI
 
         public static void SetFocusPlayer(int player_idx)
         {
-            m_instance.m_focus_player = player_idx;
+            Instance.m_focus_player = player_idx;
         }
     }
 }

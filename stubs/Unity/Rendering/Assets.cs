@@ -43,6 +43,50 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 		public bool Resize(int w, int h) { width = w; height = h; m_pixels = new Color[w * h]; return true; }
+		/// <summary>Copies from RenderTexture.active. Nothing is rendered here, so a render target holds black.</summary>
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
+		{
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+		}
+		public void Compress(bool highQuality) { }
+		int BytesPerPixel { get { return format == TextureFormat.RGB24 ? 3 : format == TextureFormat.Alpha8 ? 1 : 4; } }
+		/// <summary>The pixels as raw bytes, rows from the bottom (RGB24, Alpha8, ARGB32; other formats as RGBA32).</summary>
+		public byte[] GetRawTextureData()
+		{
+			int bpp = BytesPerPixel; byte[] b = new byte[m_pixels.Length * bpp];
+			for (int i = 0; i < m_pixels.Length; i++)
+			{
+				Color32 c = m_pixels[i];
+				if (bpp == 1) b[i] = c.a;
+				else if (bpp == 3) { b[i * 3] = c.r; b[i * 3 + 1] = c.g; b[i * 3 + 2] = c.b; }
+				else if (format == TextureFormat.ARGB32) { b[i * 4] = c.a; b[i * 4 + 1] = c.r; b[i * 4 + 2] = c.g; b[i * 4 + 3] = c.b; }
+				else { b[i * 4] = c.r; b[i * 4 + 1] = c.g; b[i * 4 + 2] = c.b; b[i * 4 + 3] = c.a; }
+			}
+			return b;
+		}
+		public void LoadRawTextureData(byte[] data)
+		{
+			int bpp = BytesPerPixel;
+			if (data.Length < m_pixels.Length * bpp) throw new UnityException("LoadRawTextureData: not enough data provided (will result in overread).");
+			for (int i = 0; i < m_pixels.Length; i++)
+			{
+				if (bpp == 1) m_pixels[i] = new Color32(255, 255, 255, data[i]);
+				else if (bpp == 3) m_pixels[i] = new Color32(data[i * 3], data[i * 3 + 1], data[i * 3 + 2], 255);
+				else if (format == TextureFormat.ARGB32) m_pixels[i] = new Color32(data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3], data[i * 4]);
+				else m_pixels[i] = new Color32(data[i * 4], data[i * 4 + 1], data[i * 4 + 2], data[i * 4 + 3]);
+			}
+		}
+		/// <summary>Decodes a PNG (8-bit grey, RGB, RGBA or palette, not interlaced) into this texture, resizing it.</summary>
+		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
+		public bool LoadImage(byte[] data, bool markNonReadable)
+		{
+			int w, h; Color32[] px = PngDecoder.Decode(data, out w, out h);
+			if (px == null) return false;
+			width = w; height = h; format = TextureFormat.RGBA32;
+			m_pixels = Array.ConvertAll(px, c => (Color)c);
+			return true;
+		}
 	}
 
 	public class Shader : Object
@@ -58,6 +102,7 @@ namespace UnityEngine
 		public static void SetGlobalTexture(string name, Texture value) { }
 		public static void SetGlobalTexture(int nameID, Texture value) { }
 		public static void EnableKeyword(string keyword) { }
+		public static void SetGlobalBuffer(string name, ComputeBuffer value) { }
 		public static void DisableKeyword(string keyword) { }
 		public bool isSupported { get { return true; } }
 	}
@@ -105,8 +150,11 @@ namespace UnityEngine
 		public void SetFloatArray(int nameID, float[] values) { m_props[nameID] = values; }
 		public void SetVectorArray(string name, Vector4[] values) { m_props[Shader.PropertyToID(name)] = values; }
 		public void SetVectorArray(int nameID, Vector4[] values) { m_props[nameID] = values; }
-		public void SetTextureOffset(string name, Vector2 value) { m_props[Shader.PropertyToID(name + "_ST_offset")] = value; }
-		public void SetTextureScale(string name, Vector2 value) { m_props[Shader.PropertyToID(name + "_ST_scale")] = value; }
+		readonly Dictionary<int, Vector2> m_offsets = new Dictionary<int, Vector2>(), m_scales = new Dictionary<int, Vector2>();
+		public void SetTextureOffset(string name, Vector2 value) { m_offsets[Shader.PropertyToID(name)] = value; }
+		public void SetTextureScale(string name, Vector2 value) { m_scales[Shader.PropertyToID(name)] = value; }
+		public Vector2 GetTextureOffset(int nameID) { return m_offsets.TryGetValue(nameID, out Vector2 v) ? v : Vector2.zero; }
+		public Vector2 GetTextureScale(int nameID) { return m_scales.TryGetValue(nameID, out Vector2 v) ? v : Vector2.one; }
 		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_keywords.Contains(keyword); }

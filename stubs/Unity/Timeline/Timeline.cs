@@ -1,0 +1,160 @@
+// Stand-in for the Unity engine (DirectorModule: UnityEngine.Playables, and the Timeline package:
+// UnityEngine.Timeline). A director plays its asset: its time runs with game time while playing and it
+// stops (or holds, or loops) at the asset's end; a timeline's duration is the end of its last clip.
+// Tracks bind nothing and animate nothing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Timeline;
+
+namespace UnityEngine.Playables
+{
+	public enum PlayState { Paused = 0, Playing = 1, Delayed = 2 }
+	public enum DirectorWrapMode { Hold = 0, Loop = 1, None = 2 }
+	public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
+
+	public interface IPlayableAsset
+	{
+		double duration { get; }
+	}
+
+	public abstract class PlayableAsset : ScriptableObject, IPlayableAsset
+	{
+		public virtual double duration { get { return 0.0; } }
+	}
+
+	public class PlayableDirector : Behaviour
+	{
+		double m_time;
+		float m_last_clock;
+		PlayState m_state = PlayState.Paused;
+		readonly Dictionary<Object, Object> m_bindings = new Dictionary<Object, Object>();
+
+		public PlayableAsset playableAsset { get; set; }
+		public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
+		public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
+		public bool playOnAwake { get; set; } = true;
+		public double initialTime { get; set; }
+		public double duration { get { return playableAsset != null ? playableAsset.duration : 0.0; } }
+		public event Action<PlayableDirector> played, paused, stopped;
+
+		float Clock { get { return timeUpdateMode == DirectorUpdateMode.UnscaledGameTime ? Time.unscaledTime : Time.time; } }
+		/// <summary>Moves the time on by the game time passed since last read, and applies the wrap mode at the end.</summary>
+		void Advance()
+		{
+			if (m_state != PlayState.Playing || timeUpdateMode == DirectorUpdateMode.Manual) return;
+			float now = Clock;
+			m_time += now - m_last_clock;
+			m_last_clock = now;
+			double d = duration;
+			if (m_time < d) return;
+			switch (extrapolationMode)
+			{
+				case DirectorWrapMode.Loop: m_time = d > 0.0 ? m_time % d : 0.0; break;
+				case DirectorWrapMode.Hold: m_time = d; break;
+				default: m_time = 0.0; m_state = PlayState.Paused; stopped?.Invoke(this); break;
+			}
+		}
+
+		public PlayState state { get { Advance(); return m_state; } }
+		public double time { get { Advance(); return m_time; } set { Advance(); m_time = value; } }
+		public void Play() { if (m_state == PlayState.Playing) return; m_state = PlayState.Playing; m_last_clock = Clock; played?.Invoke(this); }
+		public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
+		public void Pause() { Advance(); if (m_state != PlayState.Playing) return; m_state = PlayState.Paused; paused?.Invoke(this); }
+		public void Resume() { Play(); }
+		public void Stop() { bool was = m_state == PlayState.Playing; m_state = PlayState.Paused; m_time = initialTime; if (was) stopped?.Invoke(this); }
+		public void Evaluate() { Advance(); }
+		public void RebuildGraph() { }
+		public void SetGenericBinding(Object key, Object value) { if (key != null) m_bindings[key] = value; }
+		public Object GetGenericBinding(Object key) { return key != null && m_bindings.TryGetValue(key, out Object v) ? v : null; }
+		public void ClearGenericBinding(Object key) { if (key != null) m_bindings.Remove(key); }
+	}
+}
+
+namespace UnityEngine.Timeline
+{
+	using UnityEngine.Playables;
+
+	public enum TrackBindingFlags { None = 0, AllowCreateComponent = 1, All = 1 }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public class TrackBindingTypeAttribute : Attribute
+	{
+		public readonly Type type;
+		public readonly TrackBindingFlags flags;
+		public TrackBindingTypeAttribute(Type type) { this.type = type; flags = TrackBindingFlags.All; }
+		public TrackBindingTypeAttribute(Type type, TrackBindingFlags flags) { this.type = type; this.flags = flags; }
+	}
+
+	[Serializable]
+	public class TimelineClip
+	{
+		public double start { get; set; }
+		public double duration { get; set; }
+		public double end { get { return start + duration; } }
+		public double clipIn { get; set; }
+		public double timeScale { get; set; } = 1.0;
+		public string displayName { get; set; } = "";
+		public Object asset { get; set; }
+		public TrackAsset parentTrack { get; set; }
+	}
+
+	[Serializable]
+	public abstract class TrackAsset : PlayableAsset
+	{
+		[SerializeField] List<TimelineClip> m_Clips = new List<TimelineClip>();
+		[SerializeField] List<TrackAsset> m_Children = new List<TrackAsset>();
+		public bool muted { get; set; }
+		public TimelineAsset timelineAsset { get; internal set; }
+		public PlayableAsset parent { get; internal set; }
+		public bool isEmpty { get { return m_Clips.Count == 0; } }
+		public IEnumerable<TimelineClip> GetClips() { return m_Clips; }
+		public IEnumerable<TrackAsset> GetChildTracks() { return m_Children; }
+		public override double duration { get { return m_Clips.Select(c => c.end).Concat(m_Children.Select(t => t.duration)).DefaultIfEmpty(0.0).Max(); } }
+		public TimelineClip CreateDefaultClip() { TimelineClip c = new TimelineClip { start = duration, duration = 5.0, parentTrack = this }; m_Clips.Add(c); return c; }
+		internal void RemoveChild(TrackAsset t) { m_Children.Remove(t); }
+		internal bool RemoveClip(TimelineClip c) { return m_Clips.Remove(c); }
+		internal TimelineClip AddClip(Object asset, double length) { TimelineClip c = new TimelineClip { start = duration, duration = length, asset = asset, displayName = asset != null ? asset.name : "", parentTrack = this }; m_Clips.Add(c); return c; }
+		internal void AddChild(TrackAsset t) { t.parent = this; t.timelineAsset = timelineAsset; m_Children.Add(t); }
+	}
+
+	[Serializable] [TrackBindingType(typeof(GameObject))] public class ActivationTrack : TrackAsset { }
+	[Serializable] [TrackBindingType(typeof(Animator))] public class AnimationTrack : TrackAsset
+	{
+		/// <summary>Adds a clip for the animation at the end of the track, as long as the animation.</summary>
+		public TimelineClip CreateClip(AnimationClip clip) { return AddClip(clip, clip != null && clip.length > 0f ? clip.length : 1.0); }
+	}
+	[Serializable] [TrackBindingType(typeof(AudioSource))] public class AudioTrack : TrackAsset { }
+	[Serializable] public class GroupTrack : TrackAsset { }
+
+	public class TimelineAsset : PlayableAsset
+	{
+		public enum DurationMode { BasedOnClips = 0, FixedLength = 1 }
+		[SerializeField] List<TrackAsset> m_Tracks = new List<TrackAsset>();
+		public DurationMode durationMode { get; set; }
+		public double fixedDuration { get; set; }
+		public override double duration { get { return durationMode == DurationMode.FixedLength ? fixedDuration : m_Tracks.Select(t => t.duration).DefaultIfEmpty(0.0).Max(); } }
+		public int rootTrackCount { get { return m_Tracks.Count; } }
+		public int outputTrackCount { get { return GetOutputTracks().Count(); } }
+		public IEnumerable<TrackAsset> GetRootTracks() { return m_Tracks; }
+		public TrackAsset GetRootTrack(int index) { return m_Tracks[index]; }
+		/// <summary>Every track that binds to something: all tracks but groups, depth first.</summary>
+		public IEnumerable<TrackAsset> GetOutputTracks() { return Flatten(m_Tracks).Where(t => !(t is GroupTrack)); }
+		static IEnumerable<TrackAsset> Flatten(IEnumerable<TrackAsset> tracks) { foreach (TrackAsset t in tracks) { yield return t; foreach (TrackAsset c in Flatten(t.GetChildTracks())) yield return c; } }
+		public bool DeleteTrack(TrackAsset track)
+		{
+			if (track == null || track.timelineAsset != this) return false;
+			if (!m_Tracks.Remove(track) && track.parent is TrackAsset p) p.RemoveChild(track);
+			return true;
+		}
+		public bool DeleteClip(TimelineClip clip) { return clip != null && clip.parentTrack != null && clip.parentTrack.RemoveClip(clip); }
+		public T CreateTrack<T>(TrackAsset parent, string name) where T : TrackAsset, new()
+		{
+			T t = CreateInstance<T>();
+			t.name = name;
+			t.timelineAsset = this;
+			if (parent != null) parent.AddChild(t); else { t.parent = this; m_Tracks.Add(t); }
+			return t;
+		}
+	}
+}

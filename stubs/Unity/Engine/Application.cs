@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Application, the player's settings and its log events.
 using System;
 using System.IO;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {

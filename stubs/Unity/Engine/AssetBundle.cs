@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (AssetBundleModule): no bundles are shipped, so loads find nothing
 // (null), and asynchronous loads complete on a later frame like a ResourceRequest.
 using System;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {

@@ -1,13 +1,13 @@
 // Stand-in for the Unity engine: the player loop. It sends the engine's messages (Awake, OnEnable,
 // Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), steps coroutines and runs destroys
-// and scene loads. The Player calls Step once a frame.
+// and scene loads. The Player calls Step once a frame. (Own namespace: the game has an Engine class too.)
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
+namespace UnityEngine.StandIn
 {
 	public static class Engine
 	{

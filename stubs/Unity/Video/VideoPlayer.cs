@@ -3,6 +3,7 @@
 // running with game time) until stopped; a missing file reports an error, as Unity does.
 using System;
 using System.IO;
+using UnityEngine.StandIn;
 
 namespace UnityEngine.Video
 {

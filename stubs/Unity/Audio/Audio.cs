@@ -22,7 +22,6 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float spatialBlend { get; set; }
-		public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 		/// <summary>Playing while started and not past the clip's end (a looping or clip-less source plays until stopped).</summary>
 		public bool isPlaying { get { return m_playing && m_paused_at < 0f && (loop || clip == null || time < clip.length); } }
 		public float time
@@ -34,7 +33,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 		public void Stop() { m_playing = false; m_paused_at = -1f; }
 		public void Pause() { if (m_playing && m_paused_at < 0f) m_paused_at = Time.time; }
-		public void UnPause() { if (m_paused_at >= 0f) { m_play_start += Time.time - m_paused_at; m_paused_at = -1f; } }
 	}
 
 	public class AudioListener : Behaviour
@@ -46,23 +44,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-	public class AudioMixer : Object
-	{
-		readonly System.Collections.Generic.Dictionary<string, float> m_params = new System.Collections.Generic.Dictionary<string, float>();
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
-		public bool SetFloat(string name, float value) { m_params[name] = value; return true; }
-		public bool GetFloat(string name, out float value) { return m_params.TryGetValue(name, out value); }
-		public bool ClearFloat(string name) { return m_params.Remove(name); }
-	}
-
-	public class AudioMixerGroup : Object
-	{
-		public AudioMixer audioMixer { get; set; }
-	}
-
-	public class AudioMixerSnapshot : Object
-	{
-		public AudioMixer audioMixer { get; set; }
-		public void TransitionTo(float timeToReach) { }
-	}
+	public class AudioMixerGroup : Object { }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
-		public static AssetBundle LoadFromFile(string path) { return null; }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
 			AssetBundleCreateRequest req = new AssetBundleCreateRequest();

@@ -9,13 +9,11 @@ namespace UnityEngine
 	public enum ShadowResolution { Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
 	public enum ShadowProjection { CloseFit = 0, StableFit = 1 }
 	public enum ShadowQuality { Disable = 0, HardOnly = 1, All = 2 }
-	public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
 	public sealed class QualitySettings : Object
 	{
 		static int s_level = 5;
 		public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-		public static int GetQualityLevel() { return s_level; }
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = Mathf.Clamp(index, 0, names.Length - 1); }
 		public static float shadowDistance { get; set; } = 150f;
@@ -28,15 +26,8 @@ namespace UnityEngine
 		public static float shadowNearPlaneOffset { get; set; } = 3f;
 		public static int vSyncCount { get; set; } = 1;
 		public static int maximumLODLevel { get; set; }
-		public static float lodBias { get; set; } = 1f;
 		public static int antiAliasing { get; set; }
-		public static int masterTextureLimit { get; set; }
-		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
-		public static int pixelLightCount { get; set; } = 4;
-		public static bool softParticles { get; set; }
-		public static bool realtimeReflectionProbes { get; set; } = true;
 	}
-	public enum AnisotropicFiltering { Disable = 0, Enable = 1, ForceEnable = 2 }
 
 	public struct Resolution
 	{
@@ -52,10 +43,7 @@ namespace UnityEngine
 		static int s_width = 1920, s_height = 1080;
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
-		public static float dpi { get { return 96f; } }
 		public static bool fullScreen { get; set; } = true;
-		public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-		public static Resolution currentResolution { get { return new Resolution { width = s_width, height = s_height, refreshRate = 60 }; } }
 		public static Resolution[] resolutions
 		{
 			get
@@ -66,18 +54,12 @@ namespace UnityEngine
 		}
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { s_width = width; s_height = height; fullScreen = fullscreen; }
-		public static void SetResolution(int width, int height, FullScreenMode mode) { s_width = width; s_height = height; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
-		public static int sleepTimeout { get; set; }
 	}
 
 	public class Display
 	{
 		public static Display[] displays { get; } = { new Display() };
 		public static Display main { get { return displays[0]; } }
-		public int systemWidth { get { return Screen.currentResolution.width; } }
-		public int systemHeight { get { return Screen.currentResolution.height; } }
-		public int renderingWidth { get { return Screen.width; } }
-		public int renderingHeight { get { return Screen.height; } }
 		public bool active { get; private set; } = true;
 		public void Activate() { active = true; }
 	}
@@ -86,16 +68,8 @@ namespace UnityEngine
 	public sealed class SystemInfo
 	{
 		public static string processorType { get { return Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 		public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.Null; } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }
-		public static int graphicsMemorySize { get { return 0; } }
-		public static bool supportsComputeShaders { get { return false; } }
-		public static bool supportsInstancing { get { return false; } }
-		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public bool shift { get; set; }
 		public bool control { get; set; }
 		public bool alt { get; set; }
-		public Vector2 mousePosition { get; set; }
 		public EventType GetTypeForControl(int controlID) { return type; }
 		public void Use() { type = EventType.Used; }
 	}
@@ -42,7 +41,6 @@ namespace UnityEngine
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public int fontSize { get; set; }
 		public bool wordWrap { get; set; }
-		public bool richText { get; set; } = true;
 		public Font font { get; set; }
 		/// <summary>No font is drawn: text is measured at half its font size per character (12 by default).</summary>
 		public Vector2 CalcSize(GUIContent content) { float fs = fontSize > 0 ? fontSize : 12f; return new Vector2((content.text ?? "").Length * fs * 0.5f, fs * 1.25f); }
@@ -77,7 +75,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Label(Rect position, GUIContent content) { }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
 		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
@@ -128,9 +125,7 @@ namespace UnityEngine
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position) { }

@@ -14,8 +14,7 @@ namespace UnityEngine.AI
 		public float stoppingDistance { get; set; }
 		public Vector3 velocity { get; set; }
 		public Vector3 desiredVelocity { get { return Vector3.zero; } }
-		public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
-		public bool SetDestination(Vector3 target) { m_destination = target; return true; }
+		public Vector3 destination { get { return m_destination; } set { m_destination = value; } }
 		public float remainingDistance { get { return Vector3.Distance(transform.position, m_destination); } }
 	}
 }
@@ -51,8 +50,6 @@ namespace UnityEngine.Assertions
 		public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
 		public static void IsFalse(bool condition) { IsFalse(condition, null); }
 		public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
-		public static void IsNull(object value, string message = null) { if (!(value == null || value is Object o && o == null)) Fail("Value was not Null", message); }
-		public static void IsNotNull(object value, string message = null) { if (value == null || value is Object o && o == null) Fail("Value was Null", message); }
 		public static void AreEqual<T>(T expected, T actual, string message = null) { if (!Equals(expected, actual)) Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message); }
 		public static void AreNotEqual<T>(T expected, T actual, string message = null) { if (Equals(expected, actual)) Fail("Values are equal.\nExpected: " + expected + " != " + actual, message); }
 	}
@@ -74,8 +71,6 @@ namespace UnityEngine.U2D
 	public class SpriteAtlas : Object
 	{
 		Sprite[] m_sprites = new Sprite[0];
-		public int spriteCount { get { return m_sprites.Length; } }
 		public Sprite GetSprite(string name) { return Array.Find(m_sprites, s => s != null && s.name == name); }
-		public int GetSprites(Sprite[] sprites) { int n = Math.Min(sprites.Length, m_sprites.Length); Array.Copy(m_sprites, sprites, n); return n; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 			public Color32 startColor { get; set; }
 			public float startSize { get; set; }
 			public float rotation { get; set; }
-			public uint randomSeed { get; set; }
 		}
 
 		public struct EmitParams
@@ -40,9 +39,6 @@ namespace UnityEngine
 			public int maxParticles { get { return m_ps.m_max; } set { m_ps.m_max = Math.Max(0, value); } }
 			public float duration { get { return m_ps.m_duration; } set { m_ps.m_duration = value; } }
 			public bool loop { get { return m_ps.m_loop; } set { m_ps.m_loop = value; } }
-			public float simulationSpeed { get { return m_ps.m_sim_speed; } set { m_ps.m_sim_speed = value; } }
-			public float startLifetimeMultiplier { get { return m_ps.m_start_lifetime; } set { m_ps.m_start_lifetime = value; } }
-			public float startSizeMultiplier { get { return m_ps.m_start_size; } set { m_ps.m_start_size = value; } }
 			public Color startColor { get { return m_ps.m_start_color; } set { m_ps.m_start_color = value; } }
 		}
 
@@ -51,7 +47,6 @@ namespace UnityEngine
 			readonly ParticleSystem m_ps;
 			internal EmissionModule(ParticleSystem ps) { m_ps = ps; }
 			public bool enabled { get { return m_ps.m_emission_enabled; } set { m_ps.m_emission_enabled = value; } }
-			public float rateOverTimeMultiplier { get { return m_ps.m_rate; } set { m_ps.m_rate = value; } }
 		}
 
 		readonly List<Particle> m_particles = new List<Particle>();
@@ -62,11 +57,7 @@ namespace UnityEngine
 
 		public MainModule main { get { return new MainModule(this); } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
-		public int particleCount { get { return m_particles.Count; } }
 		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public bool isPaused { get { return m_paused; } }
-		public bool isStopped { get { return !m_playing; } }
-		public bool isEmitting { get { return isPlaying && m_emission_enabled; } }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { m_playing = true; m_paused = false; if (withChildren) ForChildren(p => p.Play(false)); }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 	public enum PhysicMaterialCombine { Average = 0, Multiply = 1, Minimum = 2, Maximum = 3 }
 	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
 	public struct Ray
@@ -16,7 +15,6 @@ namespace UnityEngine
 		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
 		public Vector3 origin { get { return m_origin; } set { m_origin = value; } }
 		public Vector3 direction { get { return m_direction; } set { m_direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return m_origin + m_direction * distance; }
 		public override string ToString() { return "Origin: " + m_origin + ", Dir: " + m_direction; }
 	}
 
@@ -25,8 +23,6 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
-		public Vector2 textureCoord { get; set; }
-		public int triangleIndex { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
@@ -35,18 +31,12 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5, AllLayers = -1, IgnoreRaycastLayer = 4;
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-		public static bool autoSimulation { get; set; } = true;
-		public static bool autoSyncTransforms { get; set; } = true;
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return false; }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) { hitInfo = new RaycastHit(); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 		public static void Simulate(float step) { }
 		public static void SyncTransforms() { }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { s_ignore[layer1, layer2] = s_ignore[layer2, layer1] = ignore; }
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_ignore[layer1, layer2]; }
 		static readonly bool[,] s_ignore = new bool[32, 32];
 	}
 
@@ -56,7 +46,6 @@ namespace UnityEngine
 		public PhysicMaterial(string name) { this.name = name; }
 		public float dynamicFriction { get; set; } = 0.6f;
 		public float staticFriction { get; set; } = 0.6f;
-		public float bounciness { get; set; }
 		public PhysicMaterialCombine frictionCombine { get; set; }
 		public PhysicMaterialCombine bounceCombine { get; set; }
 	}
@@ -68,27 +57,19 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
-		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public bool detectCollisions { get; set; } = true;
 		public float maxDepenetrationVelocity { get; set; } = 1e32f;
-		public float maxAngularVelocity { get; set; } = 7f;
 		public RigidbodyInterpolation interpolation { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public Vector3 centerOfMass { get; set; }
 		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 		public Vector3 inertiaTensor { get; set; } = Vector3.one;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void MovePosition(Vector3 p) { position = p; }
-		public void MoveRotation(Quaternion r) { rotation = r; }
 		/// <summary>Velocity of the body at a world point: v + w x (p - centre of mass).</summary>
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass); }
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
-		public void Sleep() { m_sleeping = true; }
-		public void WakeUp() { m_sleeping = false; }
 		public bool IsSleeping() { return m_sleeping; }
 		bool m_sleeping;
 	}
@@ -96,7 +77,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
 		public PhysicMaterial material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
@@ -119,13 +99,6 @@ namespace UnityEngine
 		public override Bounds bounds { get { float r = radius * Mathf.Max(Mathf.Abs(transform.lossyScale.x), Mathf.Max(Mathf.Abs(transform.lossyScale.y), Mathf.Abs(transform.lossyScale.z))); return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f); } }
 	}
 
-	public class BoxCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
-		public override Bounds bounds { get { return Renderer.TransformBounds(transform.localToWorldMatrix, new Bounds(center, size)); } }
-	}
-
 	public struct ContactPoint
 	{
 		public Vector3 point { get; set; }
@@ -142,8 +115,6 @@ namespace UnityEngine
 		public Collision(Collider collider, ContactPoint[] contacts, Vector3 relativeVelocity, Vector3 impulse) { this.collider = collider; this.contacts = contacts; this.relativeVelocity = relativeVelocity; this.impulse = impulse; }
 		public Collider collider { get; private set; }
 		public ContactPoint[] contacts { get; private set; }
-		public int contactCount { get { return contacts.Length; } }
-		public ContactPoint GetContact(int index) { return contacts[index]; }
 		public Vector3 relativeVelocity { get; private set; }
 		public Vector3 impulse { get; private set; }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }

@@ -20,9 +20,7 @@ namespace UnityEngine.Rendering.PostProcessing
 		public static implicit operator T(ParameterOverride<T> prop) { return prop.value; }
 	}
 	[Serializable] public sealed class FloatParameter : ParameterOverride<float> { }
-	[Serializable] public sealed class IntParameter : ParameterOverride<int> { }
 	[Serializable] public sealed class BoolParameter : ParameterOverride<bool> { }
-	[Serializable] public sealed class ColorParameter : ParameterOverride<Color> { }
 	[Serializable] public sealed class KernelSizeParameter : ParameterOverride<KernelSize> { }
 
 	[Serializable]
@@ -30,7 +28,6 @@ namespace UnityEngine.Rendering.PostProcessing
 	{
 		public bool active = true;
 		public BoolParameter enabled = new BoolParameter { value = false };
-		public virtual bool IsEnabledAndSupported(PostProcessRenderContext context) { return enabled.value; }
 	}
 
 	[Serializable]
@@ -69,7 +66,6 @@ namespace UnityEngine.Rendering.PostProcessing
 	public sealed class PostProcessVolume : MonoBehaviour
 	{
 		public PostProcessProfile sharedProfile;
-		public bool isGlobal;
 		public float weight = 1f;
 		public float priority;
 		PostProcessProfile m_instance;
@@ -99,8 +95,6 @@ namespace UnityEngine.Rendering.PostProcessing
 	[Serializable]
 	public sealed class TemporalAntialiasing
 	{
-		public float jitterSpread = 0.75f;
-		public float sharpness = 0.25f;
 		/// <summary>The history target of the last frame; nothing is rendered, so there is none.</summary>
 		public RenderTexture GetPreviousFrame(PostProcessRenderContext context) { return null; }
 	}
@@ -110,8 +104,6 @@ namespace UnityEngine.Rendering.PostProcessing
 		public enum Antialiasing { None = 0, FastApproximateAntialiasing = 1, SubpixelMorphologicalAntialiasing = 2, TemporalAntialiasing = 3 }
 		public Antialiasing antialiasingMode = Antialiasing.None;
 		public TemporalAntialiasing temporalAntialiasing = new TemporalAntialiasing();
-		public Transform volumeTrigger;
-		public LayerMask volumeLayer;
 		PostProcessRenderContext m_context;
 		/// <summary>Drops the temporal history (there is none to keep here).</summary>
 		public void ResetHistory() { }

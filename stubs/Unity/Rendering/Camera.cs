@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get; private set; }
 		public static Camera[] allCameras { get { s_all.RemoveAll(c => !IsAlive(c)); return s_all.Where(c => c.isActiveAndEnabled).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -45,10 +44,6 @@ namespace UnityEngine
 		public DepthTextureMode depthTextureMode { get; set; }
 		public bool allowHDR { get; set; }
 		public bool allowMSAA { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
-		public RenderingPath renderingPath { get; set; }
-		public float[] layerCullDistances { get; set; } = new float[32];
-		public bool layerCullSpherical { get; set; }
 
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -56,14 +51,12 @@ namespace UnityEngine
 			set { m_worldToCamera = value; }
 		}
 		Matrix4x4? m_worldToCamera;
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 		public Matrix4x4 projectionMatrix
 		{
 			get { return m_projection ?? (orthographic ? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane) : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane)); }
 			set { m_projection = value; }
 		}
 		Matrix4x4? m_projection;
-		public void ResetProjectionMatrix() { m_projection = null; }
 		public Matrix4x4 nonJitteredProjectionMatrix { get { return m_nonjittered ?? projectionMatrix; } set { m_nonjittered = value; } }
 		Matrix4x4? m_nonjittered;
 		/// <summary>Last frame's view-projection; nothing renders frames here, so it is the current one.</summary>
@@ -75,8 +68,6 @@ namespace UnityEngine
 			float x0 = (viewport.xMin * 2f - 1f) * hw, x1 = (viewport.xMax * 2f - 1f) * hw, y0 = (viewport.yMin * 2f - 1f) * hh, y1 = (viewport.yMax * 2f - 1f) * hh;
 			outCorners[0] = new Vector3(x0, y0, z); outCorners[1] = new Vector3(x0, y1, z); outCorners[2] = new Vector3(x1, y1, z); outCorners[3] = new Vector3(x1, y0, z);
 		}
-		public void ResetWorldToCameraMatrix() { m_worldToCamera = null; }
-		public void ResetAspect() { m_aspect = null; }
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
 		{
@@ -98,14 +89,12 @@ namespace UnityEngine
 			return inv.MultiplyPoint(new Vector3(position.x * 2f - 1f, position.y * 2f - 1f, ndcz));
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 position) { Rect r = pixelRect; return ViewportToWorldPoint(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z)); }
-		public Vector3 ScreenToViewportPoint(Vector3 position) { Rect r = pixelRect; return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z); }
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
 			Vector3 origin = orthographic ? near : transform.position;
 			return new Ray(origin, near - origin == Vector3.zero ? transform.forward : near - origin);
 		}
-		public Ray ViewportPointToRay(Vector3 position) { Rect r = pixelRect; return ScreenPointToRay(new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z)); }
 		public void Render() { Camera prev = current; current = this; onPreCull?.Invoke(this); onPreRender?.Invoke(this); onPostRender?.Invoke(this); current = prev; }
 		public void CopyFrom(Camera other)
 		{
@@ -118,12 +107,7 @@ namespace UnityEngine
 		readonly Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>> m_buffers = new Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>>();
 		public void AddCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { if (!m_buffers.TryGetValue(evt, out var l)) m_buffers[evt] = l = new List<Rendering.CommandBuffer>(); l.Add(buffer); }
 		public void RemoveCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { if (m_buffers.TryGetValue(evt, out var l)) l.Remove(buffer); }
-		public void RemoveCommandBuffers(Rendering.CameraEvent evt) { m_buffers.Remove(evt); }
-		public void RemoveAllCommandBuffers() { m_buffers.Clear(); }
-		public Rendering.CommandBuffer[] GetCommandBuffers(Rendering.CameraEvent evt) { return m_buffers.TryGetValue(evt, out var l) ? l.ToArray() : new Rendering.CommandBuffer[0]; }
-		public int commandBufferCount { get { return m_buffers.Values.Sum(l => l.Count); } }
 	}
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
 
 	public sealed class Light : Behaviour
 	{
@@ -131,22 +115,14 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
 		public LightShadows shadows { get; set; }
-		public float shadowStrength { get; set; } = 1f;
-		public float shadowBias { get; set; } = 0.05f;
-		public float shadowNormalBias { get; set; } = 0.4f;
 		public int cullingMask { get; set; } = -1;
-		public float bounceIntensity { get; set; } = 1f;
-		public Texture cookie { get; set; }
-		public float cookieSize { get; set; } = 10f;
 		public LightRenderMode renderMode { get; set; }
 	}
 	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
 
 	public sealed class LightProbes : Object
 	{
-		public Rendering.SphericalHarmonicsL2[] bakedProbes { get; set; } = new Rendering.SphericalHarmonicsL2[0];
 		public Vector3[] positions { get; set; } = new Vector3[0];
 		public int count { get { return positions.Length; } }
 		public static void GetInterpolatedProbe(Vector3 position, Renderer renderer, out Rendering.SphericalHarmonicsL2 probe) { probe = RenderSettings.ambientProbe; }
@@ -158,10 +134,7 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public float intensity { get; set; } = 1f;
 		public int resolution { get; set; } = 128;
-		public Texture customBakedTexture { get; set; }
-		public Texture bakedTexture { get; set; }
 		public Rendering.ReflectionProbeMode mode { get; set; }
-		public Rendering.ReflectionProbeRefreshMode refreshMode { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position + center, size); } }
 		public int RenderProbe() { return RenderProbe(null); }
 		public int RenderProbe(RenderTexture targetTexture) { return ++s_render_id; }
@@ -182,13 +155,10 @@ namespace UnityEngine
 		public static Color ambientSkyColor { get; set; } = new Color(0.212f, 0.227f, 0.259f);
 		public static Color ambientEquatorColor { get; set; } = new Color(0.114f, 0.125f, 0.133f);
 		public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f);
-		public static float ambientIntensity { get; set; } = 1f;
+		/// <summary>The ambient light as harmonics; the stand-in bakes none, so it is zero unless set.</summary>
 		public static Rendering.SphericalHarmonicsL2 ambientProbe { get; set; }
 		public static Material skybox { get; set; }
 		public static Light sun { get; set; }
-		public static float reflectionIntensity { get; set; } = 1f;
-		public static Texture customReflection { get; set; }
-		public static Rendering.DefaultReflectionMode defaultReflectionMode { get; set; }
 	}
 
 	[Serializable]
@@ -201,8 +171,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 		/// <summary>Stand-in hook: names a layer as the project's settings would.</summary>
 		public static void SetLayerName(int layer, string name) { s_names[layer] = name; }
 	}

@@ -54,8 +54,6 @@ namespace UnityEngine
 		public bool Create() { m_created = true; return true; }
 		public bool IsCreated() { return m_created; }
 		public void Release() { m_created = false; }
-		public void DiscardContents() { }
-		public void MarkRestoreExpected() { }
 
 		public static RenderTexture active { get; set; }
 		static readonly List<RenderTexture> s_pool = new List<RenderTexture>();
@@ -114,33 +112,21 @@ namespace UnityEngine
 		public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties, ShadowCastingMode castShadows, bool receiveShadows, int layer) { }
 		public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties) { }
 		public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count) { }
-		public static void ExecuteCommandBuffer(CommandBuffer buffer) { }
 		public static void SetRenderTarget(RenderTexture rt) { RenderTexture.active = rt; }
 	}
 
 	/// <summary>Low-level drawing; nothing is shown. Matrix maths is real.</summary>
 	public sealed class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1, LINE_STRIP = 2;
 		public static bool invertCulling { get; set; }
-		public static bool sRGBWrite { get; set; }
-		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
 		/// <summary>Turns a projection matrix into the form the graphics API takes (here: OpenGL-like, unchanged).</summary>
 		public static Matrix4x4 GetGPUProjectionMatrix(Matrix4x4 proj, bool renderIntoTexture) { return proj; }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
 		public static void Viewport(Rect pixelRect) { }
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadProjectionMatrix(Matrix4x4 mat) { }
-		public static void MultMatrix(Matrix4x4 m) { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Color(Color c) { }
 		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void TexCoord2(float x, float y) { }
 		public static void IssuePluginEvent(IntPtr callback, int eventID) { }
 		public static void Flush() { }
 	}

@@ -33,14 +33,7 @@ namespace UnityEngine
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		public bool receiveShadows { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-		public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-		public Transform probeAnchor { get; set; }
 		public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
-		public int lightmapIndex { get; set; } = -1;
-		public Vector4 lightmapScaleOffset { get; set; }
 		public virtual Bounds bounds
 		{
 			get
@@ -60,7 +53,6 @@ namespace UnityEngine
 		}
 		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties == null ? null : new MaterialPropertyBlock(properties); }
 		public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.Clear(); if (m_block != null) dest.CopyFrom(m_block); }
-		public bool HasPropertyBlock() { return m_block != null && !m_block.isEmpty; }
 	}
 	public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
 
@@ -74,13 +66,8 @@ namespace UnityEngine
 		float[] m_weights = new float[0];
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
-		public Bounds localBounds { get; set; }
 		public SkinQuality quality { get; set; }
-		public float GetBlendShapeWeight(int index) { return index < m_weights.Length ? m_weights[index] : 0f; }
 		public void SetBlendShapeWeight(int index, float value) { if (index >= m_weights.Length) Array.Resize(ref m_weights, index + 1); m_weights[index] = value; }
-		public void BakeMesh(Mesh mesh) { if (sharedMesh != null) mesh.CopyFrom(sharedMesh); }
 	}
 	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
 
@@ -88,26 +75,19 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; }
 	}
 
 	public sealed class LineRenderer : Renderer
 	{
 		Vector3[] m_positions = new Vector3[0];
-		public int positionCount { get { return m_positions.Length; } set { Array.Resize(ref m_positions, value); } }
-		public bool useWorldSpace { get; set; } = true;
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
-		public float widthMultiplier { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public Color endColor { get; set; } = Color.white;
 		public bool loop { get; set; }
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_positions[index]; }
 		public void SetPositions(Vector3[] positions) { m_positions = (Vector3[])positions.Clone(); }
-		public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, m_positions.Length); Array.Copy(m_positions, positions, n); return n; }
 	}
 
 	public sealed class MeshFilter : Component
@@ -131,13 +111,11 @@ namespace UnityEngine
 		Vector3[] m_vertices = new Vector3[0];
 		readonly List<int[]> m_submeshes = new List<int[]> { new int[0] };
 		public Mesh() { name = ""; }
-		public bool isReadable { get { return true; } }
 		/// <summary>Names of the mesh's blend shapes (an imported mesh lists them; a new mesh has none).</summary>
 		public string[] blendShapeNames { get; set; } = new string[0];
 		public int blendShapeCount { get { return blendShapeNames.Length; } }
 		public string GetBlendShapeName(int shapeIndex) { return blendShapeNames[shapeIndex]; }
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
-		public int vertexCount { get { return m_vertices.Length; } }
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector4[] tangents { get; set; } = new Vector4[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
@@ -153,13 +131,7 @@ namespace UnityEngine
 		public int[] GetTriangles(int submesh) { return (int[])m_submeshes[submesh].Clone(); }
 		public void SetTriangles(int[] tris, int submesh) { subMeshCount = Math.Max(subMeshCount, submesh + 1); m_submeshes[submesh] = (int[])tris.Clone(); }
 		public void SetTriangles(List<int> tris, int submesh) { SetTriangles(tris.ToArray(), submesh); }
-		public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { SetTriangles(indices, submesh); }
-		public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-		public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
-		public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else if (channel == 1) uv2 = uvs.ToArray(); }
-		public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
-		public void GetVertices(List<Vector3> outVertices) { outVertices.Clear(); outVertices.AddRange(m_vertices); }
 		public void Clear() { Clear(true); }
 		public void Clear(bool keepVertexLayout) { m_vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = uv2 = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0]; m_submeshes.Clear(); m_submeshes.Add(new int[0]); bounds = new Bounds(); }
 		public void RecalculateBounds()
@@ -180,7 +152,6 @@ namespace UnityEngine
 				}
 			normals = n.Select(v => v.normalized).ToArray();
 		}
-		public void RecalculateTangents() { tangents = new Vector4[m_vertices.Length]; }
 		public void MarkDynamic() { }
 		public void UploadMeshData(bool markNoLongerReadable) { }
 		public void Optimize() { }
@@ -220,40 +191,21 @@ namespace UnityEngine
 
 	public struct BoneWeight
 	{
-		public float weight0 { get; set; }
-		public float weight1 { get; set; }
-		public float weight2 { get; set; }
-		public float weight3 { get; set; }
-		public int boneIndex0 { get; set; }
-		public int boneIndex1 { get; set; }
-		public int boneIndex2 { get; set; }
-		public int boneIndex3 { get; set; }
 	}
 
 	public class LODGroup : Component
 	{
 		LOD[] m_lods = new LOD[0];
 		public bool enabled { get; set; } = true;
-		public int lodCount { get { return m_lods.Length; } }
 		public float size { get; set; } = 1f;
-		public Vector3 localReferencePoint { get; set; }
-		public bool animateCrossFading { get; set; }
-		public LODFadeMode fadeMode { get; set; }
-		public LOD[] GetLODs() { return (LOD[])m_lods.Clone(); }
-		public void SetLODs(LOD[] lods) { m_lods = (LOD[])lods.Clone(); }
 		public void RecalculateBounds() { }
-		public void ForceLOD(int index) { ForcedLOD = index; }
-		/// <summary>The level ForceLOD last set (-1: none).</summary>
-		public int ForcedLOD { get; private set; } = -1;
 	}
-	public enum LODFadeMode { None = 0, CrossFade = 1, SpeedTree = 2 }
 
 	public struct LOD
 	{
 		public float screenRelativeTransitionHeight;
-		public float fadeTransitionWidth;
 		public Renderer[] renderers;
-		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers) { this.screenRelativeTransitionHeight = screenRelativeTransitionHeight; this.renderers = renderers; fadeTransitionWidth = 0f; }
+		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers) { this.screenRelativeTransitionHeight = screenRelativeTransitionHeight; this.renderers = renderers; }
 	}
 
 	/// <summary>Keeps the properties set on it, by name or id, and reads them back.</summary>
@@ -263,7 +215,6 @@ namespace UnityEngine
 		public MaterialPropertyBlock() { }
 		internal MaterialPropertyBlock(MaterialPropertyBlock o) { CopyFrom(o); }
 		internal void CopyFrom(MaterialPropertyBlock o) { foreach (var kv in o.m_props) m_props[kv.Key] = kv.Value; }
-		public bool isEmpty { get { return m_props.Count == 0; } }
 		public void Clear() { m_props.Clear(); }
 		T Get<T>(int id, T fallback) { return m_props.TryGetValue(id, out object v) && v is T t ? t : fallback; }
 		public void SetFloat(string name, float value) { m_props[Shader.PropertyToID(name)] = value; }

@@ -11,11 +11,7 @@ namespace UnityEngine.Rendering
 	public enum TextureDimension { Unknown = -1, None = 0, Any = 1, Tex2D = 2, Tex3D = 3, Cube = 4, Tex2DArray = 5, CubeArray = 6 }
 	public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
 	public enum AmbientMode { Skybox = 0, Trilight = 1, Flat = 3, Custom = 4 }
-	public enum DefaultReflectionMode { Skybox = 0, Custom = 1 }
 	public enum ReflectionProbeMode { Baked = 0, Realtime = 1, Custom = 2 }
-	public enum ReflectionProbeRefreshMode { OnAwake = 0, EveryFrame = 1, ViaScripting = 2 }
-	public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
-	public enum ReflectionProbeUsage { Off = 0, BlendProbes = 1, BlendProbesAndSkybox = 2, Simple = 3 }
 	public enum GraphicsDeviceType { Direct3D11 = 2, Null = 4, OpenGLCore = 17, Direct3D12 = 18, Vulkan = 21, Metal = 16 }
 
 	public struct RenderTargetIdentifier
@@ -37,9 +33,6 @@ namespace UnityEngine.Rendering
 	{
 		readonly List<string> m_commands = new List<string>();
 		public string name { get; set; } = "";
-		public int sizeInBytes { get { return m_commands.Count * 16; } }
-		/// <summary>Stand-in: the names of the commands recorded since the last Clear.</summary>
-		public IList<string> Commands { get { return m_commands.AsReadOnly(); } }
 		void Add(string cmd) { m_commands.Add(cmd); }
 		public void Clear() { m_commands.Clear(); }
 		public void Release() { m_commands.Clear(); }
@@ -87,7 +80,6 @@ namespace UnityEngine.Rendering
 		float[] C { get { return m_c ?? (m_c = new float[27]); } }
 		public float this[int rgb, int coefficient] { get { return C[rgb * 9 + coefficient]; } set { if (m_c == null) m_c = new float[27]; else m_c = (float[])m_c.Clone(); m_c[rgb * 9 + coefficient] = value; } }
 		public void Clear() { m_c = new float[27]; }
-		public void AddAmbientLight(Color color) { float k = 2.0f * Mathf.Sqrt(Mathf.PI); this[0, 0] += color.r * k; this[1, 0] += color.g * k; this[2, 0] += color.b * k; }
 		public static SphericalHarmonicsL2 operator *(SphericalHarmonicsL2 lhs, float rhs) { SphericalHarmonicsL2 r = new SphericalHarmonicsL2(); for (int i = 0; i < 27; i++) r.C[i] = lhs.C[i] * rhs; return r; }
 		public static SphericalHarmonicsL2 operator +(SphericalHarmonicsL2 lhs, SphericalHarmonicsL2 rhs) { SphericalHarmonicsL2 r = new SphericalHarmonicsL2(); for (int i = 0; i < 27; i++) r.C[i] = lhs.C[i] + rhs.C[i]; return r; }
 		public bool Equals(SphericalHarmonicsL2 o) { for (int i = 0; i < 27; i++) if (C[i] != o.C[i]) return false; return true; }

@@ -34,7 +34,6 @@ namespace UnityEngine.Playables
 		public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
 		public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
 		public bool playOnAwake { get; set; } = true;
-		public double initialTime { get; set; }
 		public double duration { get { return playableAsset != null ? playableAsset.duration : 0.0; } }
 		public event Action<PlayableDirector> played, paused, stopped;
 
@@ -62,12 +61,9 @@ namespace UnityEngine.Playables
 		public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
 		public void Pause() { Advance(); if (m_state != PlayState.Playing) return; m_state = PlayState.Paused; paused?.Invoke(this); }
 		public void Resume() { Play(); }
-		public void Stop() { bool was = m_state == PlayState.Playing; m_state = PlayState.Paused; m_time = initialTime; if (was) stopped?.Invoke(this); }
-		public void Evaluate() { Advance(); }
-		public void RebuildGraph() { }
+		public void Stop() { bool was = m_state == PlayState.Playing; m_state = PlayState.Paused; m_time = 0.0; if (was) stopped?.Invoke(this); }
 		public void SetGenericBinding(Object key, Object value) { if (key != null) m_bindings[key] = value; }
 		public Object GetGenericBinding(Object key) { return key != null && m_bindings.TryGetValue(key, out Object v) ? v : null; }
-		public void ClearGenericBinding(Object key) { if (key != null) m_bindings.Remove(key); }
 	}
 }
 
@@ -92,7 +88,6 @@ namespace UnityEngine.Timeline
 		public double start { get; set; }
 		public double duration { get; set; }
 		public double end { get { return start + duration; } }
-		public double clipIn { get; set; }
 		public double timeScale { get; set; } = 1.0;
 		public string displayName { get; set; } = "";
 		public Object asset { get; set; }
@@ -107,7 +102,6 @@ namespace UnityEngine.Timeline
 		public bool muted { get; set; }
 		public TimelineAsset timelineAsset { get; internal set; }
 		public PlayableAsset parent { get; internal set; }
-		public bool isEmpty { get { return m_Clips.Count == 0; } }
 		public IEnumerable<TimelineClip> GetClips() { return m_Clips; }
 		public IEnumerable<TrackAsset> GetChildTracks() { return m_Children; }
 		public override double duration { get { return m_Clips.Select(c => c.end).Concat(m_Children.Select(t => t.duration)).DefaultIfEmpty(0.0).Max(); } }
@@ -134,10 +128,7 @@ namespace UnityEngine.Timeline
 		public DurationMode durationMode { get; set; }
 		public double fixedDuration { get; set; }
 		public override double duration { get { return durationMode == DurationMode.FixedLength ? fixedDuration : m_Tracks.Select(t => t.duration).DefaultIfEmpty(0.0).Max(); } }
-		public int rootTrackCount { get { return m_Tracks.Count; } }
-		public int outputTrackCount { get { return GetOutputTracks().Count(); } }
 		public IEnumerable<TrackAsset> GetRootTracks() { return m_Tracks; }
-		public TrackAsset GetRootTrack(int index) { return m_Tracks[index]; }
 		/// <summary>Every track that binds to something: all tracks but groups, depth first.</summary>
 		public IEnumerable<TrackAsset> GetOutputTracks() { return Flatten(m_Tracks).Where(t => !(t is GroupTrack)); }
 		static IEnumerable<TrackAsset> Flatten(IEnumerable<TrackAsset> tracks) { foreach (TrackAsset t in tracks) { yield return t; foreach (TrackAsset c in Flatten(t.GetChildTracks())) yield return c; } }

@@ -19,10 +19,8 @@ namespace UnityEngine.Video
 
 	public sealed class VideoPlayer : Behaviour
 	{
-		public delegate void EventHandler(VideoPlayer source);
 		public delegate void ErrorEventHandler(VideoPlayer source, string message);
 		public event ErrorEventHandler errorReceived;
-		public event EventHandler prepareCompleted, started, loopPointReached;
 
 		bool m_prepared, m_playing, m_preparing;
 		double m_time; float m_clock;
@@ -32,8 +30,6 @@ namespace UnityEngine.Video
 		public VideoClip clip { get; set; }
 		public VideoRenderMode renderMode { get; set; }
 		public RenderTexture targetTexture { get; set; }
-		public Renderer targetMaterialRenderer { get; set; }
-		public string targetMaterialProperty { get; set; } = "_MainTex";
 		public VideoTimeReference timeReference { get; set; }
 		public VideoAudioOutputMode audioOutputMode { get; set; }
 		public double externalReferenceTime { get; set; }
@@ -42,7 +38,6 @@ namespace UnityEngine.Video
 		public float playbackSpeed { get; set; } = 1f;
 		public bool isPrepared { get { return m_prepared; } }
 		public bool isPlaying { get { return m_playing; } }
-		public bool isPaused { get { return m_prepared && !m_playing; } }
 		public Texture texture { get { return m_prepared ? targetTexture : null; } }
 		public double length { get { return source == VideoSource.VideoClip && clip != null ? clip.length : 0.0; } }
 		public double time
@@ -67,7 +62,6 @@ namespace UnityEngine.Video
 				m_preparing = false;
 				if (!Readable) { errorReceived?.Invoke(this, "VideoPlayer cannot play url : " + url); return; }
 				m_prepared = true;
-				prepareCompleted?.Invoke(this);
 			});
 		}
 		public void Play()
@@ -76,7 +70,7 @@ namespace UnityEngine.Video
 			if (!m_prepared) { Prepare(); Engine.AtEndOfFrame(() => { if (m_prepared) StartPlaying(); }); return; }
 			StartPlaying();
 		}
-		void StartPlaying() { m_playing = true; m_clock = Time.time; started?.Invoke(this); }
+		void StartPlaying() { m_playing = true; m_clock = Time.time; }
 		public void Pause() { if (!m_playing) return; double t = time; m_playing = false; m_time = t; }
 		public void Stop() { m_playing = false; m_prepared = false; m_time = 0.0; }
 	}

@@ -72,9 +72,10 @@ namespace UnityEngine
 		internal static string NameOf(int hash) { lock (s_names) return s_names.TryGetValue(hash, out string n) ? n : ""; }
 
 		class Layer { public int state; public float start_time; public float offset; public float weight = 1f; public string name = ""; }
-		readonly Dictionary<int, Layer> m_layers = new Dictionary<int, Layer>();
-		readonly Dictionary<int, AnimatorControllerParameter> m_params = new Dictionary<int, AnimatorControllerParameter>();
-		readonly Dictionary<int, object> m_values = new Dictionary<int, object>();
+		Dictionary<int, Layer> m_layers = new Dictionary<int, Layer>();
+		Dictionary<int, AnimatorControllerParameter> m_params = new Dictionary<int, AnimatorControllerParameter>();
+		Dictionary<int, object> m_values = new Dictionary<int, object>();
+		internal override void ResetForClone() { m_layers = new Dictionary<int, Layer>(); m_params = new Dictionary<int, AnimatorControllerParameter>(); m_values = new Dictionary<int, object>(); m_manual_time = 0f; }
 		float m_manual_time;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int s_next_id = 1;
-		readonly int m_id = s_next_id++;
+		int m_id = s_next_id++;
 		internal bool m_destroyed;
 
 		public string name { get; set; }
@@ -78,14 +78,14 @@ namespace UnityEngine
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is GameObject go) return go.Clone(null);
 			if (original is Component c) return c.gameObject.Clone(null).GetComponent(c.GetType());
-			Object copy = (Object)original.MemberwiseClone();
+			Object copy = original.ShallowCopy();
 			copy.name = original.name + "(Clone)";
 			return copy;
 		}
 		public static Object Instantiate(Object original, Transform parent) { return Instantiate<Object>(original, parent); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate<Object>(original, position, rotation); }
 
-		internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); return o; }
+		internal Object ShallowCopy() { Object o = (Object)MemberwiseClone(); o.m_id = s_next_id++; return o; }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }

@@ -49,7 +49,8 @@ namespace UnityEngine
 			public bool enabled { get { return m_ps.m_emission_enabled; } set { m_ps.m_emission_enabled = value; } }
 		}
 
-		readonly List<Particle> m_particles = new List<Particle>();
+		List<Particle> m_particles = new List<Particle>();
+		internal override void ResetForClone() { m_particles = new List<Particle>(); }
 		int m_max = 1000;
 		float m_duration = 5f, m_sim_speed = 1f, m_start_lifetime = 5f, m_start_size = 1f, m_rate = 10f;
 		bool m_loop = true, m_emission_enabled = true, m_playing = true, m_paused;

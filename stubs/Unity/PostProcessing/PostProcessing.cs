@@ -69,6 +69,7 @@ namespace UnityEngine.Rendering.PostProcessing
 		public float weight = 1f;
 		public float priority;
 		PostProcessProfile m_instance;
+		internal override void ResetForClone() { base.ResetForClone(); m_instance = null; }
 		/// <summary>As in the package, reading profile gives this volume its own copy of the shared profile.</summary>
 		public PostProcessProfile profile
 		{

@@ -18,12 +18,10 @@ namespace UnityEngine
 		public enum MonoOrStereoscopicEye { Left = 0, Right = 1, Mono = 2 }
 		public static CameraCallback onPreCull, onPreRender, onPostRender;
 
-		static readonly List<Camera> s_all = new List<Camera>();
-		public Camera() { s_all.Add(this); }
 
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get; private set; }
-		public static Camera[] allCameras { get { s_all.RemoveAll(c => !IsAlive(c)); return s_all.Where(c => c.isActiveAndEnabled).ToArray(); } }
+		public static Camera[] allCameras { get { return GameObject.AllLive().SelectMany(g => g.GetComponents<Camera>()).Where(c => c.isActiveAndEnabled).ToArray(); } }
 
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -104,7 +102,8 @@ namespace UnityEngine
 			transform.position = other.transform.position; transform.rotation = other.transform.rotation;
 		}
 
-		readonly Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>> m_buffers = new Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>>();
+		internal override void ResetForClone() { m_buffers = new Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>>(); }
+		Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>> m_buffers = new Dictionary<Rendering.CameraEvent, List<Rendering.CommandBuffer>>();
 		public void AddCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { if (!m_buffers.TryGetValue(evt, out var l)) m_buffers[evt] = l = new List<Rendering.CommandBuffer>(); l.Add(buffer); }
 		public void RemoveCommandBuffer(Rendering.CameraEvent evt, Rendering.CommandBuffer buffer) { if (m_buffers.TryGetValue(evt, out var l)) l.Remove(buffer); }
 	}

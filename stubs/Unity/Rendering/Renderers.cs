@@ -24,6 +24,7 @@ namespace UnityEngine
 		}
 		public Material[] materials { get { MakeOwn(); return sharedMaterials; } set { sharedMaterials = value; } }
 		bool m_own;
+		internal override void ResetForClone() { m_materials = (Material[])m_materials.Clone(); m_own = false; }
 		void MakeOwn()
 		{
 			if (m_own) return;
@@ -64,6 +65,7 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		float[] m_weights = new float[0];
+		internal override void ResetForClone() { base.ResetForClone(); m_weights = (float[])m_weights.Clone(); }
 		public Mesh sharedMesh { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public SkinQuality quality { get; set; }
@@ -81,6 +83,7 @@ namespace UnityEngine
 	public sealed class LineRenderer : Renderer
 	{
 		Vector3[] m_positions = new Vector3[0];
+		internal override void ResetForClone() { base.ResetForClone(); m_positions = (Vector3[])m_positions.Clone(); }
 		public float startWidth { get; set; } = 1f;
 		public float endWidth { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
@@ -196,6 +199,7 @@ namespace UnityEngine
 	public class LODGroup : Component
 	{
 		LOD[] m_lods = new LOD[0];
+		internal override void ResetForClone() { m_lods = (LOD[])m_lods.Clone(); }
 		public bool enabled { get; set; } = true;
 		public float size { get; set; } = 1f;
 		public void RecalculateBounds() { }

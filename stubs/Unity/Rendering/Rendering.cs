@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (CoreModule): namespace UnityEngine.Rendering. A command buffer keeps
-// the list of commands it is given; nothing executes them.
+// Stand-in for the Unity engine (CoreModule): namespace UnityEngine.Rendering. A command buffer takes
+// commands; nothing executes them.
 using System;
 using System.Collections.Generic;
 
@@ -28,49 +28,47 @@ namespace UnityEngine.Rendering
 		public override string ToString() { return m_texture != null ? m_texture.name : m_type == BuiltinRenderTextureType.PropertyName ? "NameID " + m_nameID : m_type.ToString(); }
 	}
 
-	/// <summary>Records the commands given to it (their names, for a reader such as a test); executes none.</summary>
+	/// <summary>Takes the commands given to it; nothing executes them.</summary>
 	public class CommandBuffer : IDisposable
 	{
-		readonly List<string> m_commands = new List<string>();
 		public string name { get; set; } = "";
-		void Add(string cmd) { m_commands.Add(cmd); }
-		public void Clear() { m_commands.Clear(); }
-		public void Release() { m_commands.Clear(); }
+		public void Clear() { }
+		public void Release() { }
 		public void Dispose() { Release(); }
-		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { Add("Blit"); }
-		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) { Add("Blit"); }
-		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat, int pass) { Add("Blit"); }
-		public void Blit(Texture source, RenderTargetIdentifier dest) { Add("Blit"); }
-		public void Blit(Texture source, RenderTargetIdentifier dest, Material mat) { Add("Blit"); }
-		public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer = 0, FilterMode filter = FilterMode.Point, RenderTextureFormat format = RenderTextureFormat.Default) { Add("GetTemporaryRT"); }
-		public void ReleaseTemporaryRT(int nameID) { Add("ReleaseTemporaryRT"); }
-		public void SetRenderTarget(RenderTargetIdentifier rt) { Add("SetRenderTarget"); }
-		public void SetRenderTarget(RenderTargetIdentifier color, RenderTargetIdentifier depth) { Add("SetRenderTarget"); }
-		public void SetRenderTarget(RenderTargetIdentifier[] colors, RenderTargetIdentifier depth) { Add("SetRenderTarget"); }
-		public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { Add("ClearRenderTarget"); }
-		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material) { Add("DrawMesh"); }
-		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex) { Add("DrawMesh"); }
-		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass) { Add("DrawMesh"); }
-		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass, MaterialPropertyBlock properties) { Add("DrawMesh"); }
-		public void DrawRenderer(Renderer renderer, Material material) { Add("DrawRenderer"); }
-		public void DrawRenderer(Renderer renderer, Material material, int submeshIndex) { Add("DrawRenderer"); }
-		public void DrawRenderer(Renderer renderer, Material material, int submeshIndex, int shaderPass) { Add("DrawRenderer"); }
-		public void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, int shaderPass, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties) { Add("DrawMeshInstanced"); }
-		public void SetGlobalTexture(string name, RenderTargetIdentifier value) { Add("SetGlobalTexture"); }
-		public void SetGlobalTexture(int nameID, RenderTargetIdentifier value) { Add("SetGlobalTexture"); }
-		public void SetGlobalFloat(string name, float value) { Add("SetGlobalFloat"); }
-		public void SetGlobalFloat(int nameID, float value) { Add("SetGlobalFloat"); }
-		public void SetGlobalVector(string name, Vector4 value) { Add("SetGlobalVector"); }
-		public void SetGlobalVector(int nameID, Vector4 value) { Add("SetGlobalVector"); }
-		public void SetGlobalMatrix(string name, Matrix4x4 value) { Add("SetGlobalMatrix"); }
-		public void SetGlobalMatrix(int nameID, Matrix4x4 value) { Add("SetGlobalMatrix"); }
-		public void SetViewProjectionMatrices(Matrix4x4 view, Matrix4x4 proj) { Add("SetViewProjectionMatrices"); }
-		public void SetViewport(Rect pixelRect) { Add("SetViewport"); }
-		public void EnableShaderKeyword(string keyword) { Add("EnableShaderKeyword"); }
-		public void DisableShaderKeyword(string keyword) { Add("DisableShaderKeyword"); }
-		public void IssuePluginEvent(IntPtr callback, int eventID) { Add("IssuePluginEvent"); }
-		public void IssuePluginEventAndData(IntPtr callback, int eventID, IntPtr data) { Add("IssuePluginEventAndData"); }
-		public void GenerateMips(RenderTargetIdentifier rt) { Add("GenerateMips"); }
+		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { }
+		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat) { }
+		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat, int pass) { }
+		public void Blit(Texture source, RenderTargetIdentifier dest) { }
+		public void Blit(Texture source, RenderTargetIdentifier dest, Material mat) { }
+		public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer = 0, FilterMode filter = FilterMode.Point, RenderTextureFormat format = RenderTextureFormat.Default) { }
+		public void ReleaseTemporaryRT(int nameID) { }
+		public void SetRenderTarget(RenderTargetIdentifier rt) { }
+		public void SetRenderTarget(RenderTargetIdentifier color, RenderTargetIdentifier depth) { }
+		public void SetRenderTarget(RenderTargetIdentifier[] colors, RenderTargetIdentifier depth) { }
+		public void ClearRenderTarget(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
+		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material) { }
+		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex) { }
+		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass) { }
+		public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex, int shaderPass, MaterialPropertyBlock properties) { }
+		public void DrawRenderer(Renderer renderer, Material material) { }
+		public void DrawRenderer(Renderer renderer, Material material, int submeshIndex) { }
+		public void DrawRenderer(Renderer renderer, Material material, int submeshIndex, int shaderPass) { }
+		public void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, int shaderPass, Matrix4x4[] matrices, int count, MaterialPropertyBlock properties) { }
+		public void SetGlobalTexture(string name, RenderTargetIdentifier value) { }
+		public void SetGlobalTexture(int nameID, RenderTargetIdentifier value) { }
+		public void SetGlobalFloat(string name, float value) { }
+		public void SetGlobalFloat(int nameID, float value) { }
+		public void SetGlobalVector(string name, Vector4 value) { }
+		public void SetGlobalVector(int nameID, Vector4 value) { }
+		public void SetGlobalMatrix(string name, Matrix4x4 value) { }
+		public void SetGlobalMatrix(int nameID, Matrix4x4 value) { }
+		public void SetViewProjectionMatrices(Matrix4x4 view, Matrix4x4 proj) { }
+		public void SetViewport(Rect pixelRect) { }
+		public void EnableShaderKeyword(string keyword) { }
+		public void DisableShaderKeyword(string keyword) { }
+		public void IssuePluginEvent(IntPtr callback, int eventID) { }
+		public void IssuePluginEventAndData(IntPtr callback, int eventID, IntPtr data) { }
+		public void GenerateMips(RenderTargetIdentifier rt) { }
 	}
 
 	/// <summary>Order-2 spherical harmonics for R, G and B (9 coefficients each).</summary>

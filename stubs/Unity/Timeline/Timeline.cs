@@ -28,7 +28,8 @@ namespace UnityEngine.Playables
 		double m_time;
 		float m_last_clock;
 		PlayState m_state = PlayState.Paused;
-		readonly Dictionary<Object, Object> m_bindings = new Dictionary<Object, Object>();
+		Dictionary<Object, Object> m_bindings = new Dictionary<Object, Object>();
+		internal override void ResetForClone() { m_bindings = new Dictionary<Object, Object>(m_bindings); }
 
 		public PlayableAsset playableAsset { get; set; }
 		public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;

@@ -2,7 +2,6 @@ using System;
 using System.Runtime;
 
 using WebAPI;
-using WebAPI.Web;
 using WebAPI.InternalResponse;
 using WebAPI.Responses;
 

@@ -27,5 +27,6 @@ namespace WebAPI
 		System,
 		Application,
 		User,
+		None,
 	}
 }

@@ -9,6 +9,7 @@ namespace WebAPI
     {
         int StatusCode();
         string Description();
+        string DebugDescription();
         EErrorTermination Termination();
         EIsMultiplayerAllowed IsMultiplayerAllowed();
     }

@@ -1,6 +1,6 @@
 using System.Collections;
-using DORNEMEX.WebAPI;
-using DORNEMEX.WebAPI.Responses;
+using WebAPI;
+using WebAPI.Responses;
 
 namespace DORNEMEX.NG
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using DORNEMEX.WebAPI;
-using DORNEMEX.WebAPI.Responses;
+using WebAPI;
+using WebAPI.Responses;
 using DORNEMEX.GameState;
 
 namespace DORNEMEX.NG

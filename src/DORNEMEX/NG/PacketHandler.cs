@@ -97,13 +97,13 @@ namespace DORNEMEX.NG
                     case PhysType.MultiReceivePacketResult.OK:
                         return null;
                     case PhysType.MultiReceivePacketResult.BAD_FORMAT:
-                        return new DORNEMEX.WebAPI.TransportError("Incompatible client version.");
+                        return new WebAPI.TransportError("Incompatible client version.");
                     case PhysType.MultiReceivePacketResult.RELIABLE_PROTOCOL_FAILURE:
-                        return new DORNEMEX.WebAPI.TransportError("Excessive network loss.");
+                        return new WebAPI.TransportError("Excessive network loss.");
                     case PhysType.MultiReceivePacketResult.TOTAL_DLL_FAILURE:
-                        return new DORNEMEX.WebAPI.TransportError("Internal error.");
+                        return new WebAPI.TransportError("Internal error.");
                     default:
-                        return new DORNEMEX.WebAPI.TransportError("Unknown internal error.");
+                        return new WebAPI.TransportError("Unknown internal error.");
             }
         }
 

@@ -474,6 +474,13 @@ public static class NGUtil
 	// Return a valid URL for base new API requests.
 	public static string GetBaseURL()
 	{
+		// The service address is a setting pointing at this machine: "--web-service-url URL" on
+		// the command line, else WEB_SERVICE_URL, else the local default port.
+		string url = web_service_url_setting();
+		if(url != null)
+			{
+				return url;
+			}
 		// Holding the debug shift key switches requests to the alternate base URL.
 		if(InputSys.Global().Debug_GetKeyDown(DORNEMEX.Input.DORNEMEXKeyCode.LEFT_SHIFT))
 			{
@@ -483,6 +490,20 @@ public static class NGUtil
 			{
 				return "https://n2019.game-server.example/";
 			}
+	}
+
+	static string web_service_url_setting()
+	{
+		string[] args = System.Environment.GetCommandLineArgs();
+		for(int i = 1; i + 1 < args.Length; ++i)
+			{
+				if(args[i] == "--web-service-url")
+					{
+						return args[i + 1];
+					}
+			}
+		string env = System.Environment.GetEnvironmentVariable("WEB_SERVICE_URL");
+		return string.IsNullOrEmpty(env) ? "http://127.0.0.1:5080/" : env;
 	}
 	#endregion
 

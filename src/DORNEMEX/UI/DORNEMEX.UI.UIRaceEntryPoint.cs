@@ -179,7 +179,7 @@ public static class UIRaceEntryPoint
 
         private static IEnumerator leave_raceday()
         {
-            IPlatformVsync vsync = PlatformProxy.platformFeatures.GetVsyncPolicy();
+            IPlatformVsyncPolicy vsync = PlatformProxy.platformFeatures.GetVsyncPolicy();
             // Tell vsync the track is closing before teardown; this matches NotifyEnterTrack in
             // the scene loader.
             vsync.NotifyLeaveTrack();

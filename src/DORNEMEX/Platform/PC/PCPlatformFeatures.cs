@@ -16,10 +16,10 @@ namespace DORNEMEX.Platform.PC
 		private IPlatformCommandLineParams m_command_line;
 		private IPlatformTemporaryStorage m_temp_storage = new UnityPlatformTemporaryStorage();
 		private IPlatformRenderer m_renderer = new PCPlatformRenderer();
-		private IPlatformState m_state;
-		private IPlatformStreamingInstall m_streaming_install;
-		private IPlatformMessageDialog m_message_dialog;
-		private IPlatformVsyncPolicy m_vsync_policy;
+		private IPlatformState m_state = new PCPlatformState();
+		private IPlatformStreamingInstall m_streaming_install = new PCPlatformStreamingInstall();
+		private IPlatformMessageDialog m_message_dialog = new PCPlatformMessageDialog();
+		private IPlatformVsyncPolicy m_vsync_policy = new PCVsyncPolicy();
 		private PCControllerManager m_controller_manager;
 
 		public PCPlatformFeatures()
@@ -34,6 +34,9 @@ namespace DORNEMEX.Platform.PC
 
 		IEnumerator IPlatformFeatures.PlatformInit()
 		{
+			// Devices are polled from MessageRelay's update; Begin hands the virtual controllers to InputSys.
+			m_controller_manager = new PCControllerManager();
+			m_controller_manager.Begin();
 			yield break;
 		}
 
@@ -65,13 +68,13 @@ namespace DORNEMEX.Platform.PC
 		private IPlatformMarketplace m_marketplace = new PCTestMarketplace();
 		private IPlatformKeyboard m_keyboard = new PCPlatformKeyboard();
 		private IPlatformEntitlements m_entitlements = new PCPlatformEntitlements();
-		private IPlatAchievements m_achievements;
-		private IPlatformStats m_stats;
-		private IPlatformPresenceFeatures m_presence;
-		private IPlatformPlayerTools m_player_tools;
-		private IPlatformPrivilegeChecker m_privileges;
-		private IPlatformAgeGate m_age_gate;
-		private IPlatformControllerAudio m_controller_audio;
+		private IPlatAchievements m_achievements = new PCPlatAchievements();
+		private IPlatformStats m_stats = new PCPlatformStats();
+		private IPlatformPresenceFeatures m_presence = new PCPlatformPresenceFeatures();
+		private IPlatformPlayerTools m_player_tools = new PCPlatformPlayerTools();
+		private IPlatformPrivilegeChecker m_privileges = new PCPlatformPrivilegeChecker();
+		private IPlatformAgeGate m_age_gate = new PCPlatformAgeGate();
+		private IPlatformControllerAudio m_controller_audio = new PCPlatformControllerAudio();
 
 		public PCPlatformUserFeatures(PCPlatformFeatures features)
 		{

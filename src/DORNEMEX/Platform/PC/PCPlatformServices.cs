@@ -149,4 +149,19 @@ namespace DORNEMEX.Platform.PC
             return false;
         }
     }
+
+    /// <summary>
+    /// On PC vsync is the player's display setting (applied with the race cameras), so entering
+    /// or leaving a track leaves it as the player chose.
+    /// </summary>
+    public class PCVsyncPolicy : IPlatformVsyncPolicy
+    {
+        void IPlatformVsyncPolicy.NotifyEnterTrack()
+        {
+        }
+
+        void IPlatformVsyncPolicy.NotifyLeaveTrack()
+        {
+        }
+    }
 }

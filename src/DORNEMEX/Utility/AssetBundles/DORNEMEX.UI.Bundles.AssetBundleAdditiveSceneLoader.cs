@@ -105,7 +105,7 @@ namespace DORNEMEX.Utility.AssetBundles
 
             onFinishedLoading.Invoke(sceneBundle, sceneName);
 
-            IPlatformVsync vsync = PlatformProxy.platformFeatures.GetVsyncPolicy();
+            IPlatformVsyncPolicy vsync = PlatformProxy.platformFeatures.GetVsyncPolicy();
             // Vsync is told of the track only after everything is loaded; leave_raceday sends the
             // matching NotifyLeaveTrack.
             vsync.NotifyEnterTrack();

@@ -1,4 +1,3 @@
-using DORNEMEX.Generated.Utilities;
 using DORNEMEX;
 
 namespace DORNEMEX

@@ -55,6 +55,7 @@ namespace DORNEMEX.AudioSystem
         Funk,
         Misc,
 
-        MAX
+        MAX,
+        COUNT = MAX
     }
 }

@@ -12,8 +12,6 @@ using UnityEngine;
 using Application = UnityEngine.Application;
 using Random = UnityEngine.Random;
 using Time = UnityEngine.Time;
-using DORNEMEX.Core.Input;
-using DORNEMEX.Core.Utility;
 
 namespace DORNEMEX.AudioSystem
 {

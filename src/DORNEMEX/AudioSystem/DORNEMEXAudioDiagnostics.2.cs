@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Assertions;
-using DORNEMEX.Generated.UI;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Input;
 

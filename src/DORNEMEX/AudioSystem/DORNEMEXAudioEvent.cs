@@ -33,7 +33,8 @@ namespace DORNEMEX.AudioSystem
         public enum PlaybackEventType
         {
             STARTED = 0,
-            STOPPED
+            STOPPED,
+            STARTING = STARTED
         }
 
         /// <summary>

@@ -246,7 +246,7 @@ namespace DORNEMEX.AudioSystem
             if (m_audio_event.HasInstance)
             {
                 if (m_audio_event.isPlaying)
-                    m_audio_event.Stop(allow_fade_out: false);
+                    m_audio_event.Stop(fade_out: false);
                 m_audio_event.DestroyInstance();
             }
 
@@ -281,13 +281,13 @@ namespace DORNEMEX.AudioSystem
 
             // snapshots
             if (m_jingle_snapshot != null)
-                m_jingle_snapshot.Stop(allow_fade_out: false);
+                m_jingle_snapshot.Stop(fade_out: false);
 
             // fmod
             if (m_audio_event != null)
             {
                 if (m_audio_event.isPlaying)
-                    m_audio_event.Stop(allow_fade_out: false);
+                    m_audio_event.Stop(fade_out: false);
                 m_audio_event.DestroyInstance();
             }
 
@@ -371,7 +371,7 @@ namespace DORNEMEX.AudioSystem
             if (id == NO_JINGLE)
             {
                 if (IsPlaying())
-                    m_audio_event.Stop(allow_fade_out: false);
+                    m_audio_event.Stop(fade_out: false);
                 return;
             }
 

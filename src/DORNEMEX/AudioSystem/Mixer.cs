@@ -12,6 +12,7 @@ namespace DORNEMEX.AudioSystem
         SPOTTER,
         JINGLE,
 
-        MAX
+        MAX,
+        COUNT = MAX
     }
 }

@@ -120,6 +120,7 @@ namespace DORNEMEX.AudioSystem
         /// Counts every ID including SP_NONE and the car range, which makes it suitable for sizing
         /// phrase tables.
         /// </summary>
-        SP_MAX
+        SP_MAX,
+        SP_MAX_SINGLE_PHRASES = SP_RESTART_IS_IMMINENT
     }
 }

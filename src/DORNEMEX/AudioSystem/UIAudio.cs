@@ -46,13 +46,15 @@ namespace DORNEMEX.AudioSystem
         InRaceUI,
         PracticeGoalHit,
 
-        MAX
+        MAX,
+        COUNT = MAX
     }
 
     public enum UILoop
     {
         Typing,
 
-        MAX
+        MAX,
+        COUNT = MAX
     }
 }

@@ -8,7 +8,6 @@ using WebAPI.Responses;
 using DORNEMEX.Debug;
 using DORNEMEX.Types;
 using DORNEMEX.GameState;
-using DORNEMEX.EventSet;
 using DORNEMEX.Utility.Coroutines;
 
 internal class NewsfeedManager: BaseSingleton<NewsfeedManager>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System;
-using DORNEMEX.Utilities;
 
 namespace DORNEMEX.CharacterManager
 {

@@ -1,5 +1,5 @@
 using DORNEMEX;
-using DORNEMEX.UI.PaintKitTextureBuilder.PaintKitCarTextureBuilder;
+using static DORNEMEX.UI.PaintKitTextureBuilder.PaintKitCarTextureBuilder;
 using Newtonsoft.Json;
 using System;
 using System.IO;

@@ -17,6 +17,14 @@ namespace DORNEMEX.Debug
 
         ILogFormatter m_fmt;
 
+        /// <summary>
+        /// A report line through the game's log, for callers that name this sink.
+        /// </summary>
+        public static void Log(string fmt, params object[] args)
+        {
+            DORNEMEX.Debug.Log.LogReport(fmt, args);
+        }
+
         public DORNEMEXLog(ILogFormatter fmt)
         {
             this.m_fmt = fmt;

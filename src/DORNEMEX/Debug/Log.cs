@@ -364,5 +364,9 @@ namespace DORNEMEX.Debug
         public static void LogVerbose(string format, params object[] args)
         {
         }
+
+        public static void LogVerboseFormat(string format, params object[] args)
+        {
+        }
     }
 }

@@ -3,7 +3,7 @@ using DORNEMEX.GameState;
 
 using System;
 using System.Collections.Generic; // List
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 namespace DORNEMEX.Input {
   // The principle behind this code is this:

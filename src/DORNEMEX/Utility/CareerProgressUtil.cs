@@ -4,16 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using DORNEMEX.AI;
 using DORNEMEX.CarManager;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
-using DORNEMEX.Version;
 
-using Events;
-using DORNEMEX.GameLoader;
 
 namespace DORNEMEX.Utility
 {

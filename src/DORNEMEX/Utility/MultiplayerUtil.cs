@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
-using WebAPIService;
 using WebAPI;
-using WebAPI.Params;
 using WebAPI.Responses;
 using DORNEMEX.GameState;
 using DORNEMEX;
@@ -15,7 +13,6 @@ using DORNEMEX.Utility.Coroutines;
 using DORNEMEX.Types;
 using DORNEMEX.Globals;
 using DORNEMEX.Debug;
-using DORNEMEX.UI.MAC;
 
 namespace DORNEMEX.Utility {
     public static class MultiplayerUtil
@@ -213,7 +210,7 @@ namespace DORNEMEX.Utility {
             string title = parts[0];
             string message = parts[1];
 
-            var prizesPopup = new MachPopupHandler(MachUI.HandlerAction.HA_PRESENT,title, message, true);
+            var prizesPopup = new MachPopupHandler(UI.MachUI.HandlerAction.HA_PRESENT,title, message, true);
             // Waits until the popup screen is finished.
             yield return MachUIWindowManager.DoScreen(prizesPopup);
         }

@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using System.Text;
 using DORNEMEX.GameState;
-using DORNEMEX.Interfaces;
 
 namespace DORNEMEX.Utility {
     public static class StringUtil {

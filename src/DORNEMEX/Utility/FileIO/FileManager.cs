@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DORNEMEX.Debug;
-using DORNEMEX.Debug.Console;
 using DORNEMEX.Globals;
 using DORNEMEX.Types;
 

@@ -221,7 +221,7 @@ public class MemCardSystem : Types.Singleton<MemCardSystem> {
     }
 
     int get_year_idx() {
-        GameYear year = GameYearManager.Instance.GetCurrentYear();
+        GameYearManager.GameYear year = GameYearManager.Instance.GetCurrentYear();
         return (int)year;
     }
 

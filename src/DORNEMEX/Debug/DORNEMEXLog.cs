@@ -18,11 +18,11 @@ namespace DORNEMEX.Debug
         ILogFormatter m_fmt;
 
         /// <summary>
-        /// A report line through the game's log, for callers that name this sink.
+        /// A line for the engine log, for callers that name this sink.
         /// </summary>
         public static void Log(string fmt, params object[] args)
         {
-            DORNEMEX.Debug.Log.LogReport(fmt, args);
+            UnityEngine.Debug.LogFormat(fmt, args);
         }
 
         public DORNEMEXLog(ILogFormatter fmt)

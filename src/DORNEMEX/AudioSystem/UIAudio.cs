@@ -47,6 +47,7 @@ namespace DORNEMEX.AudioSystem
         PracticeGoalHit,
 
         MAX,
+        COUNT = MAX,
 
         // Names the career status display uses for the count-up and its last tick.
         MONEY_FIELD_UP = Count,
@@ -57,6 +58,7 @@ namespace DORNEMEX.AudioSystem
     {
         Typing,
 
-        MAX
+        MAX,
+        COUNT = MAX
     }
 }

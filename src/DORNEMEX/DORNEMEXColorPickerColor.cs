@@ -4,6 +4,19 @@ using Newtonsoft.Json;
 namespace DORNEMEX
 {
 	/// <summary>
+	/// The parts of a character that the creator picks colours for.
+	/// </summary>
+	public enum CharacterCreatorConstructorType
+	{
+		Hair,
+		Eye,
+		Skin,
+		Uniform1,
+		Uniform2,
+		Uniform3,
+	}
+
+	/// <summary>
 	/// Stored as palette index, shade index, palette type and rainbow flag. The actual colour is
 	/// looked up from the palette each time it is read.
 	/// </summary>

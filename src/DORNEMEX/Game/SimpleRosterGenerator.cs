@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEX.AI.SPT;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using UnityEngine;
+using NMGIEngineCore;
 
 namespace DORNEMEX.Game
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using DORNEMEX.Globals;
-using DORNEMEX.NUI;
 using DORNEMEX.Game;
-using FullSerializer;
 
 namespace DORNEMEX.UI {
     /// <summary>

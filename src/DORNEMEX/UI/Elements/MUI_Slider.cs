@@ -1,13 +1,9 @@
-using ISxB.StandardUnityUtil;
 using DORNEMEX;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Input;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
-using DORNEMEX.UI.Popup;
-using DORNEMEX.UI.Screen;
-using Swordfish.PlayerData;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -16,7 +16,9 @@ namespace UnityEngine
 		public Object LoadAsset(string name) { return null; }
 		public string[] GetAllAssetNames() { return new string[0]; }
 		public T LoadAsset<T>(string name) where T : Object { return null; }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
+		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
+		public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAssetAsync("", typeof(T)); }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
 			AssetBundleRequest req = new AssetBundleRequest();

@@ -13,12 +13,7 @@ namespace UnityEngine.Playables
 	public enum DirectorWrapMode { Hold = 0, Loop = 1, None = 2 }
 	public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
 
-	public interface IPlayableAsset
-	{
-		double duration { get; }
-	}
-
-	public abstract class PlayableAsset : ScriptableObject, IPlayableAsset
+	public abstract class PlayableAsset : ScriptableObject
 	{
 		public virtual double duration { get { return 0.0; } }
 	}
@@ -36,7 +31,6 @@ namespace UnityEngine.Playables
 		public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
 		public bool playOnAwake { get; set; } = true;
 		public double duration { get { return playableAsset != null ? playableAsset.duration : 0.0; } }
-		public event Action<PlayableDirector> played, paused, stopped;
 
 		float Clock { get { return timeUpdateMode == DirectorUpdateMode.UnscaledGameTime ? Time.unscaledTime : Time.time; } }
 		/// <summary>Moves the time on by the game time passed since last read, and applies the wrap mode at the end.</summary>
@@ -52,17 +46,17 @@ namespace UnityEngine.Playables
 			{
 				case DirectorWrapMode.Loop: m_time = d > 0.0 ? m_time % d : 0.0; break;
 				case DirectorWrapMode.Hold: m_time = d; break;
-				default: m_time = 0.0; m_state = PlayState.Paused; stopped?.Invoke(this); break;
+				default: m_time = 0.0; m_state = PlayState.Paused; break;
 			}
 		}
 
 		public PlayState state { get { Advance(); return m_state; } }
 		public double time { get { Advance(); return m_time; } set { Advance(); m_time = value; } }
-		public void Play() { if (m_state == PlayState.Playing) return; m_state = PlayState.Playing; m_last_clock = Clock; played?.Invoke(this); }
+		public void Play() { if (m_state == PlayState.Playing) return; m_state = PlayState.Playing; m_last_clock = Clock; }
 		public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
-		public void Pause() { Advance(); if (m_state != PlayState.Playing) return; m_state = PlayState.Paused; paused?.Invoke(this); }
+		public void Pause() { Advance(); if (m_state != PlayState.Playing) return; m_state = PlayState.Paused; }
 		public void Resume() { Play(); }
-		public void Stop() { bool was = m_state == PlayState.Playing; m_state = PlayState.Paused; m_time = 0.0; if (was) stopped?.Invoke(this); }
+		public void Stop() { m_state = PlayState.Paused; m_time = 0.0; }
 		public void SetGenericBinding(Object key, Object value) { if (key != null) m_bindings[key] = value; }
 		public Object GetGenericBinding(Object key) { return key != null && m_bindings.TryGetValue(key, out Object v) ? v : null; }
 	}

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public enum MonoOrStereoscopicEye { Left = 0, Right = 1, Mono = 2 }
 		public static CameraCallback onPreCull, onPreRender, onPostRender;
 
-
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get; private set; }
 		public static Camera[] allCameras { get { return GameObject.AllLive().SelectMany(g => g.GetComponents<Camera>()).Where(c => c.isActiveAndEnabled).ToArray(); } }

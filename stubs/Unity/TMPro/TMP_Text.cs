@@ -30,14 +30,13 @@ namespace TMPro
 		public float fontSize { get; set; } = 36f;
 		public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
 		public bool enableAutoSizing { get; set; }
-		public bool enableWordWrapping { get; set; } = true;
 		/// <summary>The colour's alpha.</summary>
 		public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 		public virtual Material fontMaterial { get; set; }
 		public void SetText(string sourceText) { text = sourceText; }
 
-		/// <summary>No glyphs are measured: an estimate of fontSize * 1.2 per line, with lines wrapped at an
-		/// average glyph width of half the font size when word wrapping is on.</summary>
+		/// <summary>No glyphs are measured: an estimate of fontSize * 1.2 per line, with lines wrapped at the
+		/// rectangle's width, taking an average glyph as half the font size wide.</summary>
 		public float preferredHeight
 		{
 			get
@@ -46,7 +45,7 @@ namespace TMPro
 				float width = rectTransform != null ? rectTransform.rect.width : 0f;
 				int lines = 0;
 				foreach (string line in m_text.Split('\n'))
-					lines += enableWordWrapping && width > 0f ? Math.Max(1, Mathf.CeilToInt(line.Length * fontSize * 0.5f / width)) : 1;
+					lines += width > 0f ? Math.Max(1, Mathf.CeilToInt(line.Length * fontSize * 0.5f / width)) : 1;
 				return lines * fontSize * 1.2f;
 			}
 		}

@@ -12,7 +12,7 @@ namespace UnityEngine.UI
 
 		public virtual Color color { get; set; } = Color.white;
 		/// <summary>Null sets it back to the default UI material.</summary>
-		public virtual Material material { get { return m_material ?? (s_default_material ??= new Material(Shader.Find("UI/Default"))); } set { m_material = value; } }
+		public virtual Material material { get { return m_material != null ? m_material : (s_default_material ??= new Material(Shader.Find("UI/Default"))); } set { m_material = value; } }
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 

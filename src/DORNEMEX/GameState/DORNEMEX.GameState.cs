@@ -3,11 +3,8 @@ using System.Linq;
 using DORNEMEX.Game;
 using System.Collections;
 using System.Collections.Generic;
-using DORNEMEX.Phys;
-using DORNEMEX.Phys.AI;
-using DORNEMEX.Shared;
-using DORNEMEX.Data.Structs;
 using UnityEngine;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

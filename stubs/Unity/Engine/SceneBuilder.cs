@@ -11,7 +11,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
-namespace UnityEngine
+namespace UnityEngine.StandIn
 {
 	public static class SceneBuilder
 	{

@@ -46,7 +46,7 @@ namespace DORNEMEX
 		/// A null list gives back null, not an empty list, so callers must check the result. The
 		/// transform runs once per element, in order.
 		/// </summary>
-		public static List<R> DORNEMEXSelect<T, R>(List<T> list, Func<T, R> transform_func)
+		public static List<R> DORNEMEXSelect<T, R>(this List<T> list, Func<T, R> transform_func)
 		{
 			if(list == null) { return null; }
 			var ret = new List<R>();
@@ -58,7 +58,7 @@ namespace DORNEMEX
 		/// Same contract as the list version: null in gives null out, and the result has the
 		/// input's length.
 		/// </summary>
-		public static R[] DORNEMEXSelect<T, R>(T[] array, Func<T, R> transform_func)
+		public static R[] DORNEMEXSelect<T, R>(this T[] array, Func<T, R> transform_func)
 		{
 			if(array == null) { return null; }
 			var ret = new R[array.Length];

@@ -51,7 +51,7 @@ namespace DORNEMEX.UI.Elements
         private IPersona m_persona;
 
         // Begin fading in the driver image based on the current setting.
-        public void SetPersona(IPersona p, bool transition_immediate, bool from_right, bool hide_all_numbers)
+        public void SetPersona(IPersona p, bool transition_immediate, bool from_right, bool hide_all_numbers = false)
         {
             PersonaId new_persona_guid = p.assetId;
             m_persona = p;

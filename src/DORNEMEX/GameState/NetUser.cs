@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DORNEMEX.NG;
 using DORNEMEX.Types;
 
-using CarAppearanceId = BaseIdType<string, DORNEMEX.CarAppearanceIdType>;
 
 namespace DORNEMEX.GameState {
 	public class NetUser : INetUser {

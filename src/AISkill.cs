@@ -58,7 +58,7 @@ public class AISkill
     /// Road courses always give HLP_NEVER regardless of stored data. Unknown categories fall back
     /// to the short-track preference.
     /// </summary>
-    public PhysType.AIHighLinePreference GetHighlinePreference(TrackData.HighLineCategory hlc)
+    public PhysType.AIHighLinePreference GetHighlinePreference(DORNEMEX.TrackData.HighLineCategory hlc)
     {
         switch (hlc)
         {
@@ -84,7 +84,7 @@ public class AISkill
     /// <summary>
     /// Unknown categories fall back to the short-track rating.
     /// </summary>
-    public int GetRank(TrackData.DriverRankingCategory drs)
+    public int GetRank(DORNEMEX.TrackData.DriverRankingCategory drs)
     {
         switch (drs)
         {

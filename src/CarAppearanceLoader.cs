@@ -1,7 +1,6 @@
 using DORNEMEX;
 using DORNEMEX.CarManager;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.StateProxy;
 using DORNEMEX.UI;
 using DORNEMEX.UI.CarShop;
 using DORNEMEX.UI.PaintKitTextureBuilder;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using NMGIEngineCore;
 
 
 /// <summary>

@@ -46,7 +46,7 @@ public class GarageSetupWarehouse {
 
 
 	public class Value {
-		public DORNEMEX.NHostData.GarageSetup setup;
+		public NHostData.GarageSetup setup;
 
 		public Value(NHostData.GarageSetup s) { setup = s; }
 

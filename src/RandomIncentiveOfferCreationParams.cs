@@ -13,6 +13,6 @@ public struct RandomIncentiveOfferCreationParams
     /// Copies of this struct are independent, except that seasonProgress is an interface reference
     /// shared by every copy.
     /// </summary>
-    public GameState.ISeasonProgress seasonProgress;
+    public DORNEMEX.GameState.ISeasonProgress seasonProgress;
     public LeagueType league;
 }

@@ -4,7 +4,6 @@ using DORNEMEX;
 using DORNEMEX.Types;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
-using PhysType = DORNEMEX.PhysicsInformationTypes;
 using TrackType = DORNEMEX.TrackData.TrackType;
 
 namespace DORNEMEX.Game {

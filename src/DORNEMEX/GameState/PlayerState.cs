@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.UI;
 using DORNEMEX.UI.PaintKitTextureBuilder;
-using LDOptions = DORNEMEX.LoudnessDefaultOptions;
 using DORNEMEX.CarManager;
 using NMGIEngineCore;
 

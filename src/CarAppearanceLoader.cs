@@ -2,7 +2,6 @@ using DORNEMEX;
 using DORNEMEX.CarManager;
 using DORNEMEX.GameState;
 using DORNEMEX.UI;
-using DORNEMEX.UI.CarShop;
 using DORNEMEX.UI.PaintKitTextureBuilder;
 using DORNEMEX.Utility;
 using DORNEMEX.Utility.AssetBundles;

@@ -4,15 +4,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using CarAppearanceId = BaseIdType<string, DORNEMEX.CarAppearanceIdType>;
 
 using DORNEMEX.Utility.Coroutines;
 using DORNEMEX.UI.PaintKitTextureBuilder;
-using DORNEMEX.LuaBindings;
-using DORNEMEX.UI.Lobbies;
-using DORNEMEX.UI.Lobbies.Models;
 using DORNEMEX.GameState;
-using DORNEMEX.Modes.Multiplayer;
 
 /// <summary>
 /// Builds and caches paint kit textures and car appearances for remote players whose appearance id

@@ -803,7 +803,7 @@ namespace DORNEMEX.CharacterManager
     /// <summary>
     /// Both the custom player id and the career persona id are treated as the player's own driver.
     /// </summary>
-    public static bool is_custom_driver(DORNEMEX.IPersona persona)
+    public static bool is_custom_driver(IPersona persona)
     {
       return persona.assetId == PersonaId.CUSTOM_PLAYER_ID || persona.assetId == PersonaId.CAREER_PERSONA_ID;
     }
@@ -812,7 +812,7 @@ namespace DORNEMEX.CharacterManager
     /// Order matters: the player's own driver always comes from GameState, even if the persona
     /// carries a preset.
     /// </summary>
-    public static CharacterState LoadCharacterStateFromIPersona(DORNEMEX.IPersona persona)
+    public static CharacterState LoadCharacterStateFromIPersona(IPersona persona)
     {
       // custom driver. handle as a special case
       if (is_custom_driver(persona))

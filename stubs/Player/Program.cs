@@ -6,6 +6,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 
 public static class Player
 {

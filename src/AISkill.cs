@@ -62,19 +62,19 @@ public class AISkill
     {
         switch (hlc)
         {
-            case TrackData.HighLineCategory.HLC_SPEEDWAY:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_SPEEDWAY:
                 return _speedway_highline;
-            case TrackData.HighLineCategory.HLC_SUPERSPEEDWAY:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_SUPERSPEEDWAY:
                 return _superspeedway_highline;
-            case TrackData.HighLineCategory.HLC_SHORT:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_SHORT:
                 return _short_highline;
-            case TrackData.HighLineCategory.HLC_DIRT:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_DIRT:
                 return _dirt_highline;
-            case TrackData.HighLineCategory.HLC_SPECIAL_A:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_SPECIAL_A:
                 return _special_a_highline;
-            case TrackData.HighLineCategory.HLC_SPECIAL_B:
+            case DORNEMEX.TrackData.HighLineCategory.HLC_SPECIAL_B:
                 return _special_b_highline;
-            case TrackData.HighLineCategory.HLC_DISABLED:    // Cars go best near the center of the road on road courses.
+            case DORNEMEX.TrackData.HighLineCategory.HLC_DISABLED:    // Cars go best near the center of the road on road courses.
                 return PhysType.AIHighLinePreference.HLP_NEVER;
             default:
                 return _short_highline;
@@ -88,29 +88,29 @@ public class AISkill
     {
         switch (drs)
         {
-            case TrackData.DriverRankingCategory.DRC_SHORT:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SHORT:
                 return _short_rating;
-            case TrackData.DriverRankingCategory.DRC_SPEEDWAY:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPEEDWAY:
                 return _speedway_rating;
-            case TrackData.DriverRankingCategory.DRC_SUPERSPEEDWAY:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SUPERSPEEDWAY:
                 return _superspeedway_rating;
-            case TrackData.DriverRankingCategory.DRC_ROAD:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_ROAD:
                 return _road_rating;
-            case TrackData.DriverRankingCategory.DRC_DIRT_SHORT:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_DIRT_SHORT:
                 return _dirt_short_rating;
-            case TrackData.DriverRankingCategory.DRC_DIRT_LONG:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_DIRT_LONG:
                 return _dirt_long_rating;
-            case TrackData.DriverRankingCategory.DRC_DIRT_ROAD:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_DIRT_ROAD:
                 return _dirt_road_rating;
-            case TrackData.DriverRankingCategory.DRC_SPECIAL_A:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPECIAL_A:
                 return _special_a_rating;
-            case TrackData.DriverRankingCategory.DRC_SPECIAL_B:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPECIAL_B:
                 return _special_b_rating;
-            case TrackData.DriverRankingCategory.DRC_SPECIAL_C:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPECIAL_C:
                 return _special_c_rating;
-            case TrackData.DriverRankingCategory.DRC_SPECIAL_D:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPECIAL_D:
                 return _special_d_rating;
-            case TrackData.DriverRankingCategory.DRC_SPECIAL_E:
+            case DORNEMEX.TrackData.DriverRankingCategory.DRC_SPECIAL_E:
                 return _special_e_rating;
             default:
                 return _short_rating;

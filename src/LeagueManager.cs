@@ -74,7 +74,7 @@ public class LeagueManager : InterfaceSingleton<LeagueManager, ILeagueManager>, 
 	/// </summary>
 	static IEnumerator load_warehouse(GameYearManager.GameYear y)
 	{
-		var appman_go = Globals.AppManager.GetAppManagerGameObject();
+		var appman_go = DORNEMEX.Globals.AppManager.GetAppManagerGameObject();
 		var req = DORNEMEXResources.LoadAsyncForGameYear("LeagueInfoWarehouse", y);
 		yield return req;
 

@@ -2,6 +2,7 @@ using DORNEMEX.GameState;
 using DORNEMEX.Types;
 using System.Diagnostics.Contracts;
 using UnityEngine;
+using NMGIEngineCore;
 
 using RaceStoryApplyTime = DORNEMEX.RaceStoryApplyTime;
 

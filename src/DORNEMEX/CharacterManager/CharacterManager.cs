@@ -4,6 +4,7 @@ using System.Collections;
 using DORNEMEX.Utility;
 using System.Security.Cryptography;
 using DORNEMEX.UI.PaintKitTextureBuilder;
+using NMGIEngineCore;
 
 namespace DORNEMEX.CharacterManager
 {

@@ -245,7 +245,7 @@ namespace DORNEMEX.GameState
         /// </summary>
         public static void SetCharacterSnapshot(Texture2D snapshot)
         {
-            m_instance.m_snapshot.SetSnapshot(snapshot);
+            s_instance.m_snapshot.SetSnapshot(snapshot);
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace DORNEMEX.GameState
         /// </summary>
         public static Sprite GetCharacterSnapshot()
         {
-            return m_instance.m_snapshot.GetSnapshot();
+            return s_instance.m_snapshot.GetSnapshot();
         }
 
         public static bool IsValid()

@@ -283,7 +283,7 @@ namespace DORNEMEX.GameState
             //for safety, default false
             m_just_won_championship.SetAllLeagues(false);
 
-            SeasonBracket last_bracket = season_info.seasonBracketList[season_info.seasonBracketList.Count - 1];
+            ISeasonBracket last_bracket = season_info.seasonBracketList[season_info.seasonBracketList.Count - 1];
             bool last_bracket_is_chase = last_bracket.isChase;
 
             // pointsPos 0 is first in points. The title counts only when the last bracket is a

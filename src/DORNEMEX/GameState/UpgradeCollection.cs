@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

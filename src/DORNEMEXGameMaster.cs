@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.SeasonProgress;
+using static DORNEMEX.GameState.SeasonProgress;
 using PhysType;
 using Overlay;
+using NMGIEngineCore;
 
 public class DORNEMEXGameMaster
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Types;
 using RaceCameras;
 using DORNEMEX.EventData;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using TMPro;
 using System.Text;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Storage.ValueData;
 public class PittingInfoDisplay : MonoBehaviour, IVisualRequiringViewport {
     [SerializeField] private FuelPittingOptionsController m_fuel;

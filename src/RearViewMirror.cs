@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Storage.ValueData;
 using DORNEMEX.EventData;
 using Overlay;

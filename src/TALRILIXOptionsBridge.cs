@@ -1,6 +1,6 @@
 using NHostData;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 
 // For lack of a more detailed breakdown, the idea here is that this class is

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using TMPro;
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 public class VSControllerView : MonoBehaviour, IVisualRequiringViewport
 {

@@ -1,6 +1,6 @@
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using Overlay;
 using DORNEMEX.VisualSupport;
 using TMPro;

@@ -1,5 +1,5 @@
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.VisualSupport;
 using TMPro;
 using UnityEngine;

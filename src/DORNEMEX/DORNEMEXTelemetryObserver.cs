@@ -1,6 +1,6 @@
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Racing.LowerThird.Panels;

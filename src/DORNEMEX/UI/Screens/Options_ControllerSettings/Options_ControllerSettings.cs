@@ -1,4 +1,4 @@
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Input;
 using DORNEMEX.Input.TelemetryData;
 using DORNEMEX.Types;

@@ -1,6 +1,6 @@
 using DORNEMEX.Common.Data.Reflection;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.GameState.Settings.Legacy;
 using DORNEMEX.GameState.UI.Views;
 using DORNEMEX.UI.MachUI;

@@ -8,7 +8,7 @@ using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Data.Language;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 namespace DORNEMEX.UI.Screens.Options_MachVisualSettingsPC
 {

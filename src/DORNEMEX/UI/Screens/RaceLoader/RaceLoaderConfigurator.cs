@@ -1,7 +1,7 @@
 using DORNEMEX.CarManager;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.TrackData;
 using DORNEMEX.UI.Elements.Labeled;
 using DORNEMEX.UI.Selectors.Cycler;

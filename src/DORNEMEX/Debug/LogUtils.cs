@@ -67,7 +67,7 @@ namespace DORNEMEX.Debug
         }
 
 		static DateTime get_build_date_time() {
-			return DORNEMEX.Debug.Version.GetBuildDateTime();
+			return DORNEMEX.Version.GetBuildDateTime();
 		}
 
 		static string get_plat_prefix() {

@@ -1,12 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using DORNEMEX.CareerDataTypes;
-using DORNEMEX.Database;
 using DORNEMEX.Game;
 using DORNEMEX.UI;
 using DORNEMEX.Types;
 using DORNEMEX.Utility;
+using NMGIEngineCore;
 
 namespace DORNEMEX.GameState
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using PhysType;
 using System.Collections.Generic;
-using CryptoDLL;
+using static CryptoDLL;
 using System;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;

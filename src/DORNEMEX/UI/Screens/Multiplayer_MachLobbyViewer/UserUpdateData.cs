@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX.GameState;
-using CryptoDLL;
+using static CryptoDLL;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
 {

@@ -4,8 +4,6 @@ using DORNEMEX.Input;
 using DORNEMEX.Types;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
-using DORNEMEX.UI.Popup;
-using DORNEMEX.UI.Screen;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,8 @@
 // Stand-in for the DirectInput force-feedback wrapper of the PC build (the native DirectInput
 // library behind it). The scan finds no device here, so every per-device call sees an unknown index.
-using DORNEMEX.Input;
+using DORNEMEX.Platform.PC;
 
-namespace DORNEMEX.Platform.PC
+namespace DORNEMEX.Input
 {
 	public static class DirectInputFFImport
 	{

@@ -3,7 +3,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace DORNEMEX.Platform.PC
+namespace DORNEMEX.Input
 {
 	public static class XInputImport
 	{

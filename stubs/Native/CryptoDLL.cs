@@ -1,9 +1,7 @@
 // Stand-in for the wrapper of the native networking library (chat, LAN discovery, live status).
 // There is no network service here: discovery never starts, no chat activity is reported and
 // nothing is sent.
-using WebAPI.Responses;
-
-public static class CryptoDLL
+public static partial class CryptoDLL
 {
 	/// <summary>One slot per multiplayer index (a race has at most 64 cars).</summary>
 	public const int MAX_CHAT_USERS = 64;
@@ -27,23 +25,6 @@ public static class CryptoDLL
 	{
 		public bool is_valid;
 		public string endpoint_address;
-	}
-
-	/// <summary>What the title connection is opened with: the join answer, the port and the chat choice.</summary>
-	public class StaticConnectionData
-	{
-		public JoinResponse join;
-		public uint port;
-		public bool enable_chat;
-		public int local_user_platform_id;
-
-		public StaticConnectionData(JoinResponse join, uint port, bool enable_chat, int local_user_platform_id)
-		{
-			this.join = join;
-			this.port = port;
-			this.enable_chat = enable_chat;
-			this.local_user_platform_id = local_user_platform_id;
-		}
 	}
 
 	static ChatEnvironment s_chat_environment = new ChatEnvironment(0xFF);

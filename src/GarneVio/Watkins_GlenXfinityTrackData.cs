@@ -33,6 +33,7 @@ using Support2;
 using HistoryServices;
 using Misc;
 using Exceptions;
+using UnityStandardAssets.Utility;
 using GarageSetup = NHostData.GarageSetup;
 
 namespace GarneVio

@@ -66,7 +66,7 @@ namespace FMODUnity
 				if (!s_studio.isValid())
 				{
 					FMOD.Studio.System.create(out s_studio);
-					s_lowlevel = new FMOD.System { handle = FMOD.Handles.Add(new object()) };
+					s_lowlevel = new FMOD.System { handle = FMOD.StandInHandles.Add(new object()) };
 				}
 				return s_studio;
 			}

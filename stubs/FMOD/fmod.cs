@@ -51,7 +51,7 @@ namespace FMOD
 	}
 
 	/// <summary>Maps the handles given out to the objects behind them, as the native library does.</summary>
-	public static class Handles
+	public static class StandInHandles
 	{
 		static readonly Dictionary<IntPtr, object> s_objects = new Dictionary<IntPtr, object>();
 		static long s_next = 0x1000;
@@ -82,14 +82,14 @@ namespace FMOD
 	}
 
 	/// <summary>Mixer clock: samples at the output rate, counted from the engine's unscaled time.</summary>
-	public static class Mixer
+	public static class StandInClock
 	{
 		public const int SampleRate = 48000;
 
 		public static double Now { get { return UnityEngine.Time.realtimeSinceStartup; } }
 	}
 
-	public class ChannelGroupData
+	class ChannelGroupData
 	{
 		public MODE mode = MODE._2D | MODE.LOOP_OFF;
 		public float level3D = 1f;
@@ -103,7 +103,7 @@ namespace FMOD
 
 		public ChannelGroup(IntPtr ptr) { handle = ptr; }
 
-		ChannelGroupData data { get { return Handles.Get<ChannelGroupData>(handle); } }
+		ChannelGroupData data { get { return StandInHandles.Get<ChannelGroupData>(handle); } }
 
 		public bool hasHandle() { return handle != IntPtr.Zero; }
 
@@ -112,8 +112,8 @@ namespace FMOD
 			dspclock = parentclock = 0;
 			var d = data;
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
-			dspclock = (ulong)(d.seconds_played() * Mixer.SampleRate);
-			parentclock = (ulong)(Mixer.Now * Mixer.SampleRate);
+			dspclock = (ulong)(d.seconds_played() * StandInClock.SampleRate);
+			parentclock = (ulong)(StandInClock.Now * StandInClock.SampleRate);
 			return RESULT.OK;
 		}
 
@@ -140,7 +140,7 @@ namespace FMOD
 		}
 	}
 
-	public class SoundData
+	class SoundData
 	{
 		public string path;
 		public MODE mode;
@@ -152,8 +152,8 @@ namespace FMOD
 
 		public RESULT release()
 		{
-			if (Handles.Get<SoundData>(handle) == null) return RESULT.ERR_INVALID_HANDLE;
-			Handles.Remove(handle);
+			if (StandInHandles.Get<SoundData>(handle) == null) return RESULT.ERR_INVALID_HANDLE;
+			StandInHandles.Remove(handle);
 			handle = IntPtr.Zero;
 			return RESULT.OK;
 		}
@@ -169,13 +169,13 @@ namespace FMOD
 		{
 			sound = new Sound();
 			if (string.IsNullOrEmpty(name) || !File.Exists(name)) return RESULT.ERR_FILE_NOTFOUND;
-			sound.handle = Handles.Add(new SoundData { path = name, mode = mode });
+			sound.handle = StandInHandles.Add(new SoundData { path = name, mode = mode });
 			return RESULT.OK;
 		}
 
 		public RESULT getSoftwareFormat(out int samplerate, out SPEAKERMODE speakermode, out int numrawspeakers)
 		{
-			samplerate = Mixer.SampleRate;
+			samplerate = StandInClock.SampleRate;
 			speakermode = SPEAKERMODE.STEREO;
 			numrawspeakers = 2;
 			return RESULT.OK;
@@ -183,7 +183,7 @@ namespace FMOD
 
 		public RESULT attachChannelGroupToPort(uint portType, ulong portIndex, ChannelGroup channelgroup, bool passThru)
 		{
-			var d = Handles.Get<ChannelGroupData>(channelgroup.handle);
+			var d = StandInHandles.Get<ChannelGroupData>(channelgroup.handle);
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			d.attached_to_port = true;
 			return RESULT.OK;
@@ -191,7 +191,7 @@ namespace FMOD
 
 		public RESULT detachChannelGroupFromPort(ChannelGroup channelgroup)
 		{
-			var d = Handles.Get<ChannelGroupData>(channelgroup.handle);
+			var d = StandInHandles.Get<ChannelGroupData>(channelgroup.handle);
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			d.attached_to_port = false;
 			return RESULT.OK;

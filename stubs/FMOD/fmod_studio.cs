@@ -147,13 +147,13 @@ namespace FMOD.Studio
 
 		public double SecondsPlayed()
 		{
-			return played + (stretch_start >= 0 ? Mixer.Now - stretch_start : 0);
+			return played + (stretch_start >= 0 ? StandInClock.Now - stretch_start : 0);
 		}
 
 		public void Pause(bool on)
 		{
-			if (on && stretch_start >= 0) { played += Mixer.Now - stretch_start; stretch_start = -1; }
-			else if (!on && state == PLAYBACK_STATE.PLAYING && stretch_start < 0) stretch_start = Mixer.Now;
+			if (on && stretch_start >= 0) { played += StandInClock.Now - stretch_start; stretch_start = -1; }
+			else if (!on && state == PLAYBACK_STATE.PLAYING && stretch_start < 0) stretch_start = StandInClock.Now;
 			paused = on;
 		}
 	}
@@ -165,12 +165,12 @@ namespace FMOD.Studio
 		public RESULT getEventList(out EventDescription[] array)
 		{
 			array = new EventDescription[0];
-			return Handles.Get<BankData>(handle) != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+			return StandInHandles.Get<BankData>(handle) != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
 
 		public RESULT unloadSampleData()
 		{
-			var b = Handles.Get<BankData>(handle);
+			var b = StandInHandles.Get<BankData>(handle);
 			if (b == null) return RESULT.ERR_INVALID_HANDLE;
 			b.sample_data_loaded = false;
 			return RESULT.OK;
@@ -178,7 +178,7 @@ namespace FMOD.Studio
 
 		public RESULT loadSampleData()
 		{
-			var b = Handles.Get<BankData>(handle);
+			var b = StandInHandles.Get<BankData>(handle);
 			if (b == null) return RESULT.ERR_INVALID_HANDLE;
 			b.sample_data_loaded = true;
 			return RESULT.OK;
@@ -186,7 +186,7 @@ namespace FMOD.Studio
 
 		public RESULT getPath(out string path)
 		{
-			var b = Handles.Get<BankData>(handle);
+			var b = StandInHandles.Get<BankData>(handle);
 			path = b != null ? b.path : null;
 			return b != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
 		}
@@ -196,7 +196,7 @@ namespace FMOD.Studio
 	{
 		public IntPtr handle;
 
-		EventDescriptionData data { get { return Handles.Get<EventDescriptionData>(handle); } }
+		EventDescriptionData data { get { return StandInHandles.Get<EventDescriptionData>(handle); } }
 
 		public bool isValid() { return data != null; }
 
@@ -249,8 +249,8 @@ namespace FMOD.Studio
 			instance = new EventInstance();
 			if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
 			var d = new EventInstanceData { description = this };
-			d.channel_group = new ChannelGroup(Handles.Add(new ChannelGroupData { seconds_played = d.SecondsPlayed }));
-			instance.handle = Handles.Add(d);
+			d.channel_group = new ChannelGroup(StandInHandles.Add(new ChannelGroupData { seconds_played = d.SecondsPlayed }));
+			instance.handle = StandInHandles.Add(d);
 			return RESULT.OK;
 		}
 	}
@@ -259,7 +259,7 @@ namespace FMOD.Studio
 	{
 		public IntPtr handle;
 
-		EventInstanceData data { get { return Handles.Get<EventInstanceData>(handle); } }
+		EventInstanceData data { get { return StandInHandles.Get<EventInstanceData>(handle); } }
 
 		public bool isValid() { return data != null; }
 
@@ -285,7 +285,7 @@ namespace FMOD.Studio
 			if (d.state == PLAYBACK_STATE.PLAYING) stop(STOP_MODE.IMMEDIATE);
 			d.state = PLAYBACK_STATE.PLAYING;
 			d.played = 0;
-			d.stretch_start = d.paused ? -1 : Mixer.Now;
+			d.stretch_start = d.paused ? -1 : StandInClock.Now;
 			raise(d, EVENT_CALLBACK_TYPE.STARTED, IntPtr.Zero);
 			if ((d.callback_mask & EVENT_CALLBACK_TYPE.CREATE_PROGRAMMER_SOUND) != 0)
 			{
@@ -324,8 +324,8 @@ namespace FMOD.Studio
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			stop(STOP_MODE.IMMEDIATE);
 			raise(d, EVENT_CALLBACK_TYPE.DESTROYED, IntPtr.Zero);
-			Handles.Remove(d.channel_group.handle);
-			Handles.Remove(handle);
+			StandInHandles.Remove(d.channel_group.handle);
+			StandInHandles.Remove(handle);
 			return RESULT.OK;
 		}
 
@@ -527,7 +527,7 @@ namespace FMOD.Studio
 	{
 		public IntPtr handle;
 
-		BusData data { get { return Handles.Get<BusData>(handle); } }
+		BusData data { get { return StandInHandles.Get<BusData>(handle); } }
 
 		public bool isValid() { return data != null; }
 
@@ -569,7 +569,7 @@ namespace FMOD.Studio
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			d.locked = true;
 			if (!d.channel_group.hasHandle())
-				d.channel_group = new ChannelGroup(Handles.Add(new ChannelGroupData()));
+				d.channel_group = new ChannelGroup(StandInHandles.Add(new ChannelGroupData()));
 			return RESULT.OK;
 		}
 
@@ -604,11 +604,11 @@ namespace FMOD.Studio
 	{
 		public IntPtr handle;
 
-		SystemData data { get { return Handles.Get<SystemData>(handle); } }
+		SystemData data { get { return StandInHandles.Get<SystemData>(handle); } }
 
 		public static RESULT create(out System studiosystem)
 		{
-			studiosystem = new System { handle = Handles.Add(new SystemData()) };
+			studiosystem = new System { handle = StandInHandles.Add(new SystemData()) };
 			return RESULT.OK;
 		}
 
@@ -626,7 +626,7 @@ namespace FMOD.Studio
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			string key = bank_key(global::System.IO.Path.GetFileNameWithoutExtension(filename));
 			if (!d.banks.TryGetValue(key, out bank))
-				d.banks[key] = bank = new Bank { handle = Handles.Add(new BankData { path = "bank:/" + key }) };
+				d.banks[key] = bank = new Bank { handle = StandInHandles.Add(new BankData { path = "bank:/" + key }) };
 			return RESULT.OK;
 		}
 
@@ -637,7 +637,7 @@ namespace FMOD.Studio
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			if (!d.banks.TryGetValue(bank_key(name), out bank)) return RESULT.ERR_EVENT_NOTFOUND;
 			d.banks.Remove(bank_key(name));
-			Handles.Remove(bank.handle);
+			StandInHandles.Remove(bank.handle);
 			return RESULT.OK;
 		}
 
@@ -670,7 +670,7 @@ namespace FMOD.Studio
 			var r = lookupID(path, out id);
 			if (r != RESULT.OK) return r;
 			if (!d.events.TryGetValue(path, out description))
-				d.events[path] = description = new EventDescription { handle = Handles.Add(new EventDescriptionData { path = path, id = id }) };
+				d.events[path] = description = new EventDescription { handle = StandInHandles.Add(new EventDescriptionData { path = path, id = id }) };
 			return RESULT.OK;
 		}
 
@@ -681,7 +681,7 @@ namespace FMOD.Studio
 			if (d == null) return RESULT.ERR_INVALID_HANDLE;
 			if (path == null || !path.StartsWith("bus:/")) return RESULT.ERR_EVENT_NOTFOUND;
 			if (!d.buses.TryGetValue(path, out bus))
-				d.buses[path] = bus = new Bus { handle = Handles.Add(new BusData { path = path }) };
+				d.buses[path] = bus = new Bus { handle = StandInHandles.Add(new BusData { path = path }) };
 			return RESULT.OK;
 		}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using System.IO;
-using NSimDataHost;
 using UnityEngine;
 
 using NHostData;

@@ -12,6 +12,7 @@ public class GarageSetupWarehouse {
 		Race,
 		Qualify,
 		Max,
+		Slot0 = Race,
 		/// <summary>
 		/// Invalid shares Max's value, the count of real slots.
 		/// </summary>
@@ -46,7 +47,7 @@ public class GarageSetupWarehouse {
 
 
 	public class Value {
-		public DORNEMEX.NHostData.GarageSetup setup;
+		public NHostData.GarageSetup setup;
 
 		public Value(NHostData.GarageSetup s) { setup = s; }
 

@@ -38,7 +38,7 @@ public class CarDataProvider : ICarDataProvider {
 	/// </summary>
 	static CarUpgrades make_player_upgrade() {
 		CarUpgrades up = MakeDefaultUpgrade();
-		GameState.IUpgradeCollection gup = GameState.GSProxy.gameState.GetUpgrades();
+		DORNEMEX.GameState.IUpgradeCollection gup = DORNEMEX.GameState.GSProxy.gameState.GetUpgrades();
 
 		if (gup != null) {
 			var co = DORNEMEXOptionsHub.GetGlobal();
@@ -272,7 +272,7 @@ public class CarDataProvider : ICarDataProvider {
 			return;
 		}
 		// Every player car gets slot 0, whatever its player_idx.
-		setup = m_player_setup[0];
+		setup = m_player_setup[((PlayerCarEntry)CarList.GetGlobal()[car_idx]).player_idx];
 	}
 
 	void ICarDataProvider.GetUpgradesByCarNumber(out CarUpgrades up, int car_number) {

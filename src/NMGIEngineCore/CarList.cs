@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEXMiniDirector;
 
 namespace NMGIEngineCore {
 
@@ -36,7 +35,7 @@ public abstract class CarEntry {
 	public CarEntry(PhysType.CarType car_type, CarPassport passport) {
 		this.car_type = car_type;
 		this.passport = passport;
-		this.persona = GameState.GSProxy.gameState.GetGameDataProvider().personaList.GetById(passport.persona_id);
+		this.persona = DORNEMEX.GameState.GSProxy.gameState.GetGameDataProvider().personaList.GetById(passport.persona_id);
 		if (null != this.persona) {
 			this.driver_name = this.persona.driverName;
 		}
@@ -153,7 +152,7 @@ public class CarList {
 	}
 
 	static bool is_apparently_multiplayer() {
-		return GameState.GSProxy.gameState.GetNetGameModel() != null;
+		return DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel() != null;
 	}
 
 	static bool is_dirt_league() {
@@ -245,9 +244,9 @@ public class CarList {
 			return;
 		}
 
-		GameState.GSProxy.gameState.GetQuickRace().SetPlayerCount(player_count);
+		DORNEMEX.GameState.GSProxy.gameState.GetQuickRace().SetPlayerCount(player_count);
 
-		var participants = GameState.GSProxy.gameState.MakeCarList();
+		var participants = DORNEMEX.GameState.GSProxy.gameState.MakeCarList();
 		if(participants.Count > player_count + ai_car_count) { //remove extra participants from participants list.
 			participants.RemoveRange(player_count + ai_car_count, participants.Count - (player_count + ai_car_count));
 		}

@@ -221,9 +221,9 @@ namespace PhysicsObjects
     public class PhysicsVALCreator
     {
 
-        public static NHostData.CValueFileObjectCollection MakePhysicsVAL(string collection_name, ICarPhysicsData cpd)
+        public static CValueFileObjectCollection MakePhysicsVAL(string collection_name, ICarPhysicsData cpd)
         {
-            NHostData.CValueFileObjectCollection collection = new NHostData.CValueFileObjectCollection(collection_name);
+            CValueFileObjectCollection collection = new CValueFileObjectCollection(collection_name);
 
             // The seven objects are added under fixed key names. Readers of the collection look
             // them up by these names, so the strings must not be renamed.

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using NHostData;
+
+namespace DLLBridge
+{
+    /// <summary>
+    /// Hands the host's providers to the native simulation and keeps them alive until Destroy.
+    /// The simulation calls back into the record provider (laps, finishes, resets) and the car data
+    /// provider (setups); the callback delegates are held here so they are not collected while
+    /// native code has their pointers.
+    /// </summary>
+    public class CPhysInitializer
+    {
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void record_reset_f();
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void record_new_lap_f(int car, int lap, float time, int pos);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void record_race_over_f(int car, int laps_down, int laps_led, float racetime, int place);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void cardata_get_setup_f(out GarageSetup dst, int car);
+
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new_lap, record_race_over_f race_over);
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup);
+
+        private readonly List<object> m_items = new List<object>();
+        private record_reset_f m_reset;
+        private record_new_lap_f m_new_lap;
+        private record_race_over_f m_race_over;
+        private cardata_get_setup_f m_get_setup;
+
+        public void AddItem(object item)
+        {
+            DORNEMEXDebug.Assert(item != null);
+            m_items.Add(item);
+
+            IRecordProvider rp = item as IRecordProvider;
+            if (rp != null)
+            {
+                m_reset = () => rp.Reset();
+                m_new_lap = (car, lap, time, pos) => rp.NewLap(car, lap, time, pos);
+                m_race_over = (car, laps_down, laps_led, racetime, place) => rp.RaceOver(car, laps_down, laps_led, racetime, place);
+                PhysHostSetRecordProvider(m_reset, m_new_lap, m_race_over);
+            }
+
+            ICarDataProvider cdp = item as ICarDataProvider;
+            if (cdp != null)
+            {
+                m_get_setup = (out GarageSetup dst, int car) => cdp.GetSetupByCarNumber(out dst, car);
+                PhysHostSetCarDataProvider(m_get_setup);
+            }
+        }
+
+        public void AddPitTasksItem(IPitTasksProvider tasks, IPitPhobProvider phob)
+        {
+            AddItem(tasks);
+            AddItem(phob);
+        }
+
+        public void AddPitInfoItem(IPitInfoProvider info, IPitStallProvider stalls)
+        {
+            AddItem(info);
+            AddItem(stalls);
+        }
+
+        public void Destroy()
+        {
+            PhysHostSetRecordProvider(null, null, null);
+            PhysHostSetCarDataProvider(null);
+            m_items.Clear();
+            m_reset = null;
+            m_new_lap = null;
+            m_race_over = null;
+            m_get_setup = null;
+        }
+    }
+}

@@ -1,9 +1,7 @@
 using DORNEMEX;
 using DORNEMEX.CarManager;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.StateProxy;
 using DORNEMEX.UI;
-using DORNEMEX.UI.CarShop;
 using DORNEMEX.UI.PaintKitTextureBuilder;
 using DORNEMEX.Utility;
 using DORNEMEX.Utility.AssetBundles;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DORNEMEX.GameState;
 using DORNEMEX.GameState.Settings;
-using UContainers;
 
 
 /// <summary>

@@ -6,7 +6,6 @@ using TMPro;
 using Overlay;
 using DORNEMEX;
 using DORNEMEX.Game;
-using DORNEMEX.Core.Event.World.Race;
 using UnityEngine.UI;
 
 public class DORNEMEXRaceSummaryView : MonoBehaviour

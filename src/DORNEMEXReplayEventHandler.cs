@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DORNEMEX;
-using DORNEMEX.Car;
 using DORNEMEX.UI;
 using DORNEMEX.Util;
 using DORNEMEX.Types;
-using DORNEMEX.Track;
 using DORNEMEX.TrackSupport;
 
 /// <summary>

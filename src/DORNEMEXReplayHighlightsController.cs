@@ -4,7 +4,6 @@ using DORNEMEX;
 using DORNEMEX.CarManager;
 using DORNEMEX.GameState;
 using DORNEMEX.Globals;
-using DORNEMEX.Replay;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Types;
 using DORNEMEX.Utility.Coroutines;

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 using DORNEMEX;
-using DORNEMEX.Car;
 using DORNEMEX.UI;
 using DORNEMEX.Util;
 using DORNEMEX.Types;
-using DORNEMEX.Track;
 using DORNEMEX.TrackSupport;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DORNEMEX;
-using DORNEMEX.Car;
 using DORNEMEX.UI;
 using DORNEMEX.Types;
 using DORNEMEX.TrackSupport;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DORNEMEX;
-using DORNEMEX.Car;
 using DORNEMEX.Util;
 using DORNEMEX.Types;
 using DORNEMEX.Input;

@@ -1,7 +1,5 @@
 using DORNEMEX;
-using DORNEMEX.Attributes;
 using DORNEMEX.CarManager;
-using DORNEMEX.Constants;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Types;
 using RaceCameras;

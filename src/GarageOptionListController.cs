@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Overlay;
 using TMPro;
-using DORNEMEXOptions;
-using DORNEMEXTrack;
 
 /// <summary>
 /// Drives one garage category's option rows. Each list starts in LS_DESELECTED or LS_HIGHLIGHTED

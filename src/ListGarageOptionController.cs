@@ -4,7 +4,6 @@ using UnityEngine;
 using Overlay;
 using TMPro;
 using System.Linq;
-using DORNEMEXOptions;
 
 /// <summary>
 /// One setup option whose values are steps in an IGarageItem list. m_idx is the current step, and

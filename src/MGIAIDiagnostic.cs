@@ -3,7 +3,6 @@ using UnityEngine;
 using CalmeNo = DORNEMEX.Geom;
 using DORNEMEXMath = DORNEMEX.Math;
 using PhysType = DORNEMEX.Phys.Types;
-using DORNEMEX.Core;
 using DORNEMEX.TrackSupport;
 
 public class MGIAIDiagnostic : MonoBehaviour, IReplayableElement

@@ -3,9 +3,6 @@ using DORNEMEX;
 using DORNEMEX.TrackSupport;
 
 using OverlayFlags = Overlay.OverlayFlags;
-using DornemexDelegates = DORNEMEXDelegates;
-using MachDim = Play.Interface.MachDim;
-using LocTables = Localization.Tables;
 
 public class OverlaySys : UnityEngine.MonoBehaviour {
 	private Overlay.OverlayRunner m_or;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Storage.ValueData;
 using DORNEMEX.Types;
 using UnityEngine;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using TMPro;
 using System.Text;
 using DORNEMEX.GameState;
 using DORNEMEX.GameState.Settings;
-using DORNEMEX.Storage.ValueData;
 public class PittingInfoDisplay : MonoBehaviour, IVisualRequiringViewport {
     [SerializeField] private FuelPittingOptionsController m_fuel;
     StringBuilder m_sb_title;

@@ -1,5 +1,3 @@
 using UnityEngine;
 using CalmeNo;
 using DORNEMEX;
-using DORNEMEXHelper;
-using DORNEMEXPrimitiveVis;

@@ -7,7 +7,6 @@ using DORNEMEX.Types;
 using DORNEMEX.Utility;
 using DORNEMEX.GameState;
 using DORNEMEX.GameState.Settings;
-using DORNEMEX.Storage.ValueData;
 using DORNEMEX.EventData;
 using Overlay;
 

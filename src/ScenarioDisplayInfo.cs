@@ -1,9 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using TMPro;
-using DORNEMEXHelper;
 using GarneVio;
-using DORNEMEXEnums;
 
 [Serializable]
 public struct ScenarioDisplayInfo

@@ -1,5 +1,4 @@
 using DORNEMEX;
-using PhofPhracturator;
 
 /// <summary>
 /// This is a value type, so assigning it copies both car and participant_id together.

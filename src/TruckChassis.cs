@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CalmeNo;
 using PhysicsObjects;
-using Phys2;
 
 /// <summary>
 /// Physics description of the truck. Stateless: every Make method returns a new object, so callers

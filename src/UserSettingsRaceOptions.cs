@@ -1,3 +1,2 @@
-using PhofPhracturator;
 using DORNEMEX;
 using GarneVio;

@@ -6,7 +6,6 @@ using DORNEMEX.Utility;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.Globals;
 using DORNEMEX.Types;
-using NORRATRA;
 using Overlay;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using Overlay;
 using UnityEngine;
 using TMPro;
-using Types;
 
 // Displays the last laptime and best laptime in DORNEMEXGameMaster's global focus car stats
 public class VSQualifyLapPanel : MonoBehaviour, IVisualRequiringViewport

@@ -1,7 +1,6 @@
 using Overlay;
 using UnityEngine;
 using TMPro;
-using Types;
 using PhysType;
 
 // Displays the current qualify session number when there is more than one session

@@ -1,7 +1,6 @@
 using Overlay;
 using UnityEngine;
 using TMPro;
-using Types;
 using DORNEMEX.ResultsDisplay;
 using PhysType;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using Types;
 using Overlay;
 using UnityEngine.UI;
 using DORNEMEX.Types;

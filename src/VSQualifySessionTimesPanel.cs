@@ -1,4 +1,3 @@
-using DORNEMEX.VisualSupport;
 using DORNEMEX.GameState;
 using TMPro;
 using UnityEngine;

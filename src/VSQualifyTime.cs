@@ -2,7 +2,6 @@ using DORNEMEX;
 using DORNEMEX.GameState;
 using DORNEMEX.GameState.Settings;
 using Overlay;
-using DORNEMEX.VisualSupport;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Profiling;

@@ -1,4 +1,3 @@
-using DORNEMEX.VisualSupport;
 using TMPro;
 using UnityEngine;
 

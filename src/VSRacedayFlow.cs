@@ -1,6 +1,5 @@
 using DORNEMEX.GameState;
 using DORNEMEX.GameState.Settings;
-using DORNEMEX.VisualSupport;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Profiling;

@@ -1,5 +1,4 @@
 using System;
-using PhofPhracturator;
 using DORNEMEX;
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;

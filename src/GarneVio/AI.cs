@@ -1,5 +1,4 @@
 using DORNEMEX;
-using MGUIHelpers;
 
 namespace GarneVio
 {

@@ -1,4 +1,3 @@
-using DataWarehouse;
 
 namespace GarneVio {
 	/// <summary>

@@ -1,5 +1,4 @@
 using DORNEMEX;
-using DataWarehouse;
 
 namespace GarneVio {
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DORNEMEX;
 using NHostData;
-using NHostData.StringTable;
 
 namespace GarneVio
 {

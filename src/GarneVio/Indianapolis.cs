@@ -1,4 +1,3 @@
-using GameplayEntities;
 using DORNEMEX;
 
 namespace GarneVio

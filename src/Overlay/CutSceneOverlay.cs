@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Lib.Audio;
 using DORNEMEX;
 using DORNEMEX.Types;
-using Types;
 using UnityEngine;
 
 namespace Overlay

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Lib.Audio;
 using DORNEMEX;
-using Types;
 using UnityEngine;
 using UnityEngine.UI;
 

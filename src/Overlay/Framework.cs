@@ -1,4 +1,3 @@
-using InstantActionMenuSystem;
 using DORNEMEX;
 
 namespace Overlay

@@ -6,13 +6,8 @@ using UnityEngine;
 using DORNEMEX;
 using Message = Overlay.Message;
 using OverlayFlags = Overlay.OverlayFlags;
-using DornemexDelegates = DORNEMEXDelegates;
-using MachDim = Play.Interface.MachDim;
-using NHostData = DORNEMEX.NHostData;
 using VisualList = System.Collections.Generic.List<Overlay.IVisual>;
 using Sequence = System.Collections.IEnumerator;
-using LocTables = Localization.Tables;
-using TrackRatingController = DORNEMEX.TrackRatingController;
 using UISound = DORNEMEX.AudioSystem.UISound;
 
 namespace Overlay {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DORNEMEX;
 
 using Message = Overlay.Message;
-using MachDim = Play.Interface.MachDim;
 
 namespace Overlay {
 	/// <summary>

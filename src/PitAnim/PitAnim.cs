@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DORNEMEX;
 using DORNEMEX.Types;
-using DORNEMEX.Audio;
 using DORNEMEX.CarManager;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Utility;

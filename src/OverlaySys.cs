@@ -2,7 +2,6 @@ using System;
 using DORNEMEX;
 using DORNEMEX.TrackSupport;
 
-using OverlayFlags = Overlay.OverlayFlags;
 
 public class OverlaySys : UnityEngine.MonoBehaviour {
 	private Overlay.OverlayRunner m_or;

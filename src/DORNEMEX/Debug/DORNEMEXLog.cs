@@ -17,6 +17,14 @@ namespace DORNEMEX.Debug
 
         ILogFormatter m_fmt;
 
+        /// <summary>
+        /// A line for the engine log, for callers that name this sink.
+        /// </summary>
+        public static void Log(string fmt, params object[] args)
+        {
+            UnityEngine.Debug.LogFormat(fmt, args);
+        }
+
         public DORNEMEXLog(ILogFormatter fmt)
         {
             this.m_fmt = fmt;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using DORNEMEX.Phys.AI;
-using DORNEMEX.Phys;
+using NMGIEngineCore;
 
 namespace DORNEMEX.Game
 {

@@ -1,4 +1,4 @@
-using static SkillTable;
+using static GarneVio.SkillTable;
 
 namespace GarneVio
 {

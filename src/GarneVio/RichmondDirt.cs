@@ -1,10 +1,7 @@
 using System.Xml.Serialization;
 using UnityEngine;
 
-using DecalSystem;
 
-using MGAPI;
-using NASCAR.MOO;
 
 namespace GarneVio {
 /// <summary>

@@ -1,37 +1,9 @@
 using System;
-using AutoUpgrades;
-using CCM;
-using Chat;
-using FacilityObjects;
-using GameMode;
-using Hats;
-using ICSharpCode.SharpZipLib.Zip;
-using Milestone;
-using NPack;
 using PhysicsObjects;
-using SampleClassNameSpace;
-using Support;
-using TEMERITY;
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.Audio;
-using UnityEngine.Events;
-using UnityEngine.Rendering.PostProcessing;
-using UnityEngine.U2D;
-using UnityEngine.UI;
-using WebSocketSharp;
-using static UnityEngine.UI.Dropdown;
-using Server.Tournaments;
-using UnityEngine.AI;
 using CalmeNo;
-using UnityEngine.SceneManagement;
 using Object = System.Object;
 using Random = System.Random;
-using Support2;
-using HistoryServices;
-using Misc;
-using Exceptions;
-using UnityStandardAssets.Utility;
 using GarageSetup = NHostData.GarageSetup;
 
 namespace GarneVio

@@ -87,7 +87,7 @@ case DORNEMEX.LeagueType.XFINITY:
     dst.blackbox_desired_laps_per_set_of_tires = 41.399998f;
     break;
 
-case DORNEMEX.LeagueType.BUSCH:
+case DORNEMEX.LeagueType.CUP:
     dst.blackbox_recorded_laps_per_fuel = 62.68013f;
     dst.blackbox_recorded_laps_per_set_of_tires = 94.92892f;
     dst.blackbox_desired_laps_per_fuel = 56f;

@@ -78,18 +78,18 @@ namespace GarneVio
 			{
 				case Skill.Easy:
 					return SkillTable.MakeMinMaxWithSRO(
-						minGrip:0.7f, maxGrip:0.83f,
-						lapTime:81.9750137f);
+						min_skill:0.7f, max_skill:0.83f,
+						sr_laptime:81.9750137f);
 
 				case Skill.Medium:
 					return SkillTable.MakeMinMaxWithSRO(
-						minGrip:0.83f, maxGrip:0.93f,
-						lapTime:75.868004f);
+						min_skill:0.83f, max_skill:0.93f,
+						sr_laptime:75.868004f);
 
 				case Skill.Hard:
 					return SkillTable.MakeMinMaxWithSRO(
-						minGrip:0.90f, maxGrip:1.0f,
-						lapTime:71.864006f);
+						min_skill:0.90f, max_skill:1.0f,
+						sr_laptime:71.864006f);
 
 				default:
 					return null;

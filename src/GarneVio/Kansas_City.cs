@@ -153,24 +153,24 @@ namespace GarneVio
 			{
 				case Skill.Easy:
 					return SkillTable.MakeMinMaxWithSRO_2019Rules(
-						minGrip:0.82f, maxGrip:0.92f,
-						lapTime:34.1970024f,
+						min_skill:0.82f, max_skill:0.92f,
+						sr_laptime:34.1970024f,
                         dp: SkillTable.DuctPackage.WITH_DUCTS,
                         dm: SkillTable.DifficultyMod.NONE,
                         lt: lt);
 
 				case Skill.Medium:
 					return SkillTable.MakeMinMaxWithSRO_2019Rules(
-						minGrip:0.88f, maxGrip:0.96f,
-						lapTime:32.938f,
+						min_skill:0.88f, max_skill:0.96f,
+						sr_laptime:32.938f,
                         dp: SkillTable.DuctPackage.WITH_DUCTS,
                         dm: SkillTable.DifficultyMod.NONE,
                         lt: lt);
 
 				case Skill.Hard:
 					return SkillTable.MakeMinMaxWithSRO_2019Rules(
-						minGrip:0.945f, maxGrip:1.0f,
-						lapTime:31.679f,
+						min_skill:0.945f, max_skill:1.0f,
+						sr_laptime:31.679f,
                         dp: SkillTable.DuctPackage.WITH_DUCTS,
                         dm: SkillTable.DifficultyMod.NONE,
                         lt: lt);

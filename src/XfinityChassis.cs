@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CalmeNo;
 using PhysicsObjects;
 
-using err = DORNEMEX.Error;
 
 /// <summary>
 /// Physics data for the Xfinity car class; each Make method returns a fresh object, so callers may

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DORNEMEX;
-using DORNEMEX.Overlays;
 
 namespace DORNEMEX.Dash
 {

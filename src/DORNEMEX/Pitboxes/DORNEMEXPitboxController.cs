@@ -3,7 +3,6 @@ using UnityEngine;
 
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Globals;
-using DORNEMEX.Multiplayer;
 using DORNEMEX.Pitboxes;
 using DORNEMEX.Types;
 using NHostData;

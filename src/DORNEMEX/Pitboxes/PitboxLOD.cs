@@ -1,5 +1,4 @@
 using UnityEngine;
-using err = DORNEMEX.Error;
 
 namespace DORNEMEX.Pitboxes
 {

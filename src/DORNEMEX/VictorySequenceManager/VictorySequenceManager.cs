@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DORNEMEX.Common;
 using DORNEMEX.Globals;
 using DORNEMEX.Types;
 using RaceCameras;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using DORNEMEX;
 using DORNEMEX.UI;
-using DORNEMEX.Util;
+using static DORNEMEX.Util;
 using DORNEMEX.Types;
 using DORNEMEX.TrackSupport;
 

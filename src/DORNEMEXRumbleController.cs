@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using DORNEMEX;
-using DORNEMEX.Util;
+using static DORNEMEX.Util;
 using DORNEMEX.Types;
 using DORNEMEX.Input;
 using DORNEMEX.TrackSupport;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Util;
+using static DORNEMEX.Util;
 using Overlay;
 using UnityEngine;
 

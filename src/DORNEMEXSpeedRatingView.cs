@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DORNEMEX.Util;
+using static DORNEMEX.Util;
 using DORNEMEX.GameState;
 
 /// <summary>

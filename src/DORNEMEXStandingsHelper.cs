@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Util;
+using static DORNEMEX.Util;
 
 
 /// <summary>

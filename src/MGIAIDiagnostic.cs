@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using CalmeNo = DORNEMEX.Geom;
-using DORNEMEXMath = DORNEMEX.Math;
-using PhysType = DORNEMEX.Phys.Types;
 using DORNEMEX.TrackSupport;
 
 public class MGIAIDiagnostic : MonoBehaviour, IReplayableElement

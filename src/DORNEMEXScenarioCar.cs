@@ -30,8 +30,8 @@ public struct ScenarioCarConfig {
     }
 
     // Raw fields are private and otherwise never read here; these calls keep them referenced.
-    raw_loc.Ignore();
-    raw_or.Ignore();
+    DORNEMEX.Util.Ignore(raw_loc);
+    DORNEMEX.Util.Ignore(raw_or);
   }
 
   /// <summary>
@@ -82,7 +82,7 @@ public class DORNEMEXScenarioCar : MonoBehaviour, ISerializableScenarioObject {
   /// <summary>
   /// Events are child components of the car, so reparenting an event moves it to another car.
   /// </summary>
-  public List<DORNEMEXScenarioEvent> GetScenarioEvents() { return transform.GetChildComponents<DORNEMEXScenarioEvent>(); }
+  public List<DORNEMEXScenarioEvent> GetScenarioEvents() { return DORNEMEXUtil.GetChildComponents<DORNEMEXScenarioEvent>(transform); }
 
   public class SerializedData {
     public string name;

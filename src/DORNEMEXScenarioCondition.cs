@@ -3,7 +3,8 @@ using DORNEMEX;
 
 public class DORNEMEXScenarioCondition : MonoBehaviour, ISerializableScenarioObject {
   public enum Condition {
-    FinishPositionEqualToOrBetterThan
+    FinishPositionEqualToOrBetterThan,
+    FinishInPositionOrLower = FinishPositionEqualToOrBetterThan
   };
 
   public Condition m_condition;

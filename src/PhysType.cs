@@ -226,15 +226,6 @@ namespace PhysType
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
-	public struct ScenarioEvent
-	{
-		public int type;
-		public int car;
-		public float action_time;
-		public float data;
-	}
-
-	[StructLayout(LayoutKind.Sequential)]
 	public struct VehicleChassis_TerrainStats
 	{
 		public float fuel_capacity;

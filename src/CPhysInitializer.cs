@@ -47,11 +47,39 @@ namespace DLLBridge
                 PhysHostSetRecordProvider(m_reset, m_new_lap, m_race_over);
             }
 
+            IPhysXProvider pxp = item as IPhysXProvider;
+            if (pxp != null)
+            {
+                pxp.SetClient(new PhysXClient());
+            }
+
             ICarDataProvider cdp = item as ICarDataProvider;
             if (cdp != null)
             {
                 m_get_setup = (out GarageSetup dst, int car) => cdp.GetSetupByCarNumber(out dst, car);
                 PhysHostSetCarDataProvider(m_get_setup);
+            }
+        }
+
+        /// <summary>
+        /// The simulation's side of the rigid-body exchange: Unity's contacts, triggers and poses
+        /// go to it through PhysDLL.
+        /// </summary>
+        private class PhysXClient : IPhysXClient
+        {
+            void IPhysXClient.NotifyContact(IntPtr user, CalmeNo.Point3D impulse, CalmeNo.Point3D position, int surftype, IntPtr other)
+            {
+                PhysDLL.PhysPXNotifyContact(user, ref impulse, ref position, surftype, other);
+            }
+
+            void IPhysXClient.NotifyTrigger(IntPtr user, int surftype)
+            {
+                PhysDLL.PhysPXNotifyTrigger(user, surftype);
+            }
+
+            void IPhysXClient.UpdatePXObject(IntPtr user, PhysType.LFrame f, CalmeNo.Point3D v, CalmeNo.Point3D av)
+            {
+                PhysDLL.PhysPXUpdatePXObject(user, ref f, ref v, ref av);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using DORNEMEX;
+using TrackData = DORNEMEX.TrackData;
 
 #region AISkill
 /// <summary>

@@ -272,10 +272,13 @@ static void car_completes_lap(int i, float t) {
 		}
 		c->finished = 1;
 		c->finish_place = S.finish_cnt++;
-		c->race_time = t - S.green_time;
+		c->race_time = t;
 		if (g_rec_race_over)
 			g_rec_race_over(i, S.opts.race_laps - lap, c->laps_led, c->race_time, c->finish_place);
-		if (S.finish_cnt == racing_count()) S.race_over = 1;
+		if (S.finish_cnt == racing_count()) {
+			S.race_over = 1;
+			if (S.stage_state != StageInactive) S.stage_state = StageComplete;
+		}
 		return;
 	}
 

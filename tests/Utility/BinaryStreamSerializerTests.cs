@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using DORNEMEX.Utility.FileIO;
+using Xunit;
+
+namespace Tests.Utility
+{
+	public class BinaryStreamSerializerTests
+	{
+		[Serializable]
+		public class Saved
+		{
+			public string name;
+			public int laps;
+			public float[] times;
+		}
+
+		[Fact]
+		public void WritesAndReadsBackAValue()
+		{
+			IStreamSerializer s = new BinaryStreamSerializer();
+			using (var stream = new MemoryStream())
+			{
+				s.Serialize(stream, new Saved { name = "Driver", laps = 3, times = new[] { 31.5f, 30.25f, 30.75f } });
+				Assert.True(stream.Length > 0);
+
+				stream.Position = 0;
+				Saved back = s.Deserialize<Saved>(stream);
+
+				Assert.Equal("Driver", back.name);
+				Assert.Equal(3, back.laps);
+				Assert.Equal(new[] { 31.5f, 30.25f, 30.75f }, back.times);
+			}
+		}
+
+		[Fact]
+		public void UnreadableStreamGivesDefault()
+		{
+			IStreamSerializer s = new BinaryStreamSerializer();
+			using (var stream = new MemoryStream(new byte[] { 1, 2, 3, 4 }))
+			{
+				Assert.Null(s.Deserialize<Saved>(stream));
+			}
+		}
+	}
+}

@@ -43,8 +43,6 @@ namespace PhysType
 		RF_YELLOW_MAYHEM,
 		RF_YELLOW_STAGE,
 		RF_YELLOW_END_OF_RACE,
-		RF_WHITE,
-		RF_CHECKERED,
 		GREEN = RF_GREEN,
 		PRACTICE = RF_PRACTICE,
 	}
@@ -146,7 +144,6 @@ namespace PhysType
 	public struct GameOptions
 	{
 		public int race_laps;
-		public RaceMode race_mode;
 		public Rules rules;
 		public QualifyType qualify_type;
 		public DamageMode damage_mode;
@@ -390,9 +387,6 @@ namespace PhysType
 	[StructLayout(LayoutKind.Sequential)]
 	public class DeityYellowFlagMayhemReport
 	{
-		public int car_cnt;
-		[MarshalAs(UnmanagedType.ByValArray, SizeConst = Limits.MAX_CARS)]
-		public int[] cars = new int[Limits.MAX_CARS];
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -424,7 +418,6 @@ namespace PhysType
 		public int place_change_during_this_yellow;
 		public bool intends_to_pit;
 		public YellowFlagCarActionSummary action_summary;
-		public int msg;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]

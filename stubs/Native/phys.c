@@ -32,7 +32,7 @@ enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
        VRM_RESTARTING_INTERACTIVE_PRACTICE_MODE, VRM_RESTARTING_INTERACTIVE_RACE_MODE,
        VRM_SLEEPY_PRACTICE };
 enum { RF_INVALID = -1, RF_PRACTICE = 0, RF_GREEN, RF_YELLOW_ROLLING_START, RF_YELLOW_MAYHEM,
-       RF_YELLOW_STAGE, RF_YELLOW_END_OF_RACE, RF_WHITE, RF_CHECKERED };
+       RF_YELLOW_STAGE, RF_YELLOW_END_OF_RACE };
 enum { StageInactive, StageGreen, StageYellow, StageComplete };
 enum { PLAYER_CAR, AI_CAR, NET_CAR, GHOST_CAR, PACE_CAR };
 enum { QMS_Uninitialized, QMS_InProgress, QMS_Complete };
@@ -47,7 +47,7 @@ typedef struct { float x, y, z, w; } Quat;
 typedef struct { Point3D pos; Quat q; } LFrame;
 
 typedef struct {
-	int race_laps, race_mode, rules, qualify_type, damage_mode, breakdown_mode, field_type,
+	int race_laps, rules, qualify_type, damage_mode, breakdown_mode, field_type,
 	    ghost_type, ai_strength, ai_custom_strength, ai_pack_spread, ai_tire_wear,
 	    ai_fuel_consumption, player_tire_wear, player_tire_wear_grip_falloff,
 	    draft_influence_factor;
@@ -109,7 +109,6 @@ typedef struct {
 	most_improved, unluckiest;
 } LRaceSummary;
 typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; } LDeityMessage;
-typedef struct { int car_cnt; int cars[MAX_CARS]; } DeityYellowFlagMayhemReport;
 typedef struct { int place; float lap_time; int round; BOOL32 is_valid; } DetailedQualifyResult;
 typedef struct {
 	int state, current_round, round_cnt; BOOL32 is_time_limited; int place_required_to_advance;
@@ -117,7 +116,7 @@ typedef struct {
 } QualifyStatus;
 typedef struct {
 	int car, place, laps_down, place_change_during_this_yellow; BOOL32 intends_to_pit;
-	int action_summary, msg;
+	int action_summary;
 } YFLeaderboardElement;
 typedef struct { int cnt; YFLeaderboardElement e[MAX_CARS]; } YFLeaderboard;
 typedef struct { float estimated_repair_time; int laps_remaining; float fuel_laps_remaining; float tire_wear[4]; } YFCarStatus;
@@ -266,10 +265,7 @@ static void car_completes_lap(int i, float t) {
 	if (S.mode != RM_RACE) return;
 
 	if (S.leader_finished || lap >= S.opts.race_laps) {
-		if (!S.leader_finished) {
-			S.leader_finished = 1;
-			S.flag = RF_CHECKERED;
-		}
+		S.leader_finished = 1;
 		c->finished = 1;
 		c->finish_place = S.finish_cnt++;
 		c->race_time = t;
@@ -397,7 +393,6 @@ EXPORT void PhysicsForceRaceOver(void) {
 	int n = place_list(pl);
 	float t = S.clock - S.green_time;
 	S.leader_finished = 1;
-	S.flag = RF_CHECKERED;
 	for (int k = 0; k < n; ++k) {
 		Car *c = &S.car[pl[k]];
 		if (c->finished) continue;
@@ -508,7 +503,8 @@ EXPORT void DeityGetMessage(LDeityMessage *m) {
 	m->hard_time_remaining = 0;
 }
 
-EXPORT void DeityGetYellowFlagMayhemReport(DeityYellowFlagMayhemReport *r) { memset(r, 0, sizeof *r); }
+/* No mayhem (multi-car crash) cautions: the report has nothing to say. */
+EXPORT void DeityGetYellowFlagMayhemReport(void *r) {}
 
 EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
 	int pl[MAX_CARS];

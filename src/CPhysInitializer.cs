@@ -21,17 +21,23 @@ namespace DLLBridge
         private delegate void record_race_over_f(int car, int laps_down, int laps_led, float racetime, int place);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate void cardata_get_setup_f(out GarageSetup dst, int car);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate float track_info_real_f(string table, string key, float dflt);
 
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new_lap, record_race_over_f race_over);
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup);
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetValueFileService(track_info_real_f track_info_real);
 
         private readonly List<object> m_items = new List<object>();
         private record_reset_f m_reset;
         private record_new_lap_f m_new_lap;
         private record_race_over_f m_race_over;
         private cardata_get_setup_f m_get_setup;
+        private track_info_real_f m_track_info_real;
+        private IIntPtrValueFileService m_vf_service;
 
         public void AddItem(object item)
         {
@@ -53,12 +59,35 @@ namespace DLLBridge
                 pxp.SetClient(new PhysXClient());
             }
 
+            IValueFileObjectCollectionProvider vfocp = item as IValueFileObjectCollectionProvider;
+            if (vfocp != null)
+            {
+                m_vf_service = new CIntPtrValueFileService(vfocp);
+                m_track_info_real = track_info_real;
+                PhysHostSetValueFileService(m_track_info_real);
+            }
+
             ICarDataProvider cdp = item as ICarDataProvider;
             if (cdp != null)
             {
                 m_get_setup = (out GarageSetup dst, int car) => cdp.GetSetupByCarNumber(out dst, car);
                 PhysHostSetCarDataProvider(m_get_setup);
             }
+        }
+
+        /// <summary>
+        /// A real value of a track info table (Physics, AI, skill tables) through the value file
+        /// service's handles, or dflt where the table or value is missing.
+        /// </summary>
+        private float track_info_real(string table, string key, float dflt)
+        {
+            IntPtr h = m_vf_service.TryTrackInfoTable(table);
+            IValueTable vt = m_vf_service.GetVT(h);
+            if (vt == null || !vt.HasValue(key))
+            {
+                return dflt;
+            }
+            return vt.GetReal(key);
         }
 
         /// <summary>
@@ -99,11 +128,18 @@ namespace DLLBridge
         {
             PhysHostSetRecordProvider(null, null, null);
             PhysHostSetCarDataProvider(null);
+            PhysHostSetValueFileService(null);
+            if (m_vf_service != null)
+            {
+                m_vf_service.AbandonAllHandles();
+                m_vf_service = null;
+            }
             m_items.Clear();
             m_reset = null;
             m_new_lap = null;
             m_race_over = null;
             m_get_setup = null;
+            m_track_info_real = null;
         }
     }
 }

@@ -4,7 +4,8 @@
  * No physics is simulated. The library keeps the race state the setters give (options, stage
  * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
  * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the
- * racing cars run laps at constant, slightly different lap times, so they keep grid order.
+ * racing cars run laps at constant, slightly different lap times (from the track's reference lap),
+ * so they keep grid order.
  * Lap and finish events go to the host's record provider, and setups are read from the host's
  * car data provider (both handed over by CPhysInitializer through the PhysHost* exports).
  *
@@ -137,11 +138,13 @@ typedef void (*record_reset_f)(void);
 typedef void (*record_new_lap_f)(int car, int lap, float time, int pos);
 typedef void (*record_race_over_f)(int car, int laps_down, int laps_led, float racetime, int place);
 typedef void (*cardata_get_setup_f)(GarageSetup *dst, int car);
+typedef float (*track_info_real_f)(const char *table, const char *key, float dflt);
 
 static record_reset_f g_rec_reset;
 static record_new_lap_f g_rec_new_lap;
 static record_race_over_f g_rec_race_over;
 static cardata_get_setup_f g_get_setup;
+static track_info_real_f g_track_info_real;
 
 typedef struct {
 	CarPhobConstructionData d;
@@ -172,6 +175,7 @@ static struct {
 	float green_time;    /* contest time at which the field goes green */
 	int flag;
 	int leader_finished, finish_cnt, race_over;
+	float base_lap_time; /* the leader's lap time */
 	int qm_state;
 	int goal_place;
 	int viewport_focus[MAX_VIEWPORTS];
@@ -242,7 +246,7 @@ static void reset_contest(void) {
 		c->finished = 0;
 		c->finish_place = -1;
 		c->race_time = 0;
-		if (c->racing) c->lap_time = BASE_LAP_TIME + LAP_TIME_STEP * grid++;
+		if (c->racing) c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
 	}
 }
 
@@ -326,6 +330,7 @@ EXPORT void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new
 	g_rec_reset = reset; g_rec_new_lap = new_lap; g_rec_race_over = race_over;
 }
 EXPORT void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup) { g_get_setup = get_setup; }
+EXPORT void PhysHostSetValueFileService(track_info_real_f f) { g_track_info_real = f; }
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -361,6 +366,12 @@ EXPORT void PhysicsCreateCar(const CarPhobConstructionData *d) {
 EXPORT void PhysicsStart(void) {
 	if (!S.begun) return;
 	S.started = 1;
+	/* The track's reference lap (medium AI skill table), when the track data gives one. */
+	S.base_lap_time = BASE_LAP_TIME;
+	if (g_track_info_real) {
+		float t = g_track_info_real("AIMediumSimCup", "speedrating_laptime_override", BASE_LAP_TIME);
+		if (t > 0) S.base_lap_time = t;
+	}
 	for (int v = 0; v < MAX_VIEWPORTS; ++v) S.viewport_focus[v] = v < S.car_cnt ? v : 0;
 	for (int i = 0; i < S.car_cnt; ++i) fetch_setup(i);
 	reset_contest();

@@ -12,6 +12,7 @@ public class GarageSetupWarehouse {
 		Race,
 		Qualify,
 		Max,
+		Slot0 = Race,
 		/// <summary>
 		/// Invalid shares Max's value, the count of real slots.
 		/// </summary>

@@ -43,8 +43,6 @@ namespace PhysType
 		RF_YELLOW_MAYHEM,
 		RF_YELLOW_STAGE,
 		RF_YELLOW_END_OF_RACE,
-		RF_WHITE,
-		RF_CHECKERED,
 		GREEN = RF_GREEN,
 		PRACTICE = RF_PRACTICE,
 	}
@@ -146,7 +144,6 @@ namespace PhysType
 	public struct GameOptions
 	{
 		public int race_laps;
-		public RaceMode race_mode;
 		public Rules rules;
 		public QualifyType qualify_type;
 		public DamageMode damage_mode;
@@ -166,77 +163,6 @@ namespace PhysType
 		public bool start_race_in_carlist_order;
 		public bool mandatory_pitting;
 		public bool is_mp_trn;
-	}
-
-	[StructLayout(LayoutKind.Sequential)]
-	public struct StageConfiguration
-	{
-		public int stage_cnt;
-		[MarshalAs(UnmanagedType.ByValArray, SizeConst = Limits.MAX_STAGES)]
-		public int[] end_lap;
-
-		public bool IsEnabled()
-		{
-			return stage_cnt > 0;
-		}
-
-		public bool IsValid()
-		{
-			if (end_lap == null || end_lap.Length != Limits.MAX_STAGES || stage_cnt < 0 || stage_cnt > Limits.MAX_STAGES)
-				return false;
-			for (int i = 1; i < stage_cnt; ++i)
-			{
-				if (end_lap[i] <= end_lap[i - 1])
-					return false;
-			}
-			return true;
-		}
-
-		public static StageConfiguration CreateEmpty()
-		{
-			StageConfiguration c = new StageConfiguration();
-			c.stage_cnt = 0;
-			c.end_lap = new int[Limits.MAX_STAGES];
-			return c;
-		}
-
-		/// <summary>Three stages splitting race_laps in even thirds (for testing).</summary>
-		public static StageConfiguration CreateBogus(int race_laps)
-		{
-			StageConfiguration c = CreateEmpty();
-			if (race_laps < Limits.MAX_STAGES)
-				return c;
-			c.stage_cnt = Limits.MAX_STAGES;
-			c.end_lap[0] = race_laps / 3;
-			c.end_lap[1] = (2 * race_laps) / 3;
-			c.end_lap[2] = race_laps;
-			return c;
-		}
-
-		/// <summary>The event's stage ends, scaled from its own lap count to lap_cnt.</summary>
-		public static StageConfiguration CreateFromEventInfo(IEventInfo ei, int lap_cnt)
-		{
-			StageConfiguration c = CreateEmpty();
-			if (ei == null || ei.laps <= 0 || ei.stage1EndLap <= 0 || ei.stage2EndLap <= ei.stage1EndLap)
-				return c;
-			int s1 = Mathf.Max(1, Mathf.RoundToInt((float)ei.stage1EndLap * lap_cnt / ei.laps));
-			int s2 = Mathf.Max(s1 + 1, Mathf.RoundToInt((float)ei.stage2EndLap * lap_cnt / ei.laps));
-			if (s2 >= lap_cnt)
-				return c;
-			c.stage_cnt = Limits.MAX_STAGES;
-			c.end_lap[0] = s1;
-			c.end_lap[1] = s2;
-			c.end_lap[2] = lap_cnt;
-			return c;
-		}
-	}
-
-	[StructLayout(LayoutKind.Sequential)]
-	public class StageStatus
-	{
-		public StageConfiguration cfg = StageConfiguration.CreateEmpty();
-		public int cur_stage;
-		public StageState state;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -294,15 +220,6 @@ namespace PhysType
 	{
 		public int sync_id;
 		public double global_time;
-	}
-
-	[StructLayout(LayoutKind.Sequential)]
-	public struct ScenarioEvent
-	{
-		public int type;
-		public int car;
-		public float action_time;
-		public float data;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -470,9 +387,6 @@ namespace PhysType
 	[StructLayout(LayoutKind.Sequential)]
 	public class DeityYellowFlagMayhemReport
 	{
-		public int car_cnt;
-		[MarshalAs(UnmanagedType.ByValArray, SizeConst = Limits.MAX_CARS)]
-		public int[] cars = new int[Limits.MAX_CARS];
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -504,7 +418,6 @@ namespace PhysType
 		public int place_change_during_this_yellow;
 		public bool intends_to_pit;
 		public YellowFlagCarActionSummary action_summary;
-		public int msg;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DORNEMEX.Platform.PC;
 
 namespace DORNEMEX.Input
 {

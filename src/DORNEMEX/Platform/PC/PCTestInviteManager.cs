@@ -1,5 +1,4 @@
 using UnityEngine;
-using use_debug = DORNEMEX.UI.Screens.Popups.GenericPopups;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Globals;
 using DORNEMEX.Utility.Coroutines;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace DORNEMEX
 {
@@ -14,5 +13,8 @@ namespace DORNEMEX
         DIRT,
         MAX,
         INVALID = MAX,
+        NUM = MAX,
+        COUNT = MAX,
+        Challenge = MAX,
     }
 }

@@ -47,7 +47,11 @@ namespace DORNEMEX.AudioSystem
         PracticeGoalHit,
 
         MAX,
-        COUNT = MAX
+        COUNT = MAX,
+
+        // Names the career status display uses for the count-up and its last tick.
+        MONEY_FIELD_UP = Count,
+        COMPLETE_CAREER_RACE = Tadah
     }
 
     public enum UILoop

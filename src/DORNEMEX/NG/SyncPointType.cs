@@ -9,5 +9,6 @@ namespace DORNEMEX.NG
         /// </summary>
         RaceStart = 0,
         SYF             = 1,
+        SP_RALLY_START  = RaceStart,
     }
 }

@@ -5,9 +5,7 @@ using UI=DORNEMEX.UI;
 using DORNEMEX;
 
 using Types=DORNEMEX.Types;
-using UI_Types=DORNEMEX.UI.Types;
 using UIAction=DORNEMEX.UI.MachUI.HandlerAction;
-using GD=DORNEMEX.GameData;
 using DORNEMEX.GameState;
 
 namespace DORNEMEX.UI.Screens.Career_Agent

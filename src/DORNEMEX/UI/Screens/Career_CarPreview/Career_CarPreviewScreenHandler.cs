@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using MUI=DORNEMEX.UI;
 using Game=DORNEMEX.Game;
-using GD=DORNEMEX.GameData;
+using GD=DORNEMEX;
 using GS=DORNEMEX.GameState;
 using UTILS=DORNEMEX.Utility;
 

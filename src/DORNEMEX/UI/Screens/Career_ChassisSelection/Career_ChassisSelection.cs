@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using MSM=DORNEMEX.UI.MachStyleSupplier;
+using MSM=MachStyleSupplier;
 using GS=DORNEMEX.GameState;
 using MUI=DORNEMEX.UI;
 using TMPro;

@@ -6,9 +6,7 @@ using MUI=DORNEMEX.UI;
 using DORNEMEX;
 
 using Types=DORNEMEX.Types;
-using UI_Types=DORNEMEX.UI.Types;
 using UIAction=DORNEMEX.UI.MachUI.HandlerAction;
-using GD=DORNEMEX.GameData;
 using GS=DORNEMEX.GameState;
 using DORNEMEX.GameState;
 

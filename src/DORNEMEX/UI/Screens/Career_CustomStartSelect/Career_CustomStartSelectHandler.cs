@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DORNEMEX.Types;
-using RacingGame.UI;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.GameState;
 

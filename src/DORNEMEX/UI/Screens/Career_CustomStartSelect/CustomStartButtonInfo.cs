@@ -5,7 +5,6 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements.MachElements;
-using RacingGame.UI;
 
 namespace DORNEMEX.UI.Screens.Career_CustomStartSelect
 {

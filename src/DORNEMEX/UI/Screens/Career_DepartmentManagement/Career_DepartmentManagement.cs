@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using TMPro;
 using DORNEMEX.Utility;
-using DORNEMEX.Analytics;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 
 namespace DORNEMEX.UI.Screens.Career_DepartmentManagement

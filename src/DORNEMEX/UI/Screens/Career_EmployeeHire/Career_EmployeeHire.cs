@@ -1,4 +1,3 @@
-using DORNEMEX.Core.ElementController;
 using DORNEMEX.Types;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using UnityEngine;

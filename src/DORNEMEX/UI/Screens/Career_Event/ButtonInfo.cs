@@ -6,7 +6,6 @@ using DORNEMEX.Utility;
 
 using DORNEMEX.GameState;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.UGUI;
 using DORNEMEX.Types;
 
 namespace DORNEMEX.UI.Screens.Career_Event

@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using DORNEMEX.Types.UI;
 using DORNEMEX.Utility;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.GameState;

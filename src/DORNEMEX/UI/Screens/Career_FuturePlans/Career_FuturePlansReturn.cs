@@ -1,6 +1,5 @@
 using DORNEMEX.Utility;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Views.Screens;
 
 namespace DORNEMEX.UI.Screens.Career_FuturePlans
 {

@@ -1,4 +1,3 @@
-using Mach.Utility;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using UnityEngine;

@@ -1,6 +1,4 @@
-using Mach.Utility;
 using DORNEMEX.Types;
-using DORNEMEX.Types.Input;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;

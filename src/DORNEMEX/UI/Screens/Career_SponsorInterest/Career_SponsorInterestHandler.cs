@@ -8,7 +8,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.Utility;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
-using DORNEMEX.Live;
 
 namespace DORNEMEX.UI.Screens.Career_SponsorInterest
 {

@@ -7,7 +7,6 @@ using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.Utility;
 using DORNEMEX.GameState;
-using DORNEMEX.Live;
 using TMPro;
 
 namespace DORNEMEX.UI.Screens.Career_SponsorSelection

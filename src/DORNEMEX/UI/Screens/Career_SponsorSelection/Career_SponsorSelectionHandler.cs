@@ -9,7 +9,6 @@ using DORNEMEX.Utility;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.AudioSystem;
-using DORNEMEX.Live;
 
 namespace DORNEMEX.UI.Screens.Career_SponsorSelection
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using DORNEMEX.Globals;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
-using DORNEMEX.UI.Help;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Career_AboutMe;
 using DORNEMEX.UI.Screens.Career_Event;

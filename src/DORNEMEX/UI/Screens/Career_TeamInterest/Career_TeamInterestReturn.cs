@@ -1,9 +1,6 @@
 using UnityEngine;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Events;
-using DORNEMEX.UI.Map;
 using DORNEMEX.GameState;
-using DORNEMEX.UI.Modals;
 using Type = DORNEMEX.UI.MachUI.AMachScreenHandler<DORNEMEX.UI.Screens.Career_TeamInterest.Career_TeamInterestReturn>;
 
 namespace DORNEMEX.UI.Screens.Career_TeamInterest

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility;
 using DORNEMEX.Types;
-using DORNEMEX.Notification.Clients;
 
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Popups.TutorialScreens;

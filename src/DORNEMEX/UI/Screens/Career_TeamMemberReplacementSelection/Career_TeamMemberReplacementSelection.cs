@@ -1,16 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using DORNEMEX.Pres.UI;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.UI.Machine;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Models.MachModels;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
-using DORNEMEX.UI.Utility;
 
-using StringConstants = DORNEMEX.UIConstants.StringConstants;
 
 using DORNEMEX.GameState;
 using DORNEMEX.Types;

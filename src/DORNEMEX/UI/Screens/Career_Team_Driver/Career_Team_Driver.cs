@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DORNEMEX.Common.Util;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;

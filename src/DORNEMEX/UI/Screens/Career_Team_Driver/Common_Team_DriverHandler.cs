@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DORNEMEX.Common.Util;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Events;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Career_DepartmentManagement;

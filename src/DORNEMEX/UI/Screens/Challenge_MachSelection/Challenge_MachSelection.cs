@@ -7,7 +7,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using TMPro;
 using DORNEMEX.UI.ElementControllers;
-using DORNEMEX.UI.Infrastructure;
 using DORNEMEX.AudioSystem;
 
 namespace DORNEMEX.UI.Screens.Challenge_MachSelection

@@ -5,7 +5,6 @@ using DORNEMEX.Utility;
 using DORNEMEX.Types;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.Platform.Common;
 using DORNEMEX.Game;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;

@@ -4,7 +4,6 @@ using DORNEMEX.Types;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.Platform.Common;
 using UnityEngine;
 using DORNEMEX.Game;
 

@@ -7,7 +7,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.AudioSystem;
 using System.Collections.Generic;
-using TrackCulture;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.Utility.MemCard;
 

@@ -9,7 +9,6 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility;
 using System.Collections.Generic;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.AI;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.UI.Elements;
 

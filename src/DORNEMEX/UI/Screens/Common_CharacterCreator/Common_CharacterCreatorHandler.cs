@@ -14,8 +14,6 @@ using DORNEMEX.UI.PaintKitTextureBuilder;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.Globals;
-using DORNEMEX.UI.Carousel;
-using DORNEMEX.UI.MachScrollableElement;
 #region Slider
 namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 {

@@ -1,4 +1,3 @@
-using GameDataExtensions;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using System.Collections;

@@ -1,6 +1,5 @@
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Widgets.GUI;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using GameDataExtensions;
 using DORNEMEX.GameState;
 
 

@@ -6,7 +6,6 @@ using UnityEngine.Timeline;
 using TMPro;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.EventData;
-using DORNEMEX.GameData;
 using DORNEMEX.GameState;
 using DORNEMEX.Input;
 using DORNEMEX.TrackData;
@@ -14,7 +13,6 @@ using DORNEMEX.Types;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.NotificationCenter;
 
 namespace DORNEMEX.UI.Screens.Common_MachLeagueSelection
 {

@@ -6,16 +6,11 @@ using UnityEngine.Timeline;
 using TMPro;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.EventData;
-using DORNEMEX.GameData;
 using DORNEMEX.GameState;
 using DORNEMEX.Input;
-using DORNEMEX.Network;
 using DORNEMEX.TrackData;
 using DORNEMEX.Types;
-using DORNEMEX.UI.Screens.Activities_MachDrivingAssist;
-using DORNEMEX.UI.Screens.Activities_MachPostRace;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.NotificationCenter;
 
 namespace DORNEMEX.UI.Screens.Common_MachTitle
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Core = DORNEMEX.Types.Core;
 using System.Collections;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.Timeline;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.EventData;
-using DORNEMEX.GameData;
 using DORNEMEX.GameState;
 using DORNEMEX.Input;
 using DORNEMEX.TrackData;

@@ -5,12 +5,9 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using System.Collections.Generic;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.Jingle.Interfaces;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
 
-using Core = DORNEMEX.Types.Core;
-using DORNEMEX.Jingle.Implementations.FMOD;
 
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.Input;

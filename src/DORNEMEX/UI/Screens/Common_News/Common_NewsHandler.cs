@@ -5,7 +5,6 @@ using UnityEngine;
 
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Common_News;
-using WebSerializationHelpers;
 
 using DORNEMEX.Input;
 

@@ -1,5 +1,4 @@
 using DORNEMEX.GameState;
-using DORNEMEX.Types.Game;
 using DORNEMEX.UI.MachUI;
 using UnityEngine;
 

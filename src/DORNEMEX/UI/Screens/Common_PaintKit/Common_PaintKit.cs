@@ -12,7 +12,7 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.Types;
 using DORNEMEX.CarManager;
-using DORNEMEX.CarManager.TireLoader;
+using static DORNEMEX.CarManager.TireLoader;
 using DORNEMEX.UI.PaintKitTextureBuilder;
 
 using DORNEMEX.GameState;

@@ -7,7 +7,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.Client.Environments;
 using TMPro;
 using DORNEMEX.Utility;
 

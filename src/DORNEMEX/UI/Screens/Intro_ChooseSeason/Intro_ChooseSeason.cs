@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DORNEMEX.Types;
-using DORNEMEX.UI.Serialize;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers;

@@ -8,8 +8,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.RPG;
-using DORNEMEX.Utils;
 using DORNEMEX.Utility;
 using TMPro;
 using UnityEngine;

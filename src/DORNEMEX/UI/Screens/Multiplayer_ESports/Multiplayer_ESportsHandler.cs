@@ -2,37 +2,19 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEX.Common;
-using DORNEMEX.Common.DataModel;
-using DORNEMEX.Common.Event.UI;
-using DORNEMEX.Common.Renderer.Controller;
-using DORNEMEX.Common.Scene;
-using DORNEMEX.Common.UI.Data;
-using DORNEMEX.NR2.Data;
-using Nr2.UI.Elements;
-using Nr2.UI.Elements.Locals;
-using Nr2.UI.Elements.Popups.Messages;
-using Nr2.UI.Elements.Popups.Ask;
-using Nr2.UI.Data;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.NetGame;
 using DORNEMEX.Types;
 using DORNEMEX.Utility.Coroutines;
-using ELBETIA.Purple.Event;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
-using DORNEMEX.UI.Screens.Multiplayer_BrowsePatternTab;
-using DORNEMEX.UI.Screens.NR2_LoadingUI;
 using UnityEngine;
-using DL = DORNEMEX.Common.Localization.DynamicLocalization;
 using WebAPI.Responses;
 #if WINDOWS_UWP
 using Windows.Networking;
 using Windows.Networking.Sockets;
 using Windows.Storage.Streams;
 #endif
-using PFT.Spectre;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_ESports
 {

@@ -1,4 +1,3 @@
-using DORNEMEX.Common.UI.Data;
 using UnityEngine;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_ESports

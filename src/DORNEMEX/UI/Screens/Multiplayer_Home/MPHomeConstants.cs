@@ -2,11 +2,8 @@ using UnityEngine;
 using WebAPI.Responses;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.GameState;
-using VSInput;
 using UnityEngine.Timeline;
 using DORNEMEX.Utility.Coroutines;
-using WebAPI.Requests;
-using DORNEMEX.Audio;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_Home
 {

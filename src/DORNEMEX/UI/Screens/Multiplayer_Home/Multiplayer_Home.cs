@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using DORNEMEX.Types;
 
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Transitions;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers;

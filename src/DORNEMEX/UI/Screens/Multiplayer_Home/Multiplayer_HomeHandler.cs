@@ -4,11 +4,8 @@ using UnityEngine;
 using UnityEngine.Timeline;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
-using DORNEMEX.Audio;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.Coroutines;
-using VSInput;
-using WebAPI.Requests;
 using WebAPI.Responses;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_Home

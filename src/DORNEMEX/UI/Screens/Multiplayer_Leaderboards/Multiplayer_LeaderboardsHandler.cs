@@ -2,14 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using DORNEMEX.Common.DataContract;
-using DORNEMEX.Core.Leagues.DataContract;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Multiplayer_Home;
-using DORNEMEX.Core.WebAPI;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.Coroutines;
-using DORNEMEX.WarehouseSpace;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 {

@@ -12,7 +12,7 @@ using DORNEMEX.Utility;
 using DORNEMEX.EventData;
 using DORNEMEX.Types;
 
-using IEventDataInfo = IDataList<IEventInfo, EventId>;
+using IEventDataInfo = DORNEMEX.IDataList<IEventInfo, EventId>;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
 {

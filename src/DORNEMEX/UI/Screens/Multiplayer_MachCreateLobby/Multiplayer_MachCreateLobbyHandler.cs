@@ -1,6 +1,5 @@
 using System.Collections;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Menus;
 using DORNEMEX.GameState;
 using System;
 using DORNEMEX.Types;

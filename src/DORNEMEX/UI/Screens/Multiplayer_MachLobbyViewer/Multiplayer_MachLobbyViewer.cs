@@ -5,19 +5,15 @@ using DORNEMEX.GameState;
 using Image = UnityEngine.UI.Image;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.ElementControllers;
-using DORNEMEX.UI.Screens.USports_WagerSetup;
-using DORNEMEX.UI.Screens.USports_WagerVotes;
 
 using TMPro;
 using TMP_Text = TMPro.TextMeshProUGUI;
 
 using UnityEngine;
 using Text = UnityEngine.UI.Text;
-using DORNEMEX.PersistenceSystem;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.GameState.Achievements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using System.Linq;
 

@@ -8,7 +8,7 @@ using DORNEMEX.UI.Screens.Multiplayer_Leaderboards;
 using DORNEMEX.UI.Screens.Multiplayer_ESports;
 using DORNEMEX.Utility;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_TabRoot
 {

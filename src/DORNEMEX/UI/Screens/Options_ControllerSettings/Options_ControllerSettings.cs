@@ -1,11 +1,10 @@
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Input;
-using DORNEMEX.Input.TelemetryData;
+using static DORNEMEX.Input.TelemetryData;
 using DORNEMEX.Types;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.UI.ElementTemplates.MachElementTemplates;
 using DORNEMEX.UI.MachUI;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,9 +7,9 @@ using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.UI.Screens.Popups.TestInput_Popup;
 using DORNEMEX.UI.Screens.Popups.Intro_WheelSetup;
 using DORNEMEX.Utility.MemCard;
-using DORNEMEX.Input.TelemetryData;
+using static DORNEMEX.Input.TelemetryData;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.AudioSystem;
 
 namespace DORNEMEX.UI.Screens.Options_ControllerSettings

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.MCareer;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.Utility.MemCard;

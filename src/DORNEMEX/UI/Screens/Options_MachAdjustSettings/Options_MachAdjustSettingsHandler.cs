@@ -1,13 +1,10 @@
-using DORNEMEX.Common.Data.Reflection;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.GameState.Settings.Legacy;
-using DORNEMEX.GameState.UI.Views;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens;
 using DORNEMEX.UI.Screens.Options_MachDifficultySelection;
 using DORNEMEX.UI.Screens.Popups.MachPopup;
-using DORNEMEX.Utility.Analytics;
 using DORNEMEX.Utility.MemCard;
 using System;
 using System.Collections;

@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.ElementControllers;
 using DORNEMEX.UI.Elements;

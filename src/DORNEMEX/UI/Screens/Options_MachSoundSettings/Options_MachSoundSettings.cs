@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Input;
 using DORNEMEX.UI;
 using DORNEMEX.UI.Elements.MachElements;

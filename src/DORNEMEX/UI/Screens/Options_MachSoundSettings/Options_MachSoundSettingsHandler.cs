@@ -1,6 +1,6 @@
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.Input;
 using DORNEMEX.UI;
 using DORNEMEX.UI.MachUI;

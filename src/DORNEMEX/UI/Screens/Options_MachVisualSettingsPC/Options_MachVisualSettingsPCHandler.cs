@@ -3,12 +3,10 @@ using System.Collections;
 using DORNEMEX;
 using DORNEMEX.UI;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.Element;
 using DORNEMEX.UI.Elements;
-using DORNEMEX.UI.Data.Language;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 namespace DORNEMEX.UI.Screens.Options_MachVisualSettingsPC
 {

@@ -6,7 +6,6 @@ using UnityEngine;
 using DORNEMEX.UI;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Types;
-using DORNEMEX.Visual.Anim;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 namespace DORNEMEX.UI.Screens.Options_TabRoot
 {

@@ -14,7 +14,7 @@ using DORNEMEX.UI.Screens.Options_AgeVerificationQuestion;
 
 using DORNEMEX.UI.Screens.Popups.MachPopup;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 namespace DORNEMEX.UI.Screens.Options_TabRoot
 {

@@ -1,17 +1,8 @@
 using DORNEMEX.CarManager;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.TrackData;
-using DORNEMEX.UI.Elements.Labeled;
-using DORNEMEX.UI.Selectors.Cycler;
-using DORNEMEX.UI.Selectors.Slider;
-using DORNEMEX.UI.Selectors.Toggle;
-using DORNEMEX.UI.Space;
-using DORNEMEX.UI.Space.Panels;
-using DORNEMEX.UI.Space.Panels.Controllers;
-using DORNEMEX.UI.Space.Panels.Rendering;
-using DORNEMEX.UI.Space.ScrollSnap;
 using DORNEMEX.Utility.AssetBundles;
 using UnityEngine;
 

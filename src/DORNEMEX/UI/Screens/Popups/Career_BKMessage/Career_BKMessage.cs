@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Types;
-using DORNEMEX.UI.Data.Language;
 using DORNEMEX.UI.Elements;
 using TMPro;
 

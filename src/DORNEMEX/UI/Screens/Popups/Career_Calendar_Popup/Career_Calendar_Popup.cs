@@ -5,7 +5,6 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.GameFlow;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

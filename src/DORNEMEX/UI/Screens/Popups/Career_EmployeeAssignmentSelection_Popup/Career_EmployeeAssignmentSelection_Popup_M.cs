@@ -1,5 +1,4 @@
 using DORNEMEX.Types;
-using DORNEMEX.UI.Audio;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility;
-using Internal.Screens.Popups;
 
 namespace DORNEMEX.UI.Screens.Popups.Career_EmployeeAssignmentSelection_Popup
 {

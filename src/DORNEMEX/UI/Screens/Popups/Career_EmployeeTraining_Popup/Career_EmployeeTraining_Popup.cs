@@ -10,7 +10,6 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.Screens.Popups.TutorialScreens;
-using DORNEMEX.UI.Screens.Career;
 using DORNEMEX.Utility;
 using DORNEMEX.Types;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;

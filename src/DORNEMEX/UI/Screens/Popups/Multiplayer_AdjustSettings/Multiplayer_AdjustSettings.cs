@@ -5,7 +5,6 @@ using TMPro;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.UI.Animations.MachAnimationSystem;
 
 namespace DORNEMEX.UI.Screens.Popups.Multiplayer_AdjustSettings
 {

@@ -1,4 +1,3 @@
-using Mach;
 using DORNEMEX.Input;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.MachUI;

@@ -1,4 +1,3 @@
-using Mach;
 using DORNEMEX.GameState;
 using DORNEMEX.Input;
 using DORNEMEX.UI.Elements;

@@ -1,4 +1,3 @@
-using Mach;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.MachUI;
 using System;

@@ -1,4 +1,4 @@
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 
 /// <summary>
 /// Receives the new experience setting whenever the difficulty changes.

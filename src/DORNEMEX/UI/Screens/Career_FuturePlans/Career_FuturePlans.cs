@@ -105,7 +105,7 @@ namespace DORNEMEX.UI.Screens.Career_FuturePlans
         [SerializeField]
         private Image m_team_logo;
         [SerializeField]
-        private MachElements.StarDisplay m_stars;
+        private StarDisplay m_stars;
         [SerializeField]
         private RelationshipTile[] m_team_members;
         [SerializeField]

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.Types;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Popups.Career_ContractConfirmation;

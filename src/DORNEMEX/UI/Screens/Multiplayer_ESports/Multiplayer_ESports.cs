@@ -12,7 +12,6 @@ using DORNEMEX.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ParameterNull = DORNEMEX.UI.MachUI.MessageHandlerRegistry.ParameterNull;
 
 // class for the main Online menu, handles transitioning too and from sub menus
 namespace DORNEMEX.UI.Screens.Multiplayer_ESports

@@ -6,6 +6,7 @@ using TMPro;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements;
+using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.Screens;
 
@@ -20,7 +21,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_RollingSeasonUpdate
     {
 
         [SerializeField]
-        private MachElements.RollingSeasonPointsDisplay m_season_displays;
+        private RollingSeasonPointsDisplay m_season_displays;
 
         [SerializeField]
         private MUI_ButtonPrompt m_accept_button;
@@ -38,26 +39,26 @@ namespace DORNEMEX.UI.Screens.Multiplayer_RollingSeasonUpdate
         /// A null event still yields an empty card, so the card list keeps one entry per tracker
         /// slot.
         /// </summary>
-        private MachElements.RollingSeasonDataElement make_rolling_card_data(RollingSeasonEvent event_data)
+        private RollingSeasonDataElement make_rolling_card_data(RollingSeasonEvent event_data)
         {
             if (event_data != null)
             {
 
                 string track_name = GSProxy.gameState.GetGameDataProvider().trackList.GetById(event_data.TrackId).trackName;
-                MachElements.RollingSeasonDataElement new_RSDE = new MachElements.RollingSeasonDataElement(track_name, event_data.Points, event_data.Place);
+                RollingSeasonDataElement new_RSDE = new RollingSeasonDataElement(track_name, event_data.Points, event_data.Place);
                 new_RSDE.SetPayload(event_data.Points);
                 return new_RSDE;
             }
             else
             {
-                return new MachElements.RollingSeasonDataElement();
+                return new RollingSeasonDataElement();
             }
         }
 
         private void init_rolling_seasons(ParticipantId user_pid)
         {
             IRollingSeasonTracker tracker = GSProxy.gameState.GetRollingSeasonTracker();
-            List<MachElements.RollingSeasonDataElement> datas = new List<MachElements.RollingSeasonDataElement>();
+            List<RollingSeasonDataElement> datas = new List<RollingSeasonDataElement>();
             IList<RollingSeasonEvent> rolling_season_list = tracker.GetList(user_pid);
 
             // The first event counts only toward the old total, middle events only toward the new,

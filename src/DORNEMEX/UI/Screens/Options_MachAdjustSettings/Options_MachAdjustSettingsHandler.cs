@@ -1,6 +1,5 @@
 using DORNEMEX.GameState;
 using static DORNEMEX.GameState.Settings;
-using DORNEMEX.GameState.Settings.Legacy;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens;
 using DORNEMEX.UI.Screens.Options_MachDifficultySelection;

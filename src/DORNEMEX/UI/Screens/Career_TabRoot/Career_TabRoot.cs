@@ -136,7 +136,11 @@ namespace DORNEMEX.UI.Screens.Career_TabRoot
             EMPLOYEE_HIRE,
             PAINTKIT,
             OPTIONS,
-            NONE
+            NONE,
+            // Names the work plan screen uses for the same exits.
+            START_POSTSEASON = POST_SEASON,
+            DONT_SAVE = EXIT,
+            CHASSIS = NONE
         }
         public ReturnValue selection;
         public int selection_value;

@@ -19,8 +19,12 @@ namespace DORNEMEX.UI.Screens.Championship_MachSeasonHome
 			STANDINGS,
 			SETTINGS,
 			OPTIONS,
-			COMPETITION
+			COMPETITION,
 			//@BlockEnd
+			// Names the season home handler uses for the same results.
+			COMP_RACE = COMPETITION,
+			CAREER_HOME = END_SEASON,
+			BACK = NONE
 		}
 		public ReturnValue selection;
 		public int trackCurrentlyHighlighted;

@@ -367,6 +367,7 @@ namespace DORNEMEX.UI.Screens.Common_MachTrackSelection
 			CHALLENGE,
             OPTIONS,
             COMPETITION,
+            START = COMPETITION,
 		}
 		public EventId eventID;
         /// <summary>

@@ -9,6 +9,8 @@ namespace DORNEMEX.UI.Screens.Options_MachAdjustSettings {
         CHAMPIONSHIP,
         CAREER,
         CAREER_INTRO,
-        NONE
+        NONE,
+        MAIN_MENU,
+        SERVICE_RECORD
     };
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using DORNEMEX.UI.Screens.Career_EventScreen;
+using DORNEMEX.UI.Screens.Career_Event;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.MachUI;

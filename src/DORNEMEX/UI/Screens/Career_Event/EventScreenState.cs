@@ -14,6 +14,9 @@ namespace DORNEMEX.UI.Screens.Career_Event {
         VIEW_NO_OFFER_RESULTS,
         VIEW_NO_OFFER_RESULTS_COMPLETE,
         HOT_SEAT_RACE,
-        HOT_SEAT_COMPLETE
+        HOT_SEAT_COMPLETE,
+        // Names the event handler uses for the results animations.
+        POST_RACE_RESULTS = RACE_COMPLETE,
+        HOT_SEAT_POST_RESULTS = HOT_SEAT_COMPLETE
     }
 }

@@ -648,7 +648,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 										IPlatformKeyboard keyboard = PlatformProxy.platformUserFeatures.GetKeyboard();
 										yield return keyboard.ShowKeyboard("Name Entry", "Please enter your name for Career", NAME_SIZE_LIMIT);
 
-										if (keyboard.GetLastResult().exit_state == PlatformKeyboardExitState.COMPLETE)
+										if (keyboard.GetLastResult().exit_state == PlatformKeyboardExitState.ACCEPTED)
 										{
 											name = keyboard.GetLastResult().text;
 											if (string.IsNullOrEmpty(name))
@@ -877,7 +877,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 				// exists.
 				if (get_character_edit_instance() != null && get_character_edit_instance().GetGameObject() != null)
 				{
-					IPlayerControls controls = InputSys.Global().GetPlayerControls((int)PlayerID.PLAYER_1);
+					IPlayerControls controls = InputSys.Global().GetPlayerControls(HumanPlayerIndexUnity.PLAYER_CHAR);
 					IGameControllerState state = controls.GetGameControllerState();
 					if (!m_save_outfit_after_transition_off)
 					{
@@ -1311,12 +1311,12 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			update_colorpicker("Hat Color 2", m_character_state.HatColor2);
 			update_colorpicker("Hat Color 3", m_character_state.HatColor3);
 
-			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Chest", m_character_state.decals[(int)Decal_Type.DT_CHEST]));
+			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Chest", m_character_state.decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.CHEST]));
 
-			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Right Shoulder", m_character_state.decals[(int)Decal_Type.DT_RIGHT_SHOULDER]));
-			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Left Shoulder", m_character_state.decals[(int)Decal_Type.DT_LEFT_SHOULDER]));
-			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Back", m_character_state.decals[(int)Decal_Type.DT_BACK]));
-			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Hat Decal", m_character_state.decals[(int)Decal_Type.DT_HAT]));
+			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Right Shoulder", m_character_state.decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.R_SHOULDER]));
+			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Left Shoulder", m_character_state.decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.L_SHOULDER]));
+			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Back", m_character_state.decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.BACK]));
+			m_screen.DoImmediateAction("SetSFDById", new Common_CharacterCreator.SFDValueSetter("  Hat Decal", m_character_state.decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.HAT]));
 
 			// Once the controls hold the loaded values, each shape is reapplied from them, so the
 			// blendshapes match what the sliders show.
@@ -1471,11 +1471,11 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			get_character_state().HatStyleIdx = CharacterStateConsts.convert_selection_to_array_idx(get_value("Outfit Hat"), CharacterStateConsts.HAT_MODELS);
 			get_character_state().HatMatIdx = CharacterStateConsts.convert_selection_to_array_idx(get_value("Hat Pinstripe"), CharacterStateConsts.HAT_PINSTRIPES);
 
-			get_character_state().decals[(int)Decal_Type.DT_CHEST] = get_sfd("  Chest");
-			get_character_state().decals[(int)Decal_Type.DT_RIGHT_SHOULDER] = get_sfd("  Right Shoulder");
-			get_character_state().decals[(int)Decal_Type.DT_LEFT_SHOULDER] = get_sfd("  Left Shoulder");
-			get_character_state().decals[(int)Decal_Type.DT_BACK] = get_sfd("  Back");
-			get_character_state().decals[(int)Decal_Type.DT_HAT] = get_sfd("  Hat Decal");
+			get_character_state().decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.CHEST] = get_sfd("  Chest");
+			get_character_state().decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.R_SHOULDER] = get_sfd("  Right Shoulder");
+			get_character_state().decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.L_SHOULDER] = get_sfd("  Left Shoulder");
+			get_character_state().decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.BACK] = get_sfd("  Back");
+			get_character_state().decals[(int)PaintKitCarTextureBuilder.DecalOutfitGraphicGroups.HAT] = get_sfd("  Hat Decal");
 
 			get_character_state().OutfitColor1 = m_screen.GetValue<string, DORNEMEXColorPickerColor>("GetColorById", "Outfit Color 1");
 			get_character_state().OutfitColor2 = m_screen.GetValue<string, DORNEMEXColorPickerColor>("GetColorById", "Outfit Color 2");
@@ -1551,12 +1551,12 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			CharacterState cr = get_character_state();
 			// Exactly one chest blendshape carries the strength, chosen by the 1-based shape.
 			// Shape 0 clears them all.
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_MES] = shape == 1 ? strength : 0;
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_END] = shape == 2 ? strength : 0;
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_ECT] = shape == 3 ? strength : 0;
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_MSO] = shape == 4 ? strength : 0;
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_NM] = shape == 5 ? strength : 0;
-			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BST_CHEST_NF] = shape == 6 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_MASC_MEDIUM] = shape == 1 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_MASC_LARGE] = shape == 2 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_MASC_SMALL] = shape == 3 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_FEMME_MEDIUM] = shape == 4 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_FEMME_LARGE] = shape == 5 ? strength : 0;
+			cr.BodyBlendshapeVals[(int)BlendShapeBodyType.BSBT_BODY_SHAPE_FEMME_SMALL] = shape == 6 ? strength : 0;
 			
 			// NECK
 			set_neck_shape( shape, strength);
@@ -1567,8 +1567,8 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			CharacterState cr = get_character_state();
 			// Neck follows body shape: shapes 1 to 3 use the fat neck, 4 to 6 the thin neck, and 0
 			// neither.
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NECK_FAT] = ( shape == 1 || shape == 2 || shape == 3 ) ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NECK_THIN] = ( shape == 4 || shape == 5 || shape == 6 ) ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NECK_LARGE] = ( shape == 1 || shape == 2 || shape == 3 ) ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NECK_SMALL] = ( shape == 4 || shape == 5 || shape == 6 ) ? strength : 0;
 		}
 
 		//Nose Shapes Area ----------------------------------
@@ -1580,12 +1580,12 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 		void set_nose_shape(float shape, float strength)
 		{
 			CharacterState cr = get_character_state();
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_CROOKED] = shape == 1 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_WIDTYP] = shape == 2 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_ROUNDB] = shape == 3 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_UPTURN] = shape == 4 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_UPTURN2] = shape == 5 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_FLARES] = shape == 6 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_00] = shape == 1 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_01] = shape == 2 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_02] = shape == 3 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_03] = shape == 4 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_04] = shape == 5 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_NOSE_SHAPE_05] = shape == 6 ? strength : 0;
 		}
 
 		//Mouth Shapes Area ----------------------------------
@@ -1596,12 +1596,12 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 		void set_mouth_shape(float shape, float strength)
 		{
 			CharacterState cr = get_character_state();
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_CHIN_IN] = shape == 1 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_FLAP] = shape == 2 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_LWIDE] = shape == 3 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_ROUND] = shape == 4 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_UPPERP] = shape == 5 ? strength : 0;
-			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_UPPERP2] = shape == 6 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_00] = shape == 1 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_01] = shape == 2 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_02] = shape == 3 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_03] = shape == 4 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_04] = shape == 5 ? strength : 0;
+			cr.BlendshapeVals[(int)BlendShapeType.BST_MOUTH_SHAPE_05] = shape == 6 ? strength : 0;
 		}
 
 		//Eye Shape Area ----------------------------------
@@ -1618,7 +1618,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 				// Same 1-based rule as adjust_blendshapes: shape n drives BST_EYE_DEEP + (n - 1),
 				// and shape 0 zeroes all six.
 				float val = shape == (ii + 1) ? strength : 0;
-				cr.BlendshapeVals[(int)BlendShapeType.BST_EYE_DEEP + ii] = val;
+				cr.BlendshapeVals[(int)BlendShapeType.BST_EYE_SHAPE_00 + ii] = val;
 			}
 		}
 

@@ -139,7 +139,7 @@ namespace DORNEMEX.UI.Screens.Common_PaintKit
 
 			while(!should_exit)
 			{
-				var pc = InputSys.Global().GetPlayerControls((int)GameControlPlayer.FIRST_PERSON);
+				var pc = InputSys.Global().GetPlayerControls(HumanPlayerIndexUnity.PLAYER_CHAR);
 				var state = pc.GetGameControllerState();
 
 				if(m_update_car_on_next_update)

@@ -40,7 +40,7 @@ namespace DORNEMEX.UI.Screens.Career_Agent
 		
 		private AgentState  m_agent_state = AgentState.NONE;
 		private TweetDisplayInfo m_tweet = null;
-		private LeagueType m_league = LeagueType.LT_NONE;
+		private LeagueType m_league = LeagueType.INVALID;
         private string m_team_name = string.Empty;
         private bool m_is_popup;
 		/// <summary>

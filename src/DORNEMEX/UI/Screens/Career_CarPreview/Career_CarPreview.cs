@@ -42,14 +42,14 @@ namespace DORNEMEX.UI.Screens.Career_CarPreview
             // On the way in the visual plays after the base transition; on the way out it plays
             // before it.
             if(alt1_display_visible) {
-                var trans_anim = new Utility.DORNEMEXUtility.DORNEMEXAnimator(m_anim, "VisualTransitionOn", NO_LOOP);
+                var trans_anim = new DORNEMEXAnimator(m_anim, "VisualTransitionOn", NO_LOOP);
                 yield return m_anim_system.PlayTransition(trans_anim, NO_SKIP);
             }
 		}
 
         protected override IEnumerator mach_transition_off() {
             if(alt1_display_visible) {
-                var trans_anim = new Utility.DORNEMEXUtility.DORNEMEXAnimator(m_anim, "VisualTransitionOff", NO_LOOP);
+                var trans_anim = new DORNEMEXAnimator(m_anim, "VisualTransitionOff", NO_LOOP);
                 yield return m_anim_system.PlayTransition(trans_anim, NO_SKIP);
             }
 
@@ -72,7 +72,7 @@ namespace DORNEMEX.UI.Screens.Career_CarPreview
 
         IEnumerator on_interact() {
             if(alt1_display_visible) {
-                var interact_anim = new Utility.DORNEMEXUtility.DORNEMEXAnimator(m_anim, "VisualOnInteract", NO_LOOP);
+                var interact_anim = new DORNEMEXAnimator(m_anim, "VisualOnInteract", NO_LOOP);
                 yield return m_anim_system.PlayTransition(interact_anim, NO_SKIP);
             }
             else {

@@ -8,6 +8,7 @@ using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using TMPro;
 using DORNEMEX.UI.ElementControllers;
 using DORNEMEX.AudioSystem;
+using DORNEMEX.Utility;
 
 namespace DORNEMEX.UI.Screens.Challenge_MachSelection
 {

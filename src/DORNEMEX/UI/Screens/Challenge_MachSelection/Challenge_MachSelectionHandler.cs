@@ -177,7 +177,7 @@ namespace DORNEMEX.UI.Screens.Challenge_MachSelection
                 }
 
                 // Saved only after a freshly beaten challenge, once any unlock has been applied.
-                yield return MemCard.MemCardSystem.Save();
+                yield return DORNEMEX.Utility.MemCard.MemCardSystem.Save();
             }
             yield return m_screen.DoAction<bool>("ShowPopOutBar", true);
         }

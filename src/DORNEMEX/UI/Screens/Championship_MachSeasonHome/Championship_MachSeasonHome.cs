@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.UI.Elements;
+using DORNEMEX.EventData;
 
 namespace DORNEMEX.UI.Screens.Championship_MachSeasonHome
 {

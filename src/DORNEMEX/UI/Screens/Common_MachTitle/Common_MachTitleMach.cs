@@ -111,7 +111,7 @@ namespace DORNEMEX.UI.Screens.Common_MachTitle
         protected override IEnumerator mach_update() {
 
 			// apply changes now, even if the proxy isn't in the screen (which is fine)
-			DORNEMEX.Input.ApplicationState.EnterScreen(DORNEMEX.Input.ApplicationState.ScreenState.TITLE);
+			ApplicationState.EnterScreen(ApplicationState.ScreenState.TITLE);
 			 
             bool should_exit = false;
             while (!should_exit) {

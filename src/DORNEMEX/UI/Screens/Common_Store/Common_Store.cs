@@ -291,7 +291,7 @@ namespace DORNEMEX.UI.Screens.Common_Store
 		protected override IEnumerator mach_update()
 		{
 			bool should_exit = false;
-			DORNEMEX.Input.IPlayerControls pc = DORNEMEX.Input.InputSys.Global().GetPlayerControls(0);
+			DORNEMEX.Input.IPlayerControls pc = DORNEMEX.InputSys.Global().GetPlayerControls(0);
 
 			//exit if there is nothing to put on the screen
 			if (PlatformProxy.platformUserFeatures.GetMarketplace().GetProducts().Length <= 0)

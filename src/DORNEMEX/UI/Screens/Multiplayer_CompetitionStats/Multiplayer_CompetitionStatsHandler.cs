@@ -92,7 +92,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_CompetitionStats
                             // This cycles through league types, wrapping back to CUP once the
                             // value reaches LENGTH.
                             m_league_type++;
-                            if (m_league_type >= LeagueType.LENGTH)
+                            if (m_league_type >= LeagueType.MAX)
                             {
                                 m_league_type = LeagueType.CUP;
                             }

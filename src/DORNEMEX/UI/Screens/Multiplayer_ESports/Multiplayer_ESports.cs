@@ -407,7 +407,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
         {
             // A class that sorts before TC_invalid means the player entered this challenge. Any
             // other class shows the non-participant panel instead.
-            bool is_participant = rs_class < TournamentClass.TC_invalid;
+            bool is_participant = rs_class < TournamentClass.Invalid;
             m_competition_participant_display.SetActive(is_participant);
             m_competition_nonparticipant_display.SetActive(!is_participant);
             m_tournament_position_display.gameObject.SetActive(is_participant);

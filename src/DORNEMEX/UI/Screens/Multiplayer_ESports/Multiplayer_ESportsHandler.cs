@@ -389,7 +389,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
             {
                 if (VERBOSE_LOGGING())
                 {
-                    Log.Info("here we are going to get the data for event '" + tournament_ids[i] + "'");
+                    DORNEMEX.Debug.Log.LogReport("here we are going to get the data for event '" + tournament_ids[i] + "'");
                 }
 
                 if (ngm.HasError())
@@ -430,15 +430,15 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                                 {
                                     if (minutes_remaining == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no minutes remaining");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no minutes remaining");
                                     }
                                     if (league_logo == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no logo");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no logo");
                                     }
                                     if (track_name == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no track name");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no track name");
                                     }
                                 }
                             }
@@ -451,7 +451,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                         {
                             if (VERBOSE_LOGGING())
                             {
-                                Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--state="+iei.EventInfo.State);
+                                DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--state="+iei.EventInfo.State);
                             }
                             break;
                         }
@@ -465,7 +465,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                 int junk_buttons_needed = TOTAL_BUTTONS_NEEDED - tournament_buttons.Count;
                 if (VERBOSE_LOGGING())
                 {
-                    Log.Info("not enough buttons-->make up with junk buttons needed = " + junk_buttons_needed);
+                    DORNEMEX.Debug.Log.LogReport("not enough buttons-->make up with junk buttons needed = " + junk_buttons_needed);
                 }
                 for (int i=0; i < junk_buttons_needed; ++i)
                 {

@@ -399,7 +399,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 
                 TrackId track_id = m_leaderboard_search.GetTrackId();
                 bool expert_driving_aids = VSDrivingAids.AreDrivingAidsExpert(GSProxy.playerState.GetSettingsData());
-                LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.EXPERT : LeaderboardHelper.DrivingAidsMode.BASIC;
+                LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.Forbidden : LeaderboardHelper.DrivingAidsMode.Permitted;
 
                 string lb_name;
                 switch (m_leaderboard_search.GetLeaderBoardType())

@@ -347,7 +347,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 			TrackId track_id = m_screen.GetValue<TrackId>("GetTrackIdPayload");
 			LeagueType series = m_screen.GetValue<LeagueType>("GetSeriesTypePayload");
 			bool expert_driving_aids = VSDrivingAids.AreDrivingAidsExpert(GSProxy.playerState.GetSettingsData());
-			LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.EXPERT : LeaderboardHelper.DrivingAidsMode.NOVICE;
+			LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.Forbidden : LeaderboardHelper.DrivingAidsMode.Permitted;
 			LeaderboardSearchParams.LeaderboardType board_type = m_screen.GetValue<LeaderboardSearchParams.LeaderboardType>("GetLeaderboardTypePayload");
 			string lb_name;
 			switch (board_type) {

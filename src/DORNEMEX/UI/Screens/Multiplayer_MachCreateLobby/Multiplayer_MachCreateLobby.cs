@@ -220,7 +220,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
                 {
                     string display = sorted_allowable_tracks[i].track.trackName + " - ";
                     // Any time of day other than Day is labelled Night.
-                    display += ((int)sorted_allowable_tracks[i].timeOfDay == (int)TimeOfDay.Day) ? "Day" : "Night";
+                    display += ((int)sorted_allowable_tracks[i].timeOfDay == (int)TimeOfDay.DAY) ? "Day" : "Night";
 
                     // Because the sort keeps each track's events together, a repeated track and
                     // time of day is always adjacent. For example, two day events on the same
@@ -440,7 +440,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
             for (int i = 0; i < sorted_list.Count; ++i)
             {
                 string display = sorted_list[i].track.trackName + " - ";
-                display += ((int)sorted_list[i].timeOfDay == (int)TimeOfDay.Day) ? "Day" : "Night";
+                display += ((int)sorted_list[i].timeOfDay == (int)TimeOfDay.DAY) ? "Day" : "Night";
 
                 // This uses the same duplicate rule as init_settings_controller: an entry matching
                 // the previous entry's track and time of day gets " 2".
@@ -824,8 +824,8 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
             foreach(int val in values)
             {
                 if(val != (int)NetGameSessionType.INVALID &&
-                    val != (int)NetGameSessionType.RESULTS &&
-                    val != (int)NetGameSessionType.PASSPLAY)
+                    val != (int)NetGameSessionType.NO_RULES &&
+                    val != (int)NetGameSessionType.DUEL)
                 {
                     // The node id is the enum name, which is what set_lobby_type and the initial
                     // default look up through ToString(). The payload is boxed as the enum type so

@@ -96,7 +96,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             // A class logo and the player-class mismatch flag are only set for classes ordered
             // before the one just below Unranked. All other lobbies keep a null logo and no
             // mismatch.
-            if (!is_lobby_rs_class && lobby_info.tournamentClass < TournamentClass.Unranked - 1)
+            if (!is_lobby_rs_class && lobby_info.tournamentClass < TournamentClass._Delimiter - 1)
             {
                 class_logo = MultiplayerUtil.RetrieveMultiplayerCompetitionClassLogo(lobby_info.tournamentClass);
                 TournamentClass pmc = m_player_rs_class.GetByLeague(lobby_info.league);
@@ -523,7 +523,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
                                 retVal.joined_lobby = true;
                                 // Lobbies whose class is ordered before Unranked count as
                                 // competition lobbies.
-                                retVal.is_competition = lobby_info.tournamentClass < TournamentClass.Unranked ? true : false;
+                                retVal.is_competition = lobby_info.tournamentClass < TournamentClass._Delimiter ? true : false;
                                 this.SetReturnValue(retVal);
                                 m_should_exit = true;
                             }
@@ -684,7 +684,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             }
             else
             {
-                yield return nlm.Browser().RefreshFilteredList(x => x.league == this.m_league_filter && x.tournamentClass < TournamentClass.Unranked, is_kiosk_mode);
+                yield return nlm.Browser().RefreshFilteredList(x => x.league == this.m_league_filter && x.tournamentClass < TournamentClass._Delimiter, is_kiosk_mode);
             }
 
             // The player's class is fetched again just before the list is drawn, so the mismatch

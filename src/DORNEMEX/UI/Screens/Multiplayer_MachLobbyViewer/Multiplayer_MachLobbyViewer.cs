@@ -330,7 +330,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
                 return null;
             }
 
-            return DORNEMEX.GameState.PersonaAssetWarehouse.GetCarNumberImageByPersonaId(p_id);
+            return PersonaAssetWarehouse.GetCarNumberImageByPersonaId(p_id);
         }
 
         /// <summary>

@@ -653,7 +653,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
 
             // NONE means the lobby settings have not been read yet. get_lobby_settings sets
             // m_lobby_type from the lobby info.
-            if (m_lobby_type == NetGameSessionType.NONE)
+            if (m_lobby_type == NetGameSessionType.INVALID)
             {
                 yield return get_lobby_settings (nc);
             }

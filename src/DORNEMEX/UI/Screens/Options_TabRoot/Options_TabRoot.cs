@@ -56,7 +56,7 @@ namespace DORNEMEX.UI.Screens.Options_TabRoot
             // The base transition finishes before this screen's own TransitionOn animation plays.
             yield return base.mach_transition_on();
 
-            DORNEMEX.Visual.Anim.DORNEMEXAnimator transition_on = new DORNEMEXAnimator(m_anim, ANIM_TRANSITION_ON);
+            DORNEMEXAnimator transition_on = new DORNEMEXAnimator(m_anim, ANIM_TRANSITION_ON);
 
             yield return m_anim_system.PlayTransition(transition_on);
         }
@@ -68,7 +68,7 @@ namespace DORNEMEX.UI.Screens.Options_TabRoot
 
         public void fade_screen_out()
 		{
-            DORNEMEX.Visual.Anim.DORNEMEXAnimator transition_off = new DORNEMEXAnimator(m_anim, ANIM_TRANSITION_OFF);
+            DORNEMEXAnimator transition_off = new DORNEMEXAnimator(m_anim, ANIM_TRANSITION_OFF);
             // Played as a decoration and not awaited, so the handler can begin unloading pages
             // while the fade runs.
             m_anim_system.PlayDecoration(transition_off);

@@ -173,7 +173,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_BKMessage
 
                         // Skipping is allowed only outside release builds; 0 means no playback
                         // flags.
-                        MoviePlayer.PlaybackFlags playbackFlags = (should_allow_video_skip() == true) ? MoviePlayer.PlaybackFlags.AcceptsInput : 0;
+                        MoviePlayer.PlaybackFlags playbackFlags = (should_allow_video_skip() == true) ? MoviePlayer.PlaybackFlags.ALLOW_SKIP : 0;
                         yield return MoviePlayer.Instance.PlayFullscreenMovie(video_path, playbackFlags);
                     }
 

@@ -232,8 +232,8 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
                 // alone.
                 if (i == m_weekday_tiles.Length - 1)
                 {
-                    DORNEMEXAnimator close_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Close();
-                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(close_tile, DOES_BLOCK));
+                    DORNEMEXAnimator last_close_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Close();
+                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(last_close_tile, DOES_BLOCK));
                     continue;
                 }
 
@@ -250,8 +250,8 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
             {
                 if (i == m_weekday_tiles.Length - 1)
                 {
-                    DORNEMEXAnimator open_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Open();
-                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(open_tile, DOES_BLOCK));
+                    DORNEMEXAnimator last_open_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Open();
+                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(last_open_tile, DOES_BLOCK));
                     continue;
                 }
 

@@ -143,7 +143,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_HotSeatSummary_Popup
 				// Every step but the last plays PositionIncrease. The final value plays
 				// PositionIncreased.
 				trans_seq_list.Add(new DORNEMEXAnimSequenceSound(
-					(cur_int == new_money) ? UISound.PositionIncreased : UISound.PositionIncrease, 
+					(cur_int == new_money) ? UISound.PositionIncrease : UISound.PositionIncrease, 
 					(cur_int != new_money)));
 					
 				// The string is built here because the lambda would otherwise capture the shared
@@ -174,7 +174,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_HotSeatSummary_Popup
 			// on, then ends on 100.
 			for (int cur_int = updateParams.start + 1; cur_int <= new_fans; cur_int += calculate_increase(cur_int, new_fans))
 			{
-				trans_seq_list.Add(new DORNEMEXAnimSequenceSound((cur_int == new_fans) ? UISound.PositionIncreased : UISound.PositionIncrease, 
+				trans_seq_list.Add(new DORNEMEXAnimSequenceSound((cur_int == new_fans) ? UISound.PositionIncrease : UISound.PositionIncrease, 
 					(cur_int != new_fans)));
 				
 				string new_string = cur_int.ToString("N0");

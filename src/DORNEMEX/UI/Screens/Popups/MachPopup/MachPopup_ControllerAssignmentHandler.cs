@@ -129,7 +129,7 @@ namespace DORNEMEX.UI.Screens.Popups.MachPopup
 
 		private void refresh_screen(bool show_accept)
 		{
-			m_accept_state = (show_accept ? PopupButtonState.ENABLED : PopupButtonState.HIDE);
+			m_accept_state = (show_accept ? PopupButtonState.SHOW : PopupButtonState.HIDE);
 			PopupDisplayParams popupDisplayParam = new PopupDisplayParams(m_title, m_message, m_accept_state, m_accept_text, m_cancel_state, m_cancel_text, m_option3_state, m_option3_text);
 			m_screen.DoImmediateAction("SetDisplay", popupDisplayParam);
 		}

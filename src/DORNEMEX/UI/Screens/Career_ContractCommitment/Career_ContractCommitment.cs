@@ -189,7 +189,7 @@ namespace DORNEMEX.UI.Screens.Career_ContractCommitment
             // exactly MAX_TEAM_MEMBERS.
             for (int i = 0; i < m_team_members.Length; i++)
             {
-                m_team_members[i].SetData(team_member_relationships[i]);
+                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_team_members[i]).SetData(team_member_relationships[i]);
             }
         }
     }

@@ -157,7 +157,7 @@ namespace DORNEMEX.UI.Screens.Career_ContractCommitment
 
         private RelationshipTileDataElement create_blank_data_element()
         {
-            return new RelationshipTileDataElement(string.Empty, null, null, 0, show_flag: false, show_gender: false, show_alias: false);
+            return new RelationshipTileDataElement(string.Empty, null, null, 0, false, false, false);
         }
 
         /// <summary>

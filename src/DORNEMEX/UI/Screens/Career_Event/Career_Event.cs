@@ -522,7 +522,7 @@ namespace DORNEMEX.UI.Screens.Career_Event
 			else if (displayParams.incentive != null)
 			{
 				var incentive = displayParams.incentive;
-				m_incentive_display.SetData(make_incentive_card(incentive));
+				((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_incentive_display).SetData(make_incentive_card(incentive));
 			}
 		}
 

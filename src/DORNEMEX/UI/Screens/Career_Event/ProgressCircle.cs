@@ -106,7 +106,7 @@ namespace DORNEMEX.UI.Screens.Career_Event
 				new List<IAnimatableSequenceBlock>
 				{
 					new DORNEMEXAnimSequenceSound(UISound.Tick, true),
-					new DORNEMEXAnimSequenceAnimator(Anim_Close(), true)
+					new DORNEMEXAnimSequenceAnimator((DORNEMEXAnimator)Anim_Close(), true)
 				}, IS_NOT_LOOPING
 			);
 

@@ -268,7 +268,7 @@ namespace DORNEMEX.UI.Screens.Career_FuturePlans
         private void set_team_members(List<RelationshipTileDataElement> team_member_relationships)
         {
             for (int i = 0; i < m_team_members.Length; ++i)
-                m_team_members[i].SetData(team_member_relationships[i]);
+                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_team_members[i]).SetData(team_member_relationships[i]);
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace DORNEMEX.UI.Screens.Career_SponsorInterest
             // least as many entries as m_sponsor_displays, and any extra entries are not shown.
             for (int i = 0; i < m_sponsor_displays.Length; i++)
             {
-                m_sponsor_displays[i].SetData(data_element_list[i]);
+                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_sponsor_displays[i]).SetData(data_element_list[i]);
             }
         }
     }

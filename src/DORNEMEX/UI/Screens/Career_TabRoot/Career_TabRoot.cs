@@ -188,20 +188,20 @@ namespace DORNEMEX.UI.Screens.Career_TabRoot
         /// </summary>
         protected override IEnumerator load_child_screens() {
             var event_screen = new Career_EventHandler(HandlerAction.HA_PRESENT);
-            m_event_screen_id = event_screen.GetScreenId();
+            m_event_screen_id = ((IMachScreenHandler)event_screen).GetScreenId();
             m_sub_screens.Add(event_screen);
 
             var workplan_screen = new Career_WorkPlanAssignmentHandler(false, HandlerAction.HA_PRESENT);
-            m_workplan_screen_id = workplan_screen.GetScreenId();
+            m_workplan_screen_id = ((IMachScreenHandler)workplan_screen).GetScreenId();
             m_sub_screens.Add(workplan_screen);
 
             var team_management_owner = new Career_TeamManagementOwnerHandler(HandlerAction.HA_PRESENT);
             m_team_management_screen = team_management_owner;
-            m_team_management_screen_id = team_management_owner.GetScreenId();
+            m_team_management_screen_id = ((IMachScreenHandler)team_management_owner).GetScreenId();
             m_sub_screens.Add(team_management_owner);
 
             var team_driver = new Career_Team_Driver.Career_Team_DriverHandler();
-            m_team_management_driver_screen_id = team_driver.GetScreenId();
+            m_team_management_driver_screen_id = ((IMachScreenHandler)team_driver).GetScreenId();
             m_sub_screens.Add(team_driver);
 
             // The standings open at the current event, using the index from
@@ -213,11 +213,11 @@ namespace DORNEMEX.UI.Screens.Career_TabRoot
             m_sub_screens.Add(new Common_SeasonStandingsHandler(current_series, true, current_event_index));
 
             var future_plans_screen = new Career_FuturePlansHandler();
-            m_contract_screen_id = future_plans_screen.GetScreenId();
+            m_contract_screen_id = ((IMachScreenHandler)future_plans_screen).GetScreenId();
             m_sub_screens.Add(future_plans_screen);
 
             var about_me_screen = new Career_AboutMeHandler();
-            m_about_screen_id = about_me_screen.GetScreenId();
+            m_about_screen_id = ((IMachScreenHandler)about_me_screen).GetScreenId();
             m_sub_screens.Add(about_me_screen);
 
             // After loading, every pending loading indicator is popped, not just one.

@@ -47,7 +47,7 @@ namespace DORNEMEX.UI.Screens.Career_TeamInterest
             for(int a = 0; a < m_team_members.Length; ++a) {
                 m_team_members[a].gameObject.SetActive(a < rel_displays.Count);
                 if(a < rel_displays.Count) {
-                    m_team_members[a].SetData(rel_displays[a]);
+                    ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_team_members[a]).SetData(rel_displays[a]);
                 }
             }
         }

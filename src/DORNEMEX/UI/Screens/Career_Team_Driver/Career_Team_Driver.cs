@@ -61,7 +61,7 @@ namespace DORNEMEX.UI.Screens.Career_Team_Driver
                 m_teammates[a].gameObject.SetActive(is_driver);
 
                 if (is_driver) {
-                    m_teammates[a].SetData(make_relation_data(teammates[a]) );
+                    ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_teammates[a]).SetData(make_relation_data(teammates[a]) );
                 }
             }
 

@@ -304,7 +304,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
                 if (employee_infos != null && i < employee_infos.Length)
                 {
                     m_unassigned_employee_slots[i].gameObject.SetActive(true);
-                    m_unassigned_employee_slots[i].SetData(create_hireable_employee_card_data(employee_infos[i]));
+                    ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_unassigned_employee_slots[i]).SetData(create_hireable_employee_card_data(employee_infos[i]));
                 }
                 else
                 {

@@ -132,7 +132,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
             {
                 var mach_pop_up_handler = new MachPopupHandler(HandlerAction.HA_PRESENT, "Hire Employee #4",
                     "Have you considered hiring a 4th employee to work on more than one car at a time?", "Hire Employee #4",
-                    "Cancel", show_accept_button:true);
+                    "Cancel");
 
                 yield return MachUIWindowManager.DoScreen(mach_pop_up_handler);
 
@@ -215,7 +215,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
                         if (all_employees.Count > 1)
                         {
                             var assignmentHandler = new Career_EmployeeAssignmentSelection_PopupHandler(
-                                selected_department, m_current_bay_index, base_stat);
+                                selected_department, m_current_bay_index, base_stat, HandlerAction.HA_PRESENT);
 
                             yield return update_yield(MachUIWindowManager.DoScreen(assignmentHandler), ref did_yield);
 
@@ -285,7 +285,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
                         {
                             var popupHandler = new MachPopupHandler(HandlerAction.HA_PRESENT, "Leave Without Starting Work",
                                 "Do you want to leave without telling your employees to start working?", "Leave",
-                                "Cancel", show_accept_button: true);
+                                "Cancel");
 
                             yield return update_yield(MachUIWindowManager.DoScreen(popupHandler), ref did_yield);
 
@@ -309,7 +309,7 @@ namespace DORNEMEX.UI.Screens.Career_WorkPlanAssignment
                         {
                             var popup = new MachPopupHandler(HandlerAction.HA_OPTION, "Start Work",
                                 "Do you want to lock in these assignments and have your employees start working?", "Accept",
-                                "Cancel", show_accept_button: true);
+                                "Cancel");
 
                             yield return update_yield(
                                 MachUIWindowManager.DoScreen(popup), ref did_yield);

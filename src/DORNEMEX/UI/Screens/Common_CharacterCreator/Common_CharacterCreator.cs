@@ -263,27 +263,27 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			List<MachVListSubDataElement> list = new List<MachVListSubDataElement>();
 			m_original_decal_selected = new PaintKitSpriteChooserData();
 			m_facial_hair_color.Clear();
-			m_facial_hair_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair));
+			m_facial_hair_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair, false));
 			m_hair_color.Clear();
-			m_hair_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair));
+			m_hair_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair, false));
 			m_eyebrow_color.Clear();
-			m_eyebrow_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair));
+			m_eyebrow_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Hair, false));
 			m_eye_color.Clear();
-			m_eye_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Eye));
+			m_eye_color.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Eye, false));
 			m_skin_tone.Clear();
-			m_skin_tone.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Skin));
+			m_skin_tone.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Skin, false));
 			m_outfit_color1.Clear();
-			m_outfit_color1.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_outfit_color1.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_outfit_color2.Clear();
-			m_outfit_color2.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_outfit_color2.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_outfit_color3.Clear();
-			m_outfit_color3.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_outfit_color3.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_hat_color1.Clear();
-			m_hat_color1.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_hat_color1.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_hat_color2.Clear();
-			m_hat_color2.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_hat_color2.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_hat_color3.Clear();
-			m_hat_color3.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit));
+			m_hat_color3.Add(new DORNEMEXColorPickerColor(7, 7, PaletteType.Outfit, false));
 			m_decal_icon_1.Clear();
 			m_decal_icon_1.Add(new PaintKitSpriteChooserData());
 			m_decal_icon_2.Clear();
@@ -412,18 +412,18 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			// match an element id in init_settings_controller exactly.
 			if (m_career_mode)
 			{
-				m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Primary Options", new string[7] { "FirstName", "LastName", "Head Shape", "Head Shape Strength", "Preset", "Skin Complexion", "Skin Tone" }, new string[3] { "Preset Select", "Head", "Complexion" }));
+				m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Primary Options", new string[7] { "FirstName", "LastName", "Head Shape", "Head Shape Strength", "Preset", "Skin Complexion", "Skin Tone" }, new string[3] { "Preset Select", "Head", "Complexion" }));
 			}
 			else
 			{
-				m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Primary Options", new string[5] { "Head Shape", "Head Shape Strength", "Preset", "Skin Complexion", "Skin Tone" }, new string[3] { "Preset Select", "Head", "Complexion" }));
+				m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Primary Options", new string[5] { "Head Shape", "Head Shape Strength", "Preset", "Skin Complexion", "Skin Tone" }, new string[3] { "Preset Select", "Head", "Complexion" }));
 			}
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Hair Options", new string[6] { "  Style", "  Color", "Facial Hair Style", "Facial Hair Color", "Eye Brow Shape", "Eye Brow Color" }, new string[3] { "Facial Hair", "Hair", "Eye Brow" }));
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Eye Options", new string[5] { "Eye Shape", "Eye Shape Strength", "Eye Color", "Eye In/Out", "Eye Up/Down" }, new string[1] { "Eye" }));
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Nose Options", new string[6] { "Nose Shape", "Nose Shape Strength", "  Nostril", "  Bridge", "Nose Up/Down", "Nose Front/Back" }, new string[1] { "Nose" }));
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Mouth Options", new string[6] { "Mouth Shape", "Mouth Shape Strength", "Mouth In/Out", "Mouth Up/Down", "Chin Width", "Chin Length" }, new string[2] { "Mouth", "Chin" }));
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Head Accesories", new string[8] { "Outfit Hat", "Hat Pinstripe", "Hat Color 1", "Hat Color 2", "Hat Color 3", "  Hat Decal", "Outfit Glasses", "Outfit Lenses" }, new string[2] { "Hat", "Glasses" }));
-			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(show_lines: true, "Outfit Options", new string[10] { "Body Shape", "Body Shape Strength", "Outfit Style", "Outfit Color 1", "Outfit Color 2", "Outfit Color 3", "  Chest", "  Right Shoulder", "  Left Shoulder", "  Back" }, new string[2] { "Body", "Outfit" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Hair Options", new string[6] { "  Style", "  Color", "Facial Hair Style", "Facial Hair Color", "Eye Brow Shape", "Eye Brow Color" }, new string[3] { "Facial Hair", "Hair", "Eye Brow" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Eye Options", new string[5] { "Eye Shape", "Eye Shape Strength", "Eye Color", "Eye In/Out", "Eye Up/Down" }, new string[1] { "Eye" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Nose Options", new string[6] { "Nose Shape", "Nose Shape Strength", "  Nostril", "  Bridge", "Nose Up/Down", "Nose Front/Back" }, new string[1] { "Nose" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Mouth Options", new string[6] { "Mouth Shape", "Mouth Shape Strength", "Mouth In/Out", "Mouth Up/Down", "Chin Width", "Chin Length" }, new string[2] { "Mouth", "Chin" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Head Accesories", new string[8] { "Outfit Hat", "Hat Pinstripe", "Hat Color 1", "Hat Color 2", "Hat Color 3", "  Hat Decal", "Outfit Glasses", "Outfit Lenses" }, new string[2] { "Hat", "Glasses" }));
+			m_title_bar.AddPage(new UI.ElementControllers.MachElementControllers.VL_TitleBarPages.PageDisplayInfo(true, "Outfit Options", new string[10] { "Body Shape", "Body Shape Strength", "Outfit Style", "Outfit Color 1", "Outfit Color 2", "Outfit Color 3", "  Chest", "  Right Shoulder", "  Left Shoulder", "  Back" }, new string[2] { "Body", "Outfit" }));
 			PaintKitCarTextureBuilder pkb = PaintKitCarTextureBuilder.Instance;
 			yield return PaintKitCarTextureBuilder.Instance.EnablePaintKit(LeagueType.MAX, pkb.AllCarModels(), PaintKitCarTextureBuilder.PaintkitMode.OutfitBuilder);
 			PaintKitCarTextureBuilder.Instance.CreateLiveOutfitTexture();
@@ -463,23 +463,23 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 
 		private void set_as_visible_but_not_selectable(string id)
 		{
-			m_menu_controller.SetIsEnabledById(id, value: true);
-			m_menu_controller.SetIsSelectableById(id, value: false);
-			m_menu_controller.SetIsVisibleById(id, value: true);
+			m_menu_controller.SetIsEnabledById(id, true);
+			m_menu_controller.SetIsSelectableById(id, false);
+			m_menu_controller.SetIsVisibleById(id, true);
 		}
 
 		private void set_as_visible(string id)
 		{
-			m_menu_controller.SetIsEnabledById(id, value: true);
-			m_menu_controller.SetIsSelectableById(id, value: true);
-			m_menu_controller.SetIsVisibleById(id, value: true);
+			m_menu_controller.SetIsEnabledById(id, true);
+			m_menu_controller.SetIsSelectableById(id, true);
+			m_menu_controller.SetIsVisibleById(id, true);
 		}
 
 		private void set_as_hidden(string id)
 		{
-			m_menu_controller.SetIsEnabledById(id, value: false);
-			m_menu_controller.SetIsSelectableById(id, value: false);
-			m_menu_controller.SetIsVisibleById(id, value: false);
+			m_menu_controller.SetIsEnabledById(id, false);
+			m_menu_controller.SetIsSelectableById(id, false);
+			m_menu_controller.SetIsVisibleById(id, false);
 		}
 
 		/// <summary>
@@ -649,7 +649,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 				PaintKitCarTextureBuilder.Instance.SetOneOutfitDecal(get_decal_group(m_menu_controller.GetCurrentSelectedID()), m_original_decal_selected.sfd);
 				set_decal_sprite_data(m_menu_controller.GetCurrentSelectedID(), m_original_decal_selected.sfd);
 			}
-			yield return m_decal_picker.HideDecals(show: false);
+			yield return m_decal_picker.HideDecals(false);
 			m_b_mui_button_prompt.SetButtonPromptText("Exit");
 		}
 
@@ -661,7 +661,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 		private IEnumerator accept_decal_select()
 		{
 			int decal_slot_idx = get_decal_idx(m_menu_controller.GetCurrentSelectedID());
-			yield return m_decal_picker.HideDecals(show: true);
+			yield return m_decal_picker.HideDecals(true);
 			m_b_mui_button_prompt.SetButtonPromptText("Exit");
 			set_decal_sprite_data(m_menu_controller.GetCurrentSelectedID(), m_outfit_def.decals[decal_slot_idx]);
 			PaintKitCarTextureBuilder.Instance.SetOneOutfitDecal(get_decal_group(m_menu_controller.GetCurrentSelectedID()), m_outfit_def.decals[decal_slot_idx]);

@@ -565,21 +565,21 @@ namespace DORNEMEX.UI.Screens.Common_PaintKit
 		// dictionaries below.
 		m_series_make.Add(new SeriesMakeChooserData());
         m_car_number_color.Clear();
-        m_car_number_color.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_car_number_color.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_1_start.Clear();
-        m_pinstripe_1_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_1_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_1_end.Clear();
-        m_pinstripe_1_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_1_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_2_start.Clear();
-        m_pinstripe_2_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_2_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_2_end.Clear();
-        m_pinstripe_2_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_2_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_3_start.Clear();
-        m_pinstripe_3_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_3_start.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_pinstripe_3_end.Clear();
-        m_pinstripe_3_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_pinstripe_3_end.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
         m_base_color.Clear();
-        m_base_color.Add(new DORNEMEXColorPickerColor(7, 7, paletteType));
+        m_base_color.Add(new DORNEMEXColorPickerColor(7, 7, paletteType, false));
 
 		m_decal_icon_1.Clear();
 		m_decal_icon_1.Add(new PaintKitSpriteChooserData());
@@ -1141,11 +1141,11 @@ namespace DORNEMEX.UI.Screens.Common_PaintKit
         m_title_bar.Init(m_anim_system, m_menu_controller);
 
         // Run through possible pages
-        m_title_bar.AddPage(new VL_TitleBarPages.PageDisplayInfo(!is_career_mode, "Series", new string[] { "Series / Manufacturer" }));
+        m_title_bar.AddPage(new VL_TitleBarPages.PageDisplayInfo(!is_career_mode, "Series", new string[] { "Series / Manufacturer" }, new string[0]));
 		m_title_bar.AddPage(new VL_TitleBarPages.PageDisplayInfo(true, "Style", new string[] { "Paint Scheme", "Base Paint", 
             "Stripe 1 Start", "Stripe 1 End", "Stripe 2 Start", 
-			"Stripe 2 End", "Stripe 3 Start", "Stripe 3 End", "Number", "Number Fill","Rim Style" }));
-		m_title_bar.AddPage(new VL_TitleBarPages.PageDisplayInfo(!is_career_mode, "Decals", new string[] { "Hood", "Decklid", "Rear TV", "Side", "Rear Quarter" }));
+			"Stripe 2 End", "Stripe 3 Start", "Stripe 3 End", "Number", "Number Fill","Rim Style" }, new string[0]));
+		m_title_bar.AddPage(new VL_TitleBarPages.PageDisplayInfo(!is_career_mode, "Decals", new string[] { "Hood", "Decklid", "Rear TV", "Side", "Rear Quarter" }, new string[0]));
 
 		// Page index 1 is the Style page, so the screen opens there.
 		m_title_bar.SetStartingPage(1);

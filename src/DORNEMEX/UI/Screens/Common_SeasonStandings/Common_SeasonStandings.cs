@@ -70,7 +70,7 @@ namespace DORNEMEX.UI.Screens.Common_SeasonStandings
         }
 
         private List<MachVerticalResultsVisualElement> m_list_of_visuals = new List<MachVerticalResultsVisualElement>();
-        private SeasonDisplayInfo m_season_display_info = null;
+        private SeasonDisplayInfo m_season_display_info;
         private LeagueType m_league_type = LeagueType.MAX;
         private int m_next_event_idx = 0;
         private bool m_start_in_chase_view = true;

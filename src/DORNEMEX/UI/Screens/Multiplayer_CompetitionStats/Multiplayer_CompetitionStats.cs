@@ -192,7 +192,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_CompetitionStats
 			}
 
 			//Just to be safe, make the first entry selectable
-			if(!m_data_list[0].IsSelectable())
+			if(!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[0]).IsSelectable())
 			{
 				m_data_list[0].SetSelectable(true);
 			}

@@ -541,9 +541,9 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 				persona.driverName,
 				PersonaAssetWarehouse.GetCarNumberImage(persona),
 				league_logo,
-				enable_fade: true,
-				no_fade_persona_image: false,
-				fade_background: true);
+				true,
+				false,
+				true);
 		}
 
 		/// <summary>

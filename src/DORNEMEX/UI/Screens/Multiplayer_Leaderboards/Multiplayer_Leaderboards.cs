@@ -238,7 +238,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 
 			// Row 0 is forced selectable even when it is an empty placeholder, so the controller
 			// always has a valid starting selection.
-			if( !m_data_list[0].IsSelectable() )
+			if( !((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[0]).IsSelectable() )
 			{
 				m_data_list[0].SetSelectable( true );
 			}

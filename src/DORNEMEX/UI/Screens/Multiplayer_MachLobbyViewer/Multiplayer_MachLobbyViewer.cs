@@ -211,7 +211,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             }
 
             // increment to the first instance of a selectable player
-            while (!m_data_list[valid_index].IsSelectable() && valid_index < m_data_list.Count)
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[valid_index]).IsSelectable() && valid_index < m_data_list.Count)
             {
                 valid_index++;
             }
@@ -240,7 +240,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             }
 
             // decrement to the first instance of a selectable player
-            while (!m_data_list[valid_index].IsSelectable() && valid_index > 0)
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[valid_index]).IsSelectable() && valid_index > 0)
             {
                 valid_index--;
             }
@@ -458,7 +458,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             if (String.IsNullOrEmpty(selected_id))
             {
                 selected_id = m_data_list[0].GetId();
-                m_data_list[0].SetIsSelectable(true);
+                ((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[0]).SetIsSelectable(true);
             }
 
             m_vertical_user_menu.Initialize(m_data_list, m_entry_list_visual_elements, selected_id, m_anim_system);
@@ -569,10 +569,10 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
                 if (previously_selected_index == index)
                 {
                     //if this user is NOT selectable for some reason (disconnected or ai)
-                    if (!m_data_list[index].IsSelectable())
+                    if (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[index]).IsSelectable())
                     {
                         //make them selectable
-                        m_data_list[index].SetIsSelectable(true);
+                        ((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[index]).SetIsSelectable(true);
                     }
                 }
 
@@ -586,7 +586,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             m_vertical_user_menu.UpdateControllerSelectableEdges();
 
             //find the last user (if they selected a generic or ai user)
-            while (!m_data_list[previously_selected_index].IsSelectable())
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[previously_selected_index]).IsSelectable())
             {
                 previously_selected_index -= 1;
             }

@@ -543,26 +543,26 @@ namespace DORNEMEX.UI.Screens.Options_ControllerSettings
       // fill_in_data.
       set_configuration_display(0);
       elements.Add(MachDataElementUtil.MakeVListCategory(INPUT_CATEGORY_ID));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(CTL_TRANSMISSION_ID, MachDataElementUtil.CreateControlNodes(TRANSMISSION_LABELS)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(CTL_CONFIGURATION_ID, MachDataElementUtil.CreateControlNodes(set_labels)));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(CTL_TRANSMISSION_ID, MachDataElementUtil.CreateControlNodes(TRANSMISSION_LABELS), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(CTL_CONFIGURATION_ID, MachDataElementUtil.CreateControlNodes(set_labels), ""));
 
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_DEVICE_ROTATION_RANGE_ID, MachDataElementUtil.CreateControlNodes(rotation_range_list_labels.ToArray())));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_SHIFT_TYPE_ID, MachDataElementUtil.CreateControlNodes(typeof(ShiftType), shift_type_labels)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_CLUTCH_W_STICK_SHIFT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_DEVICE_ROTATION_RANGE_ID, MachDataElementUtil.CreateControlNodes(rotation_range_list_labels.ToArray()), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_SHIFT_TYPE_ID, MachDataElementUtil.CreateControlNodes(typeof(ShiftType), shift_type_labels), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(WHL_CLUTCH_W_STICK_SHIFT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
 
       elements.Add(MachDataElementUtil.MakeVListCategory(VIB_LABEL_ID));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_DRIVING_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_DRAFT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_ENGINE_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_SKID_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_DRIVING_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_DRAFT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_ENGINE_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(VIB_SKID_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
 
       elements.Add(MachDataElementUtil.MakeVListCategory(FF_LABEL_ID));
       elements.Add(m_sh.MakeSlider(FF_STRENGTH_ID));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(FF_IMPACT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(FF_CENTER_SPRING_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels)));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(FF_IMPACT_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(FF_CENTER_SPRING_ID, MachDataElementUtil.CreateBoolControlNodes(disabled_enabled_labels, false), ""));
 
       elements.Add(MachDataElementUtil.MakeVListCategory(NUM_LABEL_ID));
-      elements.Add(MachDataElementUtil.MakeVListSubDataElement(NUM_TYPE_ID, MachDataElementUtil.CreateControlNodes(typeof(NumericDisplayType), numeric_display_labels)));
+      elements.Add(MachDataElementUtil.MakeVListSubDataElement(NUM_TYPE_ID, MachDataElementUtil.CreateControlNodes(typeof(NumericDisplayType), numeric_display_labels), ""));
 
       elements.Add(MachDataElementUtil.MakeVListCategory(DEADZONES_CATEGORY_ID));
       elements.Add(m_sh.MakeSlider(CTL_STEERING_DZ_ID));

@@ -98,7 +98,7 @@ namespace DORNEMEX.UI.Screens.Options_TabRoot
             bool should_only_have_two_tabs = (m_screen_source == ScreenSource.SERVICE_RECORD ||
                                             m_screen_source == ScreenSource.CAREER_INTRO);
 
-            m_sub_screens.Add(new Options_MachAdjustSettingsHandler(m_screen_source, false, SettingsScreenContext.TABBED_INTERFACE));
+            m_sub_screens.Add(new Options_MachAdjustSettingsHandler(m_screen_source, false, SettingsScreenContext.TABBED_INTERFACE, HandlerAction.HA_PRESENT));
             m_sub_screens.Add(new Options_DrivingSettingsHandler());
             if (!should_only_have_two_tabs)
             {

@@ -110,7 +110,7 @@ namespace DORNEMEX.UI.Screens.RaceLoader
 			IEventInfo eventInfo = options_hub.GetEventInfo();
 			TrackId id = eventInfo.track.id;
 			LeagueType league = options_hub.GetLeague();
-            TrackRecord trackRecord = GSProxy.playerState.GetTrackRecord(league, id);
+            TrackRecord trackRecord = GSProxy.playerState.GetTrackRecord(league, id, 0);
 			return new RaceResultsHandler(id, eventInfo.id, trackRecord);
 		}
 

@@ -79,7 +79,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_IncentiveComplete_Popup
 			string goal_1_text, int race_task, int race_completed, int goal_1_tasks, int goal_1_completed, IncentiveId payload)
 		{
 			UI.Elements.MachElements.MachIncentiveListDataElement data = new UI.Elements.MachElements.MachIncentiveListDataElement(
-				title, payout_text, race_text, goal_1_text, race_task, race_completed, goal_1_tasks, goal_1_completed, true, false, false);
+				title, payout_text, race_text, goal_1_text, race_task, race_completed, goal_1_tasks, goal_1_completed, true, false, false, true);
 			
 			data.SetPayload(payload);
 			

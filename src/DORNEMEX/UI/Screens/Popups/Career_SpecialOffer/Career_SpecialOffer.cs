@@ -71,7 +71,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_SpecialOffer
             // tiles to be assigned in the inspector.
             for (int i = 0; i < m_team_members.Length; i++)
             {
-                m_team_members[i].SetData(data_list[i]);
+                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_team_members[i]).SetData(data_list[i]);
             }
         }
 

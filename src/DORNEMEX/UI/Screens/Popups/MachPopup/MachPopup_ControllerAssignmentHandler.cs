@@ -111,7 +111,7 @@ namespace DORNEMEX.UI.Screens.Popups.MachPopup
 				// its primary included.
 				if (m_player_idx != 0)
 				{
-					InputSys.Global().GetPlayerControls(m_player_idx).ClearAssociatedDevices(clear_primary: true);
+					InputSys.Global().GetPlayerControls(m_player_idx).ClearAssociatedDevices(true);
 				}
 			}
 			SetReturnValue(ret_val);

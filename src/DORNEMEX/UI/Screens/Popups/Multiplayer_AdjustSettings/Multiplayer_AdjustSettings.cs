@@ -104,10 +104,10 @@ namespace DORNEMEX.UI.Screens.Popups.Multiplayer_AdjustSettings
 
             // Bool options use the bool's ToString as their id, which must match the ids made by
             // CreateBoolControlNodes.
-            options.Add(MachDataElementUtil.MakeVListSubDataElement("Stages Enabled", MachDataElementUtil.CreateBoolControlNodes(YESNO_LABELS), trackSettings.stage.ToString()));
+            options.Add(MachDataElementUtil.MakeVListSubDataElement("Stages Enabled", MachDataElementUtil.CreateBoolControlNodes(YESNO_LABELS, false), trackSettings.stage.ToString()));
 
             bool damage_enabled = DORNEMEX.Utility.MultiplayerUtil.IsDamageEnabled(trackSettings.damage);
-            options.Add(MachDataElementUtil.MakeVListSubDataElement("Damage", MachDataElementUtil.CreateBoolControlNodes(DORNEMEX.Utility.MultiplayerUtil.DAMAGE_LABELS), damage_enabled.ToString() ));
+            options.Add(MachDataElementUtil.MakeVListSubDataElement("Damage", MachDataElementUtil.CreateBoolControlNodes(DORNEMEX.Utility.MultiplayerUtil.DAMAGE_LABELS, false), damage_enabled.ToString() ));
 
             // The cursor starts on the first option, Race Length.
             string id = ( options[0] as IMachMenuButtonDisplayable).GetId();

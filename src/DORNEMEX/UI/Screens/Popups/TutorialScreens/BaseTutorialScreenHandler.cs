@@ -38,7 +38,7 @@ namespace DORNEMEX.UI.Screens.Popups.TutorialScreens
     /// The screen name selects the prefab, e.g. "Facility" gives
     /// "DORNEMEX.UI.Screens.Popups.TutorialScreens.BaseTutorialScreen_Facility".
     /// </summary>
-    public BaseTutorialScreenHandler(string screen_name, HandlerAction action_to_enter)
+    public BaseTutorialScreenHandler(string screen_name, HandlerAction action_to_enter = HandlerAction.HA_PRESENT)
       : base(typeof (BaseTutorialScreen).ToString() + "_" + screen_name, action_to_enter)
     {
     }

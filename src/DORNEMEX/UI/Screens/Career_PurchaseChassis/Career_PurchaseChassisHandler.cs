@@ -10,6 +10,7 @@ namespace DORNEMEX.UI.Screens.Career_PurchaseChassis
 
     using DORNEMEX.Utility;
     using DORNEMEX.Types;
+    using DORNEMEX.UI.Elements.MachElements;
     using DORNEMEX.GameState;
 
     /// <summary>

@@ -31,7 +31,7 @@ namespace DORNEMEX.UI.Screens.Common_MachBasicScreen
 
         override protected IEnumerator mach_transition_on()
         {
-            League league = GSProxy.gameState.GetGameDataProvider();
+            IGameDataProvider league = GSProxy.gameState.GetGameDataProvider();
             ISeasonList sl = league.championshipSeasonList;
             ISeasonInfo season_info = sl.GetById( m_season_id );
 

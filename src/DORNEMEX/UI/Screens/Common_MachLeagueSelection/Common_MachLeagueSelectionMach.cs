@@ -76,14 +76,14 @@ namespace DORNEMEX.UI.Screens.Common_MachLeagueSelection
 					int total_tracks = 0;
 
 					ILeagueDataProvider leagueDataProvider = InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(leagueType);
-					IPlayerState data = GSProxy.playerState;
+					PlayerState data = GSProxy.playerState;
 				    // A track can host several events in one league, so track ids are deduplicated
 				    // first. Events on tracks A, B, A give two entries, and total_tracks becomes
 				    // 2, not 3.
 				    List<TrackId> track_ids_in_r_values = new List<TrackId>();
 				    for (int track_idx = 0; track_idx < leagueDataProvider.eventList.Count; track_idx++)
 				    {
-				        IEvent event_data = leagueDataProvider.eventList[track_idx];
+				        IEventInfo event_data = leagueDataProvider.eventList[track_idx];
 				        bool exists = false;
 
 				        for (int idx = 0; idx < track_ids_in_r_values.Count; idx++)
@@ -107,7 +107,7 @@ namespace DORNEMEX.UI.Screens.Common_MachLeagueSelection
 				    for (int track_idx = 0; track_idx < track_ids_in_r_values.Count; track_idx++)
 					{
 						total_tracks += 1;
-						IEventRecordData track_record = data.GetTrackRecord(leagueType, track_ids_in_r_values[track_idx], scenarioIndex);
+						TrackRecord track_record = data.GetTrackRecord(leagueType, track_ids_in_r_values[track_idx], scenarioIndex);
 						if (track_record.wins > 0)
 						{
 							tracks_won += 1;

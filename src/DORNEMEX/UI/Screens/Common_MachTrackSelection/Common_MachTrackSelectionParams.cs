@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using DORNEMEX.Types;
+using DORNEMEX.GameState;
 
 
 namespace DORNEMEX.UI.Screens.Common_MachTrackSelection

@@ -232,7 +232,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
             var data_element = new MachMultiplayerGlobalLeaderboardRowDataElement(pos + 1,
                 entry.display_name,
                 entry.is_verified_user,
-                entry.val.FormatLapTime(),
+                VSUtil.FormatLapTime(entry.val),
                 convert_int_to_data_id(pos));
             data_element.SetPayload(entry.platform_user_id);
             return data_element;
@@ -422,7 +422,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                 // dimmed and at 75% size through TextMeshPro rich text tags.
                 m_competition_rank_text.text = (rank + 1).MakeOrdinalString() + "<alpha=#aa><size=75%> / " +
                                                bracket_size + "</size>";
-                m_competition_personal_racetime.text = personal_time.FormatRaceTime();
+                m_competition_personal_racetime.text = VSUtil.FormatRaceTime(personal_time);
                 // The position display needs a real place and a non-empty bracket. This check
                 // overrides the SetActive(is_participant) above.
                 if (rank >= 0 && bracket_size > 0)

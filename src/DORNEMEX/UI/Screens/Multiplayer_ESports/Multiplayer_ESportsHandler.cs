@@ -296,7 +296,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
 			m_we_doing_network_stuff = true;
 
             {
-                WebAPI.IPlayerTools pt = PlatformProxy.platformUserFeatures.GetPlayerTools();
+                IPlatformPlayerTools pt = PlatformProxy.platformUserFeatures.GetPlayerTools();
 
                 pt.ViewPlayerInfo(user);
             }

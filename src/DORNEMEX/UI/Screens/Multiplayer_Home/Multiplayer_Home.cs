@@ -297,7 +297,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 			// Rank shown is pos + 1, so entry 0 appears as rank 1.
 			for (; entry_info.entryList != null && i < 7 && i < entry_info.entryList.Length; ++i)
 			{
-				if (entry_info.boardType == StatType.LapTime)
+				if (entry_info.boardType == LeaderboardSearchParams.LeaderboardType.FASTESTLAP)
 				{
 					m_data_list.Add(make_lap_leaderboard_data_element(entry_info.entryList[i], i));
 				}
@@ -341,7 +341,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 			int i = 0;
 			for (; entry_info.entryList != null && i < entry_info.entryList.Length && i < 7; ++i)
 			{
-				if (entry_info.boardType == StatType.LapTime)
+				if (entry_info.boardType == LeaderboardSearchParams.LeaderboardType.FASTESTLAP)
 				{
 					m_data_list[i].UpdateData(i, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, VSUtil.FormatLapTime(entry_info.entryList[i].val));
 				}

@@ -335,14 +335,14 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
 
         private static bool is_lan_kiosk_client()
         {
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsLANKioskClient();
             return ret;
         }
 
         private static  bool is_lan_kiosk_lobby_creator()
         {
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsLANKioskLobbyObserver();
             return ret;
         }
@@ -350,7 +350,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
         private static bool is_headless_multiplayer_test_build()
         {
             // note that this conditional method is behind the check for UNITY_EDITOR in the commandlineparams parsing code
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsHeadlessMultiplayerTestBuild();
             return ret;
         }

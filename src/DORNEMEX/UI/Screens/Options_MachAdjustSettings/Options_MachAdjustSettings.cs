@@ -1045,7 +1045,7 @@ namespace DORNEMEX.UI.Screens.Options_MachAdjustSettings
         // Only these two session options are offered, but the labels array is still indexed by the
         // full enum position.
         if (enumValue == DORNEMEX.GameState.Settings.PQRSetting.PRACTICE_QUICK_QUALIFY ||
-            enumValue == DORNEMEX.GameState.Settings.PQRSetting.SKIP_PRACTICE)
+            enumValue == DORNEMEX.GameState.Settings.PQRSetting.QUICK_QUALIFY)
         {
           nodes.Add(new Elements.MachElements.MachVListBasicControlNode(
               enumArray[enumIndex],

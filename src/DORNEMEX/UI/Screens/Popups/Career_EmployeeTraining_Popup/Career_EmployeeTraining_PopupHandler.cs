@@ -4,6 +4,7 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.Types;
+using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Screens.Popups.TutorialScreens;
 
 

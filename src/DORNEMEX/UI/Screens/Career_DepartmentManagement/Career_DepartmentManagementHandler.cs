@@ -159,7 +159,7 @@ namespace DORNEMEX.UI.Screens.Career_DepartmentManagement
                             // The save happens only when something was actually bought.
                             // update_screen then rebuilds the level lists so their first entry is
                             // the new current level.
-                            DORNEMEX.Utility.MemCard.MemCardSystem.Save();
+                            yield return DORNEMEX.Utility.MemCard.MemCardSystem.Save();
                             update_screen();
                             SetReturnValue(new Career_DepartmentManagementReturn(HandlerAction.HA_ACCEPT){ accept = true });
                         }

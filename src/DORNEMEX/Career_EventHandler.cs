@@ -578,7 +578,7 @@ namespace DORNEMEX {
 									ICareerPlayerStateController cpsc = (ICareerPlayerStateController)(get_career_player_progress());
 									LeagueType intro_series = cpsc.GetIntroLeague();
 									ISeasonProgress seasonprog = career_progress.GetSeasonProgressByLeague(intro_series);	
-									int cur_eventidx = seasonprog.GetValidCurrentEventIndex();
+									int cur_eventidx = DORNEMEX.Utility.SeasonProgressUtil.GetValidCurrentEventIndex(seasonprog);
 
 									IEventInfo event_info = seasonprog.GetSeasonInfo().seasonEventList[cur_eventidx].eventInfo;
 

@@ -6,6 +6,7 @@ using UnityEngine.Timeline;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.EventData;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.Input;
 using DORNEMEX.TrackData;
 using DORNEMEX.UI.Elements;

@@ -5,6 +5,7 @@ using UnityEngine;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Multiplayer_Home;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.Utility.Coroutines;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards

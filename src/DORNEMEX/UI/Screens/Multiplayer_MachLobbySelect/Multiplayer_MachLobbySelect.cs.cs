@@ -1,5 +1,6 @@
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;

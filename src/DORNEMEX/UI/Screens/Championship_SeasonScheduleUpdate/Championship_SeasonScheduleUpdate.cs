@@ -167,7 +167,7 @@ namespace DORNEMEX.UI.Screens.Championship_SeasonScheduleUpdate
             }));
             int place_position = GSProxy.gameState.GetSeasonProgressPlayerViewModel().GetBracketPos();
             // Bracket position 0 is first place.
-            UISound season_end_sound = place_position == 0 ? UISound.SeasonChamp : UISound.SeasonComplete;
+            UISound season_end_sound = place_position == 0 ? UISound.Tadah : UISound.PresentBig;
             trans_seq_list.Add(new DORNEMEXAnimSequenceSound(season_end_sound, true));
             DORNEMEXAnimSequence trans_seq = new DORNEMEXAnimSequence(trans_seq_list);
             yield return m_anim_system.PlayTransition(trans_seq);

@@ -1691,7 +1691,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 
 		RenderTexture create_snapshot_render_texture(int wid, int hit)
 		{
-			RenderTextureDescriptor desc = new RenderTextureDescriptor(wid, hit, RenderTextureFormat.ARGB32);
+			RenderTextureDescriptor desc = new RenderTextureDescriptor(wid, hit, RenderTextureFormat.ARGB32, 0);
 			desc.autoGenerateMips = true;
 			desc.depthBufferBits = 0;
 			desc.dimension = UnityEngine.Rendering.TextureDimension.Tex2D;

@@ -213,7 +213,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
         {
             // This does nothing while no setup is forced. set_setup_idx always forces one, so
             // run_update's call right after it does take effect.
-            if (GarageSetupForcer.IsForced())
+            if (GarageSetupForcer.IsSetupForced())
             {
                 var num_setups      = GarageSetupManager.GetNumberOfSetups();
                 var setup_idx       = GarageSetupForcer.GetForcedSetup();

@@ -189,7 +189,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
 
                 // The final step gets the day-advance sound and passes false as the second
                 // argument; intermediate steps get the ticker and pass true.
-                update_anims.Add(new DORNEMEXAnimSequenceSound(ends_anim ? UISound.SummaryScreenCalendarDayAdvance : UISound.BonusesScreenTicker, !ends_anim));
+                update_anims.Add(new DORNEMEXAnimSequenceSound(ends_anim ? UISound.BlockAdvance : UISound.Tick, !ends_anim));
                 update_anims.Add(new DORNEMEXAnimSequenceAnimator(nextAnim, DOES_BLOCK));
 
                 if (ends_anim)

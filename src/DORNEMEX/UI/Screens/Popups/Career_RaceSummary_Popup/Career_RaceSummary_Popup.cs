@@ -151,7 +151,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_RaceSummary_Popup
                 string new_string = StringUtil.MakeCashString(i);
 
                 bool is_end = (i == new_money);
-                trans_seq_list.Add(new DORNEMEXAnimSequenceSound(is_end ? UISound.Confirm : UISound.Count, !is_end));
+                trans_seq_list.Add(new DORNEMEXAnimSequenceSound(is_end ? UISound.Action : UISound.Count, !is_end));
                 trans_seq_list.Add(new DORNEMEXAnimSequenceAction(() => update_text(new UpdateTextParams(m_money_total, new_string))));
                 trans_seq_list.Add(new DORNEMEXAnimSequenceWait(COUNT_WAIT_TIME));
             }
@@ -181,7 +181,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_RaceSummary_Popup
                 string new_string = i.ToString("N0");
 
                 bool is_end = (i == new_fans);
-                trans_seq_list.Add(new DORNEMEXAnimSequenceSound(is_end ? UISound.Confirm : UISound.Count, !is_end));
+                trans_seq_list.Add(new DORNEMEXAnimSequenceSound(is_end ? UISound.Action : UISound.Count, !is_end));
                 trans_seq_list.Add(new DORNEMEXAnimSequenceAction(() => update_text(new UpdateTextParams(m_fans_total, new_string))));
                 trans_seq_list.Add(new DORNEMEXAnimSequenceWait(COUNT_WAIT_TIME));
             }

@@ -5,7 +5,6 @@ using DORNEMEX.Utility;
 using DORNEMEX.Types;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.Platform.Common;
 using DORNEMEX.Game;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
@@ -178,7 +177,7 @@ namespace DORNEMEX.UI.Screens.Challenge_MachSelection
                 }
 
                 // Saved only after a freshly beaten challenge, once any unlock has been applied.
-                yield return MemCard.MemCardSystem.Save();
+                yield return DORNEMEX.Utility.MemCard.MemCardSystem.Save();
             }
             yield return m_screen.DoAction<bool>("ShowPopOutBar", true);
         }

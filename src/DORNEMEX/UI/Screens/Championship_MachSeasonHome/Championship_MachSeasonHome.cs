@@ -9,9 +9,9 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility;
 using System.Collections.Generic;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.AI;
 using DORNEMEX.Utility.MemCard;
 using DORNEMEX.UI.Elements;
+using DORNEMEX.EventData;
 
 namespace DORNEMEX.UI.Screens.Championship_MachSeasonHome
 {

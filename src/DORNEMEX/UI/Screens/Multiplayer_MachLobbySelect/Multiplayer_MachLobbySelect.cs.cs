@@ -1,5 +1,6 @@
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.Elements.MachElements;
@@ -96,7 +97,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             // A class logo and the player-class mismatch flag are only set for classes ordered
             // before the one just below Unranked. All other lobbies keep a null logo and no
             // mismatch.
-            if (!is_lobby_rs_class && lobby_info.tournamentClass < TournamentClass.Unranked - 1)
+            if (!is_lobby_rs_class && lobby_info.tournamentClass < TournamentClass._Delimiter - 1)
             {
                 class_logo = MultiplayerUtil.RetrieveMultiplayerCompetitionClassLogo(lobby_info.tournamentClass);
                 TournamentClass pmc = m_player_rs_class.GetByLeague(lobby_info.league);
@@ -335,14 +336,14 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
 
         private static bool is_lan_kiosk_client()
         {
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsLANKioskClient();
             return ret;
         }
 
         private static  bool is_lan_kiosk_lobby_creator()
         {
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsLANKioskLobbyObserver();
             return ret;
         }
@@ -350,7 +351,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
         private static bool is_headless_multiplayer_test_build()
         {
             // note that this conditional method is behind the check for UNITY_EDITOR in the commandlineparams parsing code
-            CommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
+            IPlatformCommandLineParams cmd_line_params = PlatformProxy.platformFeatures.GetCommandLineParams();
             bool ret = cmd_line_params.IsHeadlessMultiplayerTestBuild();
             return ret;
         }
@@ -523,7 +524,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
                                 retVal.joined_lobby = true;
                                 // Lobbies whose class is ordered before Unranked count as
                                 // competition lobbies.
-                                retVal.is_competition = lobby_info.tournamentClass < TournamentClass.Unranked ? true : false;
+                                retVal.is_competition = lobby_info.tournamentClass < TournamentClass._Delimiter ? true : false;
                                 this.SetReturnValue(retVal);
                                 m_should_exit = true;
                             }
@@ -684,7 +685,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             }
             else
             {
-                yield return nlm.Browser().RefreshFilteredList(x => x.league == this.m_league_filter && x.tournamentClass < TournamentClass.Unranked, is_kiosk_mode);
+                yield return nlm.Browser().RefreshFilteredList(x => x.league == this.m_league_filter && x.tournamentClass < TournamentClass._Delimiter, is_kiosk_mode);
             }
 
             // The player's class is fetched again just before the list is drawn, so the mismatch

@@ -5,7 +5,6 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
-using DORNEMEX.GameFlow;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -190,7 +189,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
 
                 // The final step gets the day-advance sound and passes false as the second
                 // argument; intermediate steps get the ticker and pass true.
-                update_anims.Add(new DORNEMEXAnimSequenceSound(ends_anim ? UISound.SummaryScreenCalendarDayAdvance : UISound.BonusesScreenTicker, !ends_anim));
+                update_anims.Add(new DORNEMEXAnimSequenceSound(ends_anim ? UISound.BlockAdvance : UISound.Tick, !ends_anim));
                 update_anims.Add(new DORNEMEXAnimSequenceAnimator(nextAnim, DOES_BLOCK));
 
                 if (ends_anim)
@@ -233,8 +232,8 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
                 // alone.
                 if (i == m_weekday_tiles.Length - 1)
                 {
-                    DORNEMEXAnimator close_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Close();
-                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(close_tile, DOES_BLOCK));
+                    DORNEMEXAnimator last_close_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Close();
+                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(last_close_tile, DOES_BLOCK));
                     continue;
                 }
 
@@ -251,8 +250,8 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
             {
                 if (i == m_weekday_tiles.Length - 1)
                 {
-                    DORNEMEXAnimator open_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Open();
-                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(open_tile, DOES_BLOCK));
+                    DORNEMEXAnimator last_open_tile = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_Open();
+                    update_anims.Add(new DORNEMEXAnimSequenceAnimator(last_open_tile, DOES_BLOCK));
                     continue;
                 }
 

@@ -22,6 +22,9 @@ public static class Player
 		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSplashScreen);
 		Engine.RunInitializeMethods(game, RuntimeInitializeLoadType.BeforeSceneLoad);
 
+		// Scenes named after one of the game's MonoBehaviour classes load as one root object carrying it.
+		SceneBuilder.Install(game);
+
 		// The first scene holds one root object: LoadAfterAppManagerInits, with the start UI scene's name.
 		Action<Scene> contents = SceneManager.SceneContents;
 		SceneManager.SceneContents = scene =>

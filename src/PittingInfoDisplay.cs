@@ -7,8 +7,7 @@ using UnityEngine.UI;
 using TMPro;
 using System.Text;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
-using DORNEMEX.Storage.ValueData;
+using static DORNEMEX.GameState.Settings;
 public class PittingInfoDisplay : MonoBehaviour, IVisualRequiringViewport {
     [SerializeField] private FuelPittingOptionsController m_fuel;
     StringBuilder m_sb_title;

@@ -1,8 +1,7 @@
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.Settings;
+using static DORNEMEX.GameState.Settings;
 using Overlay;
-using DORNEMEX.VisualSupport;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Profiling;

@@ -4,7 +4,8 @@
  * No physics is simulated. The library keeps the race state the setters give (options, stage
  * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
  * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the
- * racing cars run laps at constant, slightly different lap times, so they keep grid order.
+ * racing cars run laps at constant, slightly different lap times (from the track's reference lap),
+ * so they keep grid order.
  * Lap and finish events go to the host's record provider, and setups are read from the host's
  * car data provider (both handed over by CPhysInitializer through the PhysHost* exports).
  *
@@ -32,7 +33,7 @@ enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
        VRM_RESTARTING_INTERACTIVE_PRACTICE_MODE, VRM_RESTARTING_INTERACTIVE_RACE_MODE,
        VRM_SLEEPY_PRACTICE };
 enum { RF_INVALID = -1, RF_PRACTICE = 0, RF_GREEN, RF_YELLOW_ROLLING_START, RF_YELLOW_MAYHEM,
-       RF_YELLOW_STAGE, RF_YELLOW_END_OF_RACE, RF_WHITE, RF_CHECKERED };
+       RF_YELLOW_STAGE, RF_YELLOW_END_OF_RACE };
 enum { StageInactive, StageGreen, StageYellow, StageComplete };
 enum { PLAYER_CAR, AI_CAR, NET_CAR, GHOST_CAR, PACE_CAR };
 enum { QMS_Uninitialized, QMS_InProgress, QMS_Complete };
@@ -47,7 +48,7 @@ typedef struct { float x, y, z, w; } Quat;
 typedef struct { Point3D pos; Quat q; } LFrame;
 
 typedef struct {
-	int race_laps, race_mode, rules, qualify_type, damage_mode, breakdown_mode, field_type,
+	int race_laps, rules, qualify_type, damage_mode, breakdown_mode, field_type,
 	    ghost_type, ai_strength, ai_custom_strength, ai_pack_spread, ai_tire_wear,
 	    ai_fuel_consumption, player_tire_wear, player_tire_wear_grip_falloff,
 	    draft_influence_factor;
@@ -109,7 +110,6 @@ typedef struct {
 	most_improved, unluckiest;
 } LRaceSummary;
 typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; } LDeityMessage;
-typedef struct { int car_cnt; int cars[MAX_CARS]; } DeityYellowFlagMayhemReport;
 typedef struct { int place; float lap_time; int round; BOOL32 is_valid; } DetailedQualifyResult;
 typedef struct {
 	int state, current_round, round_cnt; BOOL32 is_time_limited; int place_required_to_advance;
@@ -117,7 +117,7 @@ typedef struct {
 } QualifyStatus;
 typedef struct {
 	int car, place, laps_down, place_change_during_this_yellow; BOOL32 intends_to_pit;
-	int action_summary, msg;
+	int action_summary;
 } YFLeaderboardElement;
 typedef struct { int cnt; YFLeaderboardElement e[MAX_CARS]; } YFLeaderboard;
 typedef struct { float estimated_repair_time; int laps_remaining; float fuel_laps_remaining; float tire_wear[4]; } YFCarStatus;
@@ -138,11 +138,13 @@ typedef void (*record_reset_f)(void);
 typedef void (*record_new_lap_f)(int car, int lap, float time, int pos);
 typedef void (*record_race_over_f)(int car, int laps_down, int laps_led, float racetime, int place);
 typedef void (*cardata_get_setup_f)(GarageSetup *dst, int car);
+typedef float (*track_info_real_f)(const char *table, const char *key, float dflt);
 
 static record_reset_f g_rec_reset;
 static record_new_lap_f g_rec_new_lap;
 static record_race_over_f g_rec_race_over;
 static cardata_get_setup_f g_get_setup;
+static track_info_real_f g_track_info_real;
 
 typedef struct {
 	CarPhobConstructionData d;
@@ -173,6 +175,7 @@ static struct {
 	float green_time;    /* contest time at which the field goes green */
 	int flag;
 	int leader_finished, finish_cnt, race_over;
+	float base_lap_time; /* the leader's lap time */
 	int qm_state;
 	int goal_place;
 	int viewport_focus[MAX_VIEWPORTS];
@@ -243,7 +246,7 @@ static void reset_contest(void) {
 		c->finished = 0;
 		c->finish_place = -1;
 		c->race_time = 0;
-		if (c->racing) c->lap_time = BASE_LAP_TIME + LAP_TIME_STEP * grid++;
+		if (c->racing) c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
 	}
 }
 
@@ -266,16 +269,16 @@ static void car_completes_lap(int i, float t) {
 	if (S.mode != RM_RACE) return;
 
 	if (S.leader_finished || lap >= S.opts.race_laps) {
-		if (!S.leader_finished) {
-			S.leader_finished = 1;
-			S.flag = RF_CHECKERED;
-		}
+		S.leader_finished = 1;
 		c->finished = 1;
 		c->finish_place = S.finish_cnt++;
-		c->race_time = t - S.green_time;
+		c->race_time = t;
 		if (g_rec_race_over)
 			g_rec_race_over(i, S.opts.race_laps - lap, c->laps_led, c->race_time, c->finish_place);
-		if (S.finish_cnt == racing_count()) S.race_over = 1;
+		if (S.finish_cnt == racing_count()) {
+			S.race_over = 1;
+			if (S.stage_state != StageInactive) S.stage_state = StageComplete;
+		}
 		return;
 	}
 
@@ -327,6 +330,7 @@ EXPORT void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new
 	g_rec_reset = reset; g_rec_new_lap = new_lap; g_rec_race_over = race_over;
 }
 EXPORT void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup) { g_get_setup = get_setup; }
+EXPORT void PhysHostSetValueFileService(track_info_real_f f) { g_track_info_real = f; }
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -362,6 +366,12 @@ EXPORT void PhysicsCreateCar(const CarPhobConstructionData *d) {
 EXPORT void PhysicsStart(void) {
 	if (!S.begun) return;
 	S.started = 1;
+	/* The track's reference lap (medium AI skill table), when the track data gives one. */
+	S.base_lap_time = BASE_LAP_TIME;
+	if (g_track_info_real) {
+		float t = g_track_info_real("AIMediumSimCup", "speedrating_laptime_override", BASE_LAP_TIME);
+		if (t > 0) S.base_lap_time = t;
+	}
 	for (int v = 0; v < MAX_VIEWPORTS; ++v) S.viewport_focus[v] = v < S.car_cnt ? v : 0;
 	for (int i = 0; i < S.car_cnt; ++i) fetch_setup(i);
 	reset_contest();
@@ -394,7 +404,6 @@ EXPORT void PhysicsForceRaceOver(void) {
 	int n = place_list(pl);
 	float t = S.clock - S.green_time;
 	S.leader_finished = 1;
-	S.flag = RF_CHECKERED;
 	for (int k = 0; k < n; ++k) {
 		Car *c = &S.car[pl[k]];
 		if (c->finished) continue;
@@ -505,7 +514,8 @@ EXPORT void DeityGetMessage(LDeityMessage *m) {
 	m->hard_time_remaining = 0;
 }
 
-EXPORT void DeityGetYellowFlagMayhemReport(DeityYellowFlagMayhemReport *r) { memset(r, 0, sizeof *r); }
+/* No mayhem (multi-car crash) cautions: the report has nothing to say. */
+EXPORT void DeityGetYellowFlagMayhemReport(void *r) {}
 
 EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
 	int pl[MAX_CARS];

@@ -7,8 +7,8 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using TMPro;
 using DORNEMEX.UI.ElementControllers;
-using DORNEMEX.UI.Infrastructure;
 using DORNEMEX.AudioSystem;
+using DORNEMEX.Utility;
 
 namespace DORNEMEX.UI.Screens.Challenge_MachSelection
 {

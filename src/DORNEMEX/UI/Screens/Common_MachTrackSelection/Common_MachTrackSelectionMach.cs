@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using UnityEngine.Timeline;
 using DORNEMEX.AudioSystem;
 using DORNEMEX.EventData;
-using DORNEMEX.GameData;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.Input;
 using DORNEMEX.TrackData;
 using DORNEMEX.UI.Elements;
@@ -368,6 +368,7 @@ namespace DORNEMEX.UI.Screens.Common_MachTrackSelection
 			CHALLENGE,
             OPTIONS,
             COMPETITION,
+            START = COMPETITION,
 		}
 		public EventId eventID;
         /// <summary>

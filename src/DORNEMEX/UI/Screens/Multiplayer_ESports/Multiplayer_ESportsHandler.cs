@@ -2,37 +2,19 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DORNEMEX;
-using DORNEMEX.Common;
-using DORNEMEX.Common.DataModel;
-using DORNEMEX.Common.Event.UI;
-using DORNEMEX.Common.Renderer.Controller;
-using DORNEMEX.Common.Scene;
-using DORNEMEX.Common.UI.Data;
-using DORNEMEX.NR2.Data;
-using Nr2.UI.Elements;
-using Nr2.UI.Elements.Locals;
-using Nr2.UI.Elements.Popups.Messages;
-using Nr2.UI.Elements.Popups.Ask;
-using Nr2.UI.Data;
 using DORNEMEX.GameState;
-using DORNEMEX.GameState.NetGame;
 using DORNEMEX.Types;
 using DORNEMEX.Utility.Coroutines;
-using ELBETIA.Purple.Event;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
-using DORNEMEX.UI.Screens.Multiplayer_BrowsePatternTab;
-using DORNEMEX.UI.Screens.NR2_LoadingUI;
 using UnityEngine;
-using DL = DORNEMEX.Common.Localization.DynamicLocalization;
 using WebAPI.Responses;
 #if WINDOWS_UWP
 using Windows.Networking;
 using Windows.Networking.Sockets;
 using Windows.Storage.Streams;
 #endif
-using PFT.Spectre;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_ESports
 {
@@ -314,7 +296,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
 			m_we_doing_network_stuff = true;
 
             {
-                WebAPI.IPlayerTools pt = PlatformProxy.platformUserFeatures.GetPlayerTools();
+                IPlatformPlayerTools pt = PlatformProxy.platformUserFeatures.GetPlayerTools();
 
                 pt.ViewPlayerInfo(user);
             }
@@ -407,7 +389,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
             {
                 if (VERBOSE_LOGGING())
                 {
-                    Log.Info("here we are going to get the data for event '" + tournament_ids[i] + "'");
+                    DORNEMEX.Debug.Log.LogReport("here we are going to get the data for event '" + tournament_ids[i] + "'");
                 }
 
                 if (ngm.HasError())
@@ -448,15 +430,15 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                                 {
                                     if (minutes_remaining == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no minutes remaining");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no minutes remaining");
                                     }
                                     if (league_logo == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no logo");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no logo");
                                     }
                                     if (track_name == null)
                                     {
-                                        Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no track name");
+                                        DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--no track name");
                                     }
                                 }
                             }
@@ -469,7 +451,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                         {
                             if (VERBOSE_LOGGING())
                             {
-                                Log.Info("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--state="+iei.EventInfo.State);
+                                DORNEMEX.Debug.Log.LogReport("player '"+tournament_ids[i] + "' is trying to join a tournament that is in a state where we don't care--state="+iei.EventInfo.State);
                             }
                             break;
                         }
@@ -483,7 +465,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                 int junk_buttons_needed = TOTAL_BUTTONS_NEEDED - tournament_buttons.Count;
                 if (VERBOSE_LOGGING())
                 {
-                    Log.Info("not enough buttons-->make up with junk buttons needed = " + junk_buttons_needed);
+                    DORNEMEX.Debug.Log.LogReport("not enough buttons-->make up with junk buttons needed = " + junk_buttons_needed);
                 }
                 for (int i=0; i < junk_buttons_needed; ++i)
                 {

@@ -2,14 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using DORNEMEX.Common.DataContract;
-using DORNEMEX.Core.Leagues.DataContract;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Multiplayer_Home;
-using DORNEMEX.Core.WebAPI;
 using DORNEMEX.GameState;
+using DORNEMEX.Types;
 using DORNEMEX.Utility.Coroutines;
-using DORNEMEX.WarehouseSpace;
 
 namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 {
@@ -351,7 +348,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 			TrackId track_id = m_screen.GetValue<TrackId>("GetTrackIdPayload");
 			LeagueType series = m_screen.GetValue<LeagueType>("GetSeriesTypePayload");
 			bool expert_driving_aids = VSDrivingAids.AreDrivingAidsExpert(GSProxy.playerState.GetSettingsData());
-			LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.EXPERT : LeaderboardHelper.DrivingAidsMode.NOVICE;
+			LeaderboardHelper.DrivingAidsMode driving_aids = expert_driving_aids ? LeaderboardHelper.DrivingAidsMode.Forbidden : LeaderboardHelper.DrivingAidsMode.Permitted;
 			LeaderboardSearchParams.LeaderboardType board_type = m_screen.GetValue<LeaderboardSearchParams.LeaderboardType>("GetLeaderboardTypePayload");
 			string lb_name;
 			switch (board_type) {

@@ -8,9 +8,10 @@ using DORNEMEX.UI;
 /// <summary>
 /// The front-end car on its turntable in the garage scene, and the garage camera views it is shown
 /// in (driver selection, championship/career office, paint kit, character creator). The car is
-/// built from a loaded car appearance and is visible only while one of those views is up.
+/// built from a loaded car appearance and is visible only while one of those views is up. It
+/// outlives the race's scene loads, so the last appearance can be rebuilt afterwards.
 /// </summary>
-public class UICar : MonoLazySingleton<UICar>
+public class UICar : MonoPersistentLazySingleton<UICar>
 {
     public enum CameraMode
     {

@@ -16,9 +16,9 @@ namespace DORNEMEX.UI.PaintKitTextureBuilder
     /// driver outfit and hat from an OutfitDefinition. It is enabled for a league, a set of car
     /// models and a mode; the built textures are kept per mode and league until replaced.
     /// Decals are found by SpriteFinderData: the asset bundle the sprite came from, the decal set
-    /// it belongs to and its index in that set.
+    /// it belongs to and its index in that set. The finished textures outlive scene loads.
     /// </summary>
-    public class PaintKitCarTextureBuilder : MonoLazySingleton<PaintKitCarTextureBuilder>
+    public class PaintKitCarTextureBuilder : MonoPersistentLazySingleton<PaintKitCarTextureBuilder>
     {
         public enum PaintkitMode
         {

@@ -146,7 +146,7 @@ namespace UnityEngine
 			if (m_destroyed) return;
 			foreach (Transform child in transform.m_children.ToList()) child.gameObject.DestroyNow();
 			bool was_active = activeInHierarchy;
-			foreach (Component c in m_components.ToList()) Engine.ComponentDestroyed(c, was_active);
+			foreach (Component c in m_components.ToList()) { Engine.ComponentDestroyed(c, was_active); c.m_destroyed = true; }
 			if (transform.parent != null) transform.parent.m_children.Remove(transform);
 			base.DestroyNow();
 			s_all.Remove(this);

@@ -34,6 +34,7 @@ namespace TMPro
 		public float alpha { get { return color.a; } set { Color c = color; c.a = value; color = c; } }
 		public virtual Material fontMaterial { get; set; }
 		public void SetText(string sourceText) { text = sourceText; }
+		public void SetText(string sourceText, bool syncTextInputBox) { text = sourceText; }
 
 		/// <summary>No glyphs are measured: an estimate of fontSize * 1.2 per line, with lines wrapped at the
 		/// rectangle's width, taking an average glyph as half the font size wide.</summary>

@@ -24,18 +24,18 @@ public class ChassisChanger : MonoBehaviour
         m_night_chassis_maos = other.m_night_chassis_maos;
     }
 
-    public void ModifyChassis(MaterialManager<MeshRenderer> mat_manager, EventData.TimeOfDay tod)
+    public void ModifyChassis(MaterialManager<MeshRenderer> mat_manager, DORNEMEX.EventData.TimeOfDay tod)
     {
         // Time-of-day values other than DAY and NIGHT leave the current texture in place.
         switch(tod) 
         {
-            case EventData.TimeOfDay.DAY: 
+            case DORNEMEX.EventData.TimeOfDay.DAY: 
             {
                 swap_textures(mat_manager, m_day_chassis_maos);
                 break;
             }
 
-            case EventData.TimeOfDay.NIGHT: 
+            case DORNEMEX.EventData.TimeOfDay.NIGHT: 
             {
                 swap_textures(mat_manager, m_night_chassis_maos);
                 break;

@@ -1,4 +1,3 @@
-using DORNEMEX.CutScenes;
 using DORNEMEX.VictorySequenceManager;
 using UnityEngine;
 using UnityEngine.Timeline;

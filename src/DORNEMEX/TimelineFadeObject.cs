@@ -1,6 +1,5 @@
 using System.Collections;
-using DORNEMEX.CutScenes;
-using DORNEMEX.Overlay;
+using Overlay;
 using DORNEMEX.Utility.Coroutines;
 using DORNEMEX.VictorySequenceManager;
 using UnityEngine;

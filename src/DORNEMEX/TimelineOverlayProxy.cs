@@ -1,4 +1,4 @@
-using DORNEMEX.Overlay;
+using Overlay;
 using DORNEMEX.VictorySequenceManager;
 using UnityEngine;
 

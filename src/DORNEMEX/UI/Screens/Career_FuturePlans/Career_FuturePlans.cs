@@ -6,7 +6,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using DORNEMEX.Types.UI;
 using DORNEMEX.Utility;
 using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.GameState;
@@ -106,7 +105,7 @@ namespace DORNEMEX.UI.Screens.Career_FuturePlans
         [SerializeField]
         private Image m_team_logo;
         [SerializeField]
-        private MachElements.StarDisplay m_stars;
+        private StarDisplay m_stars;
         [SerializeField]
         private RelationshipTile[] m_team_members;
         [SerializeField]
@@ -269,7 +268,7 @@ namespace DORNEMEX.UI.Screens.Career_FuturePlans
         private void set_team_members(List<RelationshipTileDataElement> team_member_relationships)
         {
             for (int i = 0; i < m_team_members.Length; ++i)
-                m_team_members[i].SetData(team_member_relationships[i]);
+                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_team_members[i]).SetData(team_member_relationships[i]);
         }
 
         /// <summary>

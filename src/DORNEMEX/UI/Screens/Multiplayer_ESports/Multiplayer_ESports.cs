@@ -8,13 +8,10 @@ using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.ElementControllers;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.MachUI;
-using DORNEMEX.UI.RPG;
-using DORNEMEX.Utils;
 using DORNEMEX.Utility;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ParameterNull = DORNEMEX.UI.MachUI.MessageHandlerRegistry.ParameterNull;
 
 // class for the main Online menu, handles transitioning too and from sub menus
 namespace DORNEMEX.UI.Screens.Multiplayer_ESports
@@ -235,7 +232,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
             var data_element = new MachMultiplayerGlobalLeaderboardRowDataElement(pos + 1,
                 entry.display_name,
                 entry.is_verified_user,
-                entry.val.FormatLapTime(),
+                VSUtil.FormatLapTime(entry.val),
                 convert_int_to_data_id(pos));
             data_element.SetPayload(entry.platform_user_id);
             return data_element;
@@ -410,7 +407,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
         {
             // A class that sorts before TC_invalid means the player entered this challenge. Any
             // other class shows the non-participant panel instead.
-            bool is_participant = rs_class < TournamentClass.TC_invalid;
+            bool is_participant = rs_class < TournamentClass.Invalid;
             m_competition_participant_display.SetActive(is_participant);
             m_competition_nonparticipant_display.SetActive(!is_participant);
             m_tournament_position_display.gameObject.SetActive(is_participant);
@@ -425,7 +422,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
                 // dimmed and at 75% size through TextMeshPro rich text tags.
                 m_competition_rank_text.text = (rank + 1).MakeOrdinalString() + "<alpha=#aa><size=75%> / " +
                                                bracket_size + "</size>";
-                m_competition_personal_racetime.text = personal_time.FormatRaceTime();
+                m_competition_personal_racetime.text = VSUtil.FormatRaceTime(personal_time);
                 // The position display needs a real place and a non-empty bracket. This check
                 // overrides the SetActive(is_participant) above.
                 if (rank >= 0 && bracket_size > 0)

@@ -5,19 +5,15 @@ using DORNEMEX.GameState;
 using Image = UnityEngine.UI.Image;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.ElementControllers;
-using DORNEMEX.UI.Screens.USports_WagerSetup;
-using DORNEMEX.UI.Screens.USports_WagerVotes;
 
 using TMPro;
 using TMP_Text = TMPro.TextMeshProUGUI;
 
 using UnityEngine;
 using Text = UnityEngine.UI.Text;
-using DORNEMEX.PersistenceSystem;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility;
 using DORNEMEX.UI.Elements.MachElements;
-using DORNEMEX.GameState.Achievements;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using System.Linq;
 
@@ -215,7 +211,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             }
 
             // increment to the first instance of a selectable player
-            while (!m_data_list[valid_index].IsSelectable() && valid_index < m_data_list.Count)
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[valid_index]).IsSelectable() && valid_index < m_data_list.Count)
             {
                 valid_index++;
             }
@@ -244,7 +240,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             }
 
             // decrement to the first instance of a selectable player
-            while (!m_data_list[valid_index].IsSelectable() && valid_index > 0)
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[valid_index]).IsSelectable() && valid_index > 0)
             {
                 valid_index--;
             }
@@ -334,7 +330,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
                 return null;
             }
 
-            return DORNEMEX.GameState.PersonaAssetWarehouse.GetCarNumberImageByPersonaId(p_id);
+            return PersonaAssetWarehouse.GetCarNumberImageByPersonaId(p_id);
         }
 
         /// <summary>
@@ -462,7 +458,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             if (String.IsNullOrEmpty(selected_id))
             {
                 selected_id = m_data_list[0].GetId();
-                m_data_list[0].SetIsSelectable(true);
+                ((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[0]).SetIsSelectable(true);
             }
 
             m_vertical_user_menu.Initialize(m_data_list, m_entry_list_visual_elements, selected_id, m_anim_system);
@@ -573,10 +569,10 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
                 if (previously_selected_index == index)
                 {
                     //if this user is NOT selectable for some reason (disconnected or ai)
-                    if (!m_data_list[index].IsSelectable())
+                    if (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[index]).IsSelectable())
                     {
                         //make them selectable
-                        m_data_list[index].SetIsSelectable(true);
+                        ((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[index]).SetIsSelectable(true);
                     }
                 }
 
@@ -590,7 +586,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             m_vertical_user_menu.UpdateControllerSelectableEdges();
 
             //find the last user (if they selected a generic or ai user)
-            while (!m_data_list[previously_selected_index].IsSelectable())
+            while (!((DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable)m_data_list[previously_selected_index]).IsSelectable())
             {
                 previously_selected_index -= 1;
             }

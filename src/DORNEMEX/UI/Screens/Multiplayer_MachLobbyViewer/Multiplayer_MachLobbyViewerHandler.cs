@@ -213,7 +213,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
         {
             // This does nothing while no setup is forced. set_setup_idx always forces one, so
             // run_update's call right after it does take effect.
-            if (GarageSetupForcer.IsForced())
+            if (GarageSetupForcer.IsSetupForced())
             {
                 var num_setups      = GarageSetupManager.GetNumberOfSetups();
                 var setup_idx       = GarageSetupForcer.GetForcedSetup();
@@ -653,7 +653,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
 
             // NONE means the lobby settings have not been read yet. get_lobby_settings sets
             // m_lobby_type from the lobby info.
-            if (m_lobby_type == NetGameSessionType.NONE)
+            if (m_lobby_type == NetGameSessionType.INVALID)
             {
                 yield return get_lobby_settings (nc);
             }

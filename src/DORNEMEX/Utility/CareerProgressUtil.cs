@@ -60,7 +60,7 @@ namespace DORNEMEX.Utility
 				if (should_unload_car_appearance)
 					CarAppearanceManager.UnloadCarAppearance(car_appearance_id);
 			
-				yield return CarAppearanceManager.LoadCarAppearance(car_appearance_id);
+				yield return CarAppearanceManager.LoadCarAppearance(car_appearance_id, false);
 				yield return UICar.SetCarAppearance(car_appearance_id);
 				UICar.PutCarAboveground();
 				UICar.FadeCareerCarCamera(false);
@@ -132,7 +132,7 @@ namespace DORNEMEX.Utility
 		{
 			ICareerProgress cp = get_career_progress();
 			ICareerPlayerState temp_cps = cp.GetCareerPlayerState();
-			List<TeamViewModel> temp_list;
+			List<TeamStatusDisplay> temp_list;
 
 			// In the player's hot-seat league only available teams count; in any other league all
 			// team statuses do.
@@ -215,7 +215,7 @@ namespace DORNEMEX.Utility
 				// makes the series valid.
 				if (PersonaId.IsPlayerPersonaId(pId) == false) // not player
 				{
-					IRelationInfo ri = cp.GetCurrentRelation(pId);
+					RelationDisplay ri = cp.GetCurrentRelation(pId);
 					if (ri.score != 0)
 						return series;
 				}

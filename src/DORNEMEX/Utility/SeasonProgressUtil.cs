@@ -168,7 +168,7 @@ namespace DORNEMEX.Utility
         // Returns null if season not found. 
     {
       ISeasonList sl = GSProxy.gameState.GetGameDataProvider().championshipSeasonList;
-      foreach (var si in sl)
+      foreach (ISeasonInfo si in sl)
       {
         if (si.id == season_id)
           return si;

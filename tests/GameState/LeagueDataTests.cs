@@ -1,0 +1,52 @@
+using DORNEMEX.GameState;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.GameState
+{
+	/// <summary>
+	/// The shipped league data read through the engine's Resources into the game's own assets, and
+	/// the career wallet that the payouts go into.
+	/// </summary>
+	public class LeagueDataTests
+	{
+		[Fact]
+		public void IncentivePayoutFollowsOfferClassRankAndRaces()
+		{
+			IIncentivePayoutSchedule schedule = Resources.Load<IncentivePayoutSchedule>("Leagues/IncentivePayoutSchedule");
+			Assert.NotNull(schedule);
+
+			// Class A hard pays 60000 a race; places 0-9 earn x1.5, places 10-99 x1.
+			Assert.Equal(180000, schedule.CalcPayout(2, IncentiveOfferClass.IOC_RANK_A, IncentiveDifficulty.ID_HARD, 3));
+			Assert.Equal(10000, schedule.CalcPayout(2, IncentiveOfferClass.IOC_RANK_C, IncentiveDifficulty.ID_EASY, 12));
+			Assert.Equal(9, schedule.GetNextPayoutIncreasePos(12));
+
+			// A place no range covers pays nothing, as the schedule says.
+			Assert.Equal(0, schedule.CalcPayout(2, IncentiveOfferClass.IOC_RANK_A, IncentiveDifficulty.ID_HARD, 150));
+		}
+
+		[Fact]
+		public void WalletKeepsEarningsThroughSaveAndLoad()
+		{
+			IIncentivePayoutSchedule schedule = Resources.Load<IncentivePayoutSchedule>("Leagues/IncentivePayoutSchedule");
+			Wallet wallet = new Wallet();
+			wallet.AddMoney(schedule.CalcPayout(1, IncentiveOfferClass.IOC_RANK_B, IncentiveDifficulty.ID_MEDIUM, 0));
+			wallet.RemoveMoney(5000);
+			Assert.Equal(25000, wallet.GetBalance());
+			Assert.Equal(30000, wallet.GetTotalEarnings());
+
+			Wallet loaded = new Wallet();
+			Assert.True(loaded.NotifyLoad(wallet.GetSaveData()));
+			Assert.Equal(25000, loaded.GetBalance());
+			Assert.Equal(30000, loaded.GetTotalEarnings());
+
+			// Another block's save data is refused and leaves the wallet as it was.
+			Assert.False(loaded.NotifyLoad(new object()));
+			Assert.Equal(25000, loaded.GetBalance());
+
+			// Money is capped, even when a sum wraps past the int range.
+			loaded.AddMoney(int.MaxValue);
+			Assert.Equal(999999999, loaded.GetBalance());
+		}
+	}
+}

@@ -29,8 +29,13 @@ namespace DORNEMEX.Types
 		{
 			if (s_instance == this)
 			{
+				DestroyImpl();
 				s_instance = null;
 			}
+		}
+
+		protected virtual void DestroyImpl()
+		{
 		}
 	}
 

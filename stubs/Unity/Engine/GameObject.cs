@@ -17,6 +17,7 @@ namespace UnityEngine
 		static readonly List<GameObject> s_all = new List<GameObject>();
 		internal readonly List<Component> m_components = new List<Component>();
 		internal Scene m_scene;
+		internal bool m_asset;
 		bool m_active = true;
 
 		public GameObject() : this("New Game Object") { }
@@ -40,7 +41,7 @@ namespace UnityEngine
 		public bool isStatic { get; set; }
 		public Scene scene { get { return transform.root.gameObject.m_scene; } }
 		public bool activeSelf { get { return m_active; } }
-		public bool activeInHierarchy { get { return m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return !m_asset && m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value)
@@ -157,6 +158,7 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CloneTree(map);
+			copy.m_asset = false;
 			copy.name = name + "(Clone)";
 			foreach (object o in map.Values)
 				for (Type t = o.GetType(); t != null && t != typeof(Object); t = t.BaseType)

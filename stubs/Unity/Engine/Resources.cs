@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -58,26 +59,93 @@ namespace UnityEngine
 			string key = file + "|" + type.FullName;
 			if (s_loaded.TryGetValue(key, out Object cached) && Object.IsAlive(cached)) return cached;
 			Object asset = null;
-			string ext = Path.GetExtension(file).ToLowerInvariant();
-			if (type.IsAssignableFrom(typeof(TextAsset)))
-				asset = new TextAsset(File.ReadAllBytes(file));
-			else if (ext == ".json" && typeof(ScriptableObject).IsAssignableFrom(type))
-			{
-				ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-				JsonConvert.PopulateObject(File.ReadAllText(file), so, JsonSettings);
-				Engine.CallAwake(so);
-				asset = so;
-			}
-			else if (ext == ".json" && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
-				asset = (Object)JsonConvert.DeserializeObject(File.ReadAllText(file), type, JsonSettings);
-			else if (type.IsAbstract || type == typeof(Object))
+			if (Path.GetExtension(file).ToLowerInvariant() == ".json")
+				asset = FromJson(JToken.Parse(File.ReadAllText(file)), type);
+			if (asset == null && type.IsAssignableFrom(typeof(TextAsset)))
 				asset = new TextAsset(File.ReadAllBytes(file));
 			if (asset != null)
 			{
-				asset.name = Path.GetFileNameWithoutExtension(file);
+				if (string.IsNullOrEmpty(asset.name)) asset.name = Path.GetFileNameWithoutExtension(file);
 				s_loaded[key] = asset;
 			}
 			return asset;
+		}
+
+		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+
+		/// <summary>The Object-derived class of this name in the loaded assemblies, or null.</summary>
+		internal static Type FindType(string name)
+		{
+			if (s_types.TryGetValue(name, out Type t)) return t;
+			t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
+				.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x) && !x.IsAbstract && !x.IsGenericTypeDefinition);
+			return s_types[name] = t;
+		}
+
+		/// <summary>
+		/// An asset in JSON: either the serialized fields of the asked ScriptableObject type, or an
+		/// object whose keys name classes: one ScriptableObject class, or the components of a prefab.
+		/// </summary>
+		static Object FromJson(JToken token, Type type)
+		{
+			JObject o = token as JObject;
+			if (o == null) return null;
+			Type[] named = o.Properties().Select(p => FindType(p.Name)).ToArray();
+			if (named.Length > 0 && named.All(t => t != null))
+			{
+				if (named.Length == 1 && typeof(ScriptableObject).IsAssignableFrom(named[0]) && type.IsAssignableFrom(named[0]))
+					return NewScriptableObject(named[0], (JObject)o.Properties().First().Value);
+				if (named.All(t => typeof(Component).IsAssignableFrom(t)) && type.IsAssignableFrom(typeof(GameObject)))
+				{
+					GameObject prefab = BuildObject("", o, true);
+					return prefab;
+				}
+				return null;
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+				return NewScriptableObject(type, o);
+			return null;
+		}
+
+		static ScriptableObject NewScriptableObject(Type type, JObject fields)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			so.name = "";
+			using (JsonReader r = fields.CreateReader()) JsonSerializer.Create(JsonSettings).Populate(r, so);
+			Engine.CallAwake(so);
+			return so;
+		}
+
+		/// <summary>
+		/// A GameObject carrying the components named by the keys, their fields set from the values.
+		/// An asset (a prefab) is in no scene and wakes only in its copies.
+		/// </summary>
+		internal static GameObject BuildObject(string name, JObject components, bool asset)
+		{
+			GameObject go = new GameObject(name);
+			bool active = go.activeSelf;
+			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
+			else go.SetActive(false);
+			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
+			foreach (JProperty p in components.Properties())
+			{
+				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
+				if (p.Value is JObject fields)
+					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
+			}
+			if (!asset) go.SetActive(active);
+			return go;
+		}
+
+		/// <summary>Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them.</summary>
+		internal static bool BuildScene(string scene_name)
+		{
+			string file = Path.Combine(Root, "Scenes", scene_name + ".json");
+			if (!File.Exists(file)) return false;
+			JToken token = JToken.Parse(File.ReadAllText(file));
+			foreach (JObject root in token is JArray a ? a.OfType<JObject>() : new[] { (JObject)token })
+				BuildObject(root.Properties().First().Name, root, false);
+			return true;
 		}
 
 		/// <summary>Serialized fields, private ones included, as the engine reads assets.</summary>
@@ -85,10 +153,38 @@ namespace UnityEngine
 		{
 			ContractResolver = new SerializedFieldResolver(),
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			Converters = { new AssetReferenceConverter() },
 		};
+
+		/// <summary>
+		/// A field holding an engine object: a string is the Resources path of the asset it refers
+		/// to; an object is a ScriptableObject written in place.
+		/// </summary>
+		class AssetReferenceConverter : JsonConverter
+		{
+			public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+			public override bool CanWrite { get { return false; } }
+			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+			{
+				JToken token = JToken.Load(reader);
+				if (token.Type == JTokenType.String)
+				{
+					string path = (string)token;
+					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
+				}
+				if (token is JObject o) return FromJson(o, objectType);
+				return null;
+			}
+		}
 
 		class SerializedFieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
 		{
+			protected override Newtonsoft.Json.Serialization.JsonContract CreateContract(Type objectType)
+			{
+				if (typeof(Object).IsAssignableFrom(objectType)) return CreateObjectContract(objectType);
+				return base.CreateContract(objectType);
+			}
 			protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType)
 			{
 				var members = new List<System.Reflection.MemberInfo>();

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's scene files, of which none exist. A scene named after one of the
+// Stand-in for the Unity engine's scene files, of which none exist. Scene data that ships as
+// Resources/Scenes/NAME.json (components by class name, with their fields) loads as written. A scene named after one of the
 // game's MonoBehaviour classes loads as one root object carrying that component. Each serialized
 // reference the scene data would fill gets a blank placeholder of its type (missing art): a child
 // object with that component, an empty object, or a blank asset. Serialized arrays, lists, strings
@@ -39,6 +40,7 @@ namespace UnityEngine.StandIn
 		/// <summary>Creates the scene's root object in the active scene; null when no class has the scene's name.</summary>
 		public static GameObject Build(Assembly game, string scene_name)
 		{
+			if (Resources.BuildScene(scene_name)) return null;
 			Type type = FindRootType(game, scene_name);
 			if (type == null) return null;
 			GameObject root = new GameObject(scene_name);

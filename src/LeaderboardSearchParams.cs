@@ -14,6 +14,13 @@ public class LeaderboardSearchParams
         MAX
     }
 
+    private static readonly TrackSettingsConfig.EnumStringPair<LeaderboardType>[] s_type_infos =
+    {
+        new TrackSettingsConfig.EnumStringPair<LeaderboardType>(LeaderboardType.RACES, "Races"),
+        new TrackSettingsConfig.EnumStringPair<LeaderboardType>(LeaderboardType.WINS, "Wins"),
+        new TrackSettingsConfig.EnumStringPair<LeaderboardType>(LeaderboardType.FASTESTLAP, "Lap Time"),
+    };
+
     private LeaderboardType m_type = LeaderboardType.RACES;
     private LeaderboardHelper.Kind m_time_frame = LeaderboardHelper.Kind.AllTime;
     private LeagueType m_series = LeagueType.CUP;
@@ -45,5 +52,21 @@ public class LeaderboardSearchParams
     public TrackId GetTrackId()
     {
         return m_track_id;
+    }
+
+    /// <summary>
+    /// The boards the leaderboard screen offers, in menu order; the first is its default.
+    /// </summary>
+    public static System.Collections.Generic.List<TrackSettingsConfig.EnumStringPair<LeaderboardType>> GetAvailableLeaderboardTypes()
+    {
+        return new System.Collections.Generic.List<TrackSettingsConfig.EnumStringPair<LeaderboardType>>(s_type_infos);
+    }
+
+    /// <summary>
+    /// The board's menu entry; null for MAX.
+    /// </summary>
+    public static TrackSettingsConfig.EnumStringPair<LeaderboardType> GetLeaderboardTypeInfo(LeaderboardType type)
+    {
+        return System.Array.Find(s_type_infos, p => p.t == type);
     }
 }

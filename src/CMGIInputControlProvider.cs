@@ -1,3 +1,4 @@
+using DORNEMEX;
 using DORNEMEX.Input;
 
 /// <summary>

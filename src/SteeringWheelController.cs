@@ -1,4 +1,5 @@
 using UnityEngine;
+using DORNEMEX;
 using DORNEMEX.Input;
 
 public class SteeringWheelController : MonoBehaviour

@@ -79,7 +79,7 @@ namespace DORNEMEX.CharacterManager {
       return m_glasses.Length;
     }
     public int GetLensesCount() {
-      return CharacterManager.GetOptionCount( MatMainAndSubCategory.MSC_LENSES_STYLE, PermissionWallet.UseCondition.ALL );
+      return CharacterManager.GetOptionCount( MatMainAndSubCategory.MSC_LENSES_STYLE );
     }
 
     ////////////////////////////////////////////////////////////////////////

@@ -40,7 +40,7 @@ namespace DORNEMEX.NG
                 return 3000000; // Local sync ID is still invalid...
 
             UInt32 server_ts;
-            if (s.ConvertServerToLocalMS(out server_ts, m_sync_point.global_time) == false)
+            if (s.ConvertServerToLocalMS(out server_ts, (UInt32)m_sync_point.global_time) == false)
                 return 2000000; // can't convert time yet.
 
             UInt32 local_ts = s.Clock().ElapsedMilliseconds();

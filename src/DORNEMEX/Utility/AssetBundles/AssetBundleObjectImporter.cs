@@ -28,7 +28,7 @@ namespace DORNEMEX.Utility.AssetBundles
 		public void FindExportedObjs()
 		{
 			m_dict = new Dictionary<string, UnityEngine.Object>();
-			foreach (AssetBundleObjectExporter ex in FindObjectsOfType(typeof(AssetBundleObjectExporter)))
+			foreach (AssetBundleObjectExporter ex in UnityEngine.Object.FindObjectsOfType(typeof(AssetBundleObjectExporter)))
 			{
 				foreach (AssetBundleObjectExporter.ExportObjectPair expPair in ex.exportObjects)
 				{

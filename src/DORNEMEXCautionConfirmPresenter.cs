@@ -18,6 +18,11 @@ public class DORNEMEXCautionConfirmPresenter : MonoBehaviour
         RestartEvent,
         OvertimeLineFinish,
         AbandonMultiplayerRace,
+        QualifyRestart = QualifySimResults,
+        QualifyRestartOnFirstLap = QualifyDNFResults,
+        QuitQualifying = QualifyAbandon,
+        QuitRace = RaceAbandon,
+        TrackSim = LeaveTrack,
     }
 
     [SerializeField]

@@ -68,7 +68,7 @@ public class FuelPittingOptionsController : MonoBehaviour, IVisualRequiringViewp
 	/// </summary>
 	private static void get_fuel_stats(int car, out float est_fuel_laps, out float full_tank_laps)
 	{
-		PhysType.VehicleChassis_TerrainStats defaultChassis = DORNEMEXProviderManager.GetGlobal().GetDefaultChassis();
+		PhysicsObjects.Chassis defaultChassis = DORNEMEXProviderManager.GetGlobal().GetDefaultChassis();
 		float num = defaultChassis.fuel_capacity * 3.79f;
 		PhysType.LCarComponentStatus carComponentStatus = default(PhysType.LCarComponentStatus);
 		PhysDLL.LMPhysicsGetCarComponentStatus(out carComponentStatus, car);

@@ -608,7 +608,7 @@ public class MGIAIDiagnostic : MonoBehaviour, IReplayableElement
     private Action m_wheelchart_f;
     private void draw_phys_wheels(ref AIDebug.Diags aid)
     {
-        AIDebug.Diags.PhysDiags pd = aid.phys_diags;
+        AIDebug.PhysDiags pd = aid.phys_diags;
 
         // draw the tray
         float start_x = 0f;

@@ -75,5 +75,9 @@ namespace PhysType
 		public StageConfiguration cfg = StageConfiguration.CreateEmpty();
 		public int cur_stage;
 		public StageState state;
+
+		/// <summary>Lap the current stage starts from: the previous stage's end lap, 0 for the first.</summary>
+		public int cur_stage_start_lap { get { return cur_stage > 0 ? cfg.end_lap[cur_stage - 1] : 0; } }
+		public int cur_stage_end_lap { get { return cfg.end_lap[cur_stage]; } }
 	}
 }

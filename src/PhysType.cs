@@ -88,7 +88,7 @@ namespace PhysType
 	public enum PlayerCollisionRecoveryAid { PCRA_NORMAL, PCRA_MORE }
 	public enum ABSBraking { AB_OFF, AB_LOW, AB_HIGH }
 	public enum AIIncidentType { None, PleasantInteraction, Mild, Moderate, Severe }
-	public enum YellowFlagCarActionSummary { Invalid, DidNotPit, Pitted, FreePass, WaveAround }
+	public enum YellowFlagCarActionSummary { Invalid, DidNotPit, Pitted, FreePass, WaveAround, PIT = Pitted }
 	public enum YFPitIntent { UNSTATED, PITTING, NOT_PITTING, READY_TO_SKIP, NOT_READY_TO_SKIP }
 	public enum MultiReceivePacketResult { OK, BAD_FORMAT, RELIABLE_PROTOCOL_FAILURE, TOTAL_DLL_FAILURE }
 	public enum PhysicsRestartType { COMPLETE, ONLY_PROVIDERS, PHYSRESTART_CONTINUE }
@@ -317,7 +317,7 @@ namespace PhysType
 		public float time_from_leader;
 		public DriverStatus driver_status;
 		public bool has_finished_stage;
-		public bool questionable_stage_finish_time;
+		public float questionable_stage_finish_time;
 		public bool is_pit_open;
 	}
 
@@ -330,7 +330,16 @@ namespace PhysType
 		[MarshalAs(UnmanagedType.ByValArray, SizeConst = Limits.MAX_DAMAGE)]
 		public float[] damage_amount;
 		[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-		public float[] tire_status;
+		public LTireStatus[] tire_status;
+	}
+
+	[StructLayout(LayoutKind.Sequential)]
+	public struct LTireStatus
+	{
+		public float wear; // multiplier: 1.0 when new, shrinking as the tire wears
+		public float inner_temp;
+		public float middle_temp;
+		public float outer_temp;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -382,6 +391,7 @@ namespace PhysType
 		public int num_laps;
 		public float time_remaining;
 		public float hard_time_remaining;
+		public bool is_restart_gwc; // the restart is a green-white-checkered attempt
 	}
 
 	[StructLayout(LayoutKind.Sequential)]

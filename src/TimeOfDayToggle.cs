@@ -661,7 +661,7 @@ public class TimeOfDayToggle : MonoBehaviour
 
     static int get_stage_count()
     {
-        IStageConfiguration stage_cfg = DORNEMEXOptionsHub.GetGlobal().GetStageConfiguration();
+        PhysType.StageConfiguration stage_cfg = DORNEMEXOptionsHub.GetGlobal().GetStageConfiguration();
         // A configured stage count of 0 or below is treated as one stage.
         int stage_count = DORNEMEXMath.iMax(stage_cfg.stage_cnt, 1);
         return stage_count;

@@ -22,7 +22,7 @@ public class VSChangeSetup : MonoBehaviour
 		var p = GSProxy.playerState.GetSettingsData();
 	
 		var dap = (int)p.drivingAidsPreset;
-		return (dap >= (int)DORNEMEX.GameState.Settings.DrivingAidsPreset.Assisted);
+		return (dap >= (int)VSDrivingAids.Preset.NORMAL);
 	}
 
 	void update_state()

@@ -11,7 +11,7 @@ public class VSEventLogoImage : MonoBehaviour
     {
         Image img = transform.GetComponent<Image>();
         // The logo is set once in Awake and is not updated if the event changes later.
-        EventInfo e = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+        IEventInfo e = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
         img.sprite = e.eventLogo;
     }
 }

@@ -53,7 +53,7 @@ public class VSLeaderboardPanel : MonoBehaviour, IVisualRequiringViewport
     {
         int car = DORNEMEXGameMaster.GetGlobal().GetFocusCar(m_viewport_idx);
 
-        IRecordProvider recProvider = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
+        CRecordProvider recProvider = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
 
         bool playerHasFinished = recProvider.IsCarFinished(car);
         if (playerHasFinished)

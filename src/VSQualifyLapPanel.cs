@@ -47,7 +47,7 @@ public class VSQualifyLapPanel : MonoBehaviour, IVisualRequiringViewport
     void Update()
     {
         DORNEMEXGameMaster game_mast = DORNEMEXGameMaster.GetGlobal();
-        LCarStats cnst = game_mast.GetFocusCarStats( m_viewport_idx );
+        PhysType.LCarStats cnst = game_mast.GetFocusCarStats( m_viewport_idx );
 
         m_last_lap.text = VSUtil.FormatLapTime( cnst.last_laptime );
         m_best_lap.text = VSUtil.FormatLapTime( cnst.fastest_lap );

@@ -21,7 +21,7 @@ public class VSQualifyPause : MonoBehaviour, IVisualRequiringViewport
     {
         DORNEMEXGameMaster game_mast = DORNEMEXGameMaster.GetGlobal();
 
-        LCarStats cnst = game_mast.GetFocusCarStats( m_viewport_idx );
+        PhysType.LCarStats cnst = game_mast.GetFocusCarStats( m_viewport_idx );
         // Zero or less means no timed lap yet, so the option becomes a forfeit.
         m_qualify_lap_time = cnst.fastest_lap;
         

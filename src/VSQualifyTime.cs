@@ -41,7 +41,7 @@ public class VSQualifyTime : MonoBehaviour, IVisualRequiringViewport
 		
         // HIDDEN and QUALIFY are the time-based modes, where the goal time matters more than the
         // grid place.
-        bool isTimeBasedSubsection = pqrSetting == PQRSetting.HIDDEN ||
+        bool isTimeBasedSubsection = pqrSetting == PQRSetting.PRACTICE_QUALIFY ||
                                       pqrSetting == PQRSetting.QUALIFY;
         bool isSplitScreen = OverlayHelper.IsSplitscreen();
 

@@ -245,7 +245,7 @@ public class VSRaceDayFlow : MonoBehaviour, IVisualRequiringViewport
 
 		PQRSetting showPqrPanel = GSProxy.gameState.GetGameStatePolicy().pqrSetting;
 
-		if (showPqrPanel == PQRSetting.HIDDEN || showPqrPanel == PQRSetting.QUALIFY) // Override for this mode.
+		if (showPqrPanel == PQRSetting.PRACTICE_QUALIFY || showPqrPanel == PQRSetting.QUALIFY) // Override for this mode.
 		{
 			qCircleCnt = qStatus.round_cnt;
 		}

@@ -63,7 +63,7 @@ public class VSTrackMap : MonoBehaviour, IVisualRequiringViewport
 		// Outside qualifying the dots are always shown; in qualifying only for a non-default
 		// qualifying type.
 		if(rm != PhysType.RaceMode.RM_QUALIFY) { return true; } // default
-    	if(DORNEMEXOptionsHub.GetGlobal().GetQualifyType() != default(DORNEMEXOptionsHub.QualifyingType)) { return true; }
+    	if(DORNEMEXOptionsHub.GetGlobal().GetQualifyType() != default(PhysType.QualifyType)) { return true; }
     	return false;
 	}
 
@@ -92,7 +92,7 @@ public class VSTrackMap : MonoBehaviour, IVisualRequiringViewport
 
 	static TrackMapData get_tmd()
 	{
-		EventInfo etr = DORNEMEXOptionsHub.GetGlobal().GetEventInfo(); // get track map data
+		IEventInfo etr = DORNEMEXOptionsHub.GetGlobal().GetEventInfo(); // get track map data
 	    return etr.track.trackMapData;
 	}
 
@@ -108,7 +108,7 @@ public class VSTrackMap : MonoBehaviour, IVisualRequiringViewport
 
 		for(int i = 0; i < num_racing_cars; ++i)
 		{
-		    string participant_name = cl[i].passport.participant_id;
+		    ParticipantId participant_name = cl[i].passport.participant_id;
 		    if(spvm.IsParticipantInPlayoffs(participant_name)) { aret.Add(i); }
 	  	}
 

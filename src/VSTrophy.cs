@@ -190,7 +190,7 @@ public class VSTrophy : MonoBehaviour
         m_trophy = TrophyManager.GetTrophy( get_trophy_type(), IS_ANIMATED);
 
         var trophy_info = DORNEMEXOptionsHub.GetGlobal().GetEventInfo().trophy;
-        var loc_type = trophy_info.hideStand ? VictorySequenceManager.VSLocatorType.VSL_TROPHY_ONLY : VictorySequenceManager.VSLocatorType.VSL_TROPHY_WITH_STAND;
+        var loc_type = trophy_info.hideStand ? VictorySequenceManager.VSLocatorType.VSL_TROPHY_ON_GROUND : VictorySequenceManager.VSLocatorType.VSL_TROPHY_ON_STAND;
         if( trophy_info.hideStand )
             VictorySequenceManager.SetStandActive(false);
         VictorySequenceManager.SnapToLocator(loc_type, m_trophy);

@@ -22,7 +22,7 @@ public class VSYFGWCAttempt : MonoBehaviour
     {
         if (m_initialized == true) { return; }
 
-        if (DORNEMEXGameMaster.GetGlobal().GetRaceFlag() == DORNEMEXGameMaster.RaceFlag.YELLOW)
+        if (DORNEMEXGameMaster.GetGlobal().GetRaceFlag() == PhysType.RaceFlag.RF_YELLOW_MAYHEM)
         {
             var deity_msg = DORNEMEXGameMaster.GetGlobal().GetDeityMessage();
             m_attempt_group.SetActive(deity_msg.is_restart_gwc);

@@ -365,7 +365,7 @@ public class ViewportManager
 			rb.velocity = lc.v.Convert();
 			rb.angularVelocity = Vector3.zero;
 			
-			if (v.orbiter.Update(t, v.current_focus_car, v.focus_car_lstats, v.camera_properties) == UpdateResult.CAMERA_JUMPED)			
+			if (v.orbiter.Update(t, v.current_focus_car, v.focus_car_lstats, v.camera_properties) == ChaseCamOrbiter.UpdateResult.EdgeDetected)			
                 reset_temporal_image_effects(i);
             if (v.camera_properties.UseCameraSlammerEffect())
 				rcp.ApplySlamEffectToTransform(i);
@@ -387,7 +387,7 @@ public class ViewportManager
 	{
 		Viewport v = m_viewports[viewport];
 		v.is_camera_forced = false;
-		if (t == DORNEMEXGameMaster.UnforceType.ReturnToCurrentPreferredRacingCamera && !DORNEMEXReplayController.GetGlobal().IsPlaybackMode())
+		if (t == DORNEMEXGameMaster.UnforceType.ReturnToPlayerCamera && !DORNEMEXReplayController.GetGlobal().IsPlaybackMode())
 		{
 			set_camera_type(viewport, v.user_preferred_racing_camera_type);		// in replay we always want to leave the camera view									
 		}

@@ -401,13 +401,13 @@ internal class WheelArray
         if ((m_wp[2].wheel_flags & DORNEMEX.Types.DORNEMEXPhysicsPhuncs.LWheelFlags.WF_SKIDDING) != 0)
             crowd_pleasing_factor += 0.5f;
 
-        if (m_wp[3].surface == DORNEMEX.Gameplay.Phys.PhysType.SurfaceType.TERRAIN_TRACK_DIRT)
+        if (m_wp[3].surface == PhysType.SurfaceType.TERRAIN_TRACK_DIRT)
         {
             if ((m_wp[3].wheel_flags & DORNEMEX.Types.DORNEMEXPhysicsPhuncs.LWheelFlags.WF_SLIDING) != 0)
                 crowd_pleasing_factor += 0.5f;
         }
 
-        if (m_wp[2].surface == DORNEMEX.Gameplay.Phys.PhysType.SurfaceType.TERRAIN_TRACK_DIRT)
+        if (m_wp[2].surface == PhysType.SurfaceType.TERRAIN_TRACK_DIRT)
         {
             if ((m_wp[2].wheel_flags & DORNEMEX.Types.DORNEMEXPhysicsPhuncs.LWheelFlags.WF_SLIDING) != 0)
                 crowd_pleasing_factor += 0.5f;

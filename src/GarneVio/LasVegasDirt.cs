@@ -58,7 +58,7 @@ namespace GarneVio
 			dst.normal_tire_pressure_l = 8.099999f;
 			dst.normal_tire_pressure_r = 9.9f;
 			dst.spotter_time_to_beat = 24.2f;
-			dst.SetTrackType(global::PhysDLLTrackType.TT_DEFAULT);
+			dst.SetTrackType(PhysDLLTrackType.TT_DEFAULT);
 			dst.magic_grip_height = 0.06f;
 			dst.sim_lite_fuel_factor = 1.27f;
 			dst.sim_lite_grip = 1.3f;

@@ -376,7 +376,7 @@ namespace PitAnim {
 
 			m_player_infos = get_player_infos();
 
-			DORNEMEX.ILeagueInfo leagueinfo = DORNEMEX.Types.InterfaceSingleton<DORNEMEX.LeagueManager, DORNEMEX.ILeagueManager>.Instance.GetCurrentLeagueInfo();
+			ILeagueInfo leagueinfo = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetCurrentLeagueInfo();
 
 			AssetBundleRequest ab_req = null;
 

@@ -92,13 +92,13 @@ typedef struct {
 	int place, cur_lap;
 	float fastest_lap, last_laptime, elapsed_lap_time, time_from_leader;
 	int driver_status;
-	BOOL32 has_finished_stage, questionable_stage_finish_time, is_pit_open;
+	BOOL32 has_finished_stage; float questionable_stage_finish_time; BOOL32 is_pit_open;
 } LCarStats;
 
 typedef struct {
 	float fuel, est_fuel_per_lap, oil_temp;
 	float damage_amount[MAX_DAMAGE];
-	float tire_status[4];
+	struct { float wear, inner_temp, middle_temp, outer_temp; } tire_status[4];
 } LCarComponentStatus;
 
 typedef struct { int status; float total_pit_time, elapsed_time; } LCarPitStopStatus;
@@ -109,7 +109,7 @@ typedef struct {
 	int fastest_lap_car; float fastest_lap_time; int most_laps_led_car, most_laps_led,
 	most_improved, unluckiest;
 } LRaceSummary;
-typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; } LDeityMessage;
+typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; BOOL32 is_restart_gwc; } LDeityMessage;
 typedef struct { int place; float lap_time; int round; BOOL32 is_valid; } DetailedQualifyResult;
 typedef struct {
 	int state, current_round, round_cnt; BOOL32 is_time_limited; int place_required_to_advance;
@@ -512,6 +512,7 @@ EXPORT void DeityGetMessage(LDeityMessage *m) {
 	m->num_laps = S.mode == RM_RACE ? S.opts.race_laps : 0;
 	m->time_remaining = 0;
 	m->hard_time_remaining = 0;
+	m->is_restart_gwc = 0; /* no overtime restarts without a race simulation */
 }
 
 /* No mayhem (multi-car crash) cautions: the report has nothing to say. */
@@ -540,7 +541,7 @@ EXPORT void LMPhysicsGetCarComponentStatus(LCarComponentStatus *st, int car) {
 	if (car < 0 || car >= S.car_cnt) return;
 	const Car *c = &S.car[car];
 	if (c->has_setup) st->fuel = c->setup.fuel_level;
-	for (int w = 0; w < 4; ++w) st->tire_status[w] = 1.0f;
+	for (int w = 0; w < 4; ++w) st->tire_status[w].wear = 1.0f;
 }
 
 /* Cameras. */

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORNEMEX;
+using Globals = DORNEMEX.Globals;
 using DORNEMEX.GameState;
 using static DORNEMEX.GameState.SeasonProgress;
 using PhysType;

@@ -6,6 +6,7 @@ using UnityEngine.Assertions;
 
 using DORNEMEX;
 using DORNEMEX.AudioSystem;
+using AudioSystem = DORNEMEX.AudioSystem;
 using DORNEMEX.GameState;
 
 public class VSDrivingAids : MonoBehaviour

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DORNEMEX;
+using AudioSystem = DORNEMEX.AudioSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

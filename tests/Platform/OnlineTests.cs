@@ -1,0 +1,135 @@
+// Online play through the game's own web layer (NetBridge, BrowseServiceAPI, NewsfeedManager)
+// against the web service stand-in, which each run starts on a free local port.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DORNEMEX;
+using DORNEMEX.NG;
+using WebAPI;
+using WebAPI.Responses;
+using Xunit;
+
+namespace Tests.Platform
+{
+	public sealed class WebServiceFixture : IDisposable
+	{
+		public readonly WebServiceStandIn.Server Server;
+
+		public WebServiceFixture()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Server = new WebServiceStandIn.Server(port);
+			Server.Start();
+			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
+			if (!PlatformProxy.isInstantiated)
+				new PlatformProxy();
+			Online.Run(PlatformProxy.UserBegin());
+		}
+
+		public void Admin(string route, string json)
+		{
+			using (var c = new HttpClient())
+				c.PostAsync(Server.BaseUrl + "admin/" + route, new StringContent(json, Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+		}
+
+		public void Dispose() { Server.Dispose(); }
+	}
+
+	public class Online : IClassFixture<WebServiceFixture>
+	{
+		readonly WebServiceFixture m_ws;
+		public Online(WebServiceFixture ws) { m_ws = ws; }
+
+		/// <summary>Steps a coroutine (and the coroutines it yields) until it ends.</summary>
+		public static void Run(IEnumerator e)
+		{
+			DateTime deadline = DateTime.UtcNow.AddSeconds(30);
+			var stack = new Stack<IEnumerator>();
+			stack.Push(e);
+			while (stack.Count > 0)
+			{
+				Assert.True(DateTime.UtcNow < deadline, "coroutine timed out");
+				IEnumerator top = stack.Peek();
+				if (!top.MoveNext()) { stack.Pop(); continue; }
+				if (top.Current is IEnumerator inner) stack.Push(inner);
+				else Thread.Sleep(1);
+			}
+		}
+
+		static NetBridge signed_in()
+		{
+			var nb = new NetBridge();
+			Run(nb.Init());
+			Run(nb.TestAuthentication());
+			return nb;
+		}
+
+		[Fact]
+		public void SignIn_CreatesUserSession()
+		{
+			var nb = new NetBridge();
+			Run(nb.Init());
+			Assert.Equal("invalid", nb.LocalUserID());
+			// The first call carries no session: the service refuses it, the game signs in through
+			// PlatAuth and repeats the call.
+			Run(nb.TestAuthentication());
+			Assert.Matches("^u[0-9]+$", nb.LocalUserID());
+			nb.Dispose();
+		}
+
+		[Fact]
+		public void ExpiredSession_IsRefusedThenSignedInAgain()
+		{
+			NetBridge nb = signed_in();
+			string first = nb.LocalUserID();
+			m_ws.Admin("expire_sessions", "{}");
+			DORNEMEX.GameState.NetErrorQueue.Global().Clear();
+			// Refused with 403; the game signs in again and repeats the call, so no error is queued.
+			Run(nb.TestAuthentication());
+			Assert.NotEqual(first, nb.LocalUserID());
+			Assert.False(DORNEMEX.GameState.NetErrorQueue.Global().HasError());
+			nb.Dispose();
+		}
+
+		[Fact]
+		public void LapTime_PostedAndReadBackOnLeaderboard()
+		{
+			NetBridge nb = signed_in();
+			string board = LeaderboardHelper.GetBestLapTimeName(null, LeagueType.MAX, LeaderboardHelper.DrivingAidsMode.Forbidden);
+			Run(nb.SubmitLeaderboardPosts(new[] { LeaderboardPost.Create(board, 31.5f), LeaderboardPost.Create(board, 30.25f) }));
+			var query = nb.LeaderboardQuery(board, LeaderboardHelper.GetKindString(LeaderboardHelper.Kind.Daily), 0, 10);
+			Run((IEnumerator)query);
+			LeaderboardEntry best = query.GetResult().entries.Single();
+			Assert.Equal(30.25f, best.val);
+			nb.Dispose();
+		}
+
+		[Fact]
+		public void GameSession_CreatedBrowsedJoinedLeft()
+		{
+			NetBridge nb = signed_in();
+			var create = nb.CreateGameSession(new NetGameCreateGameSessionParams { maxPlayers = 4, lobbyType = NetGameSessionType.NO_RULES, league = LeagueType.MAX });
+			Run((IEnumerator)create);
+			NetGameId id = create.GetResult().id;
+			var browse = nb.Browse(0, 20, false);
+			Run((IEnumerator)browse);
+			NetGameSessionInfo lobby = browse.GetResult().games.Single(g => g.id._id == id._id);
+			Assert.Equal(4, lobby.maxPlayers);
+			Run((IEnumerator)nb.JoinGameSession(id, false, null));
+			Assert.True(nb.IsInGameSession());
+			Run(nb.LeaveGameSession("test"));
+			Assert.False(nb.IsInGameSession());
+			nb.Dispose();
+		}
+	}
+}

@@ -29,5 +29,11 @@ namespace UnityEngine
 		public static string[] GetJoystickNames() { return (string[])s_joysticks.Clone(); }
 		/// <summary>Stand-in hook: the joysticks the machine reports (the Player or a test sets them).</summary>
 		public static void SetJoystickNames(params string[] names) { s_joysticks = (string[])(names ?? new string[0]).Clone(); }
+
+		static readonly System.Collections.Generic.HashSet<KeyCode> s_keys_down = new System.Collections.Generic.HashSet<KeyCode>();
+		/// <summary>True while the key is held.</summary>
+		public static bool GetKey(KeyCode key) { lock (s_keys_down) return s_keys_down.Contains(key); }
+		/// <summary>Stand-in hook: presses (true) or releases (false) a key of the machine's keyboard (the Player or a test).</summary>
+		public static void SetKey(KeyCode key, bool down) { lock (s_keys_down) { if (down) s_keys_down.Add(key); else s_keys_down.Remove(key); } }
 	}
 }

@@ -1,4 +1,4 @@
-using DORNEMEX.PlatformType;
+using static DORNEMEX.PlatformType;
 using DORNEMEX.Types;
 using UnityEngine;
 

@@ -104,7 +104,7 @@ public class DORNEMEXEngineSoundController : MonoBehaviour, IPauseListener
 		m_is_stalled = is_stalled;
 		
 		float rpm = cp.ui_damage_redline_adjusted_rpm;
-		if (DORNEMEXGameMaster.GetGlobal().GetRaceFlag() == RaceFlag.PRACTICE)
+		if (DORNEMEXGameMaster.GetGlobal().GetRaceFlag() == PhysType.RaceFlag.PRACTICE)
 		{
 			float time_to_green = DORNEMEXGameMaster.GetGlobal().GetApproxTimeToGreen();
 			// Noise is added only in practice while a green flag is still ahead. The multiplier is

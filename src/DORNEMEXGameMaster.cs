@@ -824,7 +824,7 @@ public class DORNEMEXGameMaster
         // Update the scenario completion, if applicable.
         //
         DORNEMEXScenario scenario = options_hub.GetScenario ();
-        if (Globals.AppManager.AppRunModeIsGameProject () && scenario != null && scenario.CheckResult ())
+        if (DORNEMEX.Globals.AppManager.AppRunModeIsGameProject () && scenario != null && scenario.CheckResult ())
         {
             IScenarioManager sm = GSProxy.gameState.GetScenarioManager ();
             // NotifyCompletedScenario runs only on the first completion. The completed flag and
@@ -852,7 +852,7 @@ public class DORNEMEXGameMaster
         {
             LeagueType league = options_hub.GetLeague ();
             TrackId track_id = options_hub.GetEventInfo ().track.id;
-            LeaderboardHelper.DrivingAidsMode driving_aids_mode = VSDrivingAids.AreDrivingAidsExpert (GSProxy.playerState.GetSettingsData ()) ? LeaderboardHelper.DrivingAidsMode.Expert : LeaderboardHelper.DrivingAidsMode.Assisted;
+            LeaderboardHelper.DrivingAidsMode driving_aids_mode = VSDrivingAids.AreDrivingAidsExpert (GSProxy.playerState.GetSettingsData ()) ? LeaderboardHelper.DrivingAidsMode.Forbidden : LeaderboardHelper.DrivingAidsMode.Permitted;
 
             float time = rp.GetBestLapTimeByCar (pcar);
             if (time > 1.7014117e+38f)
@@ -865,7 +865,7 @@ public class DORNEMEXGameMaster
             net_game_model.SubmitLeaderboardData (track_id, league, driving_aids_mode, time, has_top_speed);
         }
 
-        if (Globals.AppManager.AppRunModeIsGameProject ())
+        if (DORNEMEX.Globals.AppManager.AppRunModeIsGameProject ())
         {
             IGameState game_state = GSProxy.gameState;
 

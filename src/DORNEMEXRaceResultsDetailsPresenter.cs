@@ -168,8 +168,8 @@ public class DORNEMEXRaceResultsDetailsPresenter : MonoBehaviour
                     // already at the limit.
                     Overlay.OverlayHelper.PlaySound(
                             (before_idx != m_list_scroller.GetTopIdx()) ? 
-                            DORNEMEX.AudioSystem.UISound.DialogueSelect : 
-                            DORNEMEX.AudioSystem.UISound.DialogueNo);
+                            DORNEMEX.AudioSystem.UISound.Select : 
+                            DORNEMEX.AudioSystem.UISound.Bonk);
                 }
                 break;
             case Overlay.Message.Down:
@@ -180,8 +180,8 @@ public class DORNEMEXRaceResultsDetailsPresenter : MonoBehaviour
                     update_rows(GetResultWindowByTopIdx(m_results, m_window_size, m_list_scroller.GetTopIdx()));
                     Overlay.OverlayHelper.PlaySound(
                             (before_idx != m_list_scroller.GetTopIdx()) ?
-                            DORNEMEX.AudioSystem.UISound.DialogueSelect:
-                            DORNEMEX.AudioSystem.UISound.DialogueNo);
+                            DORNEMEX.AudioSystem.UISound.Select:
+                            DORNEMEX.AudioSystem.UISound.Bonk);
                 }
                 break;
             default:

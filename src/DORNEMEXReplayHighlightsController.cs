@@ -1294,8 +1294,8 @@ public class DORNEMEXReplayHighlightsController : IReplayableElement, ICarCollis
 
     public DORNEMEXReplayController.PlaybackMode GetPlaybackMode()
     {
-        return replay_is_highlight(m_mode) ? DORNEMEXReplayController.PlaybackMode.Highlight :
-                                             DORNEMEXReplayController.PlaybackMode.Normal;
+        return replay_is_highlight(m_mode) ? DORNEMEXReplayController.PlaybackMode.HighlightMode :
+                                             DORNEMEXReplayController.PlaybackMode.Interactive;
     }
 
     public void SkipToClip(int direction)

@@ -4,6 +4,7 @@ using DORNEMEX;
 using DORNEMEX.UI;
 using DORNEMEX.GameState;
 using DORNEMEX.TrackSupport;
+using DORNEMEX.Types;
 
 /*
     This is a helper class to ensure that the rigid body of an object

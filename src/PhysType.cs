@@ -371,8 +371,16 @@ namespace PhysType
 		public float fastest_lap_time;
 		public int most_laps_led_car;
 		public int most_laps_led;
-		public int most_improved;
-		public int unluckiest;
+		public LRaceSummaryCar most_improved;
+		public LRaceSummaryCar unluckiest;
+	}
+
+	[StructLayout(LayoutKind.Sequential)]
+	public struct LRaceSummaryCar
+	{
+		public int car;
+		public int starting_place;
+		public int current_place;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]

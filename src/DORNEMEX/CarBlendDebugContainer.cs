@@ -1,4 +1,5 @@
 using UnityEngine;
+using DORNEMEX.CarManager;
 
 namespace DORNEMEX 
 {

@@ -3,7 +3,6 @@ using DORNEMEX.GameState;
 using static DORNEMEX.GameState.Settings;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Types;
-using DORNEMEX.UI.Racing.LowerThird.Panels;
 using UnityEngine;
 using UnityEngine.Assertions;
 using Input = DORNEMEX.Input;

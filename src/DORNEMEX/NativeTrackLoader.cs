@@ -1,4 +1,3 @@
-using DORNEMEX.Attributes;
 using DORNEMEX.Globals;
 using DORNEMEX.TrackSupport;
 using DORNEMEX.Types;

@@ -75,7 +75,7 @@ namespace DORNEMEX
 
         private void cb_replay_status(DORNEMEXReplayController.Mode mode) 
         {
-            if (mode == DORNEMEXReplayController.Mode.PLAYING)
+            if (mode == DORNEMEXReplayController.Mode.Playback)
             {
                 enable();
             }

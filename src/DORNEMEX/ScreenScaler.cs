@@ -1,8 +1,5 @@
-using DORNEMEX.Apps.GenericApp;
-using DORNEMEX.Cars;
 using DORNEMEX.GameState;
 using DORNEMEX.Types;
-using DORNEMEX.Types.Sim;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.Elements;
 using DORNEMEX.UI.MachUI;

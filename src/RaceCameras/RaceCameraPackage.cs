@@ -443,6 +443,7 @@ namespace RaceCameras
 
 		/* Get the currently active camera for viewport [idx] */
 		public Camera GetCamera(int idx) { return m_viewport_data[idx].active_camera; }
+		public Camera GetCamera(DORNEMEXMainView.Enum view) { return GetCamera((int)view); }
 
 		/// <summary>
 		/// The camera is reparented to tx and stays the active camera. Only its transform is

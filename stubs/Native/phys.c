@@ -105,9 +105,10 @@ typedef struct { int status; float total_pit_time, elapsed_time; } LCarPitStopSt
 typedef struct { int cnt; int car_by_place[MAX_CARS]; } LPlaceList;
 typedef struct { int car_idx, place; float time_from_focus_car; } LAheadBehindElement;
 typedef struct { LAheadBehindElement elem[4]; } LAheadBehindList;
+typedef struct { int car, starting_place, current_place; } LRaceSummaryCar;
 typedef struct {
-	int fastest_lap_car; float fastest_lap_time; int most_laps_led_car, most_laps_led,
-	most_improved, unluckiest;
+	int fastest_lap_car; float fastest_lap_time; int most_laps_led_car, most_laps_led;
+	LRaceSummaryCar most_improved, unluckiest;
 } LRaceSummary;
 typedef struct { int race_flag, num_laps; float time_remaining, hard_time_remaining; } LDeityMessage;
 typedef struct { int place; float lap_time; int round; BOOL32 is_valid; } DetailedQualifyResult;
@@ -496,7 +497,7 @@ EXPORT void LMPhysicsGetPitStopStatus(LCarPitStopStatus *st, int car) { memset(s
 
 EXPORT void LMPhysicsGetRaceSummary(LRaceSummary *s) {
 	memset(s, 0, sizeof *s);
-	s->fastest_lap_car = s->most_laps_led_car = s->most_improved = s->unluckiest = -1;
+	s->fastest_lap_car = s->most_laps_led_car = s->most_improved.car = s->unluckiest.car = -1;
 	for (int i = 0; i < S.car_cnt; ++i) {
 		const Car *c = &S.car[i];
 		if (!c->racing) continue;

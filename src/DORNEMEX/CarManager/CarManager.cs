@@ -487,7 +487,7 @@ namespace DORNEMEX.CarManager {
         /// model are rejected.
         /// </summary>
         public static bool IsValidRacingCarModel( CarModel cm ) {
-            return cm == CarModel.CAMARO || cm == CarModel.CHEVY || cm == CarModel.TOYOTA;
+            return cm == CarModel.FORD || cm == CarModel.CHEVY || cm == CarModel.TOYOTA;
         }
 
     }

@@ -170,7 +170,7 @@ public class TireLoader
             force_rim_mat_instanced = ab_req.asset as Material;
             if (force_rim_mat_instanced == null)
             {
-                Debug.Assert(false, "Tire loader: The instanced material at " + instanced_name + "! Should have been saved out by RTUgenerator");
+                UnityEngine.Debug.Assert(false, "Tire loader: The instanced material at " + instanced_name + "! Should have been saved out by RTUgenerator");
             }
         }
 
@@ -451,7 +451,7 @@ public class TireLoader
                 break;
             }
         }
-        Debug.Assert(tire_mat_idx != -1, "must find a tire material in here!");
+        UnityEngine.Debug.Assert(tire_mat_idx != -1, "must find a tire material in here!");
 
         // Wheel meshes have two sub-meshes, tire and rim, so whichever index is not the tire is
         // taken as the rim.

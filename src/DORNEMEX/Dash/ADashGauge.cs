@@ -132,7 +132,7 @@ namespace DORNEMEX.Dash
             return new GenericRotationGauge(
                 () => 
                 {
-                    return get_focus_car_component_status(viewport_idx).water_temp;
+                    return get_focus_car_component_status(viewport_idx).oil_temp;
                 }
             );
         }

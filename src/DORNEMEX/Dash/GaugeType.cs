@@ -17,6 +17,7 @@ namespace DORNEMEX.Dash
 		FUEL,
 		FUEL_PRESSURE,
 		GEAR,
-		SPEED
+		SPEED,
+		RPM = TACH,
 	}
 }

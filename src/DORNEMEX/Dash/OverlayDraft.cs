@@ -56,7 +56,7 @@ namespace DORNEMEX.Dash
 
 			float draft = car_packet.draft_gauge;
 			float speed = CalmeNo.Util.Length(car_packet.velocity);
-			float aero = DORNEMEX.DORNEMEXRumbleController.GetAero(draft, speed);
+			float aero = DORNEMEXRumbleController.GetAero(draft, speed);
 
 			// Hysteresis keeps the overlay from flickering: it turns on only when aero goes above
 			// 0.217, and once on it stays on until aero drops to 0.167 or below.

@@ -129,7 +129,7 @@ namespace DORNEMEX.VictorySequenceManager
 
             if (DORNEMEX.Utility.AssetBundles.AssetBundleManager.IsVerboseToLog())
             {
-                DORNEMEXLog.Log("LoadVictorySequenceAssetBundle: {0}", SCENE_BUNDLE);
+                Debug.DORNEMEXLog.Log("LoadVictorySequenceAssetBundle: {0}", SCENE_BUNDLE);
             }
 
             yield return DORNEMEX.Utility.AssetBundles.AssetBundleManager.LoadBundleAsync(SCENE_BUNDLE);

@@ -129,5 +129,6 @@ namespace UnityEngine
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position) { }
+		public static void DrawMesh(Mesh mesh) { }
 	}
 }

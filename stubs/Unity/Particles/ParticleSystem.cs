@@ -107,7 +107,19 @@ namespace UnityEngine
 				if (particles[i].remainingLifetime > 0f) m_particles.Add(particles[i]);
 		}
 		public void SetParticles(Particle[] particles) { SetParticles(particles, particles.Length); }
-		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
+		/// <summary>Advances the particles by t seconds: they move and age; restart clears them first.</summary>
+		public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
+		{
+			if (restart) m_particles.Clear();
+			for (int i = m_particles.Count - 1; i >= 0; i--)
+			{
+				Particle p = m_particles[i];
+				p.remainingLifetime -= t * m_sim_speed;
+				p.position += p.velocity * (t * m_sim_speed);
+				if (p.remainingLifetime > 0f) m_particles[i] = p; else m_particles.RemoveAt(i);
+			}
+			if (withChildren) ForChildren(c => c.Simulate(t, false, restart, fixedTimeStep));
+		}
 	}
 
 	public class ParticleSystemRenderer : Renderer

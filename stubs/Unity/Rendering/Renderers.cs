@@ -240,6 +240,7 @@ namespace UnityEngine
 		public void SetMatrix(string name, Matrix4x4 value) { m_props[Shader.PropertyToID(name)] = value; }
 		public void SetMatrix(int nameID, Matrix4x4 value) { m_props[nameID] = value; }
 		public void SetFloatArray(string name, float[] values) { m_props[Shader.PropertyToID(name)] = values; }
+		public void SetFloatArray(int nameID, float[] values) { m_props[nameID] = values; }
 		public void SetVectorArray(string name, Vector4[] values) { m_props[Shader.PropertyToID(name)] = values; }
 		public void SetVectorArray(int nameID, Vector4[] values) { m_props[nameID] = values; }
 		public void SetBuffer(string name, ComputeBuffer value) { m_props[Shader.PropertyToID(name)] = value; }

@@ -825,7 +825,7 @@ public class DORNEMEXGameMaster
         // Update the scenario completion, if applicable.
         //
         DORNEMEXScenario scenario = options_hub.GetScenario ();
-        if (DORNEMEX.Globals.AppManager.AppRunModeIsGameProject () && scenario != null && scenario.CheckResult ())
+        if (Globals.AppManager.AppRunModeIsGameProject () && scenario != null && scenario.CheckResult ())
         {
             IScenarioManager sm = GSProxy.gameState.GetScenarioManager ();
             // NotifyCompletedScenario runs only on the first completion. The completed flag and
@@ -866,7 +866,7 @@ public class DORNEMEXGameMaster
             net_game_model.SubmitLeaderboardData (track_id, league, driving_aids_mode, time, has_top_speed);
         }
 
-        if (DORNEMEX.Globals.AppManager.AppRunModeIsGameProject ())
+        if (Globals.AppManager.AppRunModeIsGameProject ())
         {
             IGameState game_state = GSProxy.gameState;
 

@@ -853,7 +853,7 @@ public class DORNEMEXGameMaster
         {
             LeagueType league = options_hub.GetLeague ();
             TrackId track_id = options_hub.GetEventInfo ().track.id;
-            LeaderboardHelper.DrivingAidsMode driving_aids_mode = VSDrivingAids.AreDrivingAidsExpert (GSProxy.playerState.GetSettingsData ()) ? LeaderboardHelper.DrivingAidsMode.Expert : LeaderboardHelper.DrivingAidsMode.Assisted;
+            LeaderboardHelper.DrivingAidsMode driving_aids_mode = VSDrivingAids.AreDrivingAidsExpert (GSProxy.playerState.GetSettingsData ()) ? LeaderboardHelper.DrivingAidsMode.Forbidden : LeaderboardHelper.DrivingAidsMode.Permitted;
 
             float time = rp.GetBestLapTimeByCar (pcar);
             if (time > 1.7014117e+38f)

@@ -1,0 +1,59 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// The game booted once for the whole test run, as the Player starts it: the first scene, the
+/// [RuntimeInitializeOnLoadMethod] methods, then frames until AppManager reports inited.
+/// </summary>
+public sealed class BootedGame
+{
+	public static readonly string UserFolder = Path.Combine(Path.GetTempPath(), "game-tests-user-" + Environment.ProcessId);
+	static bool s_booted;
+
+	public BootedGame()
+	{
+		if (s_booted) return;
+		s_booted = true;
+		Directory.CreateDirectory(UserFolder);
+		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
+		Player.Start(Player.DefaultStartUiScene);
+		RunUntil(() => DORNEMEX.Globals.AppManager.IsInited(), 1200);
+	}
+
+	/// <summary>Steps frames until the condition holds; false if it never did within max_frames.</summary>
+	public static bool RunUntil(Func<bool> condition, int max_frames = 1200)
+	{
+		for (int i = 0; i < max_frames; i++)
+		{
+			if (condition()) return true;
+			Engine.Step();
+		}
+		return condition();
+	}
+
+	/// <summary>Runs a coroutine of the game's to its end, frame by frame, as the engine would.</summary>
+	public static bool Run(IEnumerator routine, int max_frames = 1200)
+	{
+		bool done = false;
+		GameObject host = new GameObject("test coroutine");
+		host.AddComponent<CoroutineHost>().StartCoroutine(Wrap(routine, () => done = true));
+		bool finished = RunUntil(() => done, max_frames);
+		UnityEngine.Object.Destroy(host);
+		return finished;
+	}
+
+	static IEnumerator Wrap(IEnumerator routine, Action on_done)
+	{
+		yield return routine;
+		on_done();
+	}
+
+	class CoroutineHost : MonoBehaviour { }
+}
+
+[CollectionDefinition("Game")]
+public sealed class GameCollection : ICollectionFixture<BootedGame> { }

@@ -173,9 +173,16 @@ namespace UnityEngine
 					string path = (string)token;
 					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
 				}
-				if (token is JObject o) return FromJson(o, objectType);
+				if (token is JObject o) return FromJson(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
 				return null;
 			}
+		}
+
+		/// <summary>An empty object for an art asset (sprite, texture...) is that asset blank: missing art.</summary>
+		static Object Blank(Type type)
+		{
+			if (type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
+			return type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null ? null : (Object)Activator.CreateInstance(type, true);
 		}
 
 		class SerializedFieldResolver : Newtonsoft.Json.Serialization.DefaultContractResolver

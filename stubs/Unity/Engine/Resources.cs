@@ -117,7 +117,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A GameObject carrying the components named by the keys, their fields set from the values.
+		/// A GameObject carrying the components named by the keys, their fields set from the values;
+		/// references the data leaves unset get blank placeholders, as in built scenes.
 		/// An asset (a prefab) is in no scene and wakes only in its copies.
 		/// </summary>
 		internal static GameObject BuildObject(string name, JObject components, bool asset)
@@ -132,6 +133,7 @@ namespace UnityEngine
 				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
 				if (p.Value is JObject fields)
 					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
+				SceneBuilder.FillBlanks(c);
 			}
 			if (!asset) go.SetActive(active);
 			return go;

@@ -72,6 +72,12 @@ namespace UnityEngine.StandIn
 						yield return f;
 		}
 
+		/// <summary>Fills the null serialized fields of a component built from shipped data.</summary>
+		internal static void FillBlanks(Component c)
+		{
+			if (c != null && c.GetType().Assembly != typeof(Object).Assembly) Fill(c, c, 0);
+		}
+
 		/// <summary>Fills the null serialized fields of a component or serializable object.</summary>
 		static void Fill(object target, Component owner, int depth)
 		{

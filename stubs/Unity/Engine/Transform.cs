@@ -19,6 +19,13 @@ namespace UnityEngine
 
 		public bool hasChanged { get; set; }
 
+		// A copy starts unparented and childless; the clone links its copied children in.
+		internal override void ResetForClone()
+		{
+			m_parent = null;
+			typeof(Transform).GetField("m_children", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(this, new List<Transform>());
+		}
+
 		internal void TakeOver(Transform old)
 		{
 			m_parent = old.m_parent;

@@ -13,7 +13,7 @@ public class BootTests
 	public void Boot_reaches_inited_then_loads_the_start_ui_scene()
 	{
 		Assert.True(AppManager.IsInited());
-		Assert.True(BootedGame.RunUntil(() => SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 10));
+		Assert.True(BootedGame.StartUiInited);
 		Assert.NotNull(GameObject.Find(AppManager.GetAppManagerGameObject().name));
 	}
 

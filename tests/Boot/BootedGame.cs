@@ -22,7 +22,12 @@ public sealed class BootedGame
 		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
 		Player.Start(Player.DefaultStartUiScene);
 		RunUntil(() => DORNEMEX.Globals.AppManager.IsInited(), 1200);
+		// The start UI scene builds the UI services (window manager, screen history...) in UIInit.Start.
+		StartUiInited = RunUntil(() => UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.UIInit>()?.IsInited() == true, 1200);
 	}
+
+	/// <summary>Whether the start UI scene loaded and its UIInit ran to its end during the boot.</summary>
+	public static bool StartUiInited { get; private set; }
 
 	/// <summary>Steps frames until the condition holds; false if it never did within max_frames.</summary>
 	public static bool RunUntil(Func<bool> condition, int max_frames = 1200)

@@ -31,8 +31,8 @@ namespace Tests.Platform
 			Server = new WebServiceStandIn.Server(port);
 			Server.Start();
 			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
-			if (!PlatformProxy.isInstantiated)
-				new PlatformProxy();
+			// The error queue NetBridge reports to, as NetGameModel makes it.
+			new DORNEMEX.GameState.NetErrorQueue();
 			Online.Run(PlatformProxy.UserBegin());
 		}
 
@@ -45,13 +45,14 @@ namespace Tests.Platform
 		public void Dispose() { Server.Dispose(); }
 	}
 
+	[Collection("Game")]
 	public class Online : IClassFixture<WebServiceFixture>
 	{
 		readonly WebServiceFixture m_ws;
 		public Online(WebServiceFixture ws) { m_ws = ws; }
 
 		/// <summary>Steps a coroutine (and the coroutines it yields) until it ends.</summary>
-		public static void Run(IEnumerator e)
+		internal static void Run(IEnumerator e)
 		{
 			DateTime deadline = DateTime.UtcNow.AddSeconds(30);
 			var stack = new Stack<IEnumerator>();
@@ -64,6 +65,18 @@ namespace Tests.Platform
 				if (top.Current is IEnumerator inner) stack.Push(inner);
 				else Thread.Sleep(1);
 			}
+		}
+
+		/// <summary>Steps engine frames until the condition holds, giving requests wall time to answer.</summary>
+		static bool frames_until(Func<bool> condition)
+		{
+			DateTime deadline = DateTime.UtcNow.AddSeconds(30);
+			while (!condition() && DateTime.UtcNow < deadline)
+			{
+				UnityEngine.StandIn.Engine.Step();
+				Thread.Sleep(1);
+			}
+			return condition();
 		}
 
 		static NetBridge signed_in()
@@ -125,11 +138,34 @@ namespace Tests.Platform
 			Run((IEnumerator)browse);
 			NetGameSessionInfo lobby = browse.GetResult().games.Single(g => g.id._id == id._id);
 			Assert.Equal(4, lobby.maxPlayers);
-			Run((IEnumerator)nb.JoinGameSession(id, false, null));
-			Assert.True(nb.IsInGameSession());
-			Run(nb.LeaveGameSession("test"));
-			Assert.False(nb.IsInGameSession());
+			NetBridge guest = signed_in();
+			Run((IEnumerator)guest.JoinGameSession(id, false, null));
+			Assert.True(guest.IsInGameSession());
+			Assert.NotNull(guest.GetTConn());
+			var peers = guest.GetUserInfoForCurrentGameSession(null);
+			Run((IEnumerator)peers);
+			Assert.Contains(peers.GetResult().users, u => u.isLocalUser && u.userId == guest.LocalUserID());
+			Run(guest.LeaveGameSession("test"));
+			Assert.False(guest.IsInGameSession());
+			guest.Dispose();
 			nb.Dispose();
+		}
+	
+		[Fact]
+		public void NewsFeed_FetchedCachedThenReadFromCache()
+		{
+			m_ws.Admin("news", "{\"Id\":7,\"Title\":\"Season opens\",\"Text\":\"First race this weekend.\"}");
+			string cache = Path.Combine(PlatformProxy.platformFeatures.GetTemporaryStorage().GetSubdir("newsfeed"), "cache.dat");
+			File.Delete(cache);
+			var online = new NewsfeedManager(new BrowseServiceAPI(NGUtil.GetBaseURL(), null));
+			Assert.True(frames_until(() => !online.IsUpdating() && online.Items().Count > 0));
+			Assert.Equal("Season opens", online.Items().Single(n => n.Id == 7).Title);
+			Assert.True(File.Exists(cache));
+			// With the service unreachable the items come from the cache alone.
+			var offline = new NewsfeedManager(new BrowseServiceAPI("http://127.0.0.1:1/", null));
+			Assert.True(frames_until(() => !offline.IsUpdating() && offline.Items().Count > 0));
+			Assert.Equal("First race this weekend.", offline.Items().Single(n => n.Id == 7).Text);
+			offline.Destroy();
 		}
 	}
 }

@@ -166,6 +166,7 @@ namespace Tests.Platform
 			Assert.True(frames_until(() => !offline.IsUpdating() && offline.Items().Count > 0));
 			Assert.Equal("First race this weekend.", offline.Items().Single(n => n.Id == 7).Text);
 			offline.Destroy();
+			File.Delete(cache);
 		}
 	}
 }

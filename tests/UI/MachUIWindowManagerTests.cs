@@ -25,19 +25,20 @@ namespace Tests.UI
 	[Collection("Game")]
 	public class MachUIWindowManagerTests
 	{
-		/// <summary>Waits for accept; the first one pushes a second screen over it, if asked to.</summary>
+		/// <summary>Waits for accept; pushes a second screen over itself first, if asked to.</summary>
 		class AcceptHandler : AMachScreenHandler<HandlerReturn>
 		{
 			public AcceptHandler child;
 			public bool push_child;
 			public bool updating;
-			public AcceptHandler(bool push) : base(typeof(TestScreen).ToString(), HandlerAction.HA_PRESENT) { push_child = push; }
+			public AcceptHandler(bool push, string screen) : base(screen, HandlerAction.HA_PRESENT) { push_child = push; }
 			protected override IEnumerator mach_update()
 			{
 				updating = true;
 				if (push_child)
 				{
-					child = new AcceptHandler(false);
+					// A screen type missing from the library's map falls back to the test screen scene.
+					child = new AcceptHandler(false, "Tests.UI.UnmappedScreen");
 					yield return MachUIWindowManager.DoScreen(child);
 				}
 				while (!m_input_state.ACCEPT_BTN) yield return null;
@@ -65,7 +66,7 @@ namespace Tests.UI
 			GameObject runner = new GameObject("runner", typeof(Runner));
 			try
 			{
-				AcceptHandler h = new AcceptHandler(true);
+				AcceptHandler h = new AcceptHandler(true, typeof(TestScreen).ToString());
 				runner.GetComponent<Runner>().StartCoroutine(MachUIWindowManager.DoScreen(h));
 				Assert.True(BootedGame.RunUntil(() => h.child != null && h.child.updating, 120));
 				Assert.Equal(new[] { "TestScreen", "TestScreen" }, loaded);

@@ -134,7 +134,7 @@ typedef struct {
 	      fuel_level, trim, trackbar_l, trackbar_r, tilt, reserved0, reserved1, qualify_time;
 } GarageSetup;
 
-/* Host callbacks (CPhysInitializer). */
+/* Host callbacks (CPhysInitializer). The record provider's finish place counts from 1. */
 typedef void (*record_reset_f)(void);
 typedef void (*record_new_lap_f)(int car, int lap, float time, int pos);
 typedef void (*record_race_over_f)(int car, int laps_down, int laps_led, float racetime, int place);
@@ -193,7 +193,8 @@ static int racing_count(void) {
 	return n;
 }
 
-/* Cars ordered by distance run (finish order first once finished); ties keep grid order. */
+/* Cars ordered by distance run (a finished car by its laps; finished cars among themselves by
+   finish place); ties keep grid order. */
 static int place_list(int *dst) {
 	int n = 0;
 	for (int i = 0; i < S.car_cnt; ++i)
@@ -204,7 +205,6 @@ static int place_list(int *dst) {
 			const Car *a = &S.car[dst[j]], *b = &S.car[c];
 			int b_ahead;
 			if (a->finished && b->finished) b_ahead = b->finish_place < a->finish_place;
-			else if (a->finished != b->finished) b_ahead = b->finished;
 			else b_ahead = b->progress > a->progress;
 			if (!b_ahead) break;
 			dst[j + 1] = dst[j];
@@ -271,11 +271,14 @@ static void car_completes_lap(int i, float t) {
 
 	if (S.leader_finished || lap >= S.opts.race_laps) {
 		S.leader_finished = 1;
+		/* A lapped car takes the flag behind every car that has run further. */
+		c->progress = (float)lap;
+		c->finish_place = place_of(i);
 		c->finished = 1;
-		c->finish_place = S.finish_cnt++;
+		S.finish_cnt++;
 		c->race_time = t;
 		if (g_rec_race_over)
-			g_rec_race_over(i, S.opts.race_laps - lap, c->laps_led, c->race_time, c->finish_place);
+			g_rec_race_over(i, S.opts.race_laps - lap, c->laps_led, c->race_time, c->finish_place + 1);
 		if (S.finish_cnt == racing_count()) {
 			S.race_over = 1;
 			if (S.stage_state != StageInactive) S.stage_state = StageComplete;
@@ -344,11 +347,12 @@ EXPORT BOOL32 PhysicsIsDLLFailed(void) { return 0; }
 EXPORT BOOL32 _PhysicsIsPaused(void) { return S.paused; }
 EXPORT void PhysTaskSetUnityEnabled(void) {}
 
-EXPORT void PhysicsBegin(const GameOptions *opts, const char *track, const char *rules, int seed) {
+/* The options come by value, as PhysDLL declares them (a struct, not a class). */
+EXPORT void PhysicsBegin(GameOptions opts, const char *track, const char *rules, int seed) {
 	StageConfiguration st = S.stages;
 	memset(&S, 0, sizeof S);
 	S.stages = st;
-	S.opts = *opts;
+	S.opts = opts;
 	S.begun = 1;
 	S.mode = RM_PRACTICE;
 	S.flag = RF_PRACTICE;
@@ -409,10 +413,11 @@ EXPORT void PhysicsForceRaceOver(void) {
 		Car *c = &S.car[pl[k]];
 		if (c->finished) continue;
 		c->finished = 1;
-		c->finish_place = S.finish_cnt++;
+		c->finish_place = k;
+		S.finish_cnt++;
 		c->race_time = t;
 		if (g_rec_race_over)
-			g_rec_race_over(pl[k], S.car[pl[0]].laps_done - c->laps_done, c->laps_led, t, c->finish_place);
+			g_rec_race_over(pl[k], S.car[pl[0]].laps_done - c->laps_done, c->laps_led, t, c->finish_place + 1);
 	}
 	S.race_over = 1;
 }

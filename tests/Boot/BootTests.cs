@@ -13,7 +13,7 @@ public class BootTests
 	public void Boot_reaches_inited_then_loads_the_start_ui_scene()
 	{
 		Assert.True(AppManager.IsInited());
-		Assert.True(BootedGame.RunUntil(() => SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 10));
+		Assert.True(BootedGame.StartUiInited);
 		Assert.NotNull(GameObject.Find(AppManager.GetAppManagerGameObject().name));
 	}
 
@@ -26,7 +26,7 @@ public class BootTests
 		BootedGame.RunUntil(() => SceneManager.GetSceneByName("Empty").isLoaded, 5);
 		Assert.True(relay == MessageRelay.Instance && relay != null);
 		Assert.True(scene_object == null);
-		// Back to the start UI scene, which other tests (in any order) expect to find loaded.
+		// Back to the start scene, which the other tests in the collection expect.
 		SceneManager.LoadScene(Player.DefaultStartUiScene);
 		BootedGame.RunUntil(() => SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 5);
 	}

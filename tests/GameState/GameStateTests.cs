@@ -15,8 +15,10 @@ namespace Tests.GameState
 	[Collection("Game")]
 	public class GameStateTests
 	{
+		static bool s_hooked;
 		public GameStateTests()
 		{
+			if (!s_hooked) { s_hooked = true; Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log && t != LogType.Warning) System.IO.File.AppendAllText("/tmp/gamelog.txt", t + ": " + c + "\n" + st + "\n"); }; }
 			// The start UI scene sets up the car appearances the season rosters need.
 			BootedGame.RunUntil(() => Object.FindObjectOfType<DORNEMEX.UI.UIInit>() is DORNEMEX.UI.UIInit init && init.IsInited(), 100);
 		}
@@ -29,6 +31,7 @@ namespace Tests.GameState
 		[Fact]
 		public void CareerStartsAndOneRaceResultAdvancesTheSeasonAndPays()
 		{
+			LeagueType old_league = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CAREER);
 			// The paint kit screen has the player pick a car number before a career begins.
 			for (LeagueType l = LeagueType.CUP; l < LeagueType.MAX; l++)
@@ -63,6 +66,10 @@ namespace Tests.GameState
 
 			Assert.True(BootedGame.Run(career.NotifyEventComplete()));
 			Assert.NotEqual(CareerProgressState.READY_TO_RACE, career.GetCurrentState());
+
+			// Leaving the career puts the league back, as the career runner does.
+			Assert.True(BootedGame.Run(LeagueManager.Instance.SetCurrentLeague(old_league)));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 		}
 	}
 }

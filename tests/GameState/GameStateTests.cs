@@ -15,10 +15,8 @@ namespace Tests.GameState
 	[Collection("Game")]
 	public class GameStateTests
 	{
-		static bool s_hooked;
 		public GameStateTests()
 		{
-			if (!s_hooked) { s_hooked = true; Application.logMessageReceived += (c, st, t) => { if (t != LogType.Log && t != LogType.Warning) System.IO.File.AppendAllText("/tmp/gamelog.txt", t + ": " + c + "\n" + st + "\n"); }; }
 			// The start UI scene sets up the car appearances the season rosters need.
 			BootedGame.RunUntil(() => Object.FindObjectOfType<DORNEMEX.UI.UIInit>() is DORNEMEX.UI.UIInit init && init.IsInited(), 100);
 		}
@@ -70,6 +68,94 @@ namespace Tests.GameState
 			// Leaving the career puts the league back, as the career runner does.
 			Assert.True(BootedGame.Run(LeagueManager.Instance.SetCurrentLeague(old_league)));
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
+		}
+
+		[Fact]
+		public void ChampionshipStandingsCountTwoResults()
+		{
+			// Begun as the championship runner begins a season, in the first season slot.
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CHAMPIONSHIP);
+			IChampionship championship = GSProxy.gameState.GetChampionship();
+			ISelectedDriverInfo driver = GSProxy.gameState.GetSelectedDrivers()[0];
+			SeasonId season_id = championship.PeekAtChampionshipStats(0).seasonInfo.id;
+			Assert.True(BootedGame.Run(championship.BeginChampionship(0, season_id, driver.base_persona_id, driver.appearance_id)));
+			Assert.True(BootedGame.Run(championship.SetCurrentChampionship(0)));
+
+			ISeasonProgress season = GSProxy.gameState.GetSeasonProgress();
+			IStandingsResultsHandler results = GSProxy.gameState.GetStandingsResultsHandler();
+			for (int race = 0; race < 2; race++)
+			{
+				IRosterGenerator roster = new SimpleRosterGenerator();
+				ISimRaceModel model = new SimpleSimRaceModel(season, roster.CreateRosterWithPlayers(season));
+				results.SubmitRaceResults(model.GetResults());
+				results.CommitRaceResults(model.GetRaceResultsHandler());
+			}
+
+			Assert.Equal(2, season.GetCurrentEventIdx());
+			ISPParticipantStandingsInfo[] standings = season.GetCurrentStandingsInfo();
+			Assert.Equal(2, standings.Sum(s => s.totalWins));
+			Assert.All(standings, s => Assert.True(s.championshipPoints > 0));
+			Assert.Contains(standings, s => s.participantId == season.GetPlayerParticipantId());
+			championship.UpdateHeader();
+			Assert.Equal(2, championship.PeekAtChampionshipStats(0).currentEvent);
+			Assert.Equal(season.GetSeasonInfo().seasonEventList.Count, championship.PeekAtChampionshipStats(0).eventCount);
+
+			championship.DeleteChampionship(0);
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
+		}
+
+		[Fact]
+		public void QuickRaceKeepsItsOwnSettings()
+		{
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			TrackId track = GSProxy.gameState.GetGameDataProvider().championshipDefaultSeasonSlotList[0].seasonEventList[0].eventInfo.track.id;
+			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_25;
+			GSProxy.SetSelectedEventIndexAtTrack(track, 2);
+			GSProxy.gameState.GetQuickRace().SetPlayerCount(2);
+			GSProxy.playerState.GetSettingsData().racePracticeQualify = Settings.PQRSetting.PRACTICE_QUALIFY;
+
+			// Another mode has its own settings and no event memory; quick race still has its own after.
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CAREER);
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_4, GSProxy.gameState.GetTrackSettingsData().raceLength);
+			Assert.Equal(0, GSProxy.GetSelectedEventIndexAtTrack(track));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_25, GSProxy.gameState.GetTrackSettingsData().raceLength);
+			Assert.Equal(2, GSProxy.GetSelectedEventIndexAtTrack(track));
+			Assert.Equal(2, GSProxy.gameState.GetQuickRace().GetPlayerCount());
+
+			// Two players get quick qualifying and no stage qualifying; one player gets the setting as chosen.
+			GameStatePolicy policy = GSProxy.gameState.GetGameStatePolicy();
+			Assert.Equal(Settings.PQRSetting.PRACTICE_QUICK_QUALIFY, policy.pqrSetting);
+			Assert.False(policy.shouldAllowStageQualifying);
+			GSProxy.gameState.GetQuickRace().SetPlayerCount(1);
+			policy = GSProxy.gameState.GetGameStatePolicy();
+			Assert.Equal(Settings.PQRSetting.PRACTICE_QUALIFY, policy.pqrSetting);
+			Assert.True(policy.shouldAllowStageQualifying);
+		}
+
+		[Fact]
+		public void SaveThenLoadGivesTheSameStateBack()
+		{
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_50;
+			GSProxy.gameState.GetTrackSettingsData().damage = TrackSettingsConfig.DamageSettings.LIGHT_DAMAGE;
+			// The save serializes a little each frame.
+			Assert.True(BootedGame.Run(MemCardSystem.Save(), 50000));
+
+			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_2;
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 50000));
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_50, GSProxy.gameState.GetTrackSettingsData().raceLength);
+			Assert.Equal(TrackSettingsConfig.DamageSettings.LIGHT_DAMAGE, GSProxy.gameState.GetTrackSettingsData().damage);
+		}
+
+		[Fact]
+		public void UnknownPersonaIdFindsNothingInTheLeagueList()
+		{
+			IPersonaList personas = GameDataManager.GetLeagueData().personaList;
+			Assert.NotNull(personas.GetById(personas[0].id));
+			// The custom player is no league driver: the list answers null rather than throwing.
+			Assert.False(personas.ContainsId(PersonaId.CUSTOM_PLAYER_ID));
+			Assert.Null(personas.GetById(PersonaId.CUSTOM_PLAYER_ID));
 		}
 	}
 }

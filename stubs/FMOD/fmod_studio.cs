@@ -164,8 +164,15 @@ namespace FMOD.Studio
 
 		public RESULT getEventList(out EventDescription[] array)
 		{
+			var b = StandInHandles.Get<BankData>(handle);
 			array = new EventDescription[0];
-			return StandInHandles.Get<BankData>(handle) != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+			if (b == null) return RESULT.ERR_INVALID_HANDLE;
+			// No bank file is read: a bank's event paths may ship as Resources/FMOD/BANK.txt, one a line.
+			var list = UnityEngine.Resources.Load<UnityEngine.TextAsset>("FMOD/" + b.path.Substring(6));
+			if (list == null) return RESULT.OK;
+			var paths = list.text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+			array = Array.ConvertAll(paths, x => new EventDescription { handle = StandInHandles.Add(new EventDescriptionData { path = x, id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(x))) }) });
+			return RESULT.OK;
 		}
 
 		public RESULT unloadSampleData()

@@ -26,6 +26,8 @@ public class BootTests
 		BootedGame.RunUntil(() => SceneManager.GetSceneByName("Empty").isLoaded, 5);
 		Assert.True(relay == MessageRelay.Instance && relay != null);
 		Assert.True(scene_object == null);
+		SceneManager.LoadScene(Player.DefaultStartUiScene);
+		BootedGame.RunUntil(() => SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 5);
 	}
 
 	[Fact]

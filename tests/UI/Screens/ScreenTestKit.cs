@@ -4,7 +4,7 @@ using DORNEMEX.Types;
 using DORNEMEX.UI;
 using DORNEMEX.UI.Attach;
 using DORNEMEX.UI.MachUI;
-using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
 
 namespace Tests.UI.Screens
 {
@@ -16,31 +16,41 @@ namespace Tests.UI.Screens
 	{
 		public static void EnsureUI()
 		{
+			BootedGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 10);
 			// The UI services UIInit.Start builds, in its order, when its run did not get that far.
 			if (!BaseSingleton<MachUIWindowManager>.isInstantiated)
 			{
 				new UISuspender();
+				new DORNEMEX.Utility.AssetBundles.AssetBundleObjectImporter();
+				new NewsfeedManager(new WebAPI.BrowseServiceAPI(DORNEMEX.NG.NGUtil.GetBaseURL(), null));
 				new UISceneManager();
 				new UIScreenHistory();
 				new TrackLoadingScreenProvider();
 				new MachUIWindowManager();
+				new CarAppearanceManager();
+				new ScenarioWarehouse();
+				new DLCUnlockManager();
+				BootedGame.Run(BaseSingleton<CarAppearanceManager>.Instance.SetupManager());
 			}
+			// The attach point, as a scene named after UI_Attach would build it.
 			if (!BaseMonoSingleton<UI_Attach, UI_Attach>.isInstantiated)
-			{
-				SceneManager.LoadScene(typeof(UI_Attach).Name, LoadSceneMode.Additive);
-				BootedGame.RunUntil(() => BaseMonoSingleton<UI_Attach, UI_Attach>.isInstantiated, 10);
-			}
+				SceneBuilder.Build(typeof(UI_Attach).Assembly, typeof(UI_Attach).Name);
 			MachUIWindowManager.SetUIAttachPoint(UI_Attach.Instance);
 		}
 
 		public static bool Show(IMachScreenHandler handler, int max_frames = 2000)
+		{
+			return Drive(MachUIWindowManager.DoScreen(handler), max_frames);
+		}
+
+		public static bool Drive(System.Collections.IEnumerator routine, int max_frames = 2000)
 		{
 			IMGIInputDevice dev = new AffirmingInputDevice();
 			InputSys.Global().RegisterDevice(dev);
 			InputSys.Global().GetPlayerControls(0).AssociateDevice(dev);
 			try
 			{
-				return BootedGame.Run(MachUIWindowManager.DoScreen(handler), max_frames);
+				return BootedGame.Run(routine, max_frames);
 			}
 			finally
 			{

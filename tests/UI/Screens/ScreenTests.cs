@@ -1,5 +1,11 @@
 using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Career_IntroHub;
+using DORNEMEX.UI.Screens.Challenge_MachSelection;
+using DORNEMEX.UI.Screens.Championship_MachSeasonHome;
+using DORNEMEX.UI.Screens.Common_GridMainMenu;
 using DORNEMEX.UI.Screens.Common_MachTitle;
+using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
+using DORNEMEX.UI.Screens.Options_TabRoot;
 using Xunit;
 
 namespace Tests.UI.Screens
@@ -16,6 +22,28 @@ namespace Tests.UI.Screens
 			Assert.True(ScreenTestKit.Show(handler));
 			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, handler.GetReturnValue().actionToExit);
 			Assert.False(handler.GetReturnValue().please_quit);
+		}
+
+		[Fact]
+		public void Pc_text_popup_hands_back_an_empty_entry_as_accepted_and_escape_as_canceled()
+		{
+			DORNEMEX.IPlatformKeyboard keyboard = DORNEMEX.PlatformProxy.platformUserFeatures.GetKeyboard();
+			Assert.True(ScreenTestKit.Drive(keyboard.ShowKeyboard("Name Entry", "Please enter your name for Career", 20)));
+			Assert.Equal(DORNEMEX.PlatformKeyboardExitState.ACCEPTED, keyboard.GetLastResult().exit_state);
+			Assert.Equal("", keyboard.GetLastResult().text);
+
+			bool done = false;
+			DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(then(keyboard.ShowKeyboard("Name Entry", "", 20), () => done = true));
+			int frame = 0;
+			Assert.True(BootedGame.RunUntil(() => { UnityEngine.Input.SetKey(UnityEngine.KeyCode.Escape, ++frame % 2 == 0); return done; }, 600));
+			UnityEngine.Input.SetKey(UnityEngine.KeyCode.Escape, false);
+			Assert.Equal(DORNEMEX.PlatformKeyboardExitState.CANCELED, keyboard.GetLastResult().exit_state);
+		}
+
+		static System.Collections.IEnumerator then(System.Collections.IEnumerator routine, System.Action after)
+		{
+			yield return routine;
+			after();
 		}
 	}
 }

@@ -16,22 +16,8 @@ namespace Tests.UI.Screens
 	{
 		public static void EnsureUI()
 		{
-			BootedGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 10);
-			// The UI services UIInit.Start builds, in its order, when its run did not get that far.
-			if (!BaseSingleton<MachUIWindowManager>.isInstantiated)
-			{
-				new UISuspender();
-				new DORNEMEX.Utility.AssetBundles.AssetBundleObjectImporter();
-				new NewsfeedManager(new WebAPI.BrowseServiceAPI(DORNEMEX.NG.NGUtil.GetBaseURL(), null));
-				new UISceneManager();
-				new UIScreenHistory();
-				new TrackLoadingScreenProvider();
-				new MachUIWindowManager();
-				new CarAppearanceManager();
-				new ScenarioWarehouse();
-				new DLCUnlockManager();
-				BootedGame.Run(BaseSingleton<CarAppearanceManager>.Instance.SetupManager());
-			}
+			// The start UI scene's UIInit builds the UI services (window manager, screen history...).
+			BootedGame.RunUntil(() => { UIInit u = UnityEngine.Object.FindObjectOfType<UIInit>(); return u != null && u.IsInited(); }, 600);
 			// The attach point, as a scene named after UI_Attach would build it.
 			if (!BaseMonoSingleton<UI_Attach, UI_Attach>.isInstantiated)
 				SceneBuilder.Build(typeof(UI_Attach).Assembly, typeof(UI_Attach).Name);

@@ -1,5 +1,6 @@
 // Stand-in for the FMOD Studio C# wrapper (namespace FMOD.Studio): the studio system, banks, event
-// descriptions, event instances and buses. No bank file is read (the game ships none), so an event
+// descriptions, event instances and buses. No bank file is read (the game ships none; a bank's event
+// list may ship as Resources/FMOD/BANK.txt, one path a line), so an event
 // description knows only its path: no parameters, no user properties, 2D, no maximum distance.
 // Instances keep what the game sets (playback, pause, parameters, volume, pitch, 3D attributes,
 // properties, user data) and raise the callbacks a playing event raises; nothing is heard.

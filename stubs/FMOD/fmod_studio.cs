@@ -1,5 +1,6 @@
 // Stand-in for the FMOD Studio C# wrapper (namespace FMOD.Studio): the studio system, banks, event
-// descriptions, event instances and buses. No bank file is read (the game ships none), so an event
+// descriptions, event instances and buses. No bank file is read (the game ships none; a bank's event
+// list may ship as Resources/FMOD/BANK.txt, one path a line), so an event
 // description knows only its path: no parameters, no user properties, 2D, no maximum distance.
 // Instances keep what the game sets (playback, pause, parameters, volume, pitch, 3D attributes,
 // properties, user data) and raise the callbacks a playing event raises; nothing is heard.
@@ -164,8 +165,15 @@ namespace FMOD.Studio
 
 		public RESULT getEventList(out EventDescription[] array)
 		{
+			var b = StandInHandles.Get<BankData>(handle);
 			array = new EventDescription[0];
-			return StandInHandles.Get<BankData>(handle) != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+			if (b == null) return RESULT.ERR_INVALID_HANDLE;
+			// No bank file is read: a bank's event paths may ship as Resources/FMOD/BANK.txt, one a line.
+			var list = UnityEngine.Resources.Load<UnityEngine.TextAsset>("FMOD/" + b.path.Substring(6));
+			if (list == null) return RESULT.OK;
+			var paths = list.text.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+			array = Array.ConvertAll(paths, x => new EventDescription { handle = StandInHandles.Add(new EventDescriptionData { path = x, id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(x))) }) });
+			return RESULT.OK;
 		}
 
 		public RESULT unloadSampleData()

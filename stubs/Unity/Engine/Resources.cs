@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: Resources, ScriptableObject, TextAsset and PlayerPrefs.
 // Assets ship with the game under its Resources folder: a text file loads as a TextAsset, and a
 // JSON file loads as the ScriptableObject (or plain object) asked for. Where none ships, the answer is null.
+// In scene and prefab data, a field referring to a scene object may hold it written in place
+// (components by class name), and a Transform/GameObject field an array: an object with those children.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -128,6 +130,8 @@ namespace UnityEngine
 			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
 			else go.SetActive(false);
 			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
+			bool outer = s_building_asset;
+			s_building_asset = asset;
 			foreach (JProperty p in components.Properties())
 			{
 				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
@@ -135,8 +139,33 @@ namespace UnityEngine
 					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
 				SceneBuilder.FillBlanks(c);
 			}
+			s_building_asset = outer;
 			if (!asset) go.SetActive(active);
 			return go;
+		}
+
+		[ThreadStatic] static bool s_building_asset;
+
+		/// <summary>
+		/// A scene object written in place where a field refers to one: an object naming components
+		/// is that object; an array is an (attach point) object whose children are its elements.
+		/// </summary>
+		static Object InPlace(JToken token, Type type)
+		{
+			bool go_ref = type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type);
+			if (!go_ref) return null;
+			GameObject go;
+			if (token is JObject o && o.Count > 0 && o.Properties().All(p => FindType(p.Name) != null && typeof(Component).IsAssignableFrom(FindType(p.Name))))
+				go = BuildObject("", o, s_building_asset);
+			else if (token is JArray a && (type == typeof(GameObject) || type == typeof(Transform)))
+			{
+				go = BuildObject("", new JObject(), s_building_asset);
+				foreach (JObject child in a.OfType<JObject>())
+					BuildObject("", child, s_building_asset).transform.SetParent(go.transform, false);
+			}
+			else return null;
+			if (type == typeof(GameObject)) return go;
+			return type == typeof(Transform) ? go.transform : go.GetComponent(type);
 		}
 
 		/// <summary>Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them.</summary>
@@ -175,8 +204,8 @@ namespace UnityEngine
 					string path = (string)token;
 					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
 				}
-				if (token is JObject o) return FromJson(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
-				return null;
+				if (token is JObject o) return FromJson(o, objectType) ?? InPlace(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
+				return InPlace(token, objectType);
 			}
 		}
 

@@ -40,6 +40,16 @@ namespace Tests.UI.Screens
 			Assert.Equal(DORNEMEX.PlatformKeyboardExitState.CANCELED, keyboard.GetLastResult().exit_state);
 		}
 
+		[Fact]
+		public void Main_menu_hands_back_the_selected_tile_on_a_pressed_affirm()
+		{
+			var handler = new Common_GridMainMenuHandler(Common_GridMainMenuReturn.ReturnValue.NONE);
+			Assert.True(ScreenTestKit.Show(handler));
+			Assert.Equal(HandlerAction.HA_ACCEPT, handler.GetReturnValue().actionToExit);
+			// Career is the grid's starting tile.
+			Assert.Equal(Common_GridMainMenuReturn.ReturnValue.CAREER, handler.GetReturnValue().selection);
+		}
+
 		static System.Collections.IEnumerator then(System.Collections.IEnumerator routine, System.Action after)
 		{
 			yield return routine;

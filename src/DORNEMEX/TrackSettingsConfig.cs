@@ -34,8 +34,7 @@ namespace DORNEMEX
 		{
 			NO_DAMAGE,
 			LIGHT_DAMAGE,
-			FULL_DAMAGE,
-			None = NO_DAMAGE
+			FULL_DAMAGE
 		}
 
 		public enum EnableStagesType

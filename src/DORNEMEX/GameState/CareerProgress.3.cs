@@ -15,7 +15,7 @@ namespace DORNEMEX.GameState {
             // start_stat 91 gives 7, 72 gives 0, and anything under 70 gives a negative result.
             int max_damage = (start_stat - 70) / 3;
 
-            if (GSProxy.gameState.GetTrackSettingsData().damage == TrackSettingsConfig.DamageSettings.None) {
+            if (GSProxy.gameState.GetTrackSettingsData().damage == TrackSettingsConfig.DamageSettings.NO_DAMAGE) {
                 return max_damage;
             }
 

@@ -2,7 +2,8 @@
 // Assets ship with the game under its Resources folder: a text file loads as a TextAsset, and a
 // JSON file loads as the ScriptableObject (or plain object) asked for. Where none ships, the answer is null.
 // In scene and prefab data, a field referring to a scene object may hold it written in place
-// (components by class name), and a Transform/GameObject field an array: an object with those children.
+// (components by class name), and a Transform/GameObject field an array: an object with those children;
+// a Transform's "m_Children" names the object's own children.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -135,7 +136,15 @@ namespace UnityEngine
 			foreach (JProperty p in components.Properties())
 			{
 				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
-				if (p.Value is JObject fields)
+				JObject fields = p.Value as JObject;
+				if (c is Transform && fields?["m_Children"] is JObject children)
+				{
+					// Named children, as the transform lists them in a scene file.
+					foreach (JProperty child in children.Properties())
+						BuildObject(child.Name, (JObject)child.Value, asset).transform.SetParent(go.transform, false);
+					fields = new JObject(fields.Properties().Where(f => f.Name != "m_Children"));
+				}
+				if (fields != null)
 					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
 				SceneBuilder.FillBlanks(c);
 			}
@@ -204,7 +213,7 @@ namespace UnityEngine
 					string path = (string)token;
 					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
 				}
-				if (token is JObject o) return FromJson(o, objectType) ?? InPlace(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
+				if (token is JObject o) return InPlace(o, objectType) ?? FromJson(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
 				return InPlace(token, objectType);
 			}
 		}

@@ -50,6 +50,16 @@ namespace Tests.UI.Screens
 			Assert.Equal(Common_GridMainMenuReturn.ReturnValue.CAREER, handler.GetReturnValue().selection);
 		}
 
+		[Fact]
+		public void Multiplayer_home_hands_back_the_chosen_entry_on_a_pressed_affirm()
+		{
+			var handler = new Multiplayer_TabRootHandler();
+			Assert.True(ScreenTestKit.Show(handler));
+			// The home page's accept leads to the lobby list.
+			Assert.Equal(HandlerAction.HA_CONFIRM, handler.GetReturnValue().actionToExit);
+			Assert.Equal(Multiplayer_TabRootReturn.ReturnValue.LOBBY_SELECTION, handler.GetReturnValue().selection);
+		}
+
 		static System.Collections.IEnumerator then(System.Collections.IEnumerator routine, System.Action after)
 		{
 			yield return routine;

@@ -2,7 +2,8 @@
 // Assets ship with the game under its Resources folder: a text file loads as a TextAsset, and a
 // JSON file loads as the ScriptableObject (or plain object) asked for. Where none ships, the answer is null.
 // In scene and prefab data, a field referring to a scene object may hold it written in place
-// (components by class name), and a Transform/GameObject field an array: an object with those children;
+// (components by class name), and a Transform/GameObject field an array: an object with those children
+// (written in place, or copies of prefabs named by path);
 // a Transform's "m_Children" names the object's own children.
 using System;
 using System.Collections.Generic;
@@ -132,7 +133,9 @@ namespace UnityEngine
 			else go.SetActive(false);
 			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
 			bool outer = s_building_asset;
+			GameObject outer_go = s_building;
 			s_building_asset = asset;
+			s_building = go;
 			foreach (JProperty p in components.Properties())
 			{
 				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
@@ -149,11 +152,13 @@ namespace UnityEngine
 				SceneBuilder.FillBlanks(c);
 			}
 			s_building_asset = outer;
+			s_building = outer_go;
 			if (!asset) go.SetActive(active);
 			return go;
 		}
 
 		[ThreadStatic] static bool s_building_asset;
+		[ThreadStatic] static GameObject s_building;
 
 		/// <summary>
 		/// A scene object written in place where a field refers to one: an object naming components
@@ -168,11 +173,21 @@ namespace UnityEngine
 				go = BuildObject("", o, s_building_asset);
 			else if (token is JArray a && (type == typeof(GameObject) || type == typeof(Transform)))
 			{
-				go = BuildObject("", new JObject(), s_building_asset);
-				foreach (JObject child in a.OfType<JObject>())
-					BuildObject("", child, s_building_asset).transform.SetParent(go.transform, false);
+				// Under a UI object (one with a RectTransform) the attach point is one too.
+				JObject parts = new JObject();
+				if (s_building != null && s_building.GetComponent(FindType("RectTransform")) != null) parts["RectTransform"] = new JObject();
+				go = BuildObject("", parts, s_building_asset);
+				foreach (JToken child in a)
+				{
+					// An element is written in place, or names a prefab it is a copy of.
+					GameObject c = child is JObject co ? BuildObject("", co, s_building_asset)
+						: child.Type == JTokenType.String ? (GameObject)Object.Instantiate(Load((string)child, typeof(GameObject))) : null;
+					if (c != null) c.transform.SetParent(go.transform, false);
+				}
 			}
 			else return null;
+			// Written inside the object that refers to it, it is that object's child.
+			if (s_building != null) go.transform.SetParent(s_building.transform, false);
 			if (type == typeof(GameObject)) return go;
 			return type == typeof(Transform) ? go.transform : go.GetComponent(type);
 		}

@@ -4,7 +4,8 @@
 // reference the scene data would fill gets a blank placeholder of its type (missing art): a child
 // object with that component, an empty object, or a blank asset. Serialized arrays, lists, strings
 // and plain serializable classes start empty, as the engine's deserializer leaves them. A root
-// whose class belongs to a UI namespace is a canvas root, as the game's UI scenes are.
+// whose class belongs to a UI namespace is a canvas root, as the game's UI scenes are; placeholders
+// under a UI object carry a RectTransform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,6 +127,9 @@ namespace UnityEngine.StandIn
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(owner.transform, false);
+			// Under a UI object every object is laid out by a RectTransform.
+			Type rect = typeof(Object).Assembly.GetType("UnityEngine.RectTransform");
+			if (rect != null && owner.GetComponent(rect) != null) go.AddComponent(rect);
 			return go;
 		}
 	}

@@ -119,25 +119,41 @@ namespace UnityEngine
 		/// <summary>
 		/// A GameObject carrying the components named by the keys, their fields set from the values;
 		/// references the data leaves unset get blank placeholders, as in built scenes.
-		/// An asset (a prefab) is in no scene and wakes only in its copies.
+		/// In a scene, "children" lists child objects, and a reference written as an object of
+		/// components is a child object of its own. An asset (a prefab) is in no scene and wakes only in its copies.
 		/// </summary>
-		internal static GameObject BuildObject(string name, JObject components, bool asset)
+		internal static GameObject BuildObject(string name, JObject components, bool asset, Transform parent = null)
 		{
 			GameObject go = new GameObject(name);
+			if (parent != null) go.transform.SetParent(parent, false);
 			bool active = go.activeSelf;
 			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
 			else go.SetActive(false);
 			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
-			foreach (JProperty p in components.Properties())
+			Transform outer = s_scene_parent;
+			s_scene_parent = asset ? null : go.transform;
+			try
 			{
-				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
-				if (p.Value is JObject fields)
-					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
-				SceneBuilder.FillBlanks(c);
+				foreach (JProperty p in components.Properties())
+				{
+					if (p.Name == "children" && !asset)
+					{
+						foreach (JObject child in p.Value.OfType<JObject>()) BuildObject(child.Properties().First().Name, child, false, go.transform);
+						continue;
+					}
+					Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
+					if (p.Value is JObject fields)
+						using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
+					SceneBuilder.FillBlanks(c);
+				}
 			}
+			finally { s_scene_parent = outer; }
 			if (!asset) go.SetActive(active);
 			return go;
 		}
+
+		/// <summary>The scene object whose components are being read, if any.</summary>
+		[ThreadStatic] static Transform s_scene_parent;
 
 		/// <summary>Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them.</summary>
 		internal static bool BuildScene(string scene_name)
@@ -173,9 +189,17 @@ namespace UnityEngine
 				if (token.Type == JTokenType.String)
 				{
 					string path = (string)token;
-					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
+					if (string.IsNullOrEmpty(path)) return null;
+					// A component field refers to that component on a prefab.
+					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
-				if (token is JObject o) return FromJson(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
+				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
+					&& o.Properties().All(p => p.Name == "children" || FindType(p.Name) != null))
+				{
+					GameObject child = BuildObject(reader.Path, o, false, s_scene_parent);
+					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
+				}
+				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
 				return null;
 			}
 		}

@@ -27,7 +27,8 @@ namespace DORNEMEX
 
 		public static bool ThisPlatformDoesNotLikeForwardSlashesInPathsForFileLib()
 		{
-			return true;
+			// True on Windows, the platform this was written for; a file library with '/' paths takes them as they are.
+			return System.IO.Path.DirectorySeparatorChar == '\\';
 		}
 
 		public static Transform MakeIdentityTransform(Transform t)

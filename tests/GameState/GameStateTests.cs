@@ -134,6 +134,48 @@ namespace Tests.GameState
 		}
 
 		[Fact]
+		public void ChallengeScenarioPreparedAndItsCompletionSaved()
+		{
+			// The main menu loads the shipped scenario pack after the save data.
+			if (ScenarioWarehouse.GetNumScenarioPacks() == 0)
+				Assert.True(BootedGame.Run(ScenarioWarehouse.LoadAllScenarios()));
+			IScenarioPack pack = ScenarioWarehouse.GetDefaultPack();
+			Assert.Equal(2, pack.GetNumberOfScenarios());
+
+			// Picked and prepared as the challenge runner does.
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CHALLENGES);
+			IScenarioManager sm = GSProxy.gameState.GetScenarioManager();
+			sm.SetCurrentPack(pack);
+			sm.SetCurrentScenario(0);
+			Assert.True(BootedGame.Run(sm.PrepareToLaunchScenario()));
+			DORNEMEXScenario scenario = sm.GetCurrentScenario();
+			Assert.Equal(5, scenario.GetWinningFinishPositionThreshold());
+			Assert.NotNull(GSProxy.gameState.GetGameDataProvider().eventList.GetById(scenario.GetEventId()));
+			// Fixed drivers by car number, one random one, and the player in the car numbered 9.
+			IPersonaList league_personas = GameDataManager.GetLeagueData().personaList;
+			IPersonaList grid = GSProxy.gameState.GetGameDataProvider().personaList;
+			Assert.Equal(4, GSProxy.gameState.MakeCarList().Count);
+			Assert.Equal(2, grid[0].carNumber);
+			Assert.Equal(3, grid[1].carNumber);
+			Assert.Equal(ScenarioManager.get_persona_by_number(league_personas, 9).id, GSProxy.gameState.GetSelectedDrivers()[0].base_persona_id);
+
+			// Recorded as the game master does after a race whose result meets the scenario's conditions.
+			Assert.False(sm.IsCurrentScenarioComplete());
+			sm.SetCurrentScenarioCompleted();
+			sm.NotifyReturnedFromScenario();
+			Assert.Equal(1, sm.GetCompletedScenarioCount(pack.id));
+			Assert.True(BootedGame.Run(MemCardSystem.Save(), 50000));
+
+			MemCardSystem.ResetSaveData();
+			Assert.False(sm.IsScenarioCompleted(pack.id, 0));
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 50000));
+			Assert.True(sm.IsScenarioCompleted(pack.id, 0));
+			Assert.False(sm.IsScenarioCompleted(pack.id, 1));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
+			Assert.True(BootedGame.Run(ScenarioWarehouse.UnloadAllScenarios()));
+		}
+
+		[Fact]
 		public void SaveThenLoadGivesTheSameStateBack()
 		{
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);

@@ -29,7 +29,7 @@ namespace Tests.UI
 				h.SelectionStorageSetCurrentScreen(typeof(Series), null);
 				Assert.Null(h.SelectionStorageGetSelected());
 			}
-			finally { h.Destroy(); }
+			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
 		}
 
 		[Fact]
@@ -54,7 +54,7 @@ namespace Tests.UI
 				h.SelectionStorageSetCurrentScreen(typeof(Options), null);
 				Assert.Null(h.SelectionStorageGetSelected());
 			}
-			finally { h.Destroy(); }
+			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
 		}
 
 		[Fact]
@@ -78,7 +78,7 @@ namespace Tests.UI
 				h.SelectionStorageSetSelected("SFX");
 				Assert.Equal("MUSIC", h.SelectionStorageGetSelected());
 			}
-			finally { h.Destroy(); }
+			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
 		}
 	}
 }

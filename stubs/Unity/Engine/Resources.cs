@@ -1,10 +1,6 @@
 // Stand-in for the Unity engine: Resources, ScriptableObject, TextAsset and PlayerPrefs.
 // Assets ship with the game under its Resources folder: a text file loads as a TextAsset, and a
 // JSON file loads as the ScriptableObject (or plain object) asked for. Where none ships, the answer is null.
-// In scene and prefab data, a field referring to a scene object may hold it written in place
-// (components by class name), and a Transform/GameObject field an array: an object with those children
-// (written in place, or copies of prefabs named by path);
-// a Transform's "m_Children" names the object's own children.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -123,74 +119,48 @@ namespace UnityEngine
 		/// <summary>
 		/// A GameObject carrying the components named by the keys, their fields set from the values;
 		/// references the data leaves unset get blank placeholders, as in built scenes.
+		/// "children" lists child objects (objects of components, prefab paths, or an object of named
+		/// children), and a reference written as an object of components is a child object of its own.
 		/// An asset (a prefab) is in no scene and wakes only in its copies.
 		/// </summary>
-		internal static GameObject BuildObject(string name, JObject components, bool asset)
+		internal static GameObject BuildObject(string name, JObject components, bool asset, Transform parent = null)
 		{
 			GameObject go = new GameObject(name);
+			if (parent != null) go.transform.SetParent(parent, false);
 			bool active = go.activeSelf;
 			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
 			else go.SetActive(false);
 			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
-			bool outer = s_building_asset;
-			GameObject outer_go = s_building;
-			s_building_asset = asset;
-			s_building = go;
-			foreach (JProperty p in components.Properties())
+			Transform outer = s_scene_parent;
+			s_scene_parent = go.transform;
+			try
 			{
-				Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
-				JObject fields = p.Value as JObject;
-				if (c is Transform && fields?["m_Children"] is JObject children)
+				foreach (JProperty p in components.Properties())
 				{
-					// Named children, as the transform lists them in a scene file.
-					foreach (JProperty child in children.Properties())
-						BuildObject(child.Name, (JObject)child.Value, asset).transform.SetParent(go.transform, false);
-					fields = new JObject(fields.Properties().Where(f => f.Name != "m_Children"));
+					if (p.Name == "children")
+					{
+						// Children: objects of components, prefab paths (copies), or named objects.
+						IEnumerable<JProperty> kids = p.Value is JObject named ? named.Properties() : p.Value.Select(v => new JProperty(v is JObject k ? k.Properties().First().Name : "", v));
+						foreach (JProperty child in kids)
+						{
+							if (child.Value is JObject parts) BuildObject(child.Name, parts, asset, go.transform);
+							else if (Load((string)child.Value, typeof(GameObject)) is GameObject prefab) ((GameObject)Object.Instantiate(prefab)).transform.SetParent(go.transform, false);
+						}
+						continue;
+					}
+					Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
+					if (p.Value is JObject fields)
+						using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
+					SceneBuilder.FillBlanks(c);
 				}
-				if (fields != null)
-					using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
-				SceneBuilder.FillBlanks(c);
 			}
-			s_building_asset = outer;
-			s_building = outer_go;
+			finally { s_scene_parent = outer; }
 			if (!asset) go.SetActive(active);
 			return go;
 		}
 
-		[ThreadStatic] static bool s_building_asset;
-		[ThreadStatic] static GameObject s_building;
-
-		/// <summary>
-		/// A scene object written in place where a field refers to one: an object naming components
-		/// is that object; an array is an (attach point) object whose children are its elements.
-		/// </summary>
-		static Object InPlace(JToken token, Type type)
-		{
-			bool go_ref = type == typeof(GameObject) || type == typeof(Transform) || typeof(Component).IsAssignableFrom(type);
-			if (!go_ref) return null;
-			GameObject go;
-			if (token is JObject o && o.Count > 0 && o.Properties().All(p => FindType(p.Name) != null && typeof(Component).IsAssignableFrom(FindType(p.Name))))
-				go = BuildObject("", o, s_building_asset);
-			else if (token is JArray a && (type == typeof(GameObject) || type == typeof(Transform)))
-			{
-				// Under a UI object (one with a RectTransform) the attach point is one too.
-				JObject parts = new JObject();
-				if (s_building != null && s_building.GetComponent(FindType("RectTransform")) != null) parts["RectTransform"] = new JObject();
-				go = BuildObject("", parts, s_building_asset);
-				foreach (JToken child in a)
-				{
-					// An element is written in place, or names a prefab it is a copy of.
-					GameObject c = child is JObject co ? BuildObject("", co, s_building_asset)
-						: child.Type == JTokenType.String ? (GameObject)Object.Instantiate(Load((string)child, typeof(GameObject))) : null;
-					if (c != null) c.transform.SetParent(go.transform, false);
-				}
-			}
-			else return null;
-			// Written inside the object that refers to it, it is that object's child.
-			if (s_building != null) go.transform.SetParent(s_building.transform, false);
-			if (type == typeof(GameObject)) return go;
-			return type == typeof(Transform) ? go.transform : go.GetComponent(type);
-		}
+		/// <summary>The scene object whose components are being read, if any.</summary>
+		[ThreadStatic] static Transform s_scene_parent;
 
 		/// <summary>Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them.</summary>
 		internal static bool BuildScene(string scene_name)
@@ -226,10 +196,18 @@ namespace UnityEngine
 				if (token.Type == JTokenType.String)
 				{
 					string path = (string)token;
-					return string.IsNullOrEmpty(path) ? null : Load(path, objectType);
+					if (string.IsNullOrEmpty(path)) return null;
+					// A component field refers to that component on a prefab.
+					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
-				if (token is JObject o) return InPlace(o, objectType) ?? FromJson(o, objectType) ?? (o.Count == 0 ? Blank(objectType) : null);
-				return InPlace(token, objectType);
+				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
+					&& o.Properties().All(p => p.Name == "children" || FindType(p.Name) != null))
+				{
+					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent);
+					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
+				}
+				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
+				return null;
 			}
 		}
 

@@ -35,12 +35,8 @@ namespace UnityEngine
 				ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
 				for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-						if (f.GetValue(so) == null && !f.IsInitOnly)
-						{
-							if (f.FieldType == typeof(string)) f.SetValue(so, "");
-							else if (f.FieldType.IsArray) f.SetValue(so, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-							else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(so, Activator.CreateInstance(f.FieldType));
-						}
+						if (f.GetValue(so) == null && !f.IsInitOnly && SceneBuilder.Empty(f.FieldType) is object empty)
+							f.SetValue(so, empty);
 				Engine.CallAwake(so);
 				o = so;
 			}

@@ -90,11 +90,19 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		static object Placeholder(Type type, string name, Component owner, int depth)
+		/// <summary>An empty string, array or list, as the engine's deserializer leaves them; null for other types.</summary>
+		internal static object Empty(Type type)
 		{
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			return null;
+		}
+
+		static object Placeholder(Type type, string name, Component owner, int depth)
+		{
+			object empty = Empty(type);
+			if (empty != null) return empty;
 			if (typeof(Object).IsAssignableFrom(type))
 			{
 				if (depth >= MaxDepth) return null;

@@ -27,8 +27,8 @@ public class BootTests
 		Assert.True(relay == MessageRelay.Instance && relay != null);
 		Assert.True(scene_object == null);
 		// Back to the start scene, which the other tests in the collection expect.
-		SceneManager.LoadScene(Player.DefaultStartUiScene);
-		BootedGame.RunUntil(() => SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded, 5);
+		SceneManager.LoadScene(BootedGame.StartUiScene);
+		BootedGame.RunUntil(() => SceneManager.GetSceneByName(BootedGame.StartUiScene).isLoaded, 5);
 	}
 
 	[Fact]

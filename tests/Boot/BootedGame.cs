@@ -7,10 +7,12 @@ using Xunit;
 
 /// <summary>
 /// The game booted once for the whole test run, as the Player starts it: the first scene, the
-/// [RuntimeInitializeOnLoadMethod] methods, then frames until AppManager reports inited.
+/// [RuntimeInitializeOnLoadMethod] methods, then frames until AppManager reports inited. The start
+/// UI scene is a test one holding only UIInit, so no title screen takes the UI from the screen tests.
 /// </summary>
 public sealed class BootedGame
 {
+	public const string StartUiScene = "TestUIInit";
 	public static readonly string UserFolder = Path.Combine(Path.GetTempPath(), "game-tests-user-" + Environment.ProcessId);
 	static bool s_booted;
 
@@ -20,7 +22,7 @@ public sealed class BootedGame
 		s_booted = true;
 		Directory.CreateDirectory(UserFolder);
 		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
-		Player.Start(Player.DefaultStartUiScene);
+		Player.Start(StartUiScene);
 		RunUntil(() => DORNEMEX.Globals.AppManager.IsInited(), 1200);
 		// The start UI scene builds the UI services (window manager, screen history...) in UIInit.Start.
 		StartUiInited = RunUntil(() => UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.UIInit>()?.IsInited() == true, 1200);

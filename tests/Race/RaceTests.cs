@@ -33,7 +33,7 @@ public class RaceTests : IDisposable
 	void StartRace(int players)
 	{
 		// Races start from the menus, once the start UI scene is up.
-		Assert.True(BootedGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName(Player.DefaultStartUiScene).isLoaded));
+		Assert.True(BootedGame.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetSceneByName(BootedGame.StartUiScene).isLoaded));
 		DORNEMEXOptionsHub.Create(LeagueManager.Instance.GetCurrentLeagueDataProvider().eventList[0]);
 		DORNEMEXOptionsHub hub = DORNEMEXOptionsHub.GetGlobal();
 		hub.SetLeague(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);

@@ -61,7 +61,9 @@ public class LevelLoadingIndicator : MonoBehaviour, ILoadingIndicator {
 	}
 
 	public void EndLoad() {
-		StartCoroutine(fade_out());
+		// A replacement indicator also gets EndLoad for loads pushed before it was set, while hidden.
+		if (gameObject.activeInHierarchy)
+			StartCoroutine(fade_out());
 	}
 
 	/// <summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (AssetBundleModule). No bundle files ship (they hold the game's art),
 // so every bundle opens as a blank placeholder: it lists no assets, and an asset asked for by name is
 // its data where that ships (Resources/AssetBundles/BUNDLE/ASSET.json), else a blank one of the type
-// asked (an empty ScriptableObject, an empty prefab, a blank texture).
+// asked (an empty ScriptableObject, an empty prefab, a blank texture or material).
 // Asynchronous loads complete on a later frame like a ResourceRequest.
 using System;
 using UnityEngine.StandIn;
@@ -48,6 +48,7 @@ namespace UnityEngine
 				o = go;
 			}
 			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(4, 4);
+			else if (type == typeof(Material)) o = new Material((Shader)null);
 			else if (type == typeof(Sprite)) o = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
 			else if (type == typeof(TextAsset)) o = new TextAsset("");
 			if (o != null) o.name = name;

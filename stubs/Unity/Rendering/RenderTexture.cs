@@ -38,6 +38,8 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
 		public RenderTexture(RenderTextureDescriptor desc) { descriptor = desc; }
 		public RenderTexture(RenderTexture textureToCopy) : this(textureToCopy.descriptor) { }
+		// A render texture asset whose data is missing art: blank, like the 4x4 blank textures.
+		RenderTexture() : this(4, 4, 0) { }
 
 		RenderTextureDescriptor m_desc;
 		public RenderTextureDescriptor descriptor { get { m_desc.width = width; m_desc.height = height; return m_desc; } set { m_desc = value; width = value.width; height = value.height; } }

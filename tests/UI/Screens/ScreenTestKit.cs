@@ -24,14 +24,14 @@ namespace Tests.UI.Screens
 			MachUIWindowManager.SetUIAttachPoint(UI_Attach.Instance);
 		}
 
-		public static bool Show(IMachScreenHandler handler, int max_frames = 2000)
+		public static bool Show(IMachScreenHandler handler, int max_frames = 2000, IMGIInputDevice dev = null)
 		{
-			return Drive(MachUIWindowManager.DoScreen(handler), max_frames);
+			return Drive(MachUIWindowManager.DoScreen(handler), max_frames, dev);
 		}
 
-		public static bool Drive(System.Collections.IEnumerator routine, int max_frames = 2000)
+		public static bool Drive(System.Collections.IEnumerator routine, int max_frames = 2000, IMGIInputDevice dev = null)
 		{
-			IMGIInputDevice dev = new AffirmingInputDevice();
+			dev = dev ?? new AffirmingInputDevice();
 			InputSys.Global().RegisterDevice(dev);
 			InputSys.Global().GetPlayerControls(0).AssociateDevice(dev);
 			try
@@ -44,6 +44,13 @@ namespace Tests.UI.Screens
 				InputSys.Global().DeregisterDevice(dev);
 			}
 		}
+	}
+
+	/// <summary>The affirming test device, pressing cancel (EAST) on every other poll instead.</summary>
+	public class CancelingInputDevice : AffirmingInputDevice, IMGIInputDevice
+	{
+		int m_polls;
+		void IMGIInputDevice.GetState(ref VirtualControllerState s) { s.SetButton(ControllerDigitalControlType.EAST, ++m_polls % 2 == 0); }
 	}
 
 	/// <summary>The booted game (booted once per run), in a collection of its own so the boot tests keep their order.</summary>

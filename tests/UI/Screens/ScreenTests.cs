@@ -1,4 +1,7 @@
+using DORNEMEX.GameState;
+using DORNEMEX.UI;
 using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.UI.Screens.Career_IntroHub;
 using DORNEMEX.UI.Screens.Challenge_MachSelection;
 using DORNEMEX.UI.Screens.Championship_MachSeasonHome;
@@ -58,6 +61,30 @@ namespace Tests.UI.Screens
 			// The home page's accept leads to the lobby list.
 			Assert.Equal(HandlerAction.HA_CONFIRM, handler.GetReturnValue().actionToExit);
 			Assert.Equal(Multiplayer_TabRootReturn.ReturnValue.LOBBY_SELECTION, handler.GetReturnValue().selection);
+		}
+
+		[Fact]
+		public void Options_home_goes_back_on_a_pressed_cancel_when_it_shows_the_saved_settings()
+		{
+			// The gameplay page offers two qualify styles; a saved one it can't show counts as a change,
+			// and leaving then asks "save changes?" (cancel stays). So the saved ones are set to the default.
+			Settings.Data sd = GSProxy.playerState.GetSettingsData();
+			Settings.PQRSetting[] pqr = { sd.racePracticeQualify, sd.championshipPracticeQualify, sd.careerPracticeQualify };
+			sd.racePracticeQualify = sd.championshipPracticeQualify = sd.careerPracticeQualify = Settings.PQRSetting.PRACTICE_QUICK_QUALIFY;
+			// The front end's top bar, as a scene named after it would build it.
+			UnityEngine.GameObject bar = ModeTopBar.isInstantiated ? null : UnityEngine.StandIn.SceneBuilder.Build(typeof(ModeTopBar).Assembly, nameof(ModeTopBar));
+			try
+			{
+				var handler = new Options_TabRootHandler(ScreenSource.OPTIONS);
+				Assert.True(ScreenTestKit.Drive(MachUIWindowManager.DoScreen(handler, ModeTopBar.Instance.SetStartingMode(ModeTopBar.BarMode.OPTIONS, ModeTopBar.BlurMode.ON)), 2000, new CancelingInputDevice()));
+				Assert.Equal(HandlerAction.HA_BACK, handler.GetReturnValue().actionToExit);
+				Assert.Equal(Options_TabRootReturn.ReturnValue.EXIT, handler.GetReturnValue().selection);
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(bar);
+				sd.racePracticeQualify = pqr[0]; sd.championshipPracticeQualify = pqr[1]; sd.careerPracticeQualify = pqr[2];
+			}
 		}
 
 		static System.Collections.IEnumerator then(System.Collections.IEnumerator routine, System.Action after)

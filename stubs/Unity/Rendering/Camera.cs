@@ -37,7 +37,9 @@ namespace UnityEngine
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : (int)pixelRect.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : (int)pixelRect.height; } }
-		public RenderTexture targetTexture { get; set; }
+		// Serialized as the engine does, so scene data can give a camera its target.
+		[SerializeField] RenderTexture m_TargetTexture;
+		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
 		public DepthTextureMode depthTextureMode { get; set; }
 		public bool allowHDR { get; set; }
 		public bool allowMSAA { get; set; }

@@ -19,9 +19,9 @@ public class StartTests
 			psi.Environment["USERPROFILE"] = user;
 			psi.Environment.Remove("WEB_SERVICE_URL"); // as the start command: no web service set (the online tests set one)
 			using Process p = Process.Start(psi);
-			Task<string> errors = p.StandardError.ReadToEndAsync();
-			string log = p.StandardOutput.ReadToEnd();
+			Task<string> output = p.StandardOutput.ReadToEndAsync(), errors = p.StandardError.ReadToEndAsync();
 			Assert.True(p.WaitForExit(120000));
+			string log = output.Result;
 			Assert.Equal("", errors.Result);
 			Assert.DoesNotContain("[Error]", log);
 			Assert.DoesNotContain("[Exception]", log);

@@ -1,0 +1,92 @@
+using DORNEMEX;
+using DORNEMEX.Game;
+using DORNEMEX.GameState;
+using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Career_DepartmentManagement;
+using DORNEMEX.Input;
+using DORNEMEX.Platform;
+using DORNEMEX.Utility.MemCard;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.UI.Screens
+{
+	[Collection("Screens")]
+	public class CareerScreenTests
+	{
+		public CareerScreenTests() { ScreenTestKit.EnsureUI(); }
+
+		[Fact]
+		public void Department_purchase_is_in_the_saved_data()
+		{
+			LeagueType old_league = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CAREER);
+			// A fresh career, whatever an earlier test saved or activated.
+			IMemCardSavable career_state = (IMemCardSavable)GSProxy.gameState;
+			career_state.ResetSaveDataGameYearDependent();
+			try
+			{
+				for (LeagueType l = LeagueType.CUP; l < LeagueType.MAX; l++)
+				{
+					var kit = GSProxy.playerState.GetPaintKitDefinition(l);
+					kit.car_number = GSProxy.gameState.GetGameDataProvider().careerCarNumberList[7].id;
+					GSProxy.playerState.SetPaintKitDefinition(kit);
+				}
+				ICareerProgress career = GSProxy.gameState.GetCareerProgress();
+				Assert.True(BootedGame.Run(career.Activate(GSProxy.gameState.GetGameDataProvider(), LeagueType.CUP)));
+				Assert.True(BootedGame.Run(career.NotifyStartNewSeason()));
+				Assert.True(BootedGame.Run(LeagueManager.Instance.SetCurrentLeague(LeagueType.CUP)));
+				// A team of the player's own in the current league, as the post-season team creation starts it, and money.
+				career.StartPlayerOwnedTeam("Test Team", career.GetCustomTeamLogoList()[0].id, LeagueType.CUP, TeamChassisType.TCT_SHORT_TRACK,
+					TeamDataLibrary.GetStaticDataByLeague(LeagueType.CUP).initialHires[0].id, career.GetAvailableSponsors(LeagueType.CUP)[0].id);
+				((ICareerPlayerStateController)career.GetCareerPlayerState()).AddMoney(10000000);
+				int bay = career.GetPlayerBayIndex(LeagueType.CUP);
+				int level = career.GetDepartment(LeagueType.CUP, bay, TeamDepartmentType.TDT_ENGINE).level;
+
+				// Opened as the team management screen opens it; up raises the selected (engine) level, affirm buys.
+				var handler = new Career_DepartmentManagementHandler(true, HandlerAction.HA_PRESENT_ALT);
+				IMGIInputDevice up = new UpOnceDevice();
+				InputSys.Global().RegisterDevice(up);
+				InputSys.Global().GetPlayerControls(0).AssociateDevice(up);
+				try { Assert.True(ScreenTestKit.Show(handler)); }
+				finally { InputSys.Global().ClearDeviceAssociations(up); InputSys.Global().DeregisterDevice(up); }
+				Assert.True(handler.GetReturnValue().accept);
+
+				// The saved data, loaded into a reset career that the career runner then activates.
+				MemCardSystem.ResetSaveData();
+				Assert.True(BootedGame.Run(MemCardSystem.Load(), 50000));
+				career = GSProxy.gameState.GetCareerProgress();
+				Assert.True(BootedGame.Run(career.Activate(GSProxy.gameState.GetGameDataProvider(), LeagueType.CUP)));
+				Assert.Equal(level + 1, career.GetDepartment(LeagueType.CUP, bay, TeamDepartmentType.TDT_ENGINE).level);
+			}
+			finally
+			{
+				career_state.ResetSaveDataGameYearDependent();
+				Assert.True(BootedGame.Run(LeagueManager.Instance.SetCurrentLeague(old_league)));
+				GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
+			}
+		}
+
+		/// <summary>Presses up on the pad once, between the affirming device's first two presses.</summary>
+		class UpOnceDevice : IMGIInputDevice
+		{
+			int m_polls;
+			void IMGIInputDevice.GetState(ref VirtualControllerState s) { if (++m_polls == 60) s.SetButton(ControllerDigitalControlType.DPAD_UP, true); }
+			string IMGIInputDevice.GetName() { return "UpOnce"; }
+			string IMGIInputDevice.GetDisplayName() { return "UpOnce"; }
+			bool IMGIInputDevice.IsPrimaryDevice() { return false; }
+			void IMGIInputDevice.SetForceFeedback(float force) { }
+			void IMGIInputDevice.SetRumble(float rumble1, float rumble2) { }
+			bool IMGIInputDevice.DoesPersistAssociation() { return true; }
+			void IMGIInputDevice.OnAssociated(int player_idx) { }
+			void IMGIInputDevice.OnUnassociated() { }
+			void IMGIInputDevice.OnEnterTrack() { }
+			void IMGIInputDevice.OnLeaveTrack() { }
+			DeviceCaps IMGIInputDevice.GetCaps() { return DeviceCaps.NONE; }
+			void IMGIInputDevice.UpdateTelemetry(TelemetryData d) { }
+			bool IMGIInputDevice.IsWheel() { return false; }
+			float IMGIInputDevice.GetWheelSteeringRange() { return 0f; }
+			IMGIXboxOneController IMGIInputDevice.GetXboxOneController() { return null; }
+		}
+	}
+}

@@ -3,6 +3,7 @@ using DORNEMEX.Game;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Career_DepartmentManagement;
+using DORNEMEX.UI.Screens.Popups.TutorialScreens;
 using DORNEMEX.Input;
 using DORNEMEX.Platform;
 using DORNEMEX.Utility.MemCard;
@@ -65,6 +66,15 @@ namespace Tests.UI.Screens
 				Assert.True(BootedGame.Run(LeagueManager.Instance.SetCurrentLeague(old_league)));
 				GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			}
+		}
+
+		[Fact]
+		public void Tutorial_pages_through_to_its_return_on_affirm()
+		{
+			// As the work plan screen opens it the first time.
+			var tutorial = new BaseTutorialScreenHandler("Workplan");
+			Assert.True(ScreenTestKit.Show(tutorial));
+			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, tutorial.GetReturnValue().actionToExit);
 		}
 
 		/// <summary>Presses up on the pad once, between the affirming device's first two presses.</summary>

@@ -5,9 +5,7 @@ using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Career_DepartmentManagement;
 using DORNEMEX.UI.Screens.Popups.TutorialScreens;
 using DORNEMEX.Input;
-using DORNEMEX.Platform;
 using DORNEMEX.Utility.MemCard;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.UI.Screens
@@ -46,16 +44,14 @@ namespace Tests.UI.Screens
 
 				// Opened as the team management screen opens it; up raises the selected (engine) level, affirm buys.
 				var handler = new Career_DepartmentManagementHandler(true, HandlerAction.HA_PRESENT_ALT);
-				IMGIInputDevice up = new UpOnceDevice();
-				InputSys.Global().RegisterDevice(up);
-				InputSys.Global().GetPlayerControls(0).AssociateDevice(up);
-				try { Assert.True(ScreenTestKit.Show(handler)); }
-				finally { InputSys.Global().ClearDeviceAssociations(up); InputSys.Global().DeregisterDevice(up); }
+				Assert.True(ScreenTestKit.Show(handler, 2000, new UpThenAffirmDevice()));
 				Assert.True(handler.GetReturnValue().accept);
 
-				// The saved data, loaded into a reset career that the career runner then activates.
+				// The saved data, loaded as the main menu loads it, into a career the career runner then activates.
+				GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 				MemCardSystem.ResetSaveData();
 				Assert.True(BootedGame.Run(MemCardSystem.Load(), 50000));
+				GSProxy.SetCurrentGameMode(GSProxy.GameMode.CAREER);
 				career = GSProxy.gameState.GetCareerProgress();
 				Assert.True(BootedGame.Run(career.Activate(GSProxy.gameState.GetGameDataProvider(), LeagueType.CUP)));
 				Assert.Equal(level + 1, career.GetDepartment(LeagueType.CUP, bay, TeamDepartmentType.TDT_ENGINE).level);
@@ -77,26 +73,15 @@ namespace Tests.UI.Screens
 			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, tutorial.GetReturnValue().actionToExit);
 		}
 
-		/// <summary>Presses up on the pad once, between the affirming device's first two presses.</summary>
-		class UpOnceDevice : IMGIInputDevice
+		/// <summary>The affirming test device, pressing up once, then affirm on every other poll.</summary>
+		class UpThenAffirmDevice : AffirmingInputDevice, IMGIInputDevice
 		{
 			int m_polls;
-			void IMGIInputDevice.GetState(ref VirtualControllerState s) { if (++m_polls == 60) s.SetButton(ControllerDigitalControlType.DPAD_UP, true); }
-			string IMGIInputDevice.GetName() { return "UpOnce"; }
-			string IMGIInputDevice.GetDisplayName() { return "UpOnce"; }
-			bool IMGIInputDevice.IsPrimaryDevice() { return false; }
-			void IMGIInputDevice.SetForceFeedback(float force) { }
-			void IMGIInputDevice.SetRumble(float rumble1, float rumble2) { }
-			bool IMGIInputDevice.DoesPersistAssociation() { return true; }
-			void IMGIInputDevice.OnAssociated(int player_idx) { }
-			void IMGIInputDevice.OnUnassociated() { }
-			void IMGIInputDevice.OnEnterTrack() { }
-			void IMGIInputDevice.OnLeaveTrack() { }
-			DeviceCaps IMGIInputDevice.GetCaps() { return DeviceCaps.NONE; }
-			void IMGIInputDevice.UpdateTelemetry(TelemetryData d) { }
-			bool IMGIInputDevice.IsWheel() { return false; }
-			float IMGIInputDevice.GetWheelSteeringRange() { return 0f; }
-			IMGIXboxOneController IMGIInputDevice.GetXboxOneController() { return null; }
+			void IMGIInputDevice.GetState(ref VirtualControllerState s)
+			{
+				if (++m_polls == 60) s.SetButton(ControllerDigitalControlType.DPAD_UP, true);
+				else if (m_polls > 120) s.SetButton(ControllerDigitalControlType.SOUTH, m_polls % 2 == 0);
+			}
 		}
 	}
 }

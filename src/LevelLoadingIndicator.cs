@@ -61,9 +61,7 @@ public class LevelLoadingIndicator : MonoBehaviour, ILoadingIndicator {
 	}
 
 	public void EndLoad() {
-		// A replacement indicator also gets EndLoad for loads pushed before it was set, while hidden.
-		if (gameObject.activeInHierarchy)
-			StartCoroutine(fade_out());
+		StartCoroutine(fade_out());
 	}
 
 	/// <summary>

@@ -55,8 +55,10 @@ namespace Tests.UI.Screens
 		[Fact]
 		public void Championship_home_races_the_next_event_of_the_season_the_runner_set_up()
 		{
-			// The game's start waits for the car manager's loads, as CoreRunner does.
-			Assert.True(BootedGame.RunUntil(() => DORNEMEX.CarManager.CarManager.IsReady(), 300));
+			// The car manager, as the front end scene holds it (without its CoreRunner); CoreRunner waits for its loads.
+			if (!DORNEMEX.CarManager.CarManager.isInstantiated)
+				UnityEngine.SceneManagement.SceneManager.LoadScene("TestCarManager", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+			Assert.True(BootedGame.RunUntil(() => DORNEMEX.CarManager.CarManager.isInstantiated && DORNEMEX.CarManager.CarManager.IsReady(), 300));
 			GSProxy.GameMode mode = GSProxy.GetCurrentGameMode();
 			LeagueType league = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 			// The runner's way to the home screen: its league, a begun and current season, the season's car.

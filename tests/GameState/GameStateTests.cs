@@ -107,8 +107,12 @@ namespace Tests.GameState
 		[Fact]
 		public void QuickRaceKeepsItsOwnSettings()
 		{
+			GSProxy.GameMode old_mode = GSProxy.GetCurrentGameMode();
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
 			TrackId track = GSProxy.gameState.GetGameDataProvider().championshipDefaultSeasonSlotList[0].seasonEventList[0].eventInfo.track.id;
+			var old_length = GSProxy.gameState.GetTrackSettingsData().raceLength;
+			int old_event_idx = GSProxy.GetSelectedEventIndexAtTrack(track), old_players = GSProxy.gameState.GetQuickRace().GetPlayerCount();
+			var old_pqr = GSProxy.playerState.GetSettingsData().racePracticeQualify;
 			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_25;
 			GSProxy.SetSelectedEventIndexAtTrack(track, 2);
 			GSProxy.gameState.GetQuickRace().SetPlayerCount(2);
@@ -131,6 +135,12 @@ namespace Tests.GameState
 			policy = GSProxy.gameState.GetGameStatePolicy();
 			Assert.Equal(Settings.PQRSetting.PRACTICE_QUALIFY, policy.pqrSetting);
 			Assert.True(policy.shouldAllowStageQualifying);
+
+			GSProxy.gameState.GetTrackSettingsData().raceLength = old_length;
+			GSProxy.SetSelectedEventIndexAtTrack(track, old_event_idx);
+			GSProxy.gameState.GetQuickRace().SetPlayerCount(old_players);
+			GSProxy.playerState.GetSettingsData().racePracticeQualify = old_pqr;
+			GSProxy.SetCurrentGameMode(old_mode);
 		}
 
 		[Fact]

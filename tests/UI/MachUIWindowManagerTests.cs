@@ -53,7 +53,8 @@ namespace Tests.UI
 		public void DoScreenLoadsTheMappedSceneRunsTheHandlerAndOnlyTheTopOneGetsInput()
 		{
 			Assert.True(BootedGame.StartUiInited);
-			GameObject attach = SceneBuilder.Build(typeof(UIInit).Assembly, nameof(UI_Attach));
+			SceneBuilder.Build(typeof(UIInit).Assembly, nameof(UI_Attach));
+			GameObject attach = UI_Attach.Instance.gameObject;
 			Action<Scene> contents = SceneManager.SceneContents;
 			SceneManager.SceneContents = s => { contents?.Invoke(s); if (s.name == "TestScreen") SceneBuilder.Build(typeof(TestScreen).Assembly, s.name); };
 			List<string> loaded = new List<string>();

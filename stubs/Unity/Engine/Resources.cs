@@ -151,7 +151,7 @@ namespace UnityEngine
 					Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
 					if (p.Value is JObject fields)
 						using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
-					SceneBuilder.FillBlanks(c);
+					SceneBuilder.FillBlanks(c, (p.Value as JObject)?.Properties().Where(f => f.Value.Type == JTokenType.Null).Select(f => f.Name).ToList());
 				}
 			}
 			finally { s_scene_parent = outer; }

@@ -73,18 +73,18 @@ namespace UnityEngine.StandIn
 						yield return f;
 		}
 
-		/// <summary>Fills the null serialized fields of a component built from shipped data.</summary>
-		internal static void FillBlanks(Component c)
+		/// <summary>Fills the null serialized fields of a component built from shipped data, but those the data sets to null (unassigned).</summary>
+		internal static void FillBlanks(Component c, ICollection<string> unassigned = null)
 		{
-			if (c != null && c.GetType().Assembly != typeof(Object).Assembly) Fill(c, c, 0);
+			if (c != null && c.GetType().Assembly != typeof(Object).Assembly) Fill(c, c, 0, unassigned);
 		}
 
 		/// <summary>Fills the null serialized fields of a component or serializable object.</summary>
-		static void Fill(object target, Component owner, int depth)
+		static void Fill(object target, Component owner, int depth, ICollection<string> unassigned = null)
 		{
 			foreach (FieldInfo f in SerializedFields(target.GetType()))
 			{
-				if (f.GetValue(target) != null) continue;
+				if (f.GetValue(target) != null || unassigned != null && unassigned.Contains(f.Name)) continue;
 				object value = Placeholder(f.FieldType, f.Name, owner, depth);
 				if (value != null) f.SetValue(target, value);
 			}

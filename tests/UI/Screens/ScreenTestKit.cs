@@ -18,7 +18,7 @@ namespace Tests.UI.Screens
 		{
 			// The start UI scene's UIInit builds the UI services (window manager, screen history...).
 			BootedGame.RunUntil(() => { UIInit u = UnityEngine.Object.FindObjectOfType<UIInit>(); return u != null && u.IsInited(); }, 600);
-			// The attach point, as a scene named after UI_Attach would build it.
+			// The attach point as the front-end scene holds it (tests/Resources/Scenes/UI_Attach.json).
 			if (!BaseMonoSingleton<UI_Attach, UI_Attach>.isInstantiated)
 				SceneBuilder.Build(typeof(UI_Attach).Assembly, typeof(UI_Attach).Name);
 			MachUIWindowManager.SetUIAttachPoint(UI_Attach.Instance);

@@ -1,4 +1,5 @@
-// Rebinding a control on the PC virtual controller, saved to the user folder and loaded back.
+// Rebinding a control on the PC virtual controller, saved to the user folder and loaded back; the
+// title screen entered from the keyboard through the shipped standard keyboard profile.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,10 @@ using DORNEMEX;
 using DORNEMEX.Globals;
 using DORNEMEX.Input;
 using DORNEMEX.Platform.PC;
+using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Common_MachTitle;
+using DORNEMEX.Utility.Coroutines;
+using Tests.UI.Screens;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -37,6 +42,27 @@ namespace Tests.Platform
 			Assert.Equal("J", north.GetControlName());
 			File.Delete(cfg);
 			vc.LoadMappings();
+		}
+
+		[Fact]
+		public void Title_enters_on_the_keyboard_default_accept_key()
+		{
+			// Only the game's own devices are registered: the keyboard reaches InputSys through player 0's virtual controller.
+			ScreenTestKit.EnsureUI();
+			var handler = new Common_MachTitleHandler();
+			bool done = false;
+			DORNEMEXCoroutine.StartCoroutine(then(MachUIWindowManager.DoScreen(handler), () => done = true));
+			int frame = 0;
+			bool entered = BootedGame.RunUntil(() => { UnityEngine.Input.SetKey(KeyCode.Return, ++frame / 10 % 2 == 1); return done; }, 2000);
+			UnityEngine.Input.SetKey(KeyCode.Return, false);
+			Assert.True(entered);
+			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, handler.GetReturnValue().actionToExit);
+		}
+
+		static IEnumerator then(IEnumerator routine, System.Action after)
+		{
+			yield return routine;
+			after();
 		}
 	}
 }

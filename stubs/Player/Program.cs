@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: it plays the engine's part and no more. It loads the game
 // assembly, runs its [RuntimeInitializeOnLoadMethod] methods around the first scene's load, then
 // steps frames until Application.Quit or the frame count given on the command line, printing the
-// game's log as it goes.
+// game's log as it goes. Keys typed at its terminal (Enter, Esc, arrows) are the keyboard's.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -43,6 +43,20 @@ public static class Player
 		return game;
 	}
 
+	static KeyCode TerminalKey(ConsoleKey k)
+	{
+		switch (k)
+		{
+			case ConsoleKey.Enter: return KeyCode.Return;
+			case ConsoleKey.Escape: return KeyCode.Escape;
+			case ConsoleKey.UpArrow: return KeyCode.UpArrow;
+			case ConsoleKey.DownArrow: return KeyCode.DownArrow;
+			case ConsoleKey.LeftArrow: return KeyCode.LeftArrow;
+			case ConsoleKey.RightArrow: return KeyCode.RightArrow;
+			default: return KeyCode.None;
+		}
+	}
+
 	static int Main(string[] args)
 	{
 		int frames = -1;
@@ -61,9 +75,18 @@ public static class Player
 		SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Player] scene loaded: " + scene.name + " (" + mode + ")");
 
 		Start(start_ui_scene);
+		KeyCode held = KeyCode.None;
+		int held_frames = 0;
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			if (Engine.QuitRequested) break;
+			// A key typed at the terminal is the engine's keyboard state: held for a few frames, then released.
+			if (held_frames > 0 && --held_frames == 0) Input.SetKey(held, false);
+			if (held_frames == 0 && !Console.IsInputRedirected && Console.KeyAvailable)
+			{
+				held = TerminalKey(Console.ReadKey(true).Key);
+				if (held != KeyCode.None) { Input.SetKey(held, true); held_frames = 10; }
+			}
 			Engine.Step();
 		}
 		Engine.Shutdown();

@@ -53,7 +53,8 @@ public sealed class BootedGame
 		return finished;
 	}
 
-	static IEnumerator Wrap(IEnumerator routine, Action on_done)
+	/// <summary>The routine, then on_done once it has ended.</summary>
+	public static IEnumerator Wrap(IEnumerator routine, Action on_done)
 	{
 		yield return routine;
 		on_done();

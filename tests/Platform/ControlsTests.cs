@@ -51,18 +51,12 @@ namespace Tests.Platform
 			ScreenTestKit.EnsureUI();
 			var handler = new Common_MachTitleHandler();
 			bool done = false;
-			DORNEMEXCoroutine.StartCoroutine(then(MachUIWindowManager.DoScreen(handler), () => done = true));
+			DORNEMEXCoroutine.StartCoroutine(BootedGame.Wrap(MachUIWindowManager.DoScreen(handler), () => done = true));
 			int frame = 0;
 			bool entered = BootedGame.RunUntil(() => { UnityEngine.Input.SetKey(KeyCode.Return, ++frame / 10 % 2 == 1); return done; }, 2000);
 			UnityEngine.Input.SetKey(KeyCode.Return, false);
 			Assert.True(entered);
 			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, handler.GetReturnValue().actionToExit);
-		}
-
-		static IEnumerator then(IEnumerator routine, System.Action after)
-		{
-			yield return routine;
-			after();
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace Tests.UI.Screens
 			Assert.Equal("", keyboard.GetLastResult().text);
 
 			bool done = false;
-			DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(then(keyboard.ShowKeyboard("Name Entry", "", 20), () => done = true));
+			DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(BootedGame.Wrap(keyboard.ShowKeyboard("Name Entry", "", 20), () => done = true));
 			int frame = 0;
 			Assert.True(BootedGame.RunUntil(() => { UnityEngine.Input.SetKey(UnityEngine.KeyCode.Escape, ++frame % 2 == 0); return done; }, 600));
 			UnityEngine.Input.SetKey(UnityEngine.KeyCode.Escape, false);
@@ -85,12 +85,6 @@ namespace Tests.UI.Screens
 				UnityEngine.Object.Destroy(bar);
 				sd.racePracticeQualify = pqr[0]; sd.championshipPracticeQualify = pqr[1]; sd.careerPracticeQualify = pqr[2];
 			}
-		}
-
-		static System.Collections.IEnumerator then(System.Collections.IEnumerator routine, System.Action after)
-		{
-			yield return routine;
-			after();
 		}
 	}
 }

@@ -121,12 +121,16 @@ namespace UnityEngine
 		/// references the data leaves unset get blank placeholders, as in built scenes.
 		/// "children" lists child objects (objects of components, prefab paths, or an object of named
 		/// children), and a reference written as an object of components is a child object of its own.
+		/// An object with a "prefab" path is a copy of that prefab.
 		/// An asset (a prefab) is in no scene and wakes only in its copies.
 		/// </summary>
 		internal static GameObject BuildObject(string name, JObject components, bool asset, Transform parent = null)
 		{
-			GameObject go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
+			// "prefab": a copy of that prefab, its components' fields then set from the other keys.
+			GameObject source = components["prefab"] is JValue path ? Load((string)path, typeof(GameObject)) as GameObject : null;
+			GameObject go = source != null ? source.Clone(parent) : new GameObject(name);
+			if (source == null && parent != null) go.transform.SetParent(parent, false);
+			if (source != null) go.name = name == "" || name == "prefab" ? source.name : name;
 			bool active = go.activeSelf;
 			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
 			else go.SetActive(false);
@@ -137,6 +141,7 @@ namespace UnityEngine
 			{
 				foreach (JProperty p in components.Properties())
 				{
+					if (p.Name == "prefab") continue;
 					if (p.Name == "children")
 					{
 						// Children: objects of components, prefab paths (copies), or named objects.
@@ -201,7 +206,7 @@ namespace UnityEngine
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
-					&& o.Properties().All(p => p.Name == "children" || FindType(p.Name) != null))
+					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{
 					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent);
 					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);

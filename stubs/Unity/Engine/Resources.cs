@@ -205,10 +205,17 @@ namespace UnityEngine
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
+				// {"ref": "a/b"}: the object at that path under the root being built, written earlier in the data.
+				if (token is JObject r && r.Count == 1 && r["ref"] is JValue rv && s_scene_parent != null)
+				{
+					Transform t = s_scene_parent.root.Find((string)rv);
+					if (t == null) throw new JsonSerializationException("No object " + rv + " under " + s_scene_parent.root.name);
+					return objectType == typeof(GameObject) ? t.gameObject : objectType == typeof(Transform) ? t : (object)t.GetComponent(objectType);
+				}
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
 					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{
-					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent);
+					GameObject child = BuildObject(reader.Path.Substring(reader.Path.LastIndexOf('.') + 1), o, s_scene_parent.gameObject.m_asset, s_scene_parent);
 					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
 				}
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
@@ -236,6 +243,10 @@ namespace UnityEngine
 				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
 					members.AddRange(t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)
 						.Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))));
+				// The engine's own components are written by their public properties (a RectTransform's anchoredPosition, sizeDelta...).
+				if (objectType.Assembly == typeof(Object).Assembly && typeof(Component).IsAssignableFrom(objectType))
+					members.AddRange(objectType.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
+						.Where(p => p.CanWrite && p.GetIndexParameters().Length == 0 && p.SetMethod.IsPublic));
 				return members;
 			}
 			protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, MemberSerialization memberSerialization)

@@ -44,7 +44,7 @@ namespace DORNEMEX.UI.Screens.Options_MachAdjustSettings
             : base((typeof(Options_MachAdjustSettings)).ToString(), action_to_enter)
         {
             m_source = source;
-            if (m_source == ScreenSource.MAIN_MENU || m_source == ScreenSource.OPTIONS)
+            if (m_source == ScreenSource.MAIN_MENU || m_source == ScreenSource.OPTIONS || m_source == ScreenSource.INTRO)
             {
                 GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
             }
@@ -448,7 +448,7 @@ namespace DORNEMEX.UI.Screens.Options_MachAdjustSettings
         protected override IEnumerator mach_transition_off()
         {
             // Pairs with the constructor, which switched these same sources to QUICK_RACE.
-            if (m_source == ScreenSource.MAIN_MENU || m_source == ScreenSource.OPTIONS)
+            if (m_source == ScreenSource.MAIN_MENU || m_source == ScreenSource.OPTIONS || m_source == ScreenSource.INTRO)
             {
                 GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
             }

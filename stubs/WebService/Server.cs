@@ -637,6 +637,9 @@ namespace WebServiceStandIn
 					var item = (JsonObject)req.DeepClone();
 					item["Version"] = m_news.TryGetValue(id, out JsonObject old) ? (int)old["Version"] + 1 : 1;
 					if (item["Order"] == null) item["Order"] = id;
+					// Every text field the game reads is answered; one the post leaves out is empty.
+					foreach (string k in new[] { "Title", "Brief", "Text", "TextAttribution", "TextSource", "ImageAttribution", "Category" })
+						if (item[k] == null) item[k] = "";
 					m_news[id] = item;
 					return new JsonObject { ["Version"] = (int)item["Version"] };
 				}

@@ -1,18 +1,27 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using DORNEMEX.UI.MachUI;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
 /// The game booted once for the whole test run, as the Player starts it: the first scene, the
-/// [RuntimeInitializeOnLoadMethod] methods, then frames until AppManager reports inited. The start
-/// UI scene is a test one holding only UIInit, so no title screen takes the UI from the screen tests.
+/// [RuntimeInitializeOnLoadMethod] methods, then frames until AppManager reports inited. The flow
+/// tests (tests/Flow, a process of their own) boot the real start UI scene and drive the program from
+/// its title screen with keys; the other tests boot a start UI scene holding only UIInit, so no title
+/// screen takes the UI from the screens they open.
 /// </summary>
 public sealed class BootedGame
 {
+#if FLOW
+	public const string StartUiScene = Player.DefaultStartUiScene;
+#else
 	public const string StartUiScene = "TestUIInit";
+#endif
 	public static readonly string UserFolder = Path.Combine(Path.GetTempPath(), "game-tests-user-" + Environment.ProcessId);
 	static bool s_booted;
 
@@ -22,14 +31,24 @@ public sealed class BootedGame
 		s_booted = true;
 		Directory.CreateDirectory(UserFolder);
 		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
+		Application.logMessageReceived += (condition, stack, type) =>
+		{
+			if (type == LogType.Exception || type == LogType.Error) Errors.Add(condition + Environment.NewLine + stack);
+		};
 		Player.Start(StartUiScene);
 		RunUntil(() => DORNEMEX.Globals.AppManager.IsInited(), 1200);
 		// The start UI scene builds the UI services (window manager, screen history...) in UIInit.Start.
 		StartUiInited = RunUntil(() => UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.UIInit>()?.IsInited() == true, 1200);
+#if FLOW
+		RunUntil(() => TopScreen == "Common_MachTitleHandler", 1200);
+#endif
 	}
 
 	/// <summary>Whether the start UI scene loaded and its UIInit ran to its end during the boot.</summary>
 	public static bool StartUiInited { get; private set; }
+
+	/// <summary>The exceptions and errors the game has logged since the boot.</summary>
+	public static readonly List<string> Errors = new List<string>();
 
 	/// <summary>Steps frames until the condition holds; false if it never did within max_frames.</summary>
 	public static bool RunUntil(Func<bool> condition, int max_frames = 1200)
@@ -59,6 +78,61 @@ public sealed class BootedGame
 		yield return routine;
 		on_done();
 	}
+
+	/// <summary>The screen handler on top of the window manager's stack ("" when none).</summary>
+	public static string TopScreen
+	{
+		get
+		{
+			MachUIWindowManager wm = MachUIWindowManager.Instance;
+			FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
+			Stack<IMachScreenHandler> stack = wm == null ? null : (Stack<IMachScreenHandler>)f.GetValue(wm);
+			return stack == null || stack.Count == 0 ? "" : stack.Peek().GetType().Name;
+		}
+	}
+
+	/// <summary>Steps frames until that screen handler is on top and has stayed there a few frames (its screen shown).</summary>
+	public static bool RunUntilTop(string handler, int max_frames = 3000)
+	{
+		int settled = 0;
+		return RunUntil(() => (settled = TopScreen == handler ? settled + 1 : 0) > 20, max_frames);
+	}
+
+	/// <summary>A key of the keyboard pressed as a user does: held for a few frames, then let go.</summary>
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		for (int i = 0; i < 10; i++) Engine.Step();
+		Input.SetKey(key, false);
+		for (int i = 0; i < 20; i++) Engine.Step();
+	}
+
+	/// <summary>
+	/// From wherever the last test left the program to the main menu waiting for input: Enter on the
+	/// title and through a first-run setup, Escape out of anything else (Enter on a popup asking to
+	/// leave). The licence is the test's to set.
+	/// </summary>
+	public static bool ToMainMenu(int max_presses = 40)
+	{
+		for (int i = 0; i < max_presses; i++)
+		{
+			if (RunUntilTop("Common_GridMainMenuHandler", 600)) return true;
+			string top = TopScreen;
+			if (top == "") continue;
+			bool enter = top == "Common_MachTitleHandler" || top.StartsWith("Intro_") || top == "Common_MachWinJingleHandler" || top == "MachPopupHandler";
+			Press(enter ? KeyCode.Return : KeyCode.Escape);
+		}
+		return false;
+	}
+
+	/// <summary>A paid licence for the length of a test (the test's own call); unpaid again on dispose.</summary>
+	public static IDisposable PaidLicence()
+	{
+		Store.StoreService.SetForTest(Store.Licence.Full, 0);
+		return new Unpaid();
+	}
+
+	sealed class Unpaid : IDisposable { public void Dispose() { Store.StoreService.SetForTest(Store.Licence.Trial, 0); } }
 
 	class CoroutineHost : MonoBehaviour { }
 }

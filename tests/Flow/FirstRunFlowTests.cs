@@ -1,0 +1,47 @@
+using DORNEMEX.GameState;
+using DORNEMEX.Utility.MemCard;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The first-run setup, from the title of a fresh user folder, with the keyboard (it runs first: see FlowOrder).</summary>
+[Collection("First run")]
+public class FirstRunFlowTests
+{
+	static void Step(KeyCode key, string next)
+	{
+		BootedGame.Press(key);
+		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
+	}
+
+	[Fact]
+	public void First_run_setup_saves_the_wheel_and_expert_choices_then_opens_the_main_menu()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			Assert.True(BootedGame.RunUntilTop("Common_MachTitleHandler"));
+			Step(KeyCode.Return, "Intro_MachWelcomeHandler");
+			Step(KeyCode.Return, "Intro_InputSelectionHandler");
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Intro_WheelSetupHandler");
+			Step(KeyCode.Return, "Intro_MachDifficultySelectionHandler");
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Options_TabRootHandler");
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			// Leaving the changed expert settings page asks to keep the changes; Enter keeps them.
+			Step(KeyCode.Escape, "MachPopupHandler");
+			Step(KeyCode.Return, "Common_MachWinJingleHandler");
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+
+			// What was saved comes back from the user folder.
+			GSProxy.playerState.SetHasShownIntro(false);
+			GSProxy.playerState.GetPerPlayerSettingsData(0).wheelHint = false;
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Assert.True(GSProxy.playerState.GetHasShownIntro());
+			Assert.True(GSProxy.playerState.GetPerPlayerSettingsData(0).wheelHint);
+			Assert.Equal(Settings.Experience.Expert, GSProxy.playerState.GetSettingsData().experience);
+		}
+	}
+}

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player: it plays the engine's part and no more. It loads the game
 // assembly, runs its [RuntimeInitializeOnLoadMethod] methods around the first scene's load, then
 // steps frames until Application.Quit or the frame count given on the command line, printing the
-// game's log as it goes. Keys typed at its terminal (Enter, Esc, arrows) are the keyboard's.
+// game's log as it goes. Keys typed at its terminal (Enter, Esc, Tab, arrows, letters) are the keyboard's.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -53,7 +53,8 @@ public static class Player
 			case ConsoleKey.DownArrow: return KeyCode.DownArrow;
 			case ConsoleKey.LeftArrow: return KeyCode.LeftArrow;
 			case ConsoleKey.RightArrow: return KeyCode.RightArrow;
-			default: return KeyCode.None;
+			case ConsoleKey.Tab: return KeyCode.Tab;
+			default: return k >= ConsoleKey.A && k <= ConsoleKey.Z ? KeyCode.A + (k - ConsoleKey.A) : KeyCode.None;
 		}
 	}
 

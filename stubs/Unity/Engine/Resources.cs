@@ -208,7 +208,8 @@ namespace UnityEngine
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
 					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{
-					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent);
+					// Under the object's transform as it is now (a RectTransform added since takes the old one's place).
+					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent.gameObject.transform);
 					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
 				}
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);

@@ -100,6 +100,8 @@ namespace UnityEngine
 					GameObject prefab = BuildObject("", o, true);
 					return prefab;
 				}
+				// One other engine class written empty (a material, an animator controller): that asset blank, missing art.
+				if (named.Length == 1 && type.IsAssignableFrom(named[0]) && !o.Properties().First().Value.HasValues) return Blank(named[0]);
 				return null;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)

@@ -153,7 +153,7 @@ namespace UnityEngine
 			s_all.Remove(this);
 		}
 
-		/// <summary>Copies this object and its children; references inside the copy to the original hierarchy point at the copy.</summary>
+		/// <summary>Copies this object and its children; references inside the copy (and in its arrays) to the original hierarchy point at the copy.</summary>
 		internal GameObject Clone(Transform parent)
 		{
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -166,6 +166,13 @@ namespace UnityEngine
 					{
 						object v = f.GetValue(o);
 						if (v != null && !f.FieldType.IsValueType && map.TryGetValue(v, out object nv)) f.SetValue(o, nv);
+						// An array of objects is the copy's own, its elements in the original hierarchy pointing at the copy.
+						else if (v is Object[] a && a.Any(e => e != null && map.ContainsKey(e)))
+						{
+							Object[] na = (Object[])a.Clone();
+							for (int i = 0; i < na.Length; i++) if (na[i] != null && map.TryGetValue(na[i], out object ne)) na[i] = (Object)ne;
+							f.SetValue(o, na);
+						}
 					}
 			if (parent != null) copy.transform.SetParent(parent, false);
 			else copy.m_scene = SceneManager.GetActiveScene();

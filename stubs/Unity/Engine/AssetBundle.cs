@@ -56,7 +56,13 @@ namespace UnityEngine
 		}
 		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
-		public AssetBundleRequest LoadAllAssetsAsync<T>() { return LoadAssetAsync("", typeof(T)); }
+		/// <summary>Every asset the bundle's data ships (Resources/AssetBundles/BUNDLE/*).</summary>
+		public AssetBundleRequest LoadAllAssetsAsync<T>()
+		{
+			AssetBundleRequest req = new AssetBundleRequest();
+			Engine.AtEndOfFrame(() => { req.m_all = Resources.LoadAll("AssetBundles/" + name, typeof(T)); req.Complete(); });
+			return req;
+		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type)
 		{
 			AssetBundleRequest req = new AssetBundleRequest();
@@ -74,6 +80,7 @@ namespace UnityEngine
 
 	public class AssetBundleRequest : ResourceRequest
 	{
-		public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
+		internal Object[] m_all;
+		public Object[] allAssets { get { return m_all ?? (asset == null ? new Object[0] : new[] { asset }); } }
 	}
 }

@@ -177,7 +177,11 @@ namespace UnityEngine
 			if (parent != null) copy.transform.SetParent(parent, false);
 			else copy.m_scene = SceneManager.GetActiveScene();
 			foreach (GameObject g in copy.SelfAndDescendants(true).ToList())
+			{
+				// A copy of a prefab is no asset, its children neither.
+				g.m_asset = false;
 				foreach (Component c in g.m_components.ToList()) if (!(c is Transform)) Engine.ComponentAdded(c);
+			}
 			return copy;
 		}
 

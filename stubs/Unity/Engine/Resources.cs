@@ -90,7 +90,7 @@ namespace UnityEngine
 		{
 			JObject o = token as JObject;
 			if (o == null) return null;
-			Type[] named = o.Properties().Select(p => FindType(p.Name)).ToArray();
+			Type[] named = o.Properties().Where(p => p.Name != "children" && p.Name != "prefab").Select(p => FindType(p.Name)).ToArray();
 			if (named.Length > 0 && named.All(t => t != null))
 			{
 				if (named.Length == 1 && typeof(ScriptableObject).IsAssignableFrom(named[0]) && type.IsAssignableFrom(named[0]))
@@ -100,6 +100,8 @@ namespace UnityEngine
 					GameObject prefab = BuildObject("", o, true);
 					return prefab;
 				}
+				// One other engine class written empty (a material, an animator controller): that asset blank, missing art.
+				if (named.Length == 1 && type.IsAssignableFrom(named[0]) && !o.Properties().First().Value.HasValues) return Blank(named[0]);
 				return null;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
@@ -154,6 +156,8 @@ namespace UnityEngine
 						continue;
 					}
 					Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
+					// A RectTransform written takes the Transform's place: children built from here on go under it.
+					s_scene_parent = go.transform;
 					if (p.Value is JObject fields)
 						using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
 					SceneBuilder.FillBlanks(c, (p.Value as JObject)?.Properties().Where(f => f.Value.Type == JTokenType.Null).Select(f => f.Name).ToList());
@@ -203,7 +207,7 @@ namespace UnityEngine
 				{
 					string path = (string)token;
 					if (string.IsNullOrEmpty(path)) return null;
-					// "#NAME": an object of the scene (or prefab) being built, written before this field.
+					// "#FIELD": the object built from that field of the same scene (or prefab) data, written before this one.
 					if (path[0] == '#' && s_scene_parent != null)
 					{
 						Transform root = s_scene_parent;
@@ -225,9 +229,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The object whose name, the data path it was built from, ends with this field path.</summary>
 		static Transform Named(Transform t, string name)
 		{
-			if (t.name == name) return t;
+			if (t.name == name || t.name.EndsWith("." + name)) return t;
 			for (int i = 0; i < t.childCount; i++)
 				if (Named(t.GetChild(i), name) is Transform found) return found;
 			return null;

@@ -90,7 +90,7 @@ namespace UnityEngine
 		{
 			JObject o = token as JObject;
 			if (o == null) return null;
-			Type[] named = o.Properties().Select(p => FindType(p.Name)).ToArray();
+			Type[] named = o.Properties().Where(p => p.Name != "children" && p.Name != "prefab").Select(p => FindType(p.Name)).ToArray();
 			if (named.Length > 0 && named.All(t => t != null))
 			{
 				if (named.Length == 1 && typeof(ScriptableObject).IsAssignableFrom(named[0]) && type.IsAssignableFrom(named[0]))
@@ -100,6 +100,8 @@ namespace UnityEngine
 					GameObject prefab = BuildObject("", o, true);
 					return prefab;
 				}
+				// One other engine class written empty (a material, an animator controller): that asset blank, missing art.
+				if (named.Length == 1 && type.IsAssignableFrom(named[0]) && !o.Properties().First().Value.HasValues) return Blank(named[0]);
 				return null;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
@@ -154,6 +156,8 @@ namespace UnityEngine
 						continue;
 					}
 					Component c = go.GetComponent(FindType(p.Name)) ?? go.AddComponent(FindType(p.Name));
+					// A RectTransform written takes the Transform's place: children built from here on go under it.
+					s_scene_parent = go.transform;
 					if (p.Value is JObject fields)
 						using (JsonReader r = fields.CreateReader()) serializer.Populate(r, c);
 					SceneBuilder.FillBlanks(c, (p.Value as JObject)?.Properties().Where(f => f.Value.Type == JTokenType.Null).Select(f => f.Name).ToList());
@@ -188,7 +192,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A field holding an engine object: a string is the Resources path of the asset it refers
-		/// to; an object is a ScriptableObject written in place.
+		/// to, or "#NAME", the object of that name in the scene being built; an object is a
+		/// ScriptableObject written in place.
 		/// </summary>
 		class AssetReferenceConverter : JsonConverter
 		{
@@ -202,6 +207,14 @@ namespace UnityEngine
 				{
 					string path = (string)token;
 					if (string.IsNullOrEmpty(path)) return null;
+					// "#FIELD": the object built from that field of the same scene (or prefab) data, written before this one.
+					if (path[0] == '#' && s_scene_parent != null)
+					{
+						Transform root = s_scene_parent;
+						while (root.parent != null) root = root.parent;
+						Transform found = Named(root, path.Substring(1));
+						return found == null ? null : objectType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(objectType);
+					}
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
@@ -215,12 +228,22 @@ namespace UnityEngine
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
 					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{
-					GameObject child = BuildObject(reader.Path.Substring(reader.Path.LastIndexOf('.') + 1), o, s_scene_parent.gameObject.m_asset, s_scene_parent);
+					// Under the object's transform as it is now (a RectTransform added since takes the old one's place).
+					GameObject child = BuildObject(reader.Path.Substring(reader.Path.LastIndexOf('.') + 1), o, s_scene_parent.gameObject.m_asset, s_scene_parent.gameObject.transform);
 					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
 				}
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
 				return null;
 			}
+		}
+
+		/// <summary>The object whose name, the data path it was built from, ends with this field path.</summary>
+		static Transform Named(Transform t, string name)
+		{
+			if (t.name == name || t.name.EndsWith("." + name)) return t;
+			for (int i = 0; i < t.childCount; i++)
+				if (Named(t.GetChild(i), name) is Transform found) return found;
+			return null;
 		}
 
 		/// <summary>An empty object for an art asset (sprite, texture...) is that asset blank: missing art.</summary>

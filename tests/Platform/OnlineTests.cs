@@ -88,33 +88,6 @@ namespace Tests.Platform
 		}
 
 		[Fact]
-		public void SignIn_CreatesUserSession()
-		{
-			var nb = new NetBridge();
-			Run(nb.Init());
-			Assert.Equal("invalid", nb.LocalUserID());
-			// The first call carries no session: the service refuses it, the game signs in through
-			// PlatAuth and repeats the call.
-			Run(nb.TestAuthentication());
-			Assert.Matches("^u[0-9]+$", nb.LocalUserID());
-			nb.Dispose();
-		}
-
-		[Fact]
-		public void ExpiredSession_IsRefusedThenSignedInAgain()
-		{
-			NetBridge nb = signed_in();
-			string first = nb.LocalUserID();
-			m_ws.Admin("expire_sessions", "{}");
-			DORNEMEX.GameState.NetErrorQueue.Global().Clear();
-			// Refused with 403; the game signs in again and repeats the call, so no error is queued.
-			Run(nb.TestAuthentication());
-			Assert.NotEqual(first, nb.LocalUserID());
-			Assert.False(DORNEMEX.GameState.NetErrorQueue.Global().HasError());
-			nb.Dispose();
-		}
-
-		[Fact]
 		public void LapTime_PostedAndReadBackOnLeaderboard()
 		{
 			NetBridge nb = signed_in();
@@ -127,30 +100,6 @@ namespace Tests.Platform
 			nb.Dispose();
 		}
 
-		[Fact]
-		public void GameSession_CreatedBrowsedJoinedLeft()
-		{
-			NetBridge nb = signed_in();
-			var create = nb.CreateGameSession(new NetGameCreateGameSessionParams { maxPlayers = 4, lobbyType = NetGameSessionType.NO_RULES, league = LeagueType.MAX });
-			Run((IEnumerator)create);
-			NetGameId id = create.GetResult().id;
-			var browse = nb.Browse(0, 20, false);
-			Run((IEnumerator)browse);
-			NetGameSessionInfo lobby = browse.GetResult().games.Single(g => g.id._id == id._id);
-			Assert.Equal(4, lobby.maxPlayers);
-			NetBridge guest = signed_in();
-			Run((IEnumerator)guest.JoinGameSession(id, false, null));
-			Assert.True(guest.IsInGameSession());
-			Assert.NotNull(guest.GetTConn());
-			var peers = guest.GetUserInfoForCurrentGameSession(null);
-			Run((IEnumerator)peers);
-			Assert.Contains(peers.GetResult().users, u => u.isLocalUser && u.userId == guest.LocalUserID());
-			Run(guest.LeaveGameSession("test"));
-			Assert.False(guest.IsInGameSession());
-			guest.Dispose();
-			nb.Dispose();
-		}
-	
 		[Fact]
 		public void NewsFeed_FetchedCachedThenReadFromCache()
 		{

@@ -7,7 +7,6 @@ using DORNEMEX.UI.Screens.Challenge_MachSelection;
 using DORNEMEX.UI.Screens.Championship_MachSeasonHome;
 using DORNEMEX.UI.Screens.Common_GridMainMenu;
 using DORNEMEX.UI.Screens.Common_MachTitle;
-using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
 using DORNEMEX.UI.Screens.Options_TabRoot;
 using Xunit;
 
@@ -51,16 +50,6 @@ namespace Tests.UI.Screens
 			Assert.Equal(HandlerAction.HA_ACCEPT, handler.GetReturnValue().actionToExit);
 			// Career is the grid's starting tile.
 			Assert.Equal(Common_GridMainMenuReturn.ReturnValue.CAREER, handler.GetReturnValue().selection);
-		}
-
-		[Fact]
-		public void Multiplayer_home_hands_back_the_chosen_entry_on_a_pressed_affirm()
-		{
-			var handler = new Multiplayer_TabRootHandler();
-			Assert.True(ScreenTestKit.Show(handler));
-			// The home page's accept leads to the lobby list.
-			Assert.Equal(HandlerAction.HA_CONFIRM, handler.GetReturnValue().actionToExit);
-			Assert.Equal(Multiplayer_TabRootReturn.ReturnValue.LOBBY_SELECTION, handler.GetReturnValue().selection);
 		}
 
 		[Fact]

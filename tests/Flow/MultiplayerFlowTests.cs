@@ -1,0 +1,276 @@
+// Online multiplayer driven from the main menu's Online Multiplayer tile with keys, against the web
+// service stand-in this class starts on a free local port (a short lobby timer). A second player is
+// another user of the service, talking to it through its routes as the game's web layer does.
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Reflection;
+using DORNEMEX.UI.ElementControllers.MachElementControllers;
+using DORNEMEX.UI.Screens.Common_GridMainMenu;
+using DORNEMEX.UI.Screens.Multiplayer_ESports;
+using DORNEMEX.UI.Screens.Multiplayer_TabRoot;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests.Flow
+{
+	/// <summary>
+	/// The web service stand-in of the flow tests' machine. It runs before the program starts, as
+	/// the README's start has it, on a free local port, holding one news item whose publisher left
+	/// out the attribution and source; WEB_SERVICE_URL points the program at it.
+	/// </summary>
+	public static class FlowWebService
+	{
+		public static WebServiceStandIn.Server Server { get; private set; }
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void Start()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Server = new WebServiceStandIn.Server(port);
+			Server.Start();
+			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
+			Call("POST", "admin/news", "{\"Id\":3,\"Title\":\"Lobbies open\",\"Text\":\"Race online tonight.\"}");
+		}
+
+		/// <summary>A request to the service as a client sends it; the answer's JSON.</summary>
+		public static JsonNode Call(string method, string route, string json = null, string token = null)
+		{
+			using var c = new HttpClient();
+			var rq = new HttpRequestMessage(new HttpMethod(method), Server.BaseUrl + route);
+			if (json != null) rq.Content = new StringContent(json, Encoding.UTF8, "application/json");
+			if (token != null) rq.Headers.Add("dornemex-token", token);
+			HttpResponseMessage r = c.Send(rq);
+			Assert.True(r.IsSuccessStatusCode, route + " " + (int)r.StatusCode);
+			return JsonNode.Parse(r.Content.ReadAsStringAsync().Result);
+		}
+
+		/// <summary>Another player signed in through the service's user route, as the game's test sign-in does.</summary>
+		public static string SignIn(string name)
+		{
+			var auth = new JsonObject { ["username"] = name, ["device_uid"] = "0000002A" };
+			var rq = new JsonObject { ["platform"] = "test", ["auth_token"] = auth.ToJsonString(), ["version"] = "v7", ["client_version"] = "c19" };
+			return (string)Call("POST", "user", rq.ToJsonString())["dornemex_token"];
+		}
+	}
+
+	[Collection("Game")]
+	public class MultiplayerFlowTests
+	{
+
+		/// <summary>Steps frames until the condition holds, giving the service wall time to answer.</summary>
+		static bool until(Func<bool> condition, int seconds = 30)
+		{
+			DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
+			while (!condition() && DateTime.UtcNow < deadline)
+			{
+				Engine.Step();
+				Thread.Sleep(1);
+			}
+			return condition();
+		}
+
+		/// <summary>Presses the key until the condition holds (a screen busy with the service takes no keys).</summary>
+		static bool press_until(KeyCode key, Func<bool> condition, int tries = 20)
+		{
+			for (int i = 0; i < tries && !condition(); i++)
+			{
+				BootedGame.Press(key);
+				until(condition, 1);
+			}
+			return condition();
+		}
+
+		/// <summary>The users of the game session the program is in, as its connection lists them.</summary>
+		static int lobby_users()
+		{
+			var c = DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel()?.Connection();
+			return c == null ? 0 : c.GetUsers().Count;
+		}
+
+		/// <summary>
+		/// The second player joins the one game session on the service as the game's join does: it
+		/// finds it by browsing, reserves a slot, joins with the reservation and sends its user data.
+		/// </summary>
+		static string second_player_joins()
+		{
+			string token = FlowWebService.SignIn("Second Driver");
+			JsonArray games = FlowWebService.Call("GET", "game?category=ALL_PLATFORMS&start_idx=0&max_results=20&val=s.master_name", null, token)["games"].AsArray();
+			string id = (string)games.Single()["id"];
+			string rid = (string)FlowWebService.Call("POST", "game/" + id + "/reservation", "{\"count\":1}", token)["id"];
+			FlowWebService.Call("POST", "game/" + id + "/add_user", new JsonObject { ["reservation"] = rid }.ToJsonString(), token);
+			FlowWebService.Call("POST", "user/config", new JsonObject { ["config"] = new JsonObject { ["rolling_points"] = "0", ["c.state"] = "lobby" } }.ToJsonString(), token);
+			return id;
+		}
+
+		static bool top(string name) { return BootedGame.TopScreen == name; }
+
+		/// <summary>The home's selected tab, -1 before its tabs are made.</summary>
+		static int selected_tab()
+		{
+			try { return UnityEngine.Object.FindObjectOfType<TabHorizontalMenuController>().GetSelectedPayload<int>(); }
+			catch (NullReferenceException) { return -1; }
+		}
+
+		/// <summary>The main menu's Online Multiplayer tile (top row, right of Career) selected with the arrows, then Enter.</summary>
+		static void enter_the_tile()
+		{
+			Assert.True(BootedGame.ToMainMenu(), BootedGame.TopScreen);
+			var grid = UnityEngine.Object.FindObjectOfType<GridMenuController>();
+			for (int i = 0; i < 8; i++)
+			{
+				string tile = grid.GetSelectedPayload<string>();
+				if (tile == "MULTIPLAYER") break;
+				BootedGame.Press(tile == "CHALLENGES" || tile == "CAREER" ? KeyCode.RightArrow : tile == "CHAMPIONSHIP" ? KeyCode.LeftArrow : KeyCode.UpArrow);
+			}
+			BootedGame.Press(KeyCode.Return);
+		}
+
+		/// <summary>Connected and signed in from the tile: the multiplayer home.</summary>
+		static void to_multiplayer_home()
+		{
+			enter_the_tile();
+			Assert.True(until(() => top("Multiplayer_TabRootHandler") && selected_tab() >= 0), BootedGame.TopScreen);
+		}
+
+		/// <summary>Pages with the right bumper to a tab: 0 home, 1 e-sports, 2 leaderboards.</summary>
+		static void to_tab(int tab) { Assert.True(press_until(KeyCode.E, () => selected_tab() == tab, 6)); }
+
+		/// <summary>The e-sports page's count of tournaments it lists.</summary>
+		static int listed_tournaments()
+		{
+			var stack = (System.Collections.Generic.Stack<DORNEMEX.UI.MachUI.IMachScreenHandler>)typeof(DORNEMEX.UI.MachUI.MachUIWindowManager)
+				.GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DORNEMEX.UI.MachUI.MachUIWindowManager.Instance);
+			var root = stack.OfType<Multiplayer_TabRootHandler>().FirstOrDefault();
+			var esports = (Multiplayer_ESportsHandler)typeof(Multiplayer_TabRootHandler).GetField("m_esports_handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
+			return esports == null ? 0 : esports.TournamentCount();
+		}
+
+		static void back_to_main_menu()
+		{
+			Assert.True(press_until(KeyCode.Escape, () => top("Common_GridMainMenuHandler")), BootedGame.TopScreen);
+			Assert.Empty(BootedGame.Errors);
+		}
+
+		[Fact]
+		public void Signs_in_and_pages_through_the_home_tabs_on_the_bumpers()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			// Home, e-sports, leaderboards; the bumpers wrap around (the home opens on the tab last shown).
+			int first = selected_tab();
+			Assert.True(press_until(KeyCode.E, () => selected_tab() == (first + 1) % 3));
+			Assert.True(press_until(KeyCode.E, () => selected_tab() == (first + 2) % 3));
+			Assert.True(press_until(KeyCode.Q, () => selected_tab() == (first + 1) % 3));
+			Assert.True(press_until(KeyCode.Q, () => selected_tab() == first));
+			back_to_main_menu();
+		}
+
+		[Fact]
+		public void Creates_a_lobby_a_second_player_joins_and_it_is_listed_when_browsing()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
+			string game = second_player_joins();
+			Assert.True(until(() => lobby_users() == 2));
+			// Leaving keeps the lobby on the service with the second player, who hosts it now; the
+			// lobby list shows it.
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(until(() => top("MachPopupHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			var browser = DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel().Browser();
+			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler") && lobby_users() == 0 && browser.GetList()?.Count == 1), BootedGame.TopScreen);
+			DORNEMEX.GameState.INetLobby listed = browser.GetList().Single();
+			Assert.Equal(game, listed.id.ToString());
+			Assert.Equal(1, listed.curPlayers);
+			Assert.Equal("Second Driver", listed.masterName);
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(until(() => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+		}
+
+		[Fact]
+		public void Lists_a_published_tournament_on_the_esports_page_and_opens_its_stats()
+		{
+			using var paid = BootedGame.PaidLicence();
+			string cup_event = DORNEMEX.NG.NGUtil.SerializeId(DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(DORNEMEX.LeagueType.CUP).eventList.Cast<IEventInfo>().First().id);
+			var info = new JsonObject
+			{
+				["RaceStartPermission"] = 0, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = 1565,
+				["Config"] = new JsonObject { ["EventId"] = cup_event, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "NORMAL", ["LapCount"] = "5", ["League"] = "CUP" },
+			};
+			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-CUP", ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
+			to_multiplayer_home();
+			to_tab(1);
+			Assert.True(until(() => listed_tournaments() == 1));
+			Assert.True(press_until(KeyCode.X, () => top("Multiplayer_CompetitionStatsHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+		}
+
+		[Fact]
+		public void Without_the_service_the_connection_popup_shows_the_error_and_exits()
+		{
+			using var paid = BootedGame.PaidLicence();
+			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", "http://127.0.0.1:1/");
+			try
+			{
+				enter_the_tile();
+				var popup = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Common_MachBasicScreen.Common_MachBasicScreen>();
+				var title = (TMPro.TextMeshProUGUI)typeof(DORNEMEX.UI.Screens.Common_MachBasicScreen.Common_MachBasicScreen).GetField("m_title_bar_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+				Assert.True(until(() => title.text == "Multiplayer Error"), title.text);
+				Assert.True(top("Multiplayer_ConnectionHandler"));
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(until(() => top("Common_GridMainMenuHandler")), BootedGame.TopScreen);
+			}
+			finally { Environment.SetEnvironmentVariable("WEB_SERVICE_URL", FlowWebService.Server.BaseUrl); }
+			Assert.Empty(BootedGame.Errors);
+		}
+
+		[Fact]
+		public void An_expired_session_is_signed_in_again()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			FlowWebService.Call("POST", "admin/expire_sessions", "{}");
+			// The lobby list's requests are refused with the old session; the game signs in again.
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(until(() => DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel().Browser().GetList() != null));
+			string observer = FlowWebService.SignIn("Observer");
+			Assert.Equal(2, (int)FlowWebService.Call("GET", "stats?category=ALL_PLATFORMS", null, observer)["active_players"]);
+			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+		}
+
+		[Fact]
+		public void The_main_menu_lists_a_news_item_posted_without_its_credits()
+		{
+			using var paid = BootedGame.PaidLicence();
+			Assert.True(BootedGame.ToMainMenu(), BootedGame.TopScreen);
+			var stack = (System.Collections.Generic.Stack<DORNEMEX.UI.MachUI.IMachScreenHandler>)typeof(DORNEMEX.UI.MachUI.MachUIWindowManager)
+				.GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DORNEMEX.UI.MachUI.MachUIWindowManager.Instance);
+			var menu = (Common_GridMainMenuHandler)stack.Peek();
+			var news = (System.Collections.Generic.List<Common_GridMainMenuHandler.news_item>)typeof(Common_GridMainMenuHandler).GetField("m_our_news_items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+			Common_GridMainMenuHandler.news_item item = news.Single();
+			Assert.Equal("Lobbies open", item.news_title);
+			// Neither credit part came with the post: the credit line stays unset.
+			Assert.Null(item.news_credit);
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+}

@@ -218,13 +218,6 @@ namespace UnityEngine
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
-				// {"ref": "a/b"}: the object at that path under the root being built, written earlier in the data.
-				if (token is JObject r && r.Count == 1 && r["ref"] is JValue rv && s_scene_parent != null)
-				{
-					Transform t = s_scene_parent.root.Find((string)rv);
-					if (t == null) throw new JsonSerializationException("No object " + rv + " under " + s_scene_parent.root.name);
-					return objectType == typeof(GameObject) ? t.gameObject : objectType == typeof(Transform) ? t : (object)t.GetComponent(objectType);
-				}
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
 					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{

@@ -31,6 +31,8 @@ public sealed class BootedGame
 		s_booted = true;
 		Directory.CreateDirectory(UserFolder);
 		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
+		// The engine's temporary cache (the news feed's) is the machine's otherwise, shared by test processes.
+		Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(UserFolder, "Temp"));
 		Application.logMessageReceived += (condition, stack, type) =>
 		{
 			if (type == LogType.Exception || type == LogType.Error) Errors.Add(condition + Environment.NewLine + stack);
@@ -108,15 +110,20 @@ public sealed class BootedGame
 	}
 
 	/// <summary>
-	/// From wherever the last test left the program to the main menu waiting for input: Enter on the
-	/// title and through a first-run setup, Escape out of anything else (Enter on a popup asking to
-	/// leave). The licence is the test's to set.
+	/// From wherever the last test left the program to the main menu waiting for input, with Career
+	/// selected as on its first showing (the menu remembers the last tile: the arrows take it to the
+	/// top left, then one to the right): Enter on the title and through a first-run setup, Escape out
+	/// of anything else (Enter on a popup asking to leave). The licence is the test's to set.
 	/// </summary>
 	public static bool ToMainMenu(int max_presses = 40)
 	{
 		for (int i = 0; i < max_presses; i++)
 		{
-			if (RunUntilTop("Common_GridMainMenuHandler", 600)) return true;
+			if (RunUntilTop("Common_GridMainMenuHandler", 600))
+			{
+				foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) Press(k);
+				return true;
+			}
 			string top = TopScreen;
 			if (top == "") continue;
 			bool enter = top == "Common_MachTitleHandler" || top.StartsWith("Intro_") || top == "Common_MachWinJingleHandler" || top == "MachPopupHandler";

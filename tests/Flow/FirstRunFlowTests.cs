@@ -33,7 +33,7 @@ public class FirstRunFlowTests
 			Step(KeyCode.Escape, "MachPopupHandler");
 			Step(KeyCode.Return, "Common_MachWinJingleHandler");
 			Step(KeyCode.Return, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 
 			// What was saved comes back from the user folder.
 			GSProxy.playerState.SetHasShownIntro(false);

@@ -192,8 +192,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A field holding an engine object: a string is the Resources path of the asset it refers
-		/// to, or "#NAME", the object of that name in the scene being built; an object is a
-		/// ScriptableObject written in place.
+		/// to; an object is a ScriptableObject written in place.
 		/// </summary>
 		class AssetReferenceConverter : JsonConverter
 		{
@@ -207,14 +206,6 @@ namespace UnityEngine
 				{
 					string path = (string)token;
 					if (string.IsNullOrEmpty(path)) return null;
-					// "#FIELD": the object built from that field of the same scene (or prefab) data, written before this one.
-					if (path[0] == '#' && s_scene_parent != null)
-					{
-						Transform root = s_scene_parent;
-						while (root.parent != null) root = root.parent;
-						Transform found = Named(root, path.Substring(1));
-						return found == null ? null : objectType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(objectType);
-					}
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
@@ -234,15 +225,6 @@ namespace UnityEngine
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
 				return null;
 			}
-		}
-
-		/// <summary>The object whose name, the data path it was built from, ends with this field path.</summary>
-		static Transform Named(Transform t, string name)
-		{
-			if (t.name == name || t.name.EndsWith("." + name)) return t;
-			for (int i = 0; i < t.childCount; i++)
-				if (Named(t.GetChild(i), name) is Transform found) return found;
-			return null;
 		}
 
 		/// <summary>An empty object for an art asset (sprite, texture...) is that asset blank: missing art.</summary>

@@ -128,6 +128,7 @@ namespace DORNEMEX.UI.PaintKitTextureBuilder
                 pinstripe2_end = default_color();
                 pinstripe3_start = default_color();
                 pinstripe3_end = default_color();
+                car_number = new CareerCarNumberId();
                 car_number_color = default_color();
             }
 

@@ -192,7 +192,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A field holding an engine object: a string is the Resources path of the asset it refers
-		/// to; an object is a ScriptableObject written in place.
+		/// to, or "#NAME", the object of that name in the scene being built; an object is a
+		/// ScriptableObject written in place.
 		/// </summary>
 		class AssetReferenceConverter : JsonConverter
 		{
@@ -206,25 +207,38 @@ namespace UnityEngine
 				{
 					string path = (string)token;
 					if (string.IsNullOrEmpty(path)) return null;
+					// "#FIELD": the object built from that field of the same scene (or prefab) data, written before this one.
+					if (path[0] == '#' && s_scene_parent != null)
+					{
+						// Nearest first: under the object being built, then under each of its parents; "#A/B" is B under A.
+						string[] parts = path.Substring(1).Split('/', 2);
+						Transform found = null;
+						for (Transform t = s_scene_parent.gameObject.transform; t != null && found == null; t = t.parent) found = Named(t, parts[0]);
+						if (found != null && parts.Length > 1) found = found.Find(parts[1]);
+						return found == null ? null : objectType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(objectType);
+					}
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
-				}
-				// {"ref": "a/b"}: the object at that path under the root being built, written earlier in the data.
-				if (token is JObject r && r.Count == 1 && r["ref"] is JValue rv && s_scene_parent != null)
-				{
-					Transform t = s_scene_parent.root.Find((string)rv);
-					if (t == null) throw new JsonSerializationException("No object " + rv + " under " + s_scene_parent.root.name);
-					return objectType == typeof(GameObject) ? t.gameObject : objectType == typeof(Transform) ? t : (object)t.GetComponent(objectType);
 				}
 				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
 					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
 				{
-					GameObject child = BuildObject(reader.Path.Substring(reader.Path.LastIndexOf('.') + 1), o, s_scene_parent.gameObject.m_asset, s_scene_parent);
+					// Under the object's transform as it is now (a RectTransform added since takes the old one's place).
+					GameObject child = BuildObject(reader.Path.Substring(reader.Path.LastIndexOf('.') + 1), o, s_scene_parent.gameObject.m_asset, s_scene_parent.gameObject.transform);
 					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
 				}
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
 				return null;
 			}
+		}
+
+		/// <summary>The object whose name, the data path it was built from, ends with this field path.</summary>
+		static Transform Named(Transform t, string name)
+		{
+			if (t.name == name || t.name.EndsWith("." + name)) return t;
+			for (int i = 0; i < t.childCount; i++)
+				if (Named(t.GetChild(i), name) is Transform found) return found;
+			return null;
 		}
 
 		/// <summary>An empty object for an art asset (sprite, texture...) is that asset blank: missing art.</summary>

@@ -66,7 +66,9 @@ namespace UnityEngine
 	{
 		float[] m_weights = new float[0];
 		internal override void ResetForClone() { base.ResetForClone(); m_weights = (float[])m_weights.Clone(); }
-		public Mesh sharedMesh { get; set; }
+		// Serialized as the engine keeps it, so scene and prefab data can give the mesh.
+		[SerializeField] Mesh m_Mesh;
+		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public SkinQuality quality { get; set; }
 		public void SetBlendShapeWeight(int index, float value) { if (index >= m_weights.Length) Array.Resize(ref m_weights, index + 1); m_weights[index] = value; }

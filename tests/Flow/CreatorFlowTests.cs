@@ -25,15 +25,6 @@ public class CreatorFlowTests
 		return awards;
 	}
 
-	/// <summary>From whichever tile is selected to the grid's top left one (Challenges), then down and right so many tiles.</summary>
-	static void ToTile(int right)
-	{
-		for (int i = 0; i < 2; i++) BootedGame.Press(KeyCode.UpArrow);
-		for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.LeftArrow);
-		BootedGame.Press(KeyCode.DownArrow);
-		for (int i = 0; i < right; i++) BootedGame.Press(KeyCode.RightArrow);
-	}
-
 	static string Driver()
 	{
 		var cs = CareerCharacterState.GetCharacterState();
@@ -47,8 +38,9 @@ public class CreatorFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			string before = Driver();
-			// The second row's third tile.
-			ToTile(2);
+			// From the Career tile: down to Quick Race, right to My Driver.
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Return, "Common_CharacterCreatorHandler");
 			List<string> awards = Awards(() =>
 			{
@@ -87,8 +79,10 @@ public class CreatorFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			string before = Kit();
-			// The second row's fourth tile.
-			ToTile(3);
+			// From the Career tile: down to Quick Race, right past My Driver to My Cars.
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Return, "Common_PaintKitHandler");
 			List<string> awards = Awards(() =>
 			{

@@ -210,9 +210,11 @@ namespace UnityEngine
 					// "#FIELD": the object built from that field of the same scene (or prefab) data, written before this one.
 					if (path[0] == '#' && s_scene_parent != null)
 					{
-						Transform root = s_scene_parent;
-						while (root.parent != null) root = root.parent;
-						Transform found = Named(root, path.Substring(1));
+						// Nearest first: under the object being built, then under each of its parents; "#A/B" is B under A.
+						string[] parts = path.Substring(1).Split('/', 2);
+						Transform found = null;
+						for (Transform t = s_scene_parent.gameObject.transform; t != null && found == null; t = t.parent) found = Named(t, parts[0]);
+						if (found != null && parts.Length > 1) found = found.Find(parts[1]);
 						return found == null ? null : objectType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(objectType);
 					}
 					// A component field refers to that component on a prefab.

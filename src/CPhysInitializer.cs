@@ -7,8 +7,8 @@ namespace DLLBridge
 {
     /// <summary>
     /// Hands the host's providers to the native simulation and keeps them alive until Destroy.
-    /// The simulation calls back into the record provider (laps, finishes, resets) and the car data
-    /// provider (setups); the callback delegates are held here so they are not collected while
+    /// The simulation calls back into the record provider (laps, finishes, resets), the car data
+    /// provider (setups) and the PhysX provider (car bodies); the callback delegates are held here so they are not collected while
     /// native code has their pointers.
     /// </summary>
     public class CPhysInitializer
@@ -23,6 +23,10 @@ namespace DLLBridge
         private delegate void cardata_get_setup_f(out GarageSetup dst, int car);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate float track_info_real_f(string table, string key, float dflt);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void px_create_car_f(ref PhysType.LFrame f, float mass, ref CalmeNo.Point3D inertia_tensor, ref CalmeNo.Point3D model_offset, IntPtr user);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void px_create_ghost_car_f(ref PhysType.LFrame f, ref CalmeNo.Point3D model_offset);
 
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new_lap, record_race_over_f race_over);
@@ -30,6 +34,8 @@ namespace DLLBridge
         private static extern void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup);
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetValueFileService(track_info_real_f track_info_real);
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car);
 
         private readonly List<object> m_items = new List<object>();
         private record_reset_f m_reset;
@@ -37,6 +43,8 @@ namespace DLLBridge
         private record_race_over_f m_race_over;
         private cardata_get_setup_f m_get_setup;
         private track_info_real_f m_track_info_real;
+        private px_create_car_f m_px_create_car;
+        private px_create_ghost_car_f m_px_create_ghost_car;
         private IIntPtrValueFileService m_vf_service;
 
         public void AddItem(object item)
@@ -57,6 +65,10 @@ namespace DLLBridge
             if (pxp != null)
             {
                 pxp.SetClient(new PhysXClient());
+                // The simulation asks the provider for each car's rigid body as it creates the car.
+                m_px_create_car = (ref PhysType.LFrame f, float mass, ref CalmeNo.Point3D inertia_tensor, ref CalmeNo.Point3D model_offset, IntPtr user) => pxp.CreateCar(f, mass, inertia_tensor, model_offset, user);
+                m_px_create_ghost_car = (ref PhysType.LFrame f, ref CalmeNo.Point3D model_offset) => pxp.CreateGhostCar(f, model_offset);
+                PhysHostSetPhysXProvider(m_px_create_car, m_px_create_ghost_car);
             }
 
             IValueFileObjectCollectionProvider vfocp = item as IValueFileObjectCollectionProvider;
@@ -129,6 +141,7 @@ namespace DLLBridge
             PhysHostSetRecordProvider(null, null, null);
             PhysHostSetCarDataProvider(null);
             PhysHostSetValueFileService(null);
+            PhysHostSetPhysXProvider(null, null);
             if (m_vf_service != null)
             {
                 m_vf_service.AbandonAllHandles();
@@ -140,6 +153,8 @@ namespace DLLBridge
             m_race_over = null;
             m_get_setup = null;
             m_track_info_real = null;
+            m_px_create_car = null;
+            m_px_create_ghost_car = null;
         }
     }
 }

@@ -6,8 +6,9 @@
  * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the
  * racing cars run laps at constant, slightly different lap times (from the track's reference lap),
  * so they keep grid order.
- * Lap and finish events go to the host's record provider, and setups are read from the host's
- * car data provider (both handed over by CPhysInitializer through the PhysHost* exports).
+ * Lap and finish events go to the host's record provider, setups are read from the host's car
+ * data provider, and each created car gets its rigid body from the host's PhysX provider (all
+ * handed over by CPhysInitializer through the PhysHost* exports).
  *
  * The structs below mirror the sequential layouts declared in src/PhysType.cs.
  */
@@ -140,12 +141,16 @@ typedef void (*record_new_lap_f)(int car, int lap, float time, int pos);
 typedef void (*record_race_over_f)(int car, int laps_down, int laps_led, float racetime, int place);
 typedef void (*cardata_get_setup_f)(GarageSetup *dst, int car);
 typedef float (*track_info_real_f)(const char *table, const char *key, float dflt);
+typedef void (*px_create_car_f)(LFrame *f, float mass, Point3D *inertia, Point3D *model_offset, void *user);
+typedef void (*px_create_ghost_car_f)(LFrame *f, Point3D *model_offset);
 
 static record_reset_f g_rec_reset;
 static record_new_lap_f g_rec_new_lap;
 static record_race_over_f g_rec_race_over;
 static cardata_get_setup_f g_get_setup;
 static track_info_real_f g_track_info_real;
+static px_create_car_f g_px_create_car;
+static px_create_ghost_car_f g_px_create_ghost_car;
 
 typedef struct {
 	CarPhobConstructionData d;
@@ -335,6 +340,9 @@ EXPORT void PhysHostSetRecordProvider(record_reset_f reset, record_new_lap_f new
 }
 EXPORT void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup) { g_get_setup = get_setup; }
 EXPORT void PhysHostSetValueFileService(track_info_real_f f) { g_track_info_real = f; }
+EXPORT void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car) {
+	g_px_create_car = create_car; g_px_create_ghost_car = create_ghost_car;
+}
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -366,6 +374,17 @@ EXPORT void PhysicsCreateCar(const CarPhobConstructionData *d) {
 	c->d = *d;
 	c->racing = d->cartype == PLAYER_CAR || d->cartype == AI_CAR || d->cartype == NET_CAR;
 	c->camera_type = 0;
+	/* The host builds the car's body: cars stand in a line down the z axis, in creation order. */
+	LFrame f;
+	Point3D none = { 0, 0, 0 };
+	memset(&f, 0, sizeof f);
+	f.pos.z = -8.0f * (S.car_cnt - 1);
+	f.q.w = 1;
+	if (d->cartype == GHOST_CAR) {
+		if (g_px_create_ghost_car) g_px_create_ghost_car(&f, &none);
+	} else if (g_px_create_car) {
+		g_px_create_car(&f, d->mass, &none, &none, c);
+	}
 }
 
 EXPORT void PhysicsStart(void) {

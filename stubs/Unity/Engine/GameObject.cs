@@ -158,7 +158,7 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CloneTree(map);
-			copy.m_asset = false;
+			foreach (object o in map.Values) if (o is GameObject g) g.m_asset = false;
 			copy.name = name + "(Clone)";
 			foreach (object o in map.Values)
 				for (Type t = o.GetType(); t != null && t != typeof(Object); t = t.BaseType)

@@ -90,7 +90,7 @@ namespace UnityEngine
 		{
 			JObject o = token as JObject;
 			if (o == null) return null;
-			Type[] named = o.Properties().Select(p => FindType(p.Name)).ToArray();
+			Type[] named = o.Properties().Where(p => p.Name != "children" && p.Name != "active").Select(p => FindType(p.Name)).ToArray();
 			if (named.Length > 0 && named.All(t => t != null))
 			{
 				if (named.Length == 1 && typeof(ScriptableObject).IsAssignableFrom(named[0]) && type.IsAssignableFrom(named[0]))
@@ -131,7 +131,8 @@ namespace UnityEngine
 			GameObject go = source != null ? source.Clone(parent) : new GameObject(name);
 			if (source == null && parent != null) go.transform.SetParent(parent, false);
 			if (source != null) go.name = name == "" || name == "prefab" ? source.name : name;
-			bool active = go.activeSelf;
+			// "active": false, an object saved inactive (as a scene's m_IsActive).
+			bool active = go.activeSelf && !(components["active"] is JValue a && a.Type == JTokenType.Boolean && !(bool)a);
 			if (asset) { go.m_asset = true; go.m_scene = default(SceneManagement.Scene); }
 			else go.SetActive(false);
 			JsonSerializer serializer = JsonSerializer.Create(JsonSettings);
@@ -141,7 +142,7 @@ namespace UnityEngine
 			{
 				foreach (JProperty p in components.Properties())
 				{
-					if (p.Name == "prefab") continue;
+					if (p.Name == "prefab" || p.Name == "active") continue;
 					if (p.Name == "children")
 					{
 						// Children: objects of components, prefab paths (copies), or named objects.
@@ -160,7 +161,7 @@ namespace UnityEngine
 				}
 			}
 			finally { s_scene_parent = outer; }
-			if (!asset) go.SetActive(active);
+			if (!asset || !active) go.SetActive(active);
 			return go;
 		}
 
@@ -205,11 +206,11 @@ namespace UnityEngine
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);
 				}
-				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject))
-					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || FindType(p.Name) != null))
+				if (token is JObject o && o.Count > 0 && s_scene_parent != null && (typeof(Component).IsAssignableFrom(objectType) || objectType == typeof(GameObject) || objectType == typeof(Object))
+					&& o.Properties().All(p => p.Name == "children" || p.Name == "prefab" || p.Name == "active" || FindType(p.Name) != null))
 				{
 					GameObject child = BuildObject(reader.Path, o, s_scene_parent.gameObject.m_asset, s_scene_parent);
-					return objectType == typeof(GameObject) ? child : (object)child.GetComponent(objectType);
+					return objectType == typeof(GameObject) || objectType == typeof(Object) ? child : (object)child.GetComponent(objectType);
 				}
 				if (token is JObject o2) return FromJson(o2, objectType) ?? (o2.Count == 0 ? Blank(objectType) : null);
 				return null;
@@ -250,6 +251,9 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			// A prefab asked for by one of its component types is that component of the prefab.
+			if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+				return (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(systemTypeInstance);
 			foreach (string f in Files(path))
 			{
 				Object o = FromFile(f, systemTypeInstance);

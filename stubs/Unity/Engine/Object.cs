@@ -100,7 +100,10 @@ namespace UnityEngine
 				foreach (Component c in go.m_components)
 					if (IsAlive(c) && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
 			}
-			return found.ToArray();
+			// An array of the type asked for, as the engine makes it (a caller may cast it to that type's array).
+			Array typed = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+			return (Object[])typed;
 		}
 	}
 }

@@ -295,8 +295,8 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			m_decal_hat.Clear();
 			m_decal_hat.Add(new PaintKitSpriteChooserData());
 			string[] labels = new string[1] { "Test Name" };
-			list.Add(MachDataElementUtil.MakeVListSubDataElement("FirstName", "First Name", MachDataElementUtil.CreateControlNodes(labels), labels[0]));
-			list.Add(MachDataElementUtil.MakeVListSubDataElement("LastName", "Last Name", MachDataElementUtil.CreateControlNodes(labels), labels[0]));
+			list.Add(MachDataElementUtil.MakeVListSubDataElement("FirstName", "First Name", MachDataElementUtil.CreateControlNodes<string>(labels), labels[0]));
+			list.Add(MachDataElementUtil.MakeVListSubDataElement("LastName", "Last Name", MachDataElementUtil.CreateControlNodes<string>(labels), labels[0]));
 			list.Add((MachVListSubDataElement)MachDataElementUtil.MakeVListCategory("Preset Select"));
 			list.Add(MachDataElementUtil.MakeVListSubDataElement("Preset", "  Preset", MachDataElementUtil.CreateControlNodes(0, 100, 1), 0.ToString()));
 			list.Add((MachVListSubDataElement)MachDataElementUtil.MakeVListCategory("Head"));
@@ -837,7 +837,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 				label = "Last Name";
 			}
 			string[] labels = new string[1] { name_info.nameEntry };
-			m_menu_controller.UpdateDataElement(name_info.fieldId, MachDataElementUtil.MakeVListSubDataElement(name_info.fieldId, label, MachDataElementUtil.CreateControlNodes(labels), labels[0]));
+			m_menu_controller.UpdateDataElement(name_info.fieldId, MachDataElementUtil.MakeVListSubDataElement(name_info.fieldId, label, MachDataElementUtil.CreateControlNodes<string>(labels), labels[0]));
 		}
 
 		/// <summary>

@@ -37,17 +37,19 @@ public class QuickRaceFlowTests
 			Assert.True(BootedGame.ToMainMenu());
 			ToTile(true);
 			Step(KeyCode.Return, "Common_MachLeagueSelectionHandler");
+			// Over to the next series and back to the first (the current league is kept for the tests after).
 			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.LeftArrow);
 			Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
-			Assert.Equal(LeagueType.XFINITY, LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
+			Assert.Equal(LeagueType.CUP, LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
 			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 			PersonaId driver = GSProxy.gameState.GetSelectedDrivers()[0].base_persona_id;
 
-			// The track screen's race settings (Y): a change kept on leaving them.
+			// The track screen's race settings (Y): the player tire wear (eighth row) changed and kept on leaving them.
 			string before = RaceSettings();
 			Step(KeyCode.Y, "Options_TabRootHandler");
-			BootedGame.Press(KeyCode.DownArrow);
+			for (int i = 0; i < 7; i++) BootedGame.Press(KeyCode.DownArrow);
 			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Escape, "MachPopupHandler");
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");

@@ -31,13 +31,6 @@ namespace Tests.GameState
 		{
 			LeagueType old_league = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CAREER);
-			// The paint kit screen has the player pick a car number before a career begins.
-			for (LeagueType l = LeagueType.CUP; l < LeagueType.MAX; l++)
-			{
-				var kit = GSProxy.playerState.GetPaintKitDefinition(l);
-				kit.car_number = GSProxy.gameState.GetGameDataProvider().careerCarNumberList[7].id;
-				GSProxy.playerState.SetPaintKitDefinition(kit);
-			}
 			ICareerProgress career = GSProxy.gameState.GetCareerProgress();
 			Assert.True(BootedGame.Run(career.Activate(GSProxy.gameState.GetGameDataProvider(), LeagueType.CUP)));
 			Assert.True(BootedGame.Run(career.NotifyStartNewSeason()));

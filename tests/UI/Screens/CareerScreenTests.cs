@@ -25,12 +25,6 @@ namespace Tests.UI.Screens
 			career_state.ResetSaveDataGameYearDependent();
 			try
 			{
-				for (LeagueType l = LeagueType.CUP; l < LeagueType.MAX; l++)
-				{
-					var kit = GSProxy.playerState.GetPaintKitDefinition(l);
-					kit.car_number = GSProxy.gameState.GetGameDataProvider().careerCarNumberList[7].id;
-					GSProxy.playerState.SetPaintKitDefinition(kit);
-				}
 				ICareerProgress career = GSProxy.gameState.GetCareerProgress();
 				Assert.True(BootedGame.Run(career.Activate(GSProxy.gameState.GetGameDataProvider(), LeagueType.CUP)));
 				Assert.True(BootedGame.Run(career.NotifyStartNewSeason()));

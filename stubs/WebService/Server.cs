@@ -637,6 +637,9 @@ namespace WebServiceStandIn
 					var item = (JsonObject)req.DeepClone();
 					item["Version"] = m_news.TryGetValue(id, out JsonObject old) ? (int)old["Version"] + 1 : 1;
 					if (item["Order"] == null) item["Order"] = id;
+					// The article's texts are strings, empty where the publisher gave none (the game reads their length).
+					foreach (string f in new[] { "Title", "Brief", "Text", "TextAttribution", "TextSource", "ImageAttribution", "Category" })
+						if (item[f] == null) item[f] = "";
 					m_news[id] = item;
 					return new JsonObject { ["Version"] = (int)item["Version"] };
 				}

@@ -31,6 +31,15 @@ public sealed class BootedGame
 		s_booted = true;
 		Directory.CreateDirectory(UserFolder);
 		Environment.SetEnvironmentVariable("USERPROFILE", UserFolder);
+#if FLOW
+		// The program's temporary cache (the news feed's) in the test's folder, not the machine's shared
+		// one; no web service answers (a free port nothing listens on) unless a test starts one.
+		Environment.SetEnvironmentVariable("UNITY_TEMPORARY_CACHE_PATH", Path.Combine(UserFolder, "cache"));
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		Environment.SetEnvironmentVariable("WEB_SERVICE_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/");
+		probe.Stop();
+#endif
 		Application.logMessageReceived += (condition, stack, type) =>
 		{
 			if (type == LogType.Exception || type == LogType.Error) Errors.Add(condition + Environment.NewLine + stack);

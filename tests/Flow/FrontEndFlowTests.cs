@@ -52,4 +52,41 @@ public class FrontEndFlowTests
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
+
+	[Fact]
+	public void With_no_web_service_the_connection_popup_reports_it_and_the_news_tile_shows_no_articles()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			// The shared progress popup (Common_MachBasicScreen): connecting, then its error, which Enter closes.
+			OpenTile("MULTIPLAYER", "Multiplayer_ConnectionHandler", KeyCode.RightArrow, KeyCode.RightArrow);
+			Assert.True(BootedGame.RunUntil(() => { BootedGame.Press(KeyCode.Return); return BootedGame.TopScreen != "Multiplayer_ConnectionHandler"; }, 100));
+			// The shared popup (MachPopup): the news feed has no articles.
+			OpenTile("NEWS_FEED", "MachPopupHandler", KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow);
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void Unpaid_the_upsell_stays_on_enter_and_esc_goes_back_to_the_title()
+	{
+		using (BootedGame.PaidLicence()) Assert.True(BootedGame.ToMainMenu());
+		// The store answers unpaid (no trial races left): past the title, the trial check's upsell.
+		// A short Esc: held on into the title, it would quit the program there.
+		Input.SetKey(KeyCode.Escape, true);
+		UnityEngine.StandIn.Engine.Step();
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.True(BootedGame.RunUntilTop("Common_MachTitleHandler"), "on " + BootedGame.TopScreen);
+		BootedGame.Press(KeyCode.Return);
+		Assert.True(BootedGame.RunUntil(() => SceneManager.GetSceneByName("TrialUpSell").isLoaded, 1200));
+		// Enter asks the store for its product page: nothing is bought, the upsell stays.
+		BootedGame.Press(KeyCode.Return);
+		Assert.True(SceneManager.GetSceneByName("TrialUpSell").isLoaded);
+		BootedGame.Press(KeyCode.Escape);
+		Assert.True(BootedGame.RunUntilTop("Common_MachTitleHandler", 6000), "on " + BootedGame.TopScreen);
+		Assert.False(SceneManager.GetSceneByName("TrialUpSell").isLoaded);
+		using (BootedGame.PaidLicence()) Assert.True(BootedGame.ToMainMenu());
+		Assert.Empty(BootedGame.Errors);
+	}
 }

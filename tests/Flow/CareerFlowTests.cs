@@ -31,7 +31,8 @@ public class CareerFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			string before = CareerSettings();
-			// The Career tile is the main menu's first.
+			// The Career tile is the main menu's first, right of the top-left tile (the menu keeps the last tile chosen).
+			foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
 			Step(KeyCode.Return, "Career_IntroHubHandler");
 			// The hub's tiles: Start My Career, Career Options, Custom Start.
 			BootedGame.Press(KeyCode.RightArrow);

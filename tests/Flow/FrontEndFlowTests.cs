@@ -4,12 +4,13 @@ using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility.MemCard;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The front end from the main menu and the title, with the keyboard: the keys, the shared popups, the upsell, options and news.</summary>
-[Collection("Game")]
+[Collection("Game, front end")]
 public class FrontEndFlowTests
 {
 	static void Step(KeyCode key, string next, int max_frames = 3000)
@@ -36,18 +37,26 @@ public class FrontEndFlowTests
 
 	static int Tab() { return TopScreenOf().GetValue<int>("GetSelectedTab"); }
 
+	/// <summary>Q back to that options tab (the options remember the last one).</summary>
+	static void ToTab(int tab)
+	{
+		for (int i = 0; i < 10 && Tab() != tab; i++) BootedGame.Press(KeyCode.Q);
+		Assert.Equal(tab, Tab());
+	}
+
 	[Fact]
 	public void E_and_Q_page_the_options_tabs()
 	{
 		using (BootedGame.PaidLicence())
 		{
 			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			Assert.Equal(0, Tab());
+			ToTab(0);
 			BootedGame.Press(KeyCode.E);
 			Assert.Equal(1, Tab());
 			BootedGame.Press(KeyCode.E);
 			BootedGame.Press(KeyCode.Q);
 			Assert.Equal(1, Tab());
+			ToTab(0);
 			Assert.True(BootedGame.ToMainMenu());
 			Assert.Empty(BootedGame.Errors);
 		}
@@ -73,10 +82,15 @@ public class FrontEndFlowTests
 	{
 		using (BootedGame.PaidLicence()) Assert.True(BootedGame.ToMainMenu());
 		// The store answers unpaid (no trial races left): past the title, the trial check's upsell.
-		// A short Esc: held on into the title, it would quit the program there.
-		Input.SetKey(KeyCode.Escape, true);
-		UnityEngine.StandIn.Engine.Step();
-		Input.SetKey(KeyCode.Escape, false);
+		// Short Esc taps until the main menu takes one: held on into the title, Esc would quit the program there.
+		Assert.True(BootedGame.RunUntil(() =>
+		{
+			Input.SetKey(KeyCode.Escape, true);
+			UnityEngine.StandIn.Engine.Step();
+			UnityEngine.StandIn.Engine.Step();
+			Input.SetKey(KeyCode.Escape, false);
+			return BootedGame.RunUntil(() => BootedGame.TopScreen != "Common_GridMainMenuHandler", 60);
+		}, 20));
 		Assert.True(BootedGame.RunUntilTop("Common_MachTitleHandler"), "on " + BootedGame.TopScreen);
 		BootedGame.Press(KeyCode.Return);
 		Assert.True(BootedGame.RunUntil(() => SceneManager.GetSceneByName("TrialUpSell").isLoaded, 1200));
@@ -89,4 +103,72 @@ public class FrontEndFlowTests
 		using (BootedGame.PaidLicence()) Assert.True(BootedGame.ToMainMenu());
 		Assert.Empty(BootedGame.Errors);
 	}
+
+	static string SavedSettings() { return JsonConvert.SerializeObject(GSProxy.playerState.GetSettingsData()); }
+
+	/// <summary>
+	/// On the age verification tab: the date entry (today), down to its year row (it reopens on the row
+	/// left selected), the year that many years back, accepted and confirmed.
+	/// </summary>
+	static bool AgeVerifiedWithBirthYearBack(int downs, int years)
+	{
+		Step(KeyCode.Return, "Options_AgeVerificationHandler");
+		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.DownArrow);
+		for (int i = 0; i < years; i++) BootedGame.Press(KeyCode.LeftArrow);
+		Step(KeyCode.Return, "MachPopupHandler");
+		Step(KeyCode.Return, "Options_TabRootHandler");
+		return GSProxy.playerState.GetSettingsData().playerAgeIsVerified;
+	}
+
+	[Fact]
+	public void Options_changed_on_each_kind_of_page_are_saved_on_leaving_and_the_age_gate_is_21()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+			ToTab(0);
+			string before = SavedSettings();
+			// A value on the driving, controller, visual and sound pages (tabs 1, 2, 5, 6; the adjust page's
+			// rows are saved in the first-run test's expert settings).
+			KeyCode[][] per_tab = { new KeyCode[0], new[] { KeyCode.RightArrow }, new[] { KeyCode.LeftArrow }, new KeyCode[0], new KeyCode[0],
+				new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow }, new[] { KeyCode.RightArrow } };
+			for (int tab = 0; tab < per_tab.Length; tab++)
+			{
+				Assert.Equal(tab, Tab());
+				foreach (KeyCode k in per_tab[tab]) BootedGame.Press(k);
+				BootedGame.Press(KeyCode.E);
+			}
+			// Leaving asks to save the changes; Enter saves them.
+			Step(KeyCode.Escape, "MachPopupHandler");
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			string saved = SavedSettings();
+			var changed = new List<string>();
+			foreach (var p in JObject.Parse(before).Properties()) if (!JToken.DeepEquals(p.Value, JObject.Parse(saved)[p.Name])) changed.Add(p.Name);
+			Assert.Equal(new[] { "musicVolume", "VSync", "drivingAidsPreset", "perPlayerSettings" }, changed);
+
+			// Read back from the user folder, as the next start does.
+			JsonConvert.PopulateObject(before, GSProxy.playerState.GetSettingsData(), new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Assert.Equal(saved, SavedSettings());
+
+			// The age verification tab: a birthday 20 years back is refused, 21 years back accepted.
+			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+			ToTab(0);
+			for (int i = 0; i < 7; i++) BootedGame.Press(KeyCode.E);
+			Assert.False(AgeVerifiedWithBirthYearBack(2, 20));
+			Assert.True(AgeVerifiedWithBirthYearBack(0, 21));
+			// The options keep the last tab for the next visit (the career's options too): back to the first.
+			ToTab(0);
+			Assert.True(BootedGame.ToMainMenu());
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
 }
+
+/// <summary>
+/// The same booted program, after the "Game" collection (see FlowOrder): these tests go back through the
+/// title (which reloads the save) and leave the options' remembered tab and rows, which the career
+/// test's keys take as they are after a fresh first run.
+/// </summary>
+[CollectionDefinition("Game, front end")]
+public sealed class FrontEndCollection : ICollectionFixture<BootedGame> { }

@@ -28,11 +28,11 @@ public class CareerFlowTests
 		return s;
 	}
 
-	/// <summary>A key pressed for one frame (the text entry takes Enter held, so a longer press goes on to the screen under it).</summary>
-	static void Tap(KeyCode key)
+	/// <summary>A key pressed for a few frames only (the text entry takes Enter held, so a longer press goes on to the screen under it).</summary>
+	static void Tap(KeyCode key, int frames)
 	{
 		Input.SetKey(key, true);
-		Engine.Step();
+		for (int i = 0; i < frames; i++) Engine.Step();
 		Input.SetKey(key, false);
 	}
 
@@ -40,10 +40,11 @@ public class CareerFlowTests
 	static void EnterFirstName(params KeyCode[] letters)
 	{
 		Wait(150);
-		Tap(KeyCode.Return);
-		Assert.True(BootedGame.RunUntilTop("PCTextInputPopupHandler"));
+		Tap(KeyCode.Return, 3);
+		Assert.True(BootedGame.RunUntilTop("PCTextInputPopupHandler"), "on " + BootedGame.TopScreen);
 		foreach (KeyCode k in letters) BootedGame.Press(k);
-		Tap(KeyCode.Return);
+		// The entry reads the keyboard itself: one frame of Enter, let go before the menus hear it.
+		Tap(KeyCode.Return, 1);
 		Assert.True(BootedGame.RunUntilTop("Common_CharacterCreatorHandler"));
 	}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using DORNEMEX;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.MemCard;
@@ -10,10 +11,10 @@ using Xunit;
 [Collection("Game")]
 public class CareerFlowTests
 {
-	static void Step(KeyCode key, string next)
+	static void Step(KeyCode key, string next, int wait = 150)
 	{
 		// Some career screens animate a while before they take input (the news headlines wait two seconds).
-		Wait(150);
+		Wait(wait);
 		BootedGame.Press(key);
 		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
 	}
@@ -103,6 +104,44 @@ public class CareerFlowTests
 		}
 	}
 
+	/// <summary>
+	/// From the main menu, a new career by Custom Start in the series right of the first (the Career
+	/// tile, Custom Start, the series, Start My Career, the creator with a first name typed, the
+	/// series' news and agent, joining a team), to the hub over its incentive offer and tutorial.
+	/// </summary>
+	static void NewCareerToHub()
+	{
+		Assert.True(BootedGame.ToMainMenu());
+		ResetCareer();
+		Step(KeyCode.Return, "Career_IntroHubHandler");
+		BootedGame.Press(KeyCode.RightArrow);
+		BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, "Career_CustomStartSelectHandler");
+		BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, "Career_IntroHubHandler");
+		BootedGame.Press(KeyCode.LeftArrow);
+		BootedGame.Press(KeyCode.LeftArrow);
+		Step(KeyCode.Return, "Common_CharacterCreatorHandler");
+		EnterFirstName(KeyCode.A, KeyCode.N, KeyCode.N);
+		Step(KeyCode.X, "MachPopupHandler");
+		Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
+		// The series' news and its agent, then the team: join one, its contract, the seat it offers.
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_PostSeasonSplashHandler");
+		Step(KeyCode.Return, "Career_JoinOrOwnHandler");
+		Step(KeyCode.Return, "Career_ContractCommitmentHandler");
+		Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
+		Step(KeyCode.Return, "MachPopupHandler");
+		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		// The hub opens with the incentive offer and its tutorial over it.
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
+		Step(KeyCode.Return, "Career_TabRootHandler");
+	}
+
 	[Fact]
 	public void Start_my_career_creates_the_driver_with_its_name_and_saves_the_new_career()
 	{
@@ -137,35 +176,7 @@ public class CareerFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			Assert.True(BootedGame.ToMainMenu());
-			ResetCareer();
-			Step(KeyCode.Return, "Career_IntroHubHandler");
-			BootedGame.Press(KeyCode.RightArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Career_CustomStartSelectHandler");
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Career_IntroHubHandler");
-			BootedGame.Press(KeyCode.LeftArrow);
-			BootedGame.Press(KeyCode.LeftArrow);
-			Step(KeyCode.Return, "Common_CharacterCreatorHandler");
-			EnterFirstName(KeyCode.A, KeyCode.N, KeyCode.N);
-			Step(KeyCode.X, "MachPopupHandler");
-			Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
-			// The series' news and its agent, then the team: join one, its contract, the seat it offers.
-			Step(KeyCode.Return, "Career_AgentHandler");
-			Step(KeyCode.Return, "Career_AgentHandler");
-			Step(KeyCode.Return, "Career_PostSeasonSplashHandler");
-			Step(KeyCode.Return, "Career_JoinOrOwnHandler");
-			Step(KeyCode.Return, "Career_ContractCommitmentHandler");
-			Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
-			Step(KeyCode.Return, "MachPopupHandler");
-			Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
-			Step(KeyCode.Return, "Career_AgentHandler");
-			Step(KeyCode.Return, "Career_AgentHandler");
-			// The hub opens with the incentive offer and its tutorial over it.
-			Step(KeyCode.Return, "BaseTutorialScreenHandler");
-			Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
+			NewCareerToHub();
 			Assert.Empty(BootedGame.Errors);
 			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 			string hub = Saved();
@@ -177,6 +188,44 @@ public class CareerFlowTests
 			Assert.Equal(series, LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
 			Assert.Equal(hub, Saved());
 			Assert.StartsWith("True ann ", hub);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The player's standings points, money and the season's current event, as the hub shows them.</summary>
+	static string Season()
+	{
+		return InCareer(cp =>
+		{
+			ISeasonProgress season = cp.GetCurrentSeasonProgress();
+			int points = season.GetCurrentStandingsInfo().First(s => s.participantId == season.GetPlayerParticipantId()).championshipPoints;
+			return season.GetCurrentEventIdx() + " " + points + " " + cp.GetCareerPlayerState().GetMoney();
+		});
+	}
+
+	[Fact]
+	public void Simulated_race_from_the_hub_pays_and_scores_and_the_career_is_saved()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewCareerToHub();
+			string before = Season();
+			// Y on the event tab simulates the race after a confirmation; its summary, then the calendar.
+			Step(KeyCode.Y, "MachPopupHandler");
+			Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
+			Step(KeyCode.Return, "Career_Calendar_PopupHandler", 600);
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			string after = Season();
+			string[] b = before.Split(' '), a = after.Split(' ');
+			Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
+			Assert.True(int.Parse(a[1]) > int.Parse(b[1]), before + " -> " + after);
+			Assert.True(int.Parse(a[2]) > int.Parse(b[2]), before + " -> " + after);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(after, Season());
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DORNEMEX;
 using DORNEMEX.GameState;
@@ -16,7 +17,7 @@ public class CareerFlowTests
 		// Some career screens animate a while before they take input (the news headlines wait two seconds).
 		Wait(wait);
 		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
+		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
 	}
 
 	/// <summary>The career mode's race settings as the career options page reads and writes them.</summary>
@@ -204,6 +205,31 @@ public class CareerFlowTests
 		});
 	}
 
+	/// <summary>
+	/// Y on the hub's event tab simulates the race after a confirmation; its summary, then what the
+	/// race brought (an incentive contract's end), the calendar, each taken with Enter, back to the hub.
+	/// </summary>
+	static List<string> SimulateRace()
+	{
+		Step(KeyCode.Y, "MachPopupHandler");
+		Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
+		var popups = new List<string>();
+		for (int i = 0; i < 20; i++)
+		{
+			// The hub shows between the popups for a while: back when it stays on top.
+			int settled = 0;
+			BootedGame.RunUntil(() => (settled = BootedGame.TopScreen == "Career_TabRootHandler" ? settled + 1 : 0) > 300 || (BootedGame.TopScreen != "Career_TabRootHandler" && BootedGame.TopScreen != ""), 1200);
+			if (settled > 300) return popups;
+			Wait(450);
+			popups.Add(BootedGame.TopScreen);
+			// A new contract offer: Continue (its second choice) stays on the event tab.
+			if (BootedGame.TopScreen == "Career_NewContractHandler") BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.Return);
+		}
+		Assert.Fail("on " + BootedGame.TopScreen + " after " + string.Join(", ", popups) + " " + string.Join("\n", BootedGame.Errors));
+		return popups;
+	}
+
 	[Fact]
 	public void Simulated_race_from_the_hub_pays_and_scores_and_the_career_is_saved()
 	{
@@ -211,11 +237,7 @@ public class CareerFlowTests
 		{
 			NewCareerToHub();
 			string before = Season();
-			// Y on the event tab simulates the race after a confirmation; its summary, then the calendar.
-			Step(KeyCode.Y, "MachPopupHandler");
-			Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
-			Step(KeyCode.Return, "Career_Calendar_PopupHandler", 600);
-			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Contains("Career_Calendar_PopupHandler", SimulateRace());
 			string after = Season();
 			string[] b = before.Split(' '), a = after.Split(' ');
 			Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
@@ -226,6 +248,33 @@ public class CareerFlowTests
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			Step(KeyCode.Return, "Career_TabRootHandler");
 			Assert.Equal(after, Season());
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void After_the_last_race_the_post_season_begins_the_next_season_and_it_is_saved()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewCareerToHub();
+			int season = InCareer(cp => cp.GetCurrentSeasonCount());
+			for (int i = 0; i < 3; i++) SimulateRace();
+			// The last race of the season leads into the post season: the agent, the splash, join a
+			// team, its contract and seat, the summary, the agent's new season, the hub on it.
+			List<string> post = SimulateRace();
+			Assert.Contains("Career_PostSeasonSplashHandler", post);
+			Assert.Contains("Career_PostSeasonConfirmHandler", post);
+			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
+			string next = Season();
+			Assert.StartsWith("0 0 ", next);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
+			Assert.Equal(next, Season());
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}

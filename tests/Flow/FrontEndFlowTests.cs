@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.Input;
+using DORNEMEX.Platform.PC;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility.MemCard;
 using Newtonsoft.Json;
@@ -112,6 +115,30 @@ public class FrontEndFlowTests
 		Assert.False(SceneManager.GetSceneByName("TrialUpSell").isLoaded);
 		using (BootedGame.PaidLicence()) Assert.True(BootedGame.ToMainMenu());
 		Assert.Empty(BootedGame.Errors);
+	}
+
+	[Fact]
+	public void A_key_mapped_on_the_controller_mapping_page_is_saved_on_leaving_and_read_back()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+			ToTab(0);
+			for (int i = 0; i < 4; i++) BootedGame.Press(KeyCode.E);
+			// Up from the first control wraps to the last (replay: toggle music); Enter waits for its new key.
+			BootedGame.Press(KeyCode.UpArrow);
+			Step(KeyCode.Return, "Options_MapButton_PopupHandler");
+			Step(KeyCode.H, "Options_TabRootHandler");
+			ToTab(0);
+			Step(KeyCode.Escape, "MachPopupHandler");
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			// Read back from the user folder (Config/User0Controls.cfg), as the next start does.
+			IVirtualPCController vc = ((IPCPlatformFeatures)PlatformProxy.platformFeatures).GetPCControllerManager().GetVirtualController(0);
+			vc.ClearDigitalMappingsForControl(ControllerDigitalControlType.REPLAY_TOGGLE_MUSIC);
+			vc.LoadMappings();
+			Assert.Contains(vc.GetDigitalMappings(), m => m.GetVirtualControl() == ControllerDigitalControlType.REPLAY_TOGGLE_MUSIC && m.GetControllerName() == "Keyboard" && m.GetControlName() == "H");
+			Assert.Empty(BootedGame.Errors);
+		}
 	}
 
 	static string SavedSettings() { return JsonConvert.SerializeObject(GSProxy.playerState.GetSettingsData()); }

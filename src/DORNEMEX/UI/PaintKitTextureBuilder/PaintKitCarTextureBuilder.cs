@@ -399,7 +399,26 @@ namespace DORNEMEX.UI.PaintKitTextureBuilder
             PaintKitDefinition def = GSProxy.playerState.GetPaintKitDefinition(league);
             BuildCarTexture(def);
             yield return null;
-            m_car_textures[new KeyValuePair<PaintkitMode, LeagueType>(mode, league)] = new RenderTexture(m_car_target);
+            keep_car(mode, league);
+        }
+
+        /// <summary>
+        /// Copies the render target into the finished texture kept for the league. A texture kept
+        /// before is written over, not replaced: the custom car appearances built from it show the
+        /// kit last saved.
+        /// </summary>
+        void keep_car(PaintkitMode mode, LeagueType league)
+        {
+            KeyValuePair<PaintkitMode, LeagueType> key = new KeyValuePair<PaintkitMode, LeagueType>(mode, league);
+            Texture kept;
+            if (m_car_textures.TryGetValue(key, out kept) && kept is RenderTexture)
+            {
+                Graphics.Blit(m_car_target, (RenderTexture)kept);
+            }
+            else
+            {
+                m_car_textures[key] = new RenderTexture(m_car_target);
+            }
         }
 
         /// <summary>
@@ -441,7 +460,7 @@ namespace DORNEMEX.UI.PaintKitTextureBuilder
         public IEnumerator SaveCurrentCamTargetTexture(PaintKitDefinition def)
         {
             yield return null;
-            m_car_textures[new KeyValuePair<PaintkitMode, LeagueType>(car_texture_mode(), def.league)] = new RenderTexture(m_car_target);
+            keep_car(car_texture_mode(), def.league);
         }
 
         public IEnumerator SaveCurrentCamTargetTexture(OutfitDefinition def)

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using DORNEMEX;
+using DORNEMEX.CarManager;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.PaintKitTextureBuilder;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
 using Xunit;
@@ -66,6 +69,15 @@ public class CreatorFlowTests
 		}
 	}
 
+	/// <summary>From the Career tile: down to Quick Race, right past My Driver to My Cars.</summary>
+	static void ToMyCars()
+	{
+		BootedGame.Press(KeyCode.DownArrow);
+		BootedGame.Press(KeyCode.RightArrow);
+		BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, "Common_PaintKitHandler");
+	}
+
 	static string Kit()
 	{
 		var pk = GSProxy.playerState.GetPaintKitDefinition(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
@@ -79,11 +91,8 @@ public class CreatorFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			string before = Kit();
-			// From the Career tile: down to Quick Race, right past My Driver to My Cars.
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Common_PaintKitHandler");
+			bool given = ((DORNEMEX.Platform.PC.PCPlatAchievements)PlatformProxy.platformUserFeatures.GetAchievements()).IsCompleted(AwardType.CUSTOM_CAR_CREATED);
+			ToMyCars();
 			List<string> awards = Awards(() =>
 			{
 				// The style page opens on the paint scheme: down to the base paint, its colour
@@ -98,12 +107,90 @@ public class CreatorFlowTests
 				Step(KeyCode.Return, "Common_GridMainMenuHandler");
 			});
 			Assert.Empty(BootedGame.Errors);
-			Assert.Contains("Achievement completed: CUSTOM_CAR_CREATED", awards);
+			// Given on the first save of a kit (unless an earlier test's save gave it).
+			Assert.True(given || awards.Contains("Achievement completed: CUSTOM_CAR_CREATED"));
 
 			string saved = Kit();
 			Assert.NotEqual(before, saved);
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			Assert.Equal(saved, Kit());
+		}
+	}
+
+	[Fact]
+	public void My_cars_sets_number_rim_and_a_decal_and_shows_them_on_the_custom_car()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			Assert.True(BootedGame.ToMainMenu());
+			var before = new PaintKitCarTextureBuilder.PaintKitDefinition(CarModel.FORD, LeagueType.CUP);
+			before.CopyPaintKitDefinition(GSProxy.playerState.GetPaintKitDefinition(LeagueType.CUP));
+			ToMyCars();
+			// The style page (no stripe rows without a scheme): down past the base paint to the
+			// number, the next one; down past its fill to the rim style, the next one.
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			// The decals page opens on the hood: its picker, the next decal set, its first decal.
+			BootedGame.Press(KeyCode.E);
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.Press(KeyCode.E);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.Return);
+			Step(KeyCode.Escape, "MachPopupHandler");
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+
+			var kit = GSProxy.playerState.GetPaintKitDefinition(LeagueType.CUP);
+			Assert.NotEqual(before.car_number, kit.car_number);
+			Assert.NotEqual(before.rim_style, kit.rim_style);
+			// The second decal set is the name table's flags, in the first bundle.
+			Assert.Equal("0:1:0", kit.decals[0].asset_bundle_idx + ":" + kit.decals[0].set + ":" + kit.decals[0].idx_in_set);
+
+			// The car shown on leaving is the custom car, on the texture the saved kit was built on.
+			ICarAppearance car = CarAppearanceManager.GetCarAppearance(CarAppearanceId.GetLocalCustomAppearanceId(LeagueType.CUP));
+			Assert.Same(PaintKitCarTextureBuilder.Instance.GetRenderedCarTexture(LeagueType.CUP), car.paintjob);
+		}
+	}
+
+	/// <summary>On the series page: the series picker, the series below or above, then the make below.</summary>
+	static void SwitchSeries(KeyCode series, bool next_make, LeagueType league)
+	{
+		BootedGame.Press(KeyCode.Q);
+		BootedGame.Press(KeyCode.Return);
+		BootedGame.Press(series);
+		BootedGame.Press(KeyCode.Return);
+		if (next_make) BootedGame.Press(KeyCode.DownArrow);
+		Step(KeyCode.Return, "MachPopupHandler");
+		BootedGame.Press(KeyCode.Return);
+		// The paint kit opens again on the new series' car.
+		Assert.True(BootedGame.RunUntil(() => LeagueManager.Instance.GetCurrentLeagueInfo().leagueType == league));
+		Assert.True(BootedGame.RunUntilTop("Common_PaintKitHandler"));
+	}
+
+	[Fact]
+	public void My_cars_switches_series_and_make_and_saves_the_new_make()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			Assert.True(BootedGame.ToMainMenu());
+			CarModel make = GSProxy.playerState.GetPaintKitDefinition(LeagueType.XFINITY).model;
+			ToMyCars();
+			SwitchSeries(KeyCode.DownArrow, true, LeagueType.XFINITY);
+			// The make differs from the one saved for the series: leaving asks to save it.
+			Step(KeyCode.Escape, "MachPopupHandler");
+			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			Assert.Equal((CarModel)(((int)make + 1) % 3), GSProxy.playerState.GetPaintKitDefinition(LeagueType.XFINITY).model);
+
+			// Back to the first series on its saved make, which leaves without asking.
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.RunUntilTop("Common_PaintKitHandler"));
+			SwitchSeries(KeyCode.UpArrow, false, LeagueType.CUP);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
 		}
 	}
 }

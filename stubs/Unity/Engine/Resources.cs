@@ -172,14 +172,21 @@ namespace UnityEngine
 		/// <summary>The scene object whose components are being read, if any.</summary>
 		[ThreadStatic] static Transform s_scene_parent;
 
-		/// <summary>Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them.</summary>
+		/// <summary>
+		/// Scene data shipped as Resources/Scenes/NAME.json: one root object, or an array of them. A root
+		/// written {"NAME":{...}}, a name no class has, is an object of that name (as named children are).
+		/// </summary>
 		internal static bool BuildScene(string scene_name)
 		{
 			string file = Path.Combine(Root, "Scenes", scene_name + ".json");
 			if (!File.Exists(file)) return false;
 			JToken token = JToken.Parse(File.ReadAllText(file));
 			foreach (JObject root in token is JArray a ? a.OfType<JObject>() : new[] { (JObject)token })
-				BuildObject(root.Properties().First().Name, root, false);
+			{
+				JProperty first = root.Properties().First();
+				if (root.Count == 1 && first.Value is JObject parts && first.Name != "children" && FindType(first.Name) == null) BuildObject(first.Name, parts, false);
+				else BuildObject(first.Name, root, false);
+			}
 			return true;
 		}
 

@@ -112,7 +112,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> m_props = new Dictionary<int, object>();
 		readonly HashSet<string> m_keywords = new HashSet<string>();
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { this.shader = shader; name = ""; }
 		// A material asset whose data is missing art: blank.
 		Material() : this((Shader)null) { }
 		public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.m_props) m_props[kv.Key] = kv.Value; m_keywords.UnionWith(source.m_keywords); }

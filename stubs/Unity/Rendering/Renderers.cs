@@ -10,12 +10,12 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		bool m_enabled = true;
-		Material[] m_materials = new Material[0];
+		[SerializeField] Material[] m_Materials = new Material[0];
 		MaterialPropertyBlock m_block;
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public bool isVisible { get { return false; } }
-		public Material sharedMaterial { get { return m_materials.Length > 0 ? m_materials[0] : null; } set { if (m_materials.Length == 0) m_materials = new Material[1]; m_materials[0] = value; } }
-		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } set { m_materials = (Material[])(value ?? new Material[0]).Clone(); } }
+		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
+		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])(value ?? new Material[0]).Clone(); } }
 		/// <summary>As in Unity, reading material(s) gives this renderer its own copies.</summary>
 		public Material material
 		{
@@ -24,12 +24,12 @@ namespace UnityEngine
 		}
 		public Material[] materials { get { MakeOwn(); return sharedMaterials; } set { sharedMaterials = value; } }
 		bool m_own;
-		internal override void ResetForClone() { m_materials = (Material[])m_materials.Clone(); m_own = false; }
+		internal override void ResetForClone() { m_Materials = (Material[])m_Materials.Clone(); m_own = false; }
 		void MakeOwn()
 		{
 			if (m_own) return;
 			m_own = true;
-			for (int i = 0; i < m_materials.Length; i++) if (m_materials[i] != null) m_materials[i] = new Material(m_materials[i]) { name = m_materials[i].name + " (Instance)" };
+			for (int i = 0; i < m_Materials.Length; i++) if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
 		}
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		public bool receiveShadows { get; set; } = true;
@@ -97,14 +97,14 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		Mesh m_mesh;
+		[SerializeField] Mesh m_Mesh;
 		bool m_own;
-		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; m_own = false; } }
+		public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; m_own = false; } }
 		/// <summary>As in Unity, reading mesh gives this filter its own copy.</summary>
 		public Mesh mesh
 		{
-			get { if (!m_own && m_mesh != null) { Mesh m = new Mesh(); m.CopyFrom(m_mesh); m.name = m_mesh.name + " Instance"; m_mesh = m; m_own = true; } return m_mesh; }
-			set { m_mesh = value; m_own = true; }
+			get { if (!m_own && m_Mesh != null) { Mesh m = new Mesh(); m.CopyFrom(m_Mesh); m.name = m_Mesh.name + " Instance"; m_Mesh = m; m_own = true; } return m_Mesh; }
+			set { m_Mesh = value; m_own = true; }
 		}
 	}
 

@@ -416,7 +416,23 @@ EXPORT void PhysicsRestartNewRaceMode(int mode, int restart_type) {
 EXPORT void PhysicsPause(void) { S.paused = 1; }
 EXPORT void PhysicsUnpause(void) { S.paused = 0; }
 EXPORT void PhysicsSetRaceday(BOOL32 on) { S.raceday = on != 0; }
-EXPORT void PhysicsPostRace(void) {}
+/* The contest is declared over: once the leader has the flag, the cars still running take it as
+   each completes its lap at its own pace, in the order they cross the line. */
+EXPORT void PhysicsPostRace(void) {
+	if (S.mode != RM_RACE || !S.leader_finished) return;
+	while (!S.race_over) {
+		int next = -1;
+		float next_t = 0;
+		for (int i = 0; i < S.car_cnt; ++i) {
+			Car *c = &S.car[i];
+			if (!c->racing || c->finished) continue;
+			float cross = (c->laps_done + 1) * c->lap_time;
+			if (next < 0 || cross < next_t) { next = i; next_t = cross; }
+		}
+		if (next < 0) break;
+		car_completes_lap(next, next_t);
+	}
+}
 EXPORT void PhysicsStop(void) { S.started = 0; }
 EXPORT void PhysicsEnd(void) { S.begun = 0; S.car_cnt = 0; }
 EXPORT void PhysicsAbortRace(void) { S.race_over = 1; }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (AnimationModule): the Animator keeps its parameters and, per layer,
 // the state it was told to play; a state's normalizedTime runs with time over the length of the clip of
-// that name in its controller (a state with no such clip counts as finished: 1). No pose is computed.
+// that name in its controller (a state with no such clip counts as finished: 1). Each frame after the
+// updates, a set trigger moves to the state its controller names for it, and the clip events passed
+// are sent to the object. No pose is computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,17 +37,46 @@ namespace UnityEngine
 		public float weight { get { return 1f; } }
 	}
 
+	/// <summary>
+	/// A controller's clips. Written in data, it lists its states (the editor's state machine, which the
+	/// engine does not expose): each a clip of the state's name and length, the trigger whose setting
+	/// moves the animator to it, and the clip's events.
+	/// </summary>
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+		[Serializable]
+		public class State { public string name = ""; public float length; public string trigger = ""; public AnimationEvent[] events = new AnimationEvent[0]; }
+		[SerializeField] State[] m_States = new State[0];
+		AnimationClip[] m_clips;
+		public AnimationClip[] animationClips
+		{
+			get { return m_clips ?? (m_clips = m_States.Select(st => new AnimationClip { name = st.name, length = st.length, events = st.events }).ToArray()); }
+			set { m_clips = value; }
+		}
+		/// <summary>The state a trigger of this name moves to, or null.</summary>
+		internal string StateForTrigger(string trigger) { return m_States.FirstOrDefault(st => st.trigger != "" && st.trigger == trigger)?.name; }
 	}
 
 	public class Motion : Object { }
 
 	public class AnimationClip : Motion
 	{
+		AnimationEvent[] m_events = new AnimationEvent[0];
 		public float length { get; set; }
 		public bool legacy { get; set; }
+		public AnimationEvent[] events { get { return (AnimationEvent[])m_events.Clone(); } set { m_events = (AnimationEvent[])(value ?? new AnimationEvent[0]).Clone(); } }
+		public void AddEvent(AnimationEvent evt) { events = m_events.Append(evt).ToArray(); }
+	}
+
+	/// <summary>A clip's event: when the clip's time passes it, the function is sent to the animator's object.</summary>
+	[Serializable]
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName = "";
+		public string stringParameter = "";
+		public float floatParameter;
+		public int intParameter;
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
@@ -71,7 +102,7 @@ namespace UnityEngine
 		}
 		internal static string NameOf(int hash) { lock (s_names) return s_names.TryGetValue(hash, out string n) ? n : ""; }
 
-		class Layer { public int state; public float start_time; public float offset; public float weight = 1f; public string name = ""; }
+		class Layer { public int state; public float start_time; public float offset; public float weight = 1f; public string name = ""; public int evaluated_state; public float evaluated_start = float.NaN; public float evaluated_time; }
 		Dictionary<int, Layer> m_layers = new Dictionary<int, Layer>();
 		Dictionary<int, AnimatorControllerParameter> m_params = new Dictionary<int, AnimatorControllerParameter>();
 		Dictionary<int, object> m_values = new Dictionary<int, object>();
@@ -152,6 +183,35 @@ namespace UnityEngine
 		{
 			AnimationClip clip = ClipOf(GetLayer(layerIndex).state);
 			return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { m_clip = clip } };
+		}
+
+		/// <summary>
+		/// The engine's evaluation after the frame's updates: a set trigger that moves to a state of the
+		/// controller plays it (and is used up); the events of each layer's clip that its time passed
+		/// since the last evaluation are sent to the object.
+		/// </summary>
+		internal void Evaluate()
+		{
+			if (runtimeAnimatorController == null) return;
+			foreach (int id in m_values.Keys.ToList())
+			{
+				if (!(m_params.TryGetValue(id, out var p) && p.type == AnimatorControllerParameterType.Trigger && GetBool(id))) continue;
+				string to = runtimeAnimatorController.StateForTrigger(p.name);
+				if (to == null) continue;
+				m_values[id] = false;
+				Play(to, 0, 0f);
+			}
+			foreach (Layer l in m_layers.Values.ToList())
+			{
+				AnimationClip clip = ClipOf(l.state);
+				if (l.state != l.evaluated_state || l.start_time != l.evaluated_start) { l.evaluated_state = l.state; l.evaluated_start = l.start_time; l.evaluated_time = l.offset * (clip != null ? clip.length : 0f) - 1e-6f; }
+				if (clip == null) continue;
+				float t = l.offset * clip.length + (Now - l.start_time) * speed;
+				foreach (AnimationEvent e in clip.events)
+					if (e.time > l.evaluated_time && e.time <= t && Object.IsAlive(this) && gameObject.activeInHierarchy)
+						gameObject.SendMessage(e.functionName, e.stringParameter != "" ? (object)e.stringParameter : null);
+				l.evaluated_time = t;
+			}
 		}
 
 		/// <summary>Steps the animator by hand: its states' time moves on by deltaTime * speed.</summary>

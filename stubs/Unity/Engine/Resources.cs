@@ -100,8 +100,15 @@ namespace UnityEngine
 					GameObject prefab = BuildObject("", o, true);
 					return prefab;
 				}
-				// One other engine class written empty (a material, an animator controller): that asset blank, missing art.
-				if (named.Length == 1 && type.IsAssignableFrom(named[0]) && !o.Properties().First().Value.HasValues) return Blank(named[0]);
+				// One other engine class written empty (a material, an animator controller): that asset blank, missing art;
+				// written with fields (an animator controller's states), that asset with them.
+				if (named.Length == 1 && type.IsAssignableFrom(named[0]))
+				{
+					Object blank = Blank(named[0]);
+					if (blank != null && o.Properties().First().Value is JObject fields && fields.HasValues)
+						using (JsonReader r = fields.CreateReader()) JsonSerializer.Create(JsonSettings).Populate(r, blank);
+					return blank;
+				}
 				return null;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility.MemCard;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -275,6 +277,62 @@ public class CareerFlowTests
 			Step(KeyCode.Return, "Career_TabRootHandler");
 			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
 			Assert.Equal(next, Season());
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The hub's selected tab (its payload: event 0, then work plan, team management, team driver, standings, future plans, about me).</summary>
+	static int Tab()
+	{
+		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
+		foreach (IMachScreenHandler h in (Stack<IMachScreenHandler>)f.GetValue(MachUIWindowManager.Instance))
+			if (h.GetType().Name == "Career_TabRootHandler") return h.GetScreen().GetValue<int>("GetSelectedTab");
+		return -1;
+	}
+
+	[Fact]
+	public void Hub_tabs_on_the_bumpers_open_their_screens_and_about_me_renames_the_driver()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewCareerToHub();
+			// A driver of a team the player does not own: event, team driver, standings, future plans, about me.
+			Assert.Equal(0, Tab());
+			var tabs = new List<int>();
+			for (int i = 0; i < 3; i++) { BootedGame.Press(KeyCode.E); Wait(100); tabs.Add(Tab()); }
+			Assert.Equal(new[] { 3, 4, 5 }, tabs);
+			// Future plans: Y the selected team's interest, X the sponsors'.
+			Step(KeyCode.Y, "Career_TeamInterestHandler");
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Step(KeyCode.X, "Career_SponsorInterestHandler");
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			BootedGame.Press(KeyCode.Q);
+			Assert.Equal(4, Tab());
+			BootedGame.Press(KeyCode.E);
+			// About me, its tutorial first: Enter the reputation, P the stats, X the driver.
+			Step(KeyCode.E, "BaseTutorialScreenHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(6, Tab());
+			Step(KeyCode.Return, "Career_ReputationHandler");
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Step(KeyCode.P, "Career_StatsHandler");
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Step(KeyCode.X, "Common_CharacterCreatorHandler");
+			EnterFirstName(KeyCode.B, KeyCode.O);
+			Step(KeyCode.X, "MachPopupHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(6, Tab());
+			string renamed = Saved();
+			Assert.StartsWith("True bo ", renamed);
+			// Esc goes back to the event tab, then leaves.
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Assert.Equal(0, Tab());
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(renamed, Saved());
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}

@@ -114,6 +114,22 @@ public class CareerFlowTests
 	/// </summary>
 	static void NewCareerToHub()
 	{
+		NewCareerToTeamChoice();
+		Step(KeyCode.Return, "Career_ContractCommitmentHandler");
+		Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
+		Step(KeyCode.Return, "MachPopupHandler");
+		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		// The hub opens with the incentive offer and its tutorial over it.
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
+		Step(KeyCode.Return, "Career_TabRootHandler");
+	}
+
+	/// <summary>The new career's first steps, to its choice between joining a team and owning one.</summary>
+	static void NewCareerToTeamChoice()
+	{
 		Assert.True(BootedGame.ToMainMenu());
 		ResetCareer();
 		Step(KeyCode.Return, "Career_IntroHubHandler");
@@ -128,21 +144,11 @@ public class CareerFlowTests
 		EnterFirstName(KeyCode.A, KeyCode.N, KeyCode.N);
 		Step(KeyCode.X, "MachPopupHandler");
 		Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
-		// The series' news and its agent, then the team: join one, its contract, the seat it offers.
+		// The series' news and its agent, then the team: join one (its contract, the seat it offers) or own one.
 		Step(KeyCode.Return, "Career_AgentHandler");
 		Step(KeyCode.Return, "Career_AgentHandler");
 		Step(KeyCode.Return, "Career_PostSeasonSplashHandler");
 		Step(KeyCode.Return, "Career_JoinOrOwnHandler");
-		Step(KeyCode.Return, "Career_ContractCommitmentHandler");
-		Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
-		Step(KeyCode.Return, "MachPopupHandler");
-		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
-		Step(KeyCode.Return, "Career_AgentHandler");
-		Step(KeyCode.Return, "Career_AgentHandler");
-		// The hub opens with the incentive offer and its tutorial over it.
-		Step(KeyCode.Return, "BaseTutorialScreenHandler");
-		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
-		Step(KeyCode.Return, "Career_TabRootHandler");
 	}
 
 	[Fact]

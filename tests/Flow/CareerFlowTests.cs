@@ -343,4 +343,90 @@ public class CareerFlowTests
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
+
+	/// <summary>
+	/// A new career that owns its team: its logo, sponsor, first chassis, first employee (and its
+	/// training), the work plan (X assigns the employees, X again starts the work), the car, to the hub.
+	/// </summary>
+	static void NewOwnedTeamToHub()
+	{
+		NewCareerToTeamChoice();
+		// Own a team: its logo, sponsor, first chassis, first employee (and its training), the
+		// work plan (X assigns the employees, X again starts the work), the car.
+		BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, "Career_LogoSelectionHandler");
+		Step(KeyCode.Return, "Career_SponsorSelectionHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_PurchaseChassisHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_EmployeeHireHandler");
+		Step(KeyCode.Return, "MachPopupHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_EmployeeTraining_PopupHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_WorkPlanAssignmentHandler");
+		Step(KeyCode.X, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_WorkPlanAssignmentHandler");
+		Step(KeyCode.X, "MachPopupHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_CarPreviewHandler");
+		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
+		Step(KeyCode.Return, "Career_TabRootHandler");
+	}
+
+	/// <summary>The player's team in the series: owned, its employees, chassis and engine department level in the player's bay, the money.</summary>
+	static string Team(LeagueType series)
+	{
+		return InCareer(cp =>
+		{
+			int bay = cp.GetPlayerBayIndex(series);
+			return cp.HasPlayerOwnedTeamInLeague(series) + " " + cp.GetAllEmployees(series, bay).Length + " " + cp.GetChassisCount(series, bay) + " "
+				+ cp.GetDepartment(series, bay, TeamDepartmentType.TDT_ENGINE).level + " " + cp.GetCareerPlayerState().GetMoney();
+		});
+	}
+
+	[Fact]
+	public void Owning_a_team_takes_a_logo_sponsor_chassis_employee_and_work_plan_and_the_owner_buys_hires_and_upgrades_in_the_hub()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewOwnedTeamToHub();
+			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
+			string[] owned = Team(series).Split(' ');
+			Assert.Equal(new[] { "True", "1", "1" }, owned.Take(3));
+			// The owner's tabs: the work plan buys a chassis (right to the next slot, Enter), team
+			// management hires (right to the free slot) and Y raises a department (up, Enter).
+			Step(KeyCode.E, "BaseTutorialScreenHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(1, Tab());
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Career_PurchaseChassisHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Step(KeyCode.E, "BaseTutorialScreenHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(2, Tab());
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Career_EmployeeHireHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Step(KeyCode.Y, "Career_DepartmentManagementHandler");
+			BootedGame.Press(KeyCode.UpArrow);
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			string[] grown = Team(series).Split(' ');
+			Assert.Equal(new[] { "True", "2", "2", (int.Parse(owned[3]) + 1).ToString() }, grown.Take(4));
+			Assert.True(int.Parse(grown[4]) < int.Parse(owned[4]));
+			Assert.Empty(BootedGame.Errors);
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(string.Join(" ", grown), Team(series));
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
 }

@@ -409,7 +409,9 @@ EXPORT void PhysicsUpdatePlayerSetups(void) {
 EXPORT void PhysicsRestartNewRaceMode(int mode, int restart_type) {
 	if (!S.begun) return;
 	S.mode = mode;
-	if (restart_type != PRT_CONTINUE && g_rec_reset) g_rec_reset();
+	/* A new contest starts its records afresh; the race day's idle modes keep the last contest's
+	   (its results stay readable after the race). */
+	if (restart_type != PRT_CONTINUE && is_contest() && g_rec_reset) g_rec_reset();
 	reset_contest();
 }
 

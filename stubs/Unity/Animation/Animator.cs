@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (AnimationModule): the Animator keeps its parameters and, per layer,
 // the state it was told to play; a state's normalizedTime runs with time over the length of the clip of
 // that name in its controller (a state with no such clip counts as finished: 1). Each frame after the
-// updates, a set trigger moves to the state its controller names for it, and the clip events passed
-// are sent to the object. No pose is computed.
+// updates, a set trigger moves to the state its controller names for it, the clip events passed are
+// sent to the object, and a state whose clip has played moves on to its next state. No pose is computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,7 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		[Serializable]
-		public class State { public string name = ""; public float length; public string trigger = ""; public AnimationEvent[] events = new AnimationEvent[0]; }
+		public class State { public string name = ""; public float length; public string trigger = ""; public string next = ""; public AnimationEvent[] events = new AnimationEvent[0]; }
 		[SerializeField] State[] m_States = new State[0];
 		AnimationClip[] m_clips;
 		public AnimationClip[] animationClips
@@ -55,6 +55,8 @@ namespace UnityEngine
 		}
 		/// <summary>The state a trigger of this name moves to, or null.</summary>
 		internal string StateForTrigger(string trigger) { return m_States.FirstOrDefault(st => st.trigger != "" && st.trigger == trigger)?.name; }
+		/// <summary>The state that follows this one when its clip has played (its exit), or null.</summary>
+		internal string NextState(int state) { State st = m_States.FirstOrDefault(x => Animator.StringToHash(x.name) == state); return st == null || st.next == "" ? null : st.next; }
 	}
 
 	public class Motion : Object { }
@@ -211,6 +213,8 @@ namespace UnityEngine
 					if (e.time > l.evaluated_time && e.time <= t && Object.IsAlive(this) && gameObject.activeInHierarchy)
 						gameObject.SendMessage(e.functionName, e.stringParameter != "" ? (object)e.stringParameter : null);
 				l.evaluated_time = t;
+				string next = runtimeAnimatorController.NextState(l.state);
+				if (next != null && t >= clip.length) Play(next, m_layers.First(kv => kv.Value == l).Key, 0f);
 			}
 		}
 

@@ -230,7 +230,7 @@ namespace UnityEngine
 						Transform found = null;
 						for (Transform t = s_scene_parent.gameObject.transform; t != null && found == null; t = t.parent) found = Named(t, parts[0]);
 						if (found != null && parts.Length > 1) found = found.Find(parts[1]);
-						return found == null ? null : objectType == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(objectType);
+						return found == null ? null : objectType == typeof(GameObject) || objectType == typeof(Object) ? found.gameObject : (object)found.GetComponent(objectType);
 					}
 					// A component field refers to that component on a prefab.
 					return typeof(Component).IsAssignableFrom(objectType) ? (Load(path, typeof(GameObject)) as GameObject)?.GetComponent(objectType) : Load(path, objectType);

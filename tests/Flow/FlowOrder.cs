@@ -7,12 +7,12 @@ using Xunit.Abstractions;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("FlowOrder", "Flow")]
 
-/// <summary>The first-run setup first (only a fresh user folder shows it), then the "Game" collection; the race day last (it does not come back yet).</summary>
+/// <summary>The first-run setup first (only a fresh user folder shows it), then the "Game" collection.</summary>
 public sealed class FlowOrder : ITestCollectionOrderer
 {
 	public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
 	{
-		return collections.OrderBy(c => c.DisplayName != "First run").ThenBy(c => c.DisplayName == "Race day").ThenBy(c => c.DisplayName);
+		return collections.OrderBy(c => c.DisplayName != "First run").ThenBy(c => c.DisplayName);
 	}
 }
 

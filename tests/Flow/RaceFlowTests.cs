@@ -1,50 +1,137 @@
+using System.Linq;
 using DORNEMEX;
 using DORNEMEX.GameState;
-using DORNEMEX.UI;
-using DORNEMEX.Utility.Coroutines;
-using UnityEngine.SceneManagement;
+using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
+using DORNEMEX.Utility.MemCard;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A race day started as the quick race starts it, from the main menu: UIRaceEntryPoint.DoRace on the
-/// current series' first event. The race itself does not yet run to its end (see the README), so
-/// this test has no way back to the main menu and runs last (FlowOrder sorts its collection last).
+/// A race day from the main menu's quick race, with the keyboard: RaceLoader, the track's day scene
+/// and its game master, the race-day menus, the race with the AI to its end, the results, and the way
+/// back through DoRace to the quick race, which records them.
 /// </summary>
-[Collection("Race day")]
+[Collection("Game")]
 public class RaceFlowTests
 {
+	static void Step(KeyCode key, string next)
+	{
+		BootedGame.Press(key);
+		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
+	}
+
+	/// <summary>The in-race visual of this type showing (under that collection, if named).</summary>
+	static bool Shows<T>(string collection = null) where T : Component
+	{
+		return Object.FindObjectsOfType<T>().Any(v => collection == null || v.transform.parent.name == collection);
+	}
+
+	/// <summary>The key, then frames until the next visual shows and its transition has played.</summary>
+	static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
+	{
+		BootedGame.Press(key);
+		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key);
+		BootedGame.RunUntil(() => false, 100);
+	}
+
+	/// <summary>
+	/// On the quick race's track screen, the race settings (Y): down to the race length row (as the
+	/// screen shows it selected), Left or Right until it is the length wanted, back up to the row it
+	/// opened on (the screen remembers its row), and out (leaving asks to keep a change). The length
+	/// it had is returned.
+	/// </summary>
+	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
+	{
+		Step(KeyCode.Y, "Options_TabRootHandler");
+		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
+		System.Func<TrackSettingsConfig.RaceLengthType> length = () => settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length");
+		string first = settings.GetValue<string>("CurrentSelection");
+		int downs = 0;
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
+		TrackSettingsConfig.RaceLengthType was = length();
+		for (int i = 0; i < 8 && length() != wanted; i++) BootedGame.Press(length() > wanted ? KeyCode.LeftArrow : KeyCode.RightArrow);
+		Assert.Equal(wanted, length());
+		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
+		Assert.Equal(first, settings.GetValue<string>("CurrentSelection"));
+		BootedGame.Press(KeyCode.Escape);
+		Assert.True(BootedGame.RunUntil(() => BootedGame.TopScreen == "MachPopupHandler" || BootedGame.TopScreen == "Common_MachTrackSelectionHandler", 600));
+		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+		else Assert.True(BootedGame.RunUntilTop("Common_MachTrackSelectionHandler"));
+		return was;
+	}
+
+	/// <summary>From the main menu to the quick race's track screen.</summary>
+	static void ToQuickRaceTrack()
+	{
+		Assert.True(BootedGame.ToMainMenu());
+		// Career is selected: down to Quick Race.
+		BootedGame.Press(KeyCode.DownArrow);
+		Step(KeyCode.Return, "Common_MachLeagueSelectionHandler");
+		Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
+		Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+	}
+
+	/// <summary>Enter on the track: the race day opens in practice, its landing screen over the in-game overlay.</summary>
+	static void ToRaceDay()
+	{
+		BootedGame.Press(KeyCode.Return);
+		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));
+		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE && Shows<RearViewMirror>(), 600));
+		BootedGame.RunUntil(() => false, 300);
+	}
+
 	[Fact]
-	public void DoRace_loads_the_track_day_scene_and_its_provider_manager_starts_the_game_master()
+	public void Quick_race_runs_the_race_day_to_its_results_and_comes_back_with_them()
 	{
 		using (BootedGame.PaidLicence())
 		{
-			Assert.True(BootedGame.ToMainMenu());
-			// The quick race's choices as its screens leave them: one player, the series' first driver.
-			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
-			GSProxy.gameState.GetQuickRace().SetPlayerCount(1);
-			ILeagueDataProvider league = LeagueManager.Instance.GetCurrentLeagueDataProvider();
-			PersonaId persona = league.personaList[0].id;
-			GSProxy.gameState.GetSelectedDrivers().Set(0, persona, CarAppearanceManager.GetDefaultCarAppearanceForPersona(persona));
-			IEventInfo race = league.eventList[0];
-			DORNEMEXCoroutine.StartCoroutine(UIRaceEntryPoint.DoRace(new SimpleUIRaceEntryHandler(), race));
-
-			// RaceLoader's configurator names the track's day scene, its loader brings it in from the bundle.
-			Assert.True(BootedGame.RunUntil(() => SceneManager.GetSceneByName(race.track.dayAssets.sceneName).isLoaded, 3000));
-			Assert.True(SceneManager.GetSceneByName("RaceLoader").isLoaded);
-			// The scene's provider manager wakes and starts through the race message relayer: the game
-			// master starts the simulation, which has the PhysX provider build every car's body.
-			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 600));
-			Assert.Equal(race.track.resourceId, DORNEMEXProviderManager.GetGlobal().GetTrackname());
+			ToQuickRaceTrack();
+			// The shortest race the settings offer; the length the tests after expect is put back at the end.
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
+			ToRaceDay();
 			Assert.NotNull(DORNEMEXOptionsHub.GetGlobal().GetRaceResultsHandler());
-			for (int car = 0; car < NMGIEngineCore.CarList.GetGlobal().Count(); car++)
-				Assert.NotNull(DORNEMEXProviderManager.GetGlobal().GetPhysXProvider().GetRigidBody(car));
-			// The weekend opens in practice (the simulation ticks it), the in-game overlay up.
-			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE && UnityEngine.Object.FindObjectOfType<RearViewMirror>() != null, 600));
+			IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+			LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
+			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+
+			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying, Y to the race.
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			var message = new PhysType.LDeityMessage();
+			PhysDLL.DeityGetMessage(message);
+			Assert.Equal(3, message.num_laps);
+
+			// The field runs its laps; the player's car (first on the grid) takes the flag, the others follow.
+			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			CRecordProvider record = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
+			Assert.True(record.AreAllCarsFinished());
+			Assert.Equal(0, record.GetPlaceByCar(DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0)));
+
+			// The winner declines the burnout (Esc), goes on to the trophy, the finish event and out of the track.
+			BootedGame.RunUntil(() => false, 300);
+			BootedGame.Press(KeyCode.Escape);
+			PressUntil(KeyCode.Return, () => Shows<VSTrophy>());
 			BootedGame.RunUntil(() => false, 200);
+			PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.Press(KeyCode.Return);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceLength(length);
+
+			// DoRace handed the results to the quick race, which recorded and saved them.
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			Assert.Equal(races + 1, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
 }
-
-[CollectionDefinition("Race day")]
-public sealed class RaceDayCollection : ICollectionFixture<BootedGame> { }

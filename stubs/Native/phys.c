@@ -396,7 +396,12 @@ EXPORT void PhysicsStart(void) {
 		float t = g_track_info_real("AIMediumSimCup", "speedrating_laptime_override", BASE_LAP_TIME);
 		if (t > 0) S.base_lap_time = t;
 	}
-	for (int v = 0; v < MAX_VIEWPORTS; ++v) S.viewport_focus[v] = v < S.car_cnt ? v : 0;
+	/* Each viewport follows its player's car (created with flags 4 | player index), else the car of its index. */
+	for (int v = 0; v < MAX_VIEWPORTS; ++v) {
+		S.viewport_focus[v] = v < S.car_cnt ? v : 0;
+		for (int i = 0; i < S.car_cnt; ++i)
+			if (S.car[i].d.cartype == PLAYER_CAR && (S.car[i].d.flags & 4) && (S.car[i].d.flags & 3) == v) { S.viewport_focus[v] = i; break; }
+	}
 	for (int i = 0; i < S.car_cnt; ++i) fetch_setup(i);
 	reset_contest();
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using DORNEMEX;
+using DORNEMEX.Game;
 using DORNEMEX.GameState;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.Utility.MemCard;
@@ -221,6 +222,12 @@ public class CareerFlowTests
 	{
 		Step(KeyCode.Y, "MachPopupHandler");
 		Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
+		return PopupsToHub();
+	}
+
+	/// <summary>After a race, its summary and what the race brought (an incentive contract's end, a new contract offer), the calendar, each taken with Enter, back to the hub.</summary>
+	static List<string> PopupsToHub()
+	{
 		var popups = new List<string>();
 		for (int i = 0; i < 20; i++)
 		{
@@ -425,6 +432,68 @@ public class CareerFlowTests
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			Step(KeyCode.Return, "Career_TabRootHandler");
 			Assert.Equal(string.Join(" ", grown), Team(series));
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>
+	/// X on the hub's event tab opens the career's race settings: down to the race length row, Left
+	/// to its shortest (4%), back up, out (Enter keeps a change), back on the hub.
+	/// </summary>
+	static void ShortestCareerRaces()
+	{
+		Step(KeyCode.X, "Options_TabRootHandler");
+		IMachScreen settings = Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
+		System.Func<TrackSettingsConfig.RaceLengthType> length = () => settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length");
+		int downs = 0;
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
+		for (int i = 0; i < 8; i++) BootedGame.Press(KeyCode.LeftArrow);
+		Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_4, length());
+		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
+		// Leaving with a change asks to keep it.
+		BootedGame.Press(KeyCode.Escape);
+		Assert.True(BootedGame.RunUntil(() => BootedGame.TopScreen == "MachPopupHandler" || BootedGame.TopScreen == "Career_TabRootHandler", 600));
+		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, "Career_TabRootHandler");
+		else Assert.True(BootedGame.RunUntilTop("Career_TabRootHandler"));
+	}
+
+	[Fact]
+	public void Career_race_from_the_hub_runs_the_race_day_and_its_results_are_committed_paid_and_saved()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewCareerToHub();
+			ShortestCareerRaces();
+			string before = Season();
+			// Enter on the event tab (once it takes input): the race day, its landing screen in practice.
+			Wait(300);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), "on " + BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
+			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE, 600));
+			Wait(300);
+			// Enter: the race-day menu; Y to qualifying, Y to the race, Enter starts it.
+			foreach (KeyCode k in new[] { KeyCode.Return, KeyCode.Y, KeyCode.Y }) { BootedGame.Press(k); Wait(400); }
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE, 600));
+			// The field runs its laps to the speed rating; then the results, the payout, the standings, each on Enter.
+			Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<DORNEMEXSpeedRatingPresenter>().Length > 0, 6000));
+			Wait(300);
+			BootedGame.Press(KeyCode.Escape);
+			for (int i = 0; i < 12 && !BootedGame.RunUntilTop("Career_RaceSummary_PopupHandler", 300); i++) BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			// Back through DoRace: the results committed, the summary, the calendar, the hub.
+			Assert.Contains("Career_Calendar_PopupHandler", PopupsToHub());
+			string after = Season();
+			string[] b = before.Split(' '), a = after.Split(' ');
+			Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
+			Assert.True(int.Parse(a[1]) > int.Parse(b[1]), before + " -> " + after);
+			Assert.True(int.Parse(a[2]) > int.Parse(b[2]), before + " -> " + after);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(after, Season());
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}

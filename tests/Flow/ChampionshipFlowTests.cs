@@ -1,4 +1,8 @@
+using System.Linq;
+using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
 using Xunit;
@@ -30,6 +34,64 @@ public class ChampionshipFlowTests
 		return saved;
 	}
 
+	static bool Shows<T>(string collection = null) where T : Component
+	{
+		return Object.FindObjectsOfType<T>().Any(v => collection == null || v.transform.parent.name == collection);
+	}
+
+	/// <summary>The key (again while nothing comes: a race-day menu takes it once it has settled), then frames until the next visual shows and its transition has played.</summary>
+	static void PressUntil(KeyCode key, System.Func<bool> shown)
+	{
+		bool came = false;
+		for (int i = 0; i < 4 && !came; i++)
+		{
+			BootedGame.Press(key);
+			came = BootedGame.RunUntil(shown, 400);
+		}
+		Assert.True(came, "nothing came after " + key + ": " + string.Join("\n", BootedGame.Errors));
+		BootedGame.RunUntil(() => false, 100);
+	}
+
+	/// <summary>From the season's home, the championship settings (X): the race length row to its shortest, back up to the row it opened on, and out (keeping the change).</summary>
+	static void ShortestRaces()
+	{
+		Step(KeyCode.X, "Options_TabRootHandler");
+		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
+		int downs = 0;
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
+		for (int i = 0; i < 8; i++) BootedGame.Press(KeyCode.LeftArrow);
+		Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length"));
+		// Back up to the row it opened on (the screen remembers its row for the next visit).
+		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
+		Step(KeyCode.Escape, "MachPopupHandler");
+		Step(KeyCode.Return, "Championship_MachSeasonHomeHandler");
+	}
+
+	/// <summary>Enter on the season's home: the next event's race day, practice and qualifying skipped (Y), the race to its end and back through DoRace.</summary>
+	static void RaceTheNextEvent()
+	{
+		BootedGame.Press(KeyCode.Return);
+		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));
+		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE && Shows<RearViewMirror>(), 600));
+		BootedGame.RunUntil(() => false, 300);
+		PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+		PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+		Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000), string.Join("\n", BootedGame.Errors));
+		// The winner declines the burnout (Esc); Enter through the results, the standings, the trophy and the finish event, out of the track.
+		BootedGame.RunUntil(() => false, 300);
+		BootedGame.Press(KeyCode.Escape);
+		for (int i = 0; i < 20 && BootedGame.TopScreen == ""; i++)
+		{
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300);
+		}
+		// Back through DoRace: the schedule moves on (the runner's progression screen), then the season's home.
+		Assert.True(BootedGame.RunUntilTop("Championship_SeasonScheduleUpdateHandler"), "on " + BootedGame.TopScreen + ": " + string.Join("\n", BootedGame.Errors));
+		Assert.True(BootedGame.RunUntilTop("Championship_MachSeasonHomeHandler"), "on " + BootedGame.TopScreen);
+	}
+
 	[Fact]
 	public void A_season_is_begun_in_an_empty_slot_saved_continued_and_deleted()
 	{
@@ -41,6 +103,13 @@ public class ChampionshipFlowTests
 			Step(KeyCode.Return, "Championship_TypePopupHandler");
 			Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
 			Step(KeyCode.Return, "Championship_MachSeasonHomeHandler");
+			ShortestRaces();
+			// The next event raced from the home is counted into the standings.
+			RaceTheNextEvent();
+			ISeasonProgress season = GSProxy.gameState.GetSeasonProgress();
+			Assert.Equal(1, season.GetCurrentEventIdx());
+			Assert.Contains(season.GetCurrentStandingsInfo(), st => st.participantId == season.GetPlayerParticipantId() && st.championshipPoints > 0);
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			Step(KeyCode.Y, "Common_SeasonStandingsHandler");
 			Step(KeyCode.Escape, "Championship_MachSeasonHomeHandler");
 			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");

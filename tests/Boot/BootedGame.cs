@@ -52,10 +52,15 @@ public sealed class BootedGame
 	/// <summary>The exceptions and errors the game has logged since the boot.</summary>
 	public static readonly List<string> Errors = new List<string>();
 
-	/// <summary>Steps frames until the condition holds; false if it never did within max_frames.</summary>
+	/// <summary>
+	/// Steps frames until the condition holds; false if it never did within max_frames. Frames a save
+	/// takes don't count: the game writes its save on a thread, which takes its time however fast the
+	/// frames are stepped.
+	/// </summary>
 	public static bool RunUntil(Func<bool> condition, int max_frames = 1200)
 	{
-		for (int i = 0; i < max_frames; i++)
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < max_frames || DORNEMEX.Utility.MemCard.MemCardSystem.IsSaving() && clock.Elapsed.TotalMinutes < 2; i++)
 		{
 			if (condition()) return true;
 			Engine.Step();

@@ -93,7 +93,7 @@ public class ChampionshipFlowTests
 	}
 
 	[Fact]
-	public void A_season_is_begun_in_an_empty_slot_saved_continued_and_deleted()
+	public void Season_begun_in_an_empty_slot_raced_saved_continued_and_deleted()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -132,7 +132,7 @@ public class ChampionshipFlowTests
 	}
 
 	[Fact]
-	public void The_shipped_challenge_pack_opens_past_the_store_cards_the_list_does_not_select()
+	public void Shipped_pack_challenge_is_raced_and_its_completion_shown_and_saved()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -140,9 +140,29 @@ public class ChampionshipFlowTests
 			// The cards past the one pack are store cards, which the list does not select: Right stays on the pack.
 			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Return, "Challenge_MachSelectionHandler");
-			Assert.Equal(2, GSProxy.gameState.GetScenarioManager().GetCurrentPack().GetNumberOfScenarios());
-			Step(KeyCode.Escape, "Challenge_MachSourceSelectionHandler");
+			IScenarioManager sm = GSProxy.gameState.GetScenarioManager();
+			IScenarioPack pack = sm.GetCurrentPack();
+			Assert.Equal(2, pack.GetNumberOfScenarios());
+			// Enter on the first challenge: its race day starts in the race; the player's car runs to the flag.
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), string.Join("\n", BootedGame.Errors));
+			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 20000), string.Join("\n", BootedGame.Errors));
+			// Enter through the results and the challenge's outcome, out of the track and back through DoRace.
+			BootedGame.RunUntil(() => false, 300);
+			for (int i = 0; i < 20 && BootedGame.TopScreen == ""; i++)
+			{
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300);
+			}
+			Assert.True(BootedGame.RunUntilTop("Challenge_MachSelectionHandler"), "on " + BootedGame.TopScreen + ": " + string.Join("\n", BootedGame.Errors));
+			// The challenge beaten: the selection offers it as a replay, and the completion is saved.
+			Assert.True(sm.IsScenarioCompleted(pack.id, 0));
+			Assert.Contains(Object.FindObjectsOfType<DORNEMEX.UI.Elements.MUI_ButtonPrompt>(), b => b.buttonPromptText == "REPLAY CHALLENGE  >");
 			Assert.True(BootedGame.ToMainMenu());
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.CHALLENGES);
+			Assert.True(GSProxy.gameState.GetScenarioManager().IsScenarioCompleted(pack.id, 0));
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			Assert.Empty(BootedGame.Errors);
 		}
 	}

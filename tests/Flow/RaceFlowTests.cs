@@ -134,4 +134,55 @@ public class RaceFlowTests
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
+
+	static int PlayerLap()
+	{
+		var stats = new PhysType.LCarStats();
+		PhysDLL.LMPhysicsGetCarStats(stats, DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0));
+		return stats.cur_lap;
+	}
+
+	[Fact]
+	public void The_pause_menu_resumes_restarts_and_quits_the_race_and_the_race_day_is_left_from_its_menu()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			ToRaceDay();
+			IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+			LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
+			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+
+			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());
+			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
+			// Y restarts the race once confirmed: the field back on its first lap behind the pace car.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => PlayerLap() == 1);
+			var message = new PhysType.LDeityMessage();
+			PhysDLL.DeityGetMessage(message);
+			Assert.Equal(PhysType.RaceFlag.RF_YELLOW_ROLLING_START, message.race_flag);
+			// Esc quits it once confirmed, back to the race-day menu; Esc there leaves the track.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+			// A race left unfinished records nothing; the quick race is there for the next one.
+			Assert.Equal(races, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			BootedGame.RunUntil(() => false, 300);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
 }

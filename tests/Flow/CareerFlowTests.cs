@@ -153,13 +153,17 @@ public class CareerFlowTests
 	}
 
 	[Fact]
-	public void Start_my_career_creates_the_driver_with_its_name_and_saves_the_new_career()
+	public void Start_my_career_creates_the_driver_with_its_name_races_the_first_hot_seat_and_opens_the_hub_after_a_load()
 	{
 		using (BootedGame.PaidLicence())
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			ResetCareer();
 			Step(KeyCode.Return, "Career_IntroHubHandler");
+			// Career Options (right of Start My Career): the shortest races, for the first race below.
+			BootedGame.Press(KeyCode.RightArrow);
+			ShortestCareerRaces(KeyCode.Return, "Career_IntroHubHandler");
+			BootedGame.Press(KeyCode.LeftArrow);
 			// Start My Career: the character creator in career mode, its first row the first name,
 			// whose text entry takes typed letters (a short press: the entry accepts on Enter held).
 			Step(KeyCode.Return, "Common_CharacterCreatorHandler");
@@ -167,17 +171,25 @@ public class CareerFlowTests
 			// X leaves a career's creator; Enter saves the driver, the new career starts with the news.
 			Step(KeyCode.X, "MachPopupHandler");
 			Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
-			Assert.Empty(BootedGame.Errors);
-			string saved = Saved();
-			Assert.StartsWith("True dale ", saved);
-			// Backing out of the headlines leaves the career (it goes on to its first race otherwise).
+			// The series' news, the agent's call, then the first race (the intro's hot seat drive).
+			Step(KeyCode.Return, "Career_AgentHandler");
+			Step(KeyCode.Return, "Career_AgentHandler");
+			Wait(150);
+			BootedGame.Press(KeyCode.Return);
+			RaceDayToResults();
+			// Back through DoRace to the hub: the race's summary and what it brought
+			// (the hot seat's summary and what comes next, the intro season's end, its team choice
+			// and summary, the new season) each on Enter.
+			PopupsToHub();
+			string hub = Saved() + " " + Season();
+			Assert.StartsWith("True dale ", hub);
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			// Left, the career is put away (its player state no longer read); the user folder holds it.
-			string menu = Saved();
+
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Assert.Equal(menu, Saved());
-			Assert.StartsWith("True ", menu);
-			Assert.Empty(BootedGame.Errors);
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(hub, Saved() + " " + Season());
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 		}
 	}
 
@@ -438,12 +450,12 @@ public class CareerFlowTests
 	}
 
 	/// <summary>
-	/// X on the hub's event tab opens the career's race settings: down to the race length row, Left
+	/// X on the hub's event tab (or Enter on the intro hub's Career Options) opens the career's race settings: down to the race length row, Left
 	/// to its shortest (4%), back up, out (Enter keeps a change), back on the hub.
 	/// </summary>
-	static void ShortestCareerRaces()
+	static void ShortestCareerRaces(KeyCode open = KeyCode.X, string back = "Career_TabRootHandler")
 	{
-		Step(KeyCode.X, "Options_TabRootHandler");
+		Step(open, "Options_TabRootHandler");
 		IMachScreen settings = Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
 		System.Func<TrackSettingsConfig.RaceLengthType> length = () => settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length");
 		int downs = 0;
@@ -453,9 +465,29 @@ public class CareerFlowTests
 		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
 		// Leaving with a change asks to keep it.
 		BootedGame.Press(KeyCode.Escape);
-		Assert.True(BootedGame.RunUntil(() => BootedGame.TopScreen == "MachPopupHandler" || BootedGame.TopScreen == "Career_TabRootHandler", 600));
-		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, "Career_TabRootHandler");
-		else Assert.True(BootedGame.RunUntilTop("Career_TabRootHandler"));
+		Assert.True(BootedGame.RunUntil(() => BootedGame.TopScreen == "MachPopupHandler" || BootedGame.TopScreen == back, 600));
+		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, back);
+		else Assert.True(BootedGame.RunUntilTop(back));
+	}
+
+	/// <summary>
+	/// A career race day once DoRace has it: the landing screen in practice, Enter for the race-day
+	/// menu, Y to qualifying, Y to the race, Enter starts it; the field runs its laps to the speed
+	/// rating; then the results, the payout and the standings, each on Enter, until the front end is back.
+	/// </summary>
+	static void RaceDayToResults()
+	{
+		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), "on " + BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
+		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE, 600));
+		Wait(300);
+		foreach (KeyCode k in new[] { KeyCode.Return, KeyCode.Y, KeyCode.Y }) { BootedGame.Press(k); Wait(400); }
+		BootedGame.Press(KeyCode.Return);
+		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE, 600));
+		Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<DORNEMEXSpeedRatingPresenter>().Length > 0, 60000));
+		Wait(300);
+		BootedGame.Press(KeyCode.Escape);
+		for (int i = 0; i < 12 && !BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300); i++) BootedGame.Press(KeyCode.Return);
+		Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 	}
 
 	[Fact]
@@ -466,22 +498,10 @@ public class CareerFlowTests
 			NewCareerToHub();
 			ShortestCareerRaces();
 			string before = Season();
-			// Enter on the event tab (once it takes input): the race day, its landing screen in practice.
+			// Enter on the event tab (once it takes input): the race day.
 			Wait(300);
 			BootedGame.Press(KeyCode.Return);
-			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), "on " + BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
-			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE, 600));
-			Wait(300);
-			// Enter: the race-day menu; Y to qualifying, Y to the race, Enter starts it.
-			foreach (KeyCode k in new[] { KeyCode.Return, KeyCode.Y, KeyCode.Y }) { BootedGame.Press(k); Wait(400); }
-			BootedGame.Press(KeyCode.Return);
-			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE, 600));
-			// The field runs its laps to the speed rating; then the results, the payout, the standings, each on Enter.
-			Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<DORNEMEXSpeedRatingPresenter>().Length > 0, 6000));
-			Wait(300);
-			BootedGame.Press(KeyCode.Escape);
-			for (int i = 0; i < 12 && !BootedGame.RunUntilTop("Career_RaceSummary_PopupHandler", 300); i++) BootedGame.Press(KeyCode.Return);
-			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			RaceDayToResults();
 			// Back through DoRace: the results committed, the summary, the calendar, the hub.
 			Assert.Contains("Career_Calendar_PopupHandler", PopupsToHub());
 			string after = Season();

@@ -1,7 +1,10 @@
 using System.Linq;
+using System.Reflection;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.Platform.PC;
 using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Common_MachTrackSelection;
 using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
@@ -61,6 +64,15 @@ public class RaceFlowTests
 		return was;
 	}
 
+	/// <summary>The text a count box of the track screen shows.</summary>
+	static string Count(string box)
+	{
+		const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
+		object o = Object.FindObjectOfType<Common_MachTrackSelection>();
+		foreach (string field in new[] { box, "m_value_text_upper", "m_text_new" }) o = o.GetType().GetField(field, f).GetValue(o);
+		return ((TMPro.TextMeshProUGUI)o).text;
+	}
+
 	/// <summary>From the main menu to the quick race's track screen.</summary>
 	static void ToQuickRaceTrack()
 	{
@@ -90,10 +102,14 @@ public class RaceFlowTests
 			// The shortest race the settings offer; the length the tests after expect is put back at the end.
 			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
 			ToRaceDay();
-			Assert.NotNull(DORNEMEXOptionsHub.GetGlobal().GetRaceResultsHandler());
+			DORNEMEX.Game.RaceResultsHandler results = DORNEMEXOptionsHub.GetGlobal().GetRaceResultsHandler();
+			Assert.NotNull(results);
 			IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
 			LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
-			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+			TrackRecord before = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).Clone();
+			GameYearAgnosticStats stats = GSProxy.playerState.GetGameYearAgnosticStats();
+			int[] lifetime = { stats.races, stats.wins };
+			float miles = stats.miles_raced;
 
 			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying, Y to the race.
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
@@ -120,6 +136,14 @@ public class RaceFlowTests
 			BootedGame.Press(KeyCode.Return);
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			// The track screen counts the races and wins up from the record the quick race kept before
+			// it recorded the race (then lets the kept record go); the win's award and the lifetime
+			// totals went to the platform.
+			Assert.True(BootedGame.RunUntil(() => GSProxy.GetCachedTrackRecord() == null, 1200));
+			Assert.EndsWith((before.races + 1).ToString(), Count("m_races_box"));
+			Assert.EndsWith((before.wins + 1).ToString(), Count("m_wins_box"));
+			Assert.True(((PCPlatAchievements)PlatformProxy.platformUserFeatures.GetAchievements()).IsCompleted(AwardType.WIN_RACE));
+			Assert.Equal(lifetime[0] + 1, ((PCPlatformStats)PlatformProxy.platformUserFeatures.GetStats()).races);
 			BootedGame.RunUntil(() => false, 300);
 			SetRaceLength(length);
 
@@ -129,7 +153,11 @@ public class RaceFlowTests
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
-			Assert.Equal(races + 1, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			TrackRecord after = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0);
+			Assert.Equal(new[] { before.races + 1, before.wins + 1, results.GetPlayerResult().TrackRating }, new[] { after.races, after.wins, after.rating });
+			stats = GSProxy.playerState.GetGameYearAgnosticStats();
+			Assert.Equal(new[] { lifetime[0] + 1, lifetime[1] + 1 }, new[] { stats.races, stats.wins });
+			Assert.True(stats.miles_raced > miles);
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			Assert.Empty(BootedGame.Errors);
 		}

@@ -71,7 +71,7 @@ public class QuickRaceFlowTests
 	}
 
 	/// <summary>The second player's pad: the button the test holds.</summary>
-	sealed class Pad : AffirmingInputDevice, IMGIInputDevice
+	internal sealed class Pad : AffirmingInputDevice, IMGIInputDevice
 	{
 		public ControllerDigitalControlType? Held;
 		void IMGIInputDevice.GetState(ref VirtualControllerState s) { if (Held is ControllerDigitalControlType b) s.SetButton(b, true); }

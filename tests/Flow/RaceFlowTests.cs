@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.Input;
 using DORNEMEX.Platform.PC;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Common_MachTrackSelection;
@@ -160,6 +161,87 @@ public class RaceFlowTests
 			Assert.True(stats.miles_raced > miles);
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void Split_screen_races_both_players_and_shows_their_running_total()
+	{
+		QuickRaceFlowTests.Pad pad = new QuickRaceFlowTests.Pad();
+		InputSys.Global().RegisterDevice(pad);
+		InputSys.Global().GetPlayerControls(1).AssociateDevice(pad);
+		try
+		{
+			using (BootedGame.PaidLicence())
+			{
+				Assert.True(BootedGame.ToMainMenu());
+				// Career is selected: down and left to Split Screen; player one's driver (Enter), then player two's (the pad).
+				BootedGame.Press(KeyCode.DownArrow);
+				BootedGame.Press(KeyCode.LeftArrow);
+				Step(KeyCode.Return, "Common_MachLeagueSelectionHandler");
+				Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.RunUntil(() => false, 60);
+				Assert.True(BootedGame.RunUntilTop("Common_MachDriverSelectionHandler"));
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));
+				Assert.Equal(2, NMGIEngineCore.CarList.GetGlobal().CountPlayers());
+				IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+				LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
+				int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+
+				// Split screen has no mirror: the landing screen once the loading screen gives the input back, then the race-day menus as in a quick race.
+				Assert.True(BootedGame.RunUntil(() => DORNEMEX_ControllerInput.IsInputActive(), 1200));
+				BootedGame.RunUntil(() => false, 300);
+				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+
+				// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
+				Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				Assert.True(DORNEMEXProviderManager.GetGlobal().GetRecordProvider().AreAllCarsFinished());
+				BootedGame.RunUntil(() => false, 200);
+				PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.Press(KeyCode.Return);
+
+				// The running total: player one won (40 points), player two finished behind.
+				Assert.True(BootedGame.RunUntilTop("SplitScreen_RollingSeasonUpdateHandler", 6000), BootedGame.TopScreen);
+				IRollingSeasonTracker season = GSProxy.gameState.GetRollingSeasonTracker();
+				RollingSeasonEvent one = season.GetList(ParticipantId.QUICKRACE_PLAYER_ID[0]).Last(), two = season.GetList(ParticipantId.QUICKRACE_PLAYER_ID[1]).Last();
+				Assert.Equal(new[] { 0, 40 }, new[] { one.Place, one.Points });
+				Assert.True(two.Place > 0 && two.Points < 40 && two.TrackId == race.track.id);
+				BootedGame.RunUntil(() => false, 300);
+				Step(KeyCode.Return, "MachPopupHandler");
+
+				// Back on the track screen, "Player 2's Choice" (the quick-race player last in the results): the pad accepts.
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+				// Back to player two's driver (any player may cancel), on to the track screen again, player one's now: the race length put back.
+				Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				SetRaceLength(length);
+				Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+				pad.Press(ControllerDigitalControlType.EAST, "Common_MachDriverSelectionHandler");
+				BootedGame.RunUntil(() => false, 60);
+				Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+				Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+				// Player one's race was recorded and saved.
+				Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+				Assert.Equal(races + 1, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+				Assert.Empty(BootedGame.Errors);
+			}
+		}
+		finally
+		{
+			InputSys.Global().ClearDeviceAssociations(pad);
+			InputSys.Global().DeregisterDevice(pad);
 		}
 	}
 }

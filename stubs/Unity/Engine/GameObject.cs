@@ -276,6 +276,13 @@ namespace UnityEngine
 		{
 			m_awoken = m_started = false;
 			typeof(MonoBehaviour).GetField("m_coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
+			// As the engine builds a copy: a script's fields it does not serialize hold what the script's
+			// field initializers give (an array made there is the copy's own), not the original's.
+			object fresh = null;
+			for (Type t = GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+						f.SetValue(this, f.GetValue(fresh = fresh ?? Activator.CreateInstance(GetType(), true)));
 		}
 
 		public bool useGUILayout { get; set; }

@@ -22,7 +22,8 @@ public sealed class BootedGame
 #else
 	public const string StartUiScene = "TestUIInit";
 #endif
-	public static readonly string UserFolder = Path.Combine(Path.GetTempPath(), "game-tests-user-" + Environment.ProcessId);
+	/// <summary>A new user folder for each test run (a process id may come again, with an old run's saves).</summary>
+	public static readonly string UserFolder = Directory.CreateTempSubdirectory("game-tests-user-").FullName;
 	static bool s_booted;
 
 	public BootedGame()

@@ -8,7 +8,7 @@ namespace DLLBridge
     /// <summary>
     /// Hands the host's providers to the native simulation and keeps them alive until Destroy.
     /// The simulation calls back into the record provider (laps, finishes, resets), the car data
-    /// provider (setups) and the PhysX provider (car bodies); the callback delegates are held here so they are not collected while
+    /// provider (setups), the PhysX provider (car bodies) and the input control provider (the players' controls); the callback delegates are held here so they are not collected while
     /// native code has their pointers.
     /// </summary>
     public class CPhysInitializer
@@ -34,6 +34,10 @@ namespace DLLBridge
         private static extern void PhysHostSetCarDataProvider(cardata_get_setup_f get_setup);
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetValueFileService(track_info_real_f track_info_real);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate float input_analog_f(int player, int control);
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetInputControlProvider(input_analog_f analog);
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car);
 
@@ -45,6 +49,7 @@ namespace DLLBridge
         private track_info_real_f m_track_info_real;
         private px_create_car_f m_px_create_car;
         private px_create_ghost_car_f m_px_create_ghost_car;
+        private input_analog_f m_input_analog;
         private IIntPtrValueFileService m_vf_service;
 
         public void AddItem(object item)
@@ -77,6 +82,13 @@ namespace DLLBridge
                 m_vf_service = new CIntPtrValueFileService(vfocp);
                 m_track_info_real = track_info_real;
                 PhysHostSetValueFileService(m_track_info_real);
+            }
+
+            CMGIInputControlProvider icp = item as CMGIInputControlProvider;
+            if (icp != null)
+            {
+                m_input_analog = (player, control) => icp.GetAnalog(player, (DORNEMEX.Input.GameAnalogControlType)control);
+                PhysHostSetInputControlProvider(m_input_analog);
             }
 
             ICarDataProvider cdp = item as ICarDataProvider;
@@ -142,6 +154,7 @@ namespace DLLBridge
             PhysHostSetCarDataProvider(null);
             PhysHostSetValueFileService(null);
             PhysHostSetPhysXProvider(null, null);
+            PhysHostSetInputControlProvider(null);
             if (m_vf_service != null)
             {
                 m_vf_service.AbandonAllHandles();

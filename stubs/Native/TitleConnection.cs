@@ -1,7 +1,8 @@
 // Stand-in for the title connection of the native networking library: the link a joined game
 // session opens to its title server (the join answer's backend address, port, cipher and sequence
 // numbers). Here it is a loopback on this machine: it counts as connected once created, outgoing
-// packets the handler writes are accepted and go nowhere, no other peer sends anything, and the clock
+// packets the handler writes are accepted and go nowhere but a race sync point request, which the
+// title server answers with the point on its clock (no other peer sends anything), and the clock
 // sync runs against a server clock kept in this process. The session's users come from the web
 // service (NetBridge's user lists), not from this link.
 using System.Diagnostics;
@@ -54,6 +55,21 @@ public static class TitleConnection
 			if (m_handler.MakeOutgoingPacket(m_out))
 			{
 				++m_cli_seq;
+				// The title server answers a sync point request (the phys stand-in's 'R': id, lead in
+				// ms) with the point on its clock ('P': id, time as a double).
+				if (m_out.len == 9 && m_out.data[0] == (byte)'R')
+				{
+					var answer = new FrameworkNetPacket { len = 13 };
+					answer.data[0] = (byte)'P';
+					System.Array.Copy(m_out.data, 1, answer.data, 1, 4);
+					double point = m_server_clock.ElapsedMilliseconds + System.BitConverter.ToInt32(m_out.data, 5);
+					System.BitConverter.GetBytes(point).CopyTo(answer.data, 5);
+					IWWWError error = m_handler.HandleIncomingPacket(answer);
+					if (error != null)
+					{
+						return error;
+					}
+				}
 			}
 			if (m_sync_pending)
 			{

@@ -8,7 +8,8 @@
  * so they keep grid order.
  * Lap and finish events go to the host's record provider, setups are read from the host's car
  * data provider, and each created car gets its rigid body from the host's PhysX provider (all
- * handed over by CPhysInitializer through the PhysHost* exports).
+ * handed over by CPhysInitializer through the PhysHost* exports); a player car's packet carries
+ * its player's steering and throttle from the host's input control provider.
  *
  * The structs below mirror the sequential layouts declared in src/PhysType.cs.
  */
@@ -41,7 +42,7 @@ enum { QMS_Uninitialized, QMS_InProgress, QMS_Complete };
 enum { QMA_IS_COMPLETE = 0 };
 enum { PRT_COMPLETE, PRT_ONLY_PROVIDERS, PRT_CONTINUE };
 enum { DRIVERSTATUS_IS_PLAYER = 1 };
-enum { MRP_TOTAL_DLL_FAILURE = 3 };
+enum { MRP_OK, MRP_BAD_FORMAT, MRP_RELIABLE_PROTOCOL_FAILURE, MRP_TOTAL_DLL_FAILURE };
 
 typedef int BOOL32;
 typedef struct { float x, y, z; } Point3D;
@@ -343,6 +344,10 @@ EXPORT void PhysHostSetValueFileService(track_info_real_f f) { g_track_info_real
 EXPORT void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car) {
 	g_px_create_car = create_car; g_px_create_ghost_car = create_ghost_car;
 }
+/* The local players' driving controls (GameAnalogControlType: STEER 0, THROTTLE 3). */
+typedef float (*input_analog_f)(int player, int control);
+static input_analog_f g_input_analog;
+EXPORT void PhysHostSetInputControlProvider(input_analog_f f) { g_input_analog = f; }
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -514,6 +519,11 @@ EXPORT void LMPhysicsGetCarPacket(LCarPacket *p, int car) {
 	p->lap = c->laps_done;
 	p->cur_lap = c->laps_done + 1;
 	p->place = c->racing ? place_of(car) : -1;
+	if (c->d.cartype == PLAYER_CAR && g_input_analog) {
+		int player = (c->d.flags & 4) ? (c->d.flags & 3) : 0;
+		p->steering = g_input_analog(player, 0);
+		p->throttle = g_input_analog(player, 3);
+	}
 	for (int w = 0; w < 4; ++w) p->wheel[w].f.q.w = 1;
 }
 
@@ -698,16 +708,37 @@ EXPORT void UtilStringCopy(char *dst, const char *src, intptr_t n) {
 EXPORT const char *VersionGetString(void) { return "phys stand-in"; }
 EXPORT int VersionGetNumber(void) { return 0; }
 
-/* Multiplayer: the stand-in has no network session. */
+/* Multiplayer: no other peer races here. The one packet exchanged is the sync point's: a request
+   ('R', id, lead in ms) goes out in the next outgoing packet, and the title server's answer ('P', id,
+   its clock's time of the point as a double) fills the sync point pair. */
+typedef struct { int32_t len; unsigned char data[1400]; } NetPacket;
+static int s_sync_next_id, s_sync_req_id = -1, s_sync_req_ms;
 EXPORT BOOL32 MultiIsEveryoneElseDisconnected(void) { return 1; }
-EXPORT BOOL32 MultiSendPacket(void *p) { return 0; }
+EXPORT BOOL32 MultiSendPacket(NetPacket *p) {
+	if (s_sync_req_id < 0) return 0;
+	p->data[0] = 'R';
+	memcpy(p->data + 1, &s_sync_req_id, 4);
+	memcpy(p->data + 5, &s_sync_req_ms, 4);
+	p->len = 9;
+	s_sync_req_id = -1;
+	return 1;
+}
 EXPORT BOOL32 MultiIsResponsibleForLiveInfo(void) { return 0; }
 EXPORT BOOL32 MultiGetLiveStatusPacket(void *p) { return 0; }
-EXPORT int MultiReceivePacket(const void *p, SyncPointPair *sp) { return MRP_TOTAL_DLL_FAILURE; }
+EXPORT int MultiReceivePacket(const NetPacket *p, SyncPointPair *sp) {
+	if (p->len != 13 || p->data[0] != 'P') return MRP_BAD_FORMAT;
+	memcpy(&sp->sync_id, p->data + 1, 4);
+	memcpy(&sp->global_time, p->data + 5, 8);
+	return MRP_OK;
+}
 EXPORT int MultiGetPhysicsTickError(void) { return 0; }
 EXPORT void MultiNotifyDisconnection(void) {}
 EXPORT void MultiNotifySyncPoint(int id) {}
-EXPORT int MultiRequestNewSyncPoint(int msec) { return -1; }
+EXPORT int MultiRequestNewSyncPoint(int msec) {
+	s_sync_req_id = s_sync_next_id++;
+	s_sync_req_ms = msec;
+	return s_sync_req_id;
+}
 
 /* Scenarios. */
 EXPORT void ScenarioSetConfig(void *cfg) {}

@@ -1,5 +1,5 @@
 // Online multiplayer driven from the main menu's Online Multiplayer tile with keys, against the web
-// service stand-in this class starts on a free local port (a short lobby timer). A second player is
+// service stand-in this class starts on a free local port (a lobby's race shortens its timers). A second player is
 // another user of the service, talking to it through its routes as the game's web layer does.
 using System;
 using System.Linq;
@@ -10,6 +10,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Reflection;
+using DORNEMEX;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Screens.Common_GridMainMenu;
 using DORNEMEX.UI.Screens.Multiplayer_ESports;
@@ -200,6 +201,74 @@ namespace Tests.Flow
 			Assert.Equal("Second Driver", listed.masterName);
 			BootedGame.Press(KeyCode.Escape);
 			Assert.True(until(() => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+		}
+
+		/// <summary>The create lobby screen's settings: down to the race length row, Left to the shortest length.</summary>
+		static void choose_shortest_race_length()
+		{
+			var list = UnityEngine.Object.FindObjectOfType<MachBasicVerticalListController>();
+			var els = typeof(MachBasicVerticalListController).BaseType.BaseType;
+			Func<string> row = () =>
+			{
+				int idx = (int)els.GetField("m_selected_data_idx", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+				var data = (System.Collections.IList)els.GetField("m_data_els", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+				return ((DORNEMEX.UI.Elements.MachElements.MachVListSubDataElement)data[idx]).GetId();
+			};
+			Assert.True(press_until(KeyCode.DownArrow, () => row() == "Race Length", 16), row());
+			for (int i = 0; i < 8; i++) BootedGame.Press(KeyCode.LeftArrow);
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, list.GetPayloadById<TrackSettingsConfig.RaceLengthType>("Race Length"));
+		}
+
+		/// <summary>The service's record of the game session's rounds: per round, the best lap and race time of each user.</summary>
+		static System.Collections.Generic.List<(int laps, int race_times)> service_rounds()
+		{
+			const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+			var games = (System.Collections.IDictionary)typeof(WebServiceStandIn.Server).GetField("m_games", any).GetValue(FlowWebService.Server);
+			var rounds = new System.Collections.Generic.List<(int, int)>();
+			foreach (object g in games.Values)
+				foreach (object r in ((System.Collections.IDictionary)g.GetType().GetField("rounds").GetValue(g)).Values)
+					rounds.Add((((System.Collections.ICollection)r.GetType().GetField("best_lap").GetValue(r)).Count, ((System.Collections.ICollection)r.GetType().GetField("race_time").GetValue(r)).Count));
+			return rounds;
+		}
+
+		[Fact]
+		public void A_lobby_races_when_its_timer_ends_reports_the_times_and_comes_back_to_the_lobby()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			choose_shortest_race_length();
+			// The test's service: a short lobby timer and post-race wait.
+			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
+			try
+			{
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
+				// The timer ends: the lobby viewer hands over to DoRace; the race day loads, syncs its
+				// start with the title connection and starts the race. The driver holds the throttle
+				// (W) from the green flag, as the game disconnects a player who never touches the controls.
+				Assert.True(until(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 60), BootedGame.TopScreen);
+				FlowWebService.Server.LobbySeconds = 60;
+				Input.SetKey(KeyCode.W, true);
+				try { Assert.True(until(() => UnityEngine.Object.FindObjectOfType<VSMultiplayerResults>() != null || BootedGame.Errors.Count > 0, 120)); }
+				finally { Input.SetKey(KeyCode.W, false); }
+				Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+				var message = new PhysType.LDeityMessage();
+				PhysDLL.DeityGetMessage(message);
+				Assert.Equal(3, message.num_laps);
+				// The game's client posted its lap and race time for the round.
+				Assert.Equal((1, 1), service_rounds().Single());
+				// The service's post-race wait ends: back through DoRace to the rolling season update (a normal lobby), then the lobby.
+				Assert.True(until(() => top("Multiplayer_RollingSeasonUpdateHandler") || top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen);
+				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbyViewerHandler")), BootedGame.TopScreen);
+			}
+			finally { FlowWebService.Server.LobbySeconds = 60; FlowWebService.Server.PostRaceSeconds = 30; }
+			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
 			back_to_main_menu();
 		}
 

@@ -1,5 +1,6 @@
+using static Tests.Flow.MultiplayerFlowTests;
 // Online multiplayer driven from the main menu's Online Multiplayer tile with keys, against the web
-// service stand-in this class starts on a free local port (a short lobby timer). A second player is
+// service stand-in this class starts on a free local port (a lobby's race shortens its timers). A second player is
 // another user of the service, talking to it through its routes as the game's web layer does.
 using System;
 using System.Linq;
@@ -10,6 +11,7 @@ using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Reflection;
+using DORNEMEX;
 using DORNEMEX.UI.ElementControllers.MachElementControllers;
 using DORNEMEX.UI.Screens.Common_GridMainMenu;
 using DORNEMEX.UI.Screens.Multiplayer_ESports;
@@ -68,7 +70,7 @@ namespace Tests.Flow
 	{
 
 		/// <summary>Steps frames until the condition holds, giving the service wall time to answer.</summary>
-		static bool until(Func<bool> condition, int seconds = 30)
+		internal static bool until(Func<bool> condition, int seconds = 30)
 		{
 			DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
 			while (!condition() && DateTime.UtcNow < deadline)
@@ -80,7 +82,7 @@ namespace Tests.Flow
 		}
 
 		/// <summary>Presses the key until the condition holds (a screen busy with the service takes no keys).</summary>
-		static bool press_until(KeyCode key, Func<bool> condition, int tries = 20)
+		internal static bool press_until(KeyCode key, Func<bool> condition, int tries = 20)
 		{
 			for (int i = 0; i < tries && !condition(); i++)
 			{
@@ -91,7 +93,7 @@ namespace Tests.Flow
 		}
 
 		/// <summary>The users of the game session the program is in, as its connection lists them.</summary>
-		static int lobby_users()
+		internal static int lobby_users()
 		{
 			var c = DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel()?.Connection();
 			return c == null ? 0 : c.GetUsers().Count;
@@ -101,7 +103,7 @@ namespace Tests.Flow
 		/// The second player joins the one game session on the service as the game's join does: it
 		/// finds it by browsing, reserves a slot, joins with the reservation and sends its user data.
 		/// </summary>
-		static string second_player_joins()
+		internal static string second_player_joins()
 		{
 			string token = FlowWebService.SignIn("Second Driver");
 			JsonArray games = FlowWebService.Call("GET", "game?category=ALL_PLATFORMS&start_idx=0&max_results=20&val=s.master_name", null, token)["games"].AsArray();
@@ -112,17 +114,17 @@ namespace Tests.Flow
 			return id;
 		}
 
-		static bool top(string name) { return BootedGame.TopScreen == name; }
+		internal static bool top(string name) { return BootedGame.TopScreen == name; }
 
 		/// <summary>The home's selected tab, -1 before its tabs are made.</summary>
-		static int selected_tab()
+		internal static int selected_tab()
 		{
 			try { return UnityEngine.Object.FindObjectOfType<TabHorizontalMenuController>().GetSelectedPayload<int>(); }
 			catch (NullReferenceException) { return -1; }
 		}
 
 		/// <summary>The main menu's Online Multiplayer tile (top row, right of Career) selected with the arrows, then Enter.</summary>
-		static void enter_the_tile()
+		internal static void enter_the_tile()
 		{
 			Assert.True(BootedGame.ToMainMenu(), BootedGame.TopScreen);
 			var grid = UnityEngine.Object.FindObjectOfType<GridMenuController>();
@@ -136,17 +138,17 @@ namespace Tests.Flow
 		}
 
 		/// <summary>Connected and signed in from the tile: the multiplayer home.</summary>
-		static void to_multiplayer_home()
+		internal static void to_multiplayer_home()
 		{
 			enter_the_tile();
 			Assert.True(until(() => top("Multiplayer_TabRootHandler") && selected_tab() >= 0), BootedGame.TopScreen);
 		}
 
 		/// <summary>Pages with the right bumper to a tab: 0 home, 1 e-sports, 2 leaderboards.</summary>
-		static void to_tab(int tab) { Assert.True(press_until(KeyCode.E, () => selected_tab() == tab, 6)); }
+		internal static void to_tab(int tab) { Assert.True(press_until(KeyCode.E, () => selected_tab() == tab, 6)); }
 
 		/// <summary>The e-sports page's count of tournaments it lists.</summary>
-		static int listed_tournaments()
+		internal static int listed_tournaments()
 		{
 			var stack = (System.Collections.Generic.Stack<DORNEMEX.UI.MachUI.IMachScreenHandler>)typeof(DORNEMEX.UI.MachUI.MachUIWindowManager)
 				.GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DORNEMEX.UI.MachUI.MachUIWindowManager.Instance);
@@ -155,7 +157,7 @@ namespace Tests.Flow
 			return esports == null ? 0 : esports.TournamentCount();
 		}
 
-		static void back_to_main_menu()
+		internal static void back_to_main_menu()
 		{
 			Assert.True(press_until(KeyCode.Escape, () => top("Common_GridMainMenuHandler")), BootedGame.TopScreen);
 			Assert.Empty(BootedGame.Errors);
@@ -201,6 +203,34 @@ namespace Tests.Flow
 			BootedGame.Press(KeyCode.Escape);
 			Assert.True(until(() => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			back_to_main_menu();
+		}
+
+		/// <summary>The create lobby screen's settings: down to the race length row, Left to the shortest length.</summary>
+		internal static void choose_shortest_race_length()
+		{
+			var list = UnityEngine.Object.FindObjectOfType<MachBasicVerticalListController>();
+			var els = typeof(MachBasicVerticalListController).BaseType.BaseType;
+			Func<string> row = () =>
+			{
+				int idx = (int)els.GetField("m_selected_data_idx", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+				var data = (System.Collections.IList)els.GetField("m_data_els", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+				return ((DORNEMEX.UI.Elements.MachElements.MachVListSubDataElement)data[idx]).GetId();
+			};
+			Assert.True(press_until(KeyCode.DownArrow, () => row() == "Race Length", 16), row());
+			for (int i = 0; i < 8; i++) BootedGame.Press(KeyCode.LeftArrow);
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, list.GetPayloadById<TrackSettingsConfig.RaceLengthType>("Race Length"));
+		}
+
+		/// <summary>The service's record of the game session's rounds: per round, the best lap and race time of each user.</summary>
+		internal static System.Collections.Generic.List<(int laps, int race_times)> service_rounds()
+		{
+			const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+			var games = (System.Collections.IDictionary)typeof(WebServiceStandIn.Server).GetField("m_games", any).GetValue(FlowWebService.Server);
+			var rounds = new System.Collections.Generic.List<(int, int)>();
+			foreach (object g in games.Values)
+				foreach (object r in ((System.Collections.IDictionary)g.GetType().GetField("rounds").GetValue(g)).Values)
+					rounds.Add((((System.Collections.ICollection)r.GetType().GetField("best_lap").GetValue(r)).Count, ((System.Collections.ICollection)r.GetType().GetField("race_time").GetValue(r)).Count));
+			return rounds;
 		}
 
 		[Fact]
@@ -271,6 +301,54 @@ namespace Tests.Flow
 			// Neither credit part came with the post: the credit line stays unset.
 			Assert.Null(item.news_credit);
 			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>
+	/// The online race, in a collection of its own that runs after the others: a quick race run after
+	/// it in the same program stops at its landing cut scene (see the README).
+	/// </summary>
+	[Collection("Online race")]
+	public class MultiplayerRaceFlowTests
+	{
+		[Fact]
+		public void A_lobby_races_when_its_timer_ends_reports_the_times_and_comes_back_to_the_lobby()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			choose_shortest_race_length();
+			// The test's service: a short lobby timer and post-race wait.
+			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
+			try
+			{
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
+				// The timer ends: the lobby viewer hands over to DoRace; the race day loads, syncs its
+				// start with the title connection and starts the race. The driver holds the throttle
+				// (W) from the green flag, as the game disconnects a player who never touches the controls.
+				Assert.True(until(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 60), BootedGame.TopScreen);
+				FlowWebService.Server.LobbySeconds = 60;
+				Input.SetKey(KeyCode.W, true);
+				try { Assert.True(until(() => UnityEngine.Object.FindObjectOfType<VSMultiplayerResults>() != null || BootedGame.Errors.Count > 0, 120)); }
+				finally { Input.SetKey(KeyCode.W, false); }
+				Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+				var message = new PhysType.LDeityMessage();
+				PhysDLL.DeityGetMessage(message);
+				Assert.Equal(3, message.num_laps);
+				// The game's client posted its lap and race time for the round.
+				Assert.Contains((1, 1), service_rounds());
+				// The service's post-race wait ends: back through DoRace to the rolling season update (a normal lobby), then the lobby.
+				Assert.True(until(() => top("Multiplayer_RollingSeasonUpdateHandler") || top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen);
+				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbyViewerHandler")), BootedGame.TopScreen);
+			}
+			finally { FlowWebService.Server.LobbySeconds = 60; FlowWebService.Server.PostRaceSeconds = 30; }
+			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
 		}
 	}
 }

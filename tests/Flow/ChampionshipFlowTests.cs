@@ -110,6 +110,9 @@ public class ChampionshipFlowTests
 			Assert.Equal(1, season.GetCurrentEventIdx());
 			Assert.Contains(season.GetCurrentStandingsInfo(), st => st.participantId == season.GetPlayerParticipantId() && st.championshipPoints > 0);
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			// The second event in the same run.
+			RaceTheNextEvent();
+			Assert.Equal(2, season.GetCurrentEventIdx());
 			Step(KeyCode.Y, "Common_SeasonStandingsHandler");
 			Step(KeyCode.Escape, "Championship_MachSeasonHomeHandler");
 			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");

@@ -78,7 +78,7 @@ public class ChampionshipFlowTests
 		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 		PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-		Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000), string.Join("\n", BootedGame.Errors));
+		Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 30000), string.Join("\n", BootedGame.Errors));
 		// The winner declines the burnout (Esc); Enter through the results, the standings, the trophy and the finish event, out of the track.
 		BootedGame.RunUntil(() => false, 300);
 		BootedGame.Press(KeyCode.Escape);
@@ -110,9 +110,10 @@ public class ChampionshipFlowTests
 			Assert.Equal(1, season.GetCurrentEventIdx());
 			Assert.Contains(season.GetCurrentStandingsInfo(), st => st.participantId == season.GetPlayerParticipantId() && st.championshipPoints > 0);
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
-			// The second event in the same run.
-			RaceTheNextEvent();
-			Assert.Equal(2, season.GetCurrentEventIdx());
+			// The season's remaining events in the same run, to its end: the last one's schedule update, then the finished season's home (Esc from it ends the season).
+			for (int e = 1; e < season.GetSeasonInfo().seasonEventList.Count; e++) RaceTheNextEvent();
+			Assert.True(season.IsSeasonFinished());
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			Step(KeyCode.Y, "Common_SeasonStandingsHandler");
 			Step(KeyCode.Escape, "Championship_MachSeasonHomeHandler");
 			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");

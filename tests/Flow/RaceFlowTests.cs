@@ -1,7 +1,11 @@
 using System.Linq;
+using System.Reflection;
 using DORNEMEX;
 using DORNEMEX.GameState;
+using DORNEMEX.Input;
+using DORNEMEX.Platform.PC;
 using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Common_MachTrackSelection;
 using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
@@ -61,6 +65,15 @@ public class RaceFlowTests
 		return was;
 	}
 
+	/// <summary>The text a count box of the track screen shows.</summary>
+	static string Count(string box)
+	{
+		const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance;
+		object o = Object.FindObjectOfType<Common_MachTrackSelection>();
+		foreach (string field in new[] { box, "m_value_text_upper", "m_text_new" }) o = o.GetType().GetField(field, f).GetValue(o);
+		return ((TMPro.TextMeshProUGUI)o).text;
+	}
+
 	/// <summary>From the main menu to the quick race's track screen.</summary>
 	static void ToQuickRaceTrack()
 	{
@@ -90,10 +103,14 @@ public class RaceFlowTests
 			// The shortest race the settings offer; the length the tests after expect is put back at the end.
 			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
 			ToRaceDay();
-			Assert.NotNull(DORNEMEXOptionsHub.GetGlobal().GetRaceResultsHandler());
+			DORNEMEX.Game.RaceResultsHandler results = DORNEMEXOptionsHub.GetGlobal().GetRaceResultsHandler();
+			Assert.NotNull(results);
 			IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
 			LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
-			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+			TrackRecord before = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).Clone();
+			GameYearAgnosticStats stats = GSProxy.playerState.GetGameYearAgnosticStats();
+			int[] lifetime = { stats.races, stats.wins };
+			float miles = stats.miles_raced;
 
 			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying, Y to the race.
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
@@ -120,6 +137,14 @@ public class RaceFlowTests
 			BootedGame.Press(KeyCode.Return);
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			// The track screen counts the races and wins up from the record the quick race kept before
+			// it recorded the race (then lets the kept record go); the win's award and the lifetime
+			// totals went to the platform.
+			Assert.True(BootedGame.RunUntil(() => GSProxy.GetCachedTrackRecord() == null, 1200));
+			Assert.EndsWith((before.races + 1).ToString(), Count("m_races_box"));
+			Assert.EndsWith((before.wins + 1).ToString(), Count("m_wins_box"));
+			Assert.True(((PCPlatAchievements)PlatformProxy.platformUserFeatures.GetAchievements()).IsCompleted(AwardType.WIN_RACE));
+			Assert.Equal(lifetime[0] + 1, ((PCPlatformStats)PlatformProxy.platformUserFeatures.GetStats()).races);
 			BootedGame.RunUntil(() => false, 300);
 			SetRaceLength(length);
 
@@ -129,8 +154,144 @@ public class RaceFlowTests
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
-			Assert.Equal(races + 1, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			TrackRecord after = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0);
+			Assert.Equal(new[] { before.races + 1, before.wins + 1, results.GetPlayerResult().TrackRating }, new[] { after.races, after.wins, after.rating });
+			stats = GSProxy.playerState.GetGameYearAgnosticStats();
+			Assert.Equal(new[] { lifetime[0] + 1, lifetime[1] + 1 }, new[] { stats.races, stats.wins });
+			Assert.True(stats.miles_raced > miles);
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void Split_screen_races_both_players_and_shows_their_running_total()
+	{
+		QuickRaceFlowTests.Pad pad = new QuickRaceFlowTests.Pad();
+		InputSys.Global().RegisterDevice(pad);
+		InputSys.Global().GetPlayerControls(1).AssociateDevice(pad);
+		try
+		{
+			using (BootedGame.PaidLicence())
+			{
+				Assert.True(BootedGame.ToMainMenu());
+				// Career is selected: down and left to Split Screen; player one's driver (Enter), then player two's (the pad).
+				BootedGame.Press(KeyCode.DownArrow);
+				BootedGame.Press(KeyCode.LeftArrow);
+				Step(KeyCode.Return, "Common_MachLeagueSelectionHandler");
+				Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.RunUntil(() => false, 60);
+				Assert.True(BootedGame.RunUntilTop("Common_MachDriverSelectionHandler"));
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));
+				Assert.Equal(2, NMGIEngineCore.CarList.GetGlobal().CountPlayers());
+				IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+				LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
+				int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+
+				// Split screen has no mirror: the landing screen once the loading screen gives the input back, then the race-day menus as in a quick race.
+				Assert.True(BootedGame.RunUntil(() => DORNEMEX_ControllerInput.IsInputActive(), 1200));
+				BootedGame.RunUntil(() => false, 300);
+				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+
+				// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
+				Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				Assert.True(DORNEMEXProviderManager.GetGlobal().GetRecordProvider().AreAllCarsFinished());
+				BootedGame.RunUntil(() => false, 200);
+				PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.Press(KeyCode.Return);
+				BootedGame.Press(KeyCode.Return);
+
+				// The running total: player one won (40 points), player two finished behind.
+				Assert.True(BootedGame.RunUntilTop("SplitScreen_RollingSeasonUpdateHandler", 6000), BootedGame.TopScreen);
+				IRollingSeasonTracker season = GSProxy.gameState.GetRollingSeasonTracker();
+				RollingSeasonEvent one = season.GetList(ParticipantId.QUICKRACE_PLAYER_ID[0]).Last(), two = season.GetList(ParticipantId.QUICKRACE_PLAYER_ID[1]).Last();
+				Assert.Equal(new[] { 0, 40 }, new[] { one.Place, one.Points });
+				Assert.True(two.Place > 0 && two.Points < 40 && two.TrackId == race.track.id);
+				BootedGame.RunUntil(() => false, 300);
+				Step(KeyCode.Return, "MachPopupHandler");
+
+				// Back on the track screen, "Player 2's Choice" (the quick-race player last in the results): the pad accepts.
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+				// Back to player two's driver (any player may cancel), on to the track screen again, player one's now: the race length put back.
+				Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+				pad.Press(ControllerDigitalControlType.SOUTH, "Common_MachTrackSelectionHandler");
+				SetRaceLength(length);
+				Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+				pad.Press(ControllerDigitalControlType.EAST, "Common_MachDriverSelectionHandler");
+				BootedGame.RunUntil(() => false, 60);
+				Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+				Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+				// Player one's race was recorded and saved.
+				Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+				Assert.Equal(races + 1, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+				Assert.Empty(BootedGame.Errors);
+			}
+		}
+		finally
+		{
+			InputSys.Global().ClearDeviceAssociations(pad);
+			InputSys.Global().DeregisterDevice(pad);
+		}
+	}
+
+	static int PlayerLap()
+	{
+		var stats = new PhysType.LCarStats();
+		PhysDLL.LMPhysicsGetCarStats(stats, DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0));
+		return stats.cur_lap;
+	}
+
+	[Fact]
+	public void The_pause_menu_resumes_restarts_and_quits_the_race_and_the_race_day_is_left_from_its_menu()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			ToRaceDay();
+			IEventInfo race = DORNEMEXOptionsHub.GetGlobal().GetEventInfo();
+			LeagueType league = DORNEMEXOptionsHub.GetGlobal().GetLeague();
+			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+
+			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());
+			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
+			// Y restarts the race once confirmed: the field back on its first lap behind the pace car.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => PlayerLap() == 1);
+			var message = new PhysType.LDeityMessage();
+			PhysDLL.DeityGetMessage(message);
+			Assert.Equal(PhysType.RaceFlag.RF_YELLOW_ROLLING_START, message.race_flag);
+			// Esc quits it once confirmed, back to the race-day menu; Esc there leaves the track.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+			// A race left unfinished records nothing; the quick race is there for the next one.
+			Assert.Equal(races, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			BootedGame.RunUntil(() => false, 300);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}
 	}

@@ -409,7 +409,7 @@ public class CareerFlowTests
 	}
 
 	[Fact]
-	public void Owning_a_team_takes_a_logo_sponsor_chassis_employee_and_work_plan_and_the_owner_buys_hires_and_upgrades_in_the_hub()
+	public void Owning_a_team_takes_a_logo_sponsor_chassis_employee_and_work_plan_and_the_owner_buys_hires_upgrades_works_and_picks_the_race_chassis()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -434,11 +434,23 @@ public class CareerFlowTests
 			Step(KeyCode.Y, "Career_DepartmentManagementHandler");
 			BootedGame.Press(KeyCode.UpArrow);
 			Step(KeyCode.Return, "Career_TabRootHandler");
+			// Back on the work plan, X assigns the employees and X starts the work (confirmed); then
+			// Enter on the event tab chooses the race's chassis.
+			BootedGame.Press(KeyCode.Q);
+			Assert.Equal(1, Tab());
+			Wait(150);
+			BootedGame.Press(KeyCode.X);
+			if (BootedGame.RunUntilTop("BaseTutorialScreenHandler", 300)) Step(KeyCode.Return, "Career_TabRootHandler");
+			Step(KeyCode.X, "MachPopupHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Assert.Equal(0, Tab());
+			Step(KeyCode.Return, "Career_ChassisSelectionHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
 			string[] grown = Team(series).Split(' ');
 			Assert.Equal(new[] { "True", "2", "2", (int.Parse(owned[3]) + 1).ToString() }, grown.Take(4));
 			Assert.True(int.Parse(grown[4]) < int.Parse(owned[4]));
 			Assert.Empty(BootedGame.Errors);
-			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));

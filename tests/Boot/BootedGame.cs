@@ -115,6 +115,13 @@ public sealed class BootedGame
 		for (int i = 0; i < 20; i++) Engine.Step();
 	}
 
+	/// <summary>A key pressed, then the screen it should bring up on top (the flow tests' step).</summary>
+	public static void Step(KeyCode key, string next, int max_frames = 3000)
+	{
+		Press(key);
+		Assert.True(RunUntilTop(next, max_frames), "expected " + next + ", on " + TopScreen);
+	}
+
 	/// <summary>
 	/// From wherever the last test left the program to the main menu waiting for input, with Career
 	/// selected as on its first showing (the menu remembers the last tile: the arrows take it to the

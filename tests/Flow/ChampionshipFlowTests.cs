@@ -1,3 +1,4 @@
+using static BootedGame;
 using System.Linq;
 using DORNEMEX;
 using DORNEMEX.GameState;
@@ -11,12 +12,6 @@ using Xunit;
 [Collection("Game")]
 public class ChampionshipFlowTests
 {
-	static void Step(KeyCode key, string next, int max_frames = 3000)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next, max_frames), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	/// <summary>From the main menu, the top-left tile (Challenges), then that many tiles to the right, and Enter.</summary>
 	static void OpenTile(int rights, string next)
 	{

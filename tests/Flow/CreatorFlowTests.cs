@@ -1,3 +1,4 @@
+using static BootedGame;
 using System.Collections.Generic;
 using DORNEMEX;
 using DORNEMEX.CarManager;
@@ -11,12 +12,6 @@ using Xunit;
 [Collection("Game")]
 public class CreatorFlowTests
 {
-	static void Step(KeyCode key, string next)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	/// <summary>The log lines that report an award given while the action runs.</summary>
 	static List<string> Awards(System.Action action)
 	{

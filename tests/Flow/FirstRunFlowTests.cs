@@ -1,3 +1,4 @@
+using static BootedGame;
 using DORNEMEX.GameState;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
@@ -7,12 +8,6 @@ using Xunit;
 [Collection("First run")]
 public class FirstRunFlowTests
 {
-	static void Step(KeyCode key, string next)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	[Fact]
 	public void First_run_setup_saves_the_wheel_and_expert_choices_then_opens_the_main_menu()
 	{

@@ -1,3 +1,4 @@
+using static BootedGame;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,12 +18,6 @@ using Xunit;
 [Collection("Game, front end")]
 public class FrontEndFlowTests
 {
-	static void Step(KeyCode key, string next, int max_frames = 3000)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next, max_frames), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	static IMachScreen TopScreenOf()
 	{
 		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -1,3 +1,4 @@
+using static BootedGame;
 using DORNEMEX;
 using DORNEMEX.GameState;
 using DORNEMEX.Input;
@@ -10,12 +11,6 @@ using Xunit;
 [Collection("Game")]
 public class QuickRaceFlowTests
 {
-	static void Step(KeyCode key, string next)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	/// <summary>From the main menu's top left tile (the menu opens on the last one chosen): down to Split Screen, then right to Quick Race.</summary>
 	static void ToTile(bool quick_race)
 	{

@@ -1,3 +1,4 @@
+using static BootedGame;
 using System.Linq;
 using System.Reflection;
 using DORNEMEX;
@@ -19,12 +20,6 @@ using Xunit;
 [Collection("Game")]
 public class RaceFlowTests
 {
-	static void Step(KeyCode key, string next)
-	{
-		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntilTop(next), "expected " + next + ", on " + BootedGame.TopScreen);
-	}
-
 	/// <summary>The in-race visual of this type showing (under that collection, if named).</summary>
 	static bool Shows<T>(string collection = null) where T : Component
 	{

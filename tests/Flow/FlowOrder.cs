@@ -7,7 +7,7 @@ using Xunit.Abstractions;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 [assembly: TestCollectionOrderer("FlowOrder", "Flow")]
 
-/// <summary>The first-run setup first (only a fresh user folder shows it), then the others by name ("Game"..., "Online race" last).</summary>
+/// <summary>The first-run setup first (only a fresh user folder shows it), then the "Game" collection.</summary>
 public sealed class FlowOrder : ITestCollectionOrderer
 {
 	public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
@@ -18,6 +18,3 @@ public sealed class FlowOrder : ITestCollectionOrderer
 
 [CollectionDefinition("First run")]
 public sealed class FirstRunCollection : ICollectionFixture<BootedGame> { }
-
-[CollectionDefinition("Online race")]
-public sealed class OnlineRaceCollection : ICollectionFixture<BootedGame> { }

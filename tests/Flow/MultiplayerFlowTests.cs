@@ -304,11 +304,8 @@ namespace Tests.Flow
 		}
 	}
 
-	/// <summary>
-	/// The online race, in a collection of its own that runs after the others: a quick race run after
-	/// it in the same program stops at its landing cut scene (see the README).
-	/// </summary>
-	[Collection("Online race")]
+	/// <summary>The online race, then a quick race's race day in the same run.</summary>
+	[Collection("Game")]
 	public class MultiplayerRaceFlowTests
 	{
 		[Fact]
@@ -348,6 +345,13 @@ namespace Tests.Flow
 			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+			// A quick race after it: its landing takes Enter (the way back released its loading screen), then out of the track.
+			RaceFlowTests.ToQuickRaceTrack();
+			RaceFlowTests.ToRaceDay();
+			RaceFlowTests.PressUntil(KeyCode.Return, () => RaceFlowTests.Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			BootedGame.Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 			back_to_main_menu();
 		}
 	}

@@ -21,13 +21,13 @@ using Xunit;
 public class RaceFlowTests
 {
 	/// <summary>The in-race visual of this type showing (under that collection, if named).</summary>
-	static bool Shows<T>(string collection = null) where T : Component
+	internal static bool Shows<T>(string collection = null) where T : Component
 	{
 		return Object.FindObjectsOfType<T>().Any(v => collection == null || v.transform.parent.name == collection);
 	}
 
 	/// <summary>The key, then frames until the next visual shows and its transition has played.</summary>
-	static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
+	internal static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
 	{
 		BootedGame.Press(key);
 		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key);
@@ -70,7 +70,7 @@ public class RaceFlowTests
 	}
 
 	/// <summary>From the main menu to the quick race's track screen.</summary>
-	static void ToQuickRaceTrack()
+	internal static void ToQuickRaceTrack()
 	{
 		Assert.True(BootedGame.ToMainMenu());
 		// Career is selected: down to Quick Race.
@@ -81,7 +81,7 @@ public class RaceFlowTests
 	}
 
 	/// <summary>Enter on the track: the race day opens in practice, its landing screen over the in-game overlay.</summary>
-	static void ToRaceDay()
+	internal static void ToRaceDay()
 	{
 		BootedGame.Press(KeyCode.Return);
 		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));

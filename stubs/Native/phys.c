@@ -3,9 +3,16 @@
  *
  * No physics is simulated. The library keeps the race state the setters give (options, stage
  * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
- * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the
- * racing cars run laps at constant, slightly different lap times (from the track's reference lap),
- * so they keep grid order.
+ * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the AI
+ * cars run laps at constant, slightly different lap times (from the track's reference lap), so they
+ * keep grid order. A player's car runs at a pace its player's pedals give (the host's input control
+ * provider): the throttle brings it up to the full pace of its grid slot's lap time, the brake and
+ * no throttle bring it down to a stop.
+ * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow;
+ * the field follows the pace car at caution pace, the pits are open, and the caution can be skipped
+ * once every player is ready (or after a while). At the skip the cars that pit (a player who asked
+ * for it, an AI car with a lap or more on its tires) stand in their stall while the field rolls on,
+ * and the field goes green again after the restart countdown.
  * Lap and finish events go to the host's record provider, setups are read from the host's car
  * data provider, and each created car gets its rigid body from the host's PhysX provider (all
  * handed over by CPhysInitializer through the PhysHost* exports); a player car's packet carries
@@ -28,6 +35,16 @@
 #define LAP_TIME_STEP 0.25f
 #define ROLLING_START_TIME 2.0f
 #define STAGE_YELLOW_TIME 5.0f
+/* A player's pedals: pace gained per second at full throttle, lost at full brake and without throttle. */
+#define PLAYER_ACCEL 1.0f
+#define PLAYER_BRAKE 1.0f
+#define PLAYER_COAST 0.25f
+#define TOP_SPEED 80.0f          /* m/s at full pace, for the car packet */
+#define STOPPED_CAUTION_TIME 5.0f
+#define CAUTION_PACE 0.5f
+#define CAUTION_SKIP_TIME 20.0f  /* the caution may be skipped after this long whoever is ready */
+#define PIT_STOP_TIME 4.0f
+#define RESTART_TIME 8.0f        /* from the skip to the green */
 
 /* PhysType enums */
 enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
@@ -43,6 +60,11 @@ enum { QMA_IS_COMPLETE = 0 };
 enum { PRT_COMPLETE, PRT_ONLY_PROVIDERS, PRT_CONTINUE };
 enum { DRIVERSTATUS_IS_PLAYER = 1 };
 enum { MRP_OK, MRP_BAD_FORMAT, MRP_RELIABLE_PROTOCOL_FAILURE, MRP_TOTAL_DLL_FAILURE };
+enum { RULES_FLAGS_NONE, RULES_FLAGS_BLACK_ONLY, RULES_FLAGS_ALL, RULES_FLAGS_ALL_STRICT_YELLOWS, RULES_FLAGS_ALL_MANUAL };
+enum { YF_UNSTATED, YF_PITTING, YF_NOT_PITTING, YF_READY_TO_SKIP, YF_NOT_READY_TO_SKIP };
+enum { YFA_INVALID, YFA_DID_NOT_PIT, YFA_PITTED };
+enum { PSS_INACTIVE, PSS_PIT_TASKS };
+enum { GA_STEER = 0, GA_THROTTLE = 3, GA_BRAKE = 4 };
 
 typedef int BOOL32;
 typedef struct { float x, y, z; } Point3D;
@@ -152,12 +174,21 @@ static cardata_get_setup_f g_get_setup;
 static track_info_real_f g_track_info_real;
 static px_create_car_f g_px_create_car;
 static px_create_ghost_car_f g_px_create_ghost_car;
+/* The local players' driving controls (GameAnalogControlType: STEER 0, THROTTLE 3, BRAKE 4). */
+typedef float (*input_analog_f)(int player, int control);
+static input_analog_f g_input_analog;
 
 typedef struct {
 	CarPhobConstructionData d;
 	int racing;          /* takes part in the contest (not pace or ghost car) */
-	float lap_time;      /* constant lap time: grid order is kept */
+	float lap_time;      /* lap time at full pace: the AI's keep grid order */
 	float progress;      /* laps run in the current contest, fractional */
+	float pedal_pace;    /* a player's car: the pace (0..1 of full) its pedals have given it */
+	float rate;          /* laps per second in the current tick */
+	float stopped_for;   /* seconds standing on track under green */
+	int will_pit, ready_to_skip, yf_action, yf_place;
+	float pit_left;      /* seconds left in the pit stall */
+	int laps_at_stop;    /* laps done at its last stop (its tires' age) */
 	int laps_done;
 	int laps_led;
 	float lap_start, last_lap, fastest_lap;
@@ -183,6 +214,8 @@ static struct {
 	int flag;
 	int leader_finished, finish_cnt, race_over;
 	float base_lap_time; /* the leader's lap time */
+	int caution, skipped;
+	float caution_time, restart_time;
 	int qm_state;
 	int goal_place;
 	int viewport_focus[MAX_VIEWPORTS];
@@ -253,8 +286,38 @@ static void reset_contest(void) {
 		c->finished = 0;
 		c->finish_place = -1;
 		c->race_time = 0;
+		c->pedal_pace = c->rate = c->stopped_for = c->pit_left = 0;
+		c->will_pit = c->ready_to_skip = c->yf_action = c->laps_at_stop = 0;
 		if (c->racing) c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
 	}
+	S.caution = S.skipped = 0;
+	S.caution_time = S.restart_time = 0;
+}
+
+static int player_of(const Car *c) { return (c->d.flags & 4) ? (c->d.flags & 3) : 0; }
+
+static int is_player(const Car *c) { return c->d.cartype == PLAYER_CAR; }
+
+static float input(const Car *c, int control) { return g_input_analog ? g_input_analog(player_of(c), control) : 0; }
+
+/* The car's pace, a fraction of its full pace: a player's from its pedals, the AI's full; none in
+   the pit stall, at most the caution pace under yellow. */
+static float pace(const Car *c) {
+	float p = is_player(c) ? c->pedal_pace : 1;
+	if (c->pit_left > 0) return 0;
+	return S.caution && p > CAUTION_PACE ? CAUTION_PACE : p;
+}
+
+/* A player's pedals: the throttle brings the car up to pace, the brake and no throttle bring it
+   down to a stop. */
+static void drive(Car *c, float dt) {
+	float throttle = input(c, GA_THROTTLE), brake = input(c, GA_BRAKE);
+	float p = c->pedal_pace + (throttle * PLAYER_ACCEL - brake * PLAYER_BRAKE - (throttle > 0 ? 0 : PLAYER_COAST)) * dt;
+	c->pedal_pace = p < 0 ? 0 : p > 1 ? 1 : p;
+}
+
+static int yellows_on(void) {
+	return S.opts.rules == RULES_FLAGS_ALL || S.opts.rules == RULES_FLAGS_ALL_STRICT_YELLOWS || S.opts.rules == RULES_FLAGS_ALL_MANUAL;
 }
 
 static void car_completes_lap(int i, float t) {
@@ -301,9 +364,62 @@ static void car_completes_lap(int i, float t) {
 	}
 }
 
+/* Cars cross the line in time order: each running car from its progress at time t0 at its own
+   rate, up to t_end (every crossing it would make when t_end < 0). */
+static void run_crossings(float t0, float t_end) {
+	while (!S.race_over) {
+		int next = -1;
+		float next_t = 0;
+		for (int i = 0; i < S.car_cnt; ++i) {
+			Car *c = &S.car[i];
+			if (!c->racing || c->finished || c->rate <= 0) continue;
+			float cross = t0 + (c->laps_done + 1 - c->progress) / c->rate;
+			if ((t_end < 0 || cross <= t_end) && (next < 0 || cross < next_t)) { next = i; next_t = cross; }
+		}
+		if (next < 0) break;
+		car_completes_lap(next, next_t);
+	}
+}
+
+/* A car stopped on track under green brings out a caution; the caution ends with the green after
+   its skip's restart countdown. */
+static void update_caution(float dt) {
+	if (S.mode != RM_RACE) return;
+	if (S.caution) {
+		S.caution_time += dt;
+		if (S.skipped && S.clock >= S.restart_time) {
+			S.caution = S.skipped = 0;
+			if (!S.leader_finished) S.flag = RF_GREEN;
+		}
+		return;
+	}
+	if (!yellows_on() || S.flag != RF_GREEN || S.leader_finished) return;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		Car *c = &S.car[i];
+		if (!c->racing || c->finished || c->pit_left > 0 || pace(c) > 0) { c->stopped_for = 0; continue; }
+		c->stopped_for += dt;
+		if (c->stopped_for < STOPPED_CAUTION_TIME) continue;
+		S.caution = 1;
+		S.caution_time = 0;
+		S.flag = RF_YELLOW_MAYHEM;
+		int pl[MAX_CARS];
+		int n = place_list(pl);
+		for (int k = 0; k < n; ++k) {
+			Car *e = &S.car[pl[k]];
+			e->stopped_for = 0;
+			e->will_pit = e->ready_to_skip = 0;
+			e->yf_action = YFA_INVALID;
+			e->yf_place = k;
+		}
+		return;
+	}
+}
+
 static void advance(float dt) {
 	if (!S.started || S.paused || S.raceday || !is_contest() || S.race_over) return;
 	S.clock += dt;
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (S.car[i].racing && is_player(&S.car[i])) drive(&S.car[i], dt);
 	if (S.clock < S.green_time) return;
 	if (S.flag == RF_YELLOW_ROLLING_START) S.flag = RF_GREEN;
 	if (S.stage_state == StageYellow) {
@@ -314,24 +430,17 @@ static void advance(float dt) {
 			if (!S.leader_finished) S.flag = RF_GREEN;
 		}
 	}
-	float t = S.clock - S.green_time;
-	/* Cars cross the line in time order within the step. */
-	for (;;) {
-		int next = -1;
-		float next_t = 0;
-		for (int i = 0; i < S.car_cnt; ++i) {
-			Car *c = &S.car[i];
-			if (!c->racing || c->finished) continue;
-			float cross = (c->laps_done + 1) * c->lap_time;
-			if (cross <= t && (next < 0 || cross < next_t)) { next = i; next_t = cross; }
-		}
-		if (next < 0) break;
-		car_completes_lap(next, next_t);
-		if (S.race_over) break;
-	}
+	update_caution(dt);
+	float t = S.clock - S.green_time, t0 = t - dt > 0 ? t - dt : 0;
 	for (int i = 0; i < S.car_cnt; ++i) {
 		Car *c = &S.car[i];
-		if (c->racing && !c->finished) c->progress = t / c->lap_time;
+		c->rate = c->racing && !c->finished ? pace(c) / c->lap_time : 0;
+	}
+	run_crossings(t0, t);
+	for (int i = 0; i < S.car_cnt; ++i) {
+		Car *c = &S.car[i];
+		if (c->racing && !c->finished) c->progress += c->rate * (t - t0);
+		if (c->pit_left > 0) c->pit_left -= dt;
 	}
 }
 
@@ -344,9 +453,6 @@ EXPORT void PhysHostSetValueFileService(track_info_real_f f) { g_track_info_real
 EXPORT void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car) {
 	g_px_create_car = create_car; g_px_create_ghost_car = create_ghost_car;
 }
-/* The local players' driving controls (GameAnalogControlType: STEER 0, THROTTLE 3). */
-typedef float (*input_analog_f)(int player, int control);
-static input_analog_f g_input_analog;
 EXPORT void PhysHostSetInputControlProvider(input_analog_f f) { g_input_analog = f; }
 
 /* Race state. */
@@ -432,18 +538,7 @@ EXPORT void PhysicsSetRaceday(BOOL32 on) { S.raceday = on != 0; }
    each completes its lap at its own pace, in the order they cross the line. */
 EXPORT void PhysicsPostRace(void) {
 	if (S.mode != RM_RACE || !S.leader_finished) return;
-	while (!S.race_over) {
-		int next = -1;
-		float next_t = 0;
-		for (int i = 0; i < S.car_cnt; ++i) {
-			Car *c = &S.car[i];
-			if (!c->racing || c->finished) continue;
-			float cross = (c->laps_done + 1) * c->lap_time;
-			if (next < 0 || cross < next_t) { next = i; next_t = cross; }
-		}
-		if (next < 0) break;
-		car_completes_lap(next, next_t);
-	}
+	run_crossings(S.clock - S.green_time, -1);
 }
 EXPORT void PhysicsStop(void) { S.started = 0; }
 EXPORT void PhysicsEnd(void) { S.begun = 0; S.car_cnt = 0; }
@@ -499,7 +594,8 @@ EXPORT void PhysTaskNotifyPhysicsUpdateIsComplete(void) {}
 EXPORT void LMPhysicsGetPacket(LPhysicsPacket *p, int num_viewports) {
 	memset(p, 0, sizeof *p);
 	p->gameinfo.tick = S.tick;
-	p->gameinfo.approximate_time_to_green = S.clock < S.green_time ? S.green_time - S.clock : 0;
+	p->gameinfo.approximate_time_to_green = S.clock < S.green_time ? S.green_time - S.clock
+		: S.skipped && S.clock < S.restart_time ? S.restart_time - S.clock : 0;
 	int pl[MAX_CARS];
 	int n = place_list(pl);
 	for (int v = 0; v < MAX_VIEWPORTS; ++v) {
@@ -519,10 +615,10 @@ EXPORT void LMPhysicsGetCarPacket(LCarPacket *p, int car) {
 	p->lap = c->laps_done;
 	p->cur_lap = c->laps_done + 1;
 	p->place = c->racing ? place_of(car) : -1;
-	if (c->d.cartype == PLAYER_CAR && g_input_analog) {
-		int player = (c->d.flags & 4) ? (c->d.flags & 3) : 0;
-		p->steering = g_input_analog(player, 0);
-		p->throttle = g_input_analog(player, 3);
+	if (c->racing && !c->finished) p->speed = pace(c) * TOP_SPEED;
+	if (is_player(c)) {
+		p->steering = input(c, GA_STEER);
+		p->throttle = input(c, GA_THROTTLE);
 	}
 	for (int w = 0; w < 4; ++w) p->wheel[w].f.q.w = 1;
 }
@@ -548,9 +644,17 @@ EXPORT void LMPhysicsGetCarStats(LCarStats *st, int car) {
 		st->time_from_leader = (S.car[pl[0]].progress - c->progress) * c->lap_time;
 	st->driver_status = c->d.cartype == PLAYER_CAR ? DRIVERSTATUS_IS_PLAYER : 0;
 	st->has_finished_stage = S.stage_state == StageYellow;
+	st->is_pit_open = S.caution && !S.skipped;
 }
 
-EXPORT void LMPhysicsGetPitStopStatus(LCarPitStopStatus *st, int car) { memset(st, 0, sizeof *st); }
+/* A car in its stall is doing its pit tasks (tires and fuel) for the stop's length. */
+EXPORT void LMPhysicsGetPitStopStatus(LCarPitStopStatus *st, int car) {
+	memset(st, 0, sizeof *st);
+	if (car < 0 || car >= S.car_cnt || S.car[car].pit_left <= 0) return;
+	st->status = PSS_PIT_TASKS;
+	st->total_pit_time = PIT_STOP_TIME;
+	st->elapsed_time = PIT_STOP_TIME - S.car[car].pit_left;
+}
 
 EXPORT void LMPhysicsGetRaceSummary(LRaceSummary *s) {
 	memset(s, 0, sizeof *s);
@@ -573,7 +677,7 @@ EXPORT void DeityGetMessage(LDeityMessage *m) {
 	m->is_restart_gwc = 0; /* no overtime restarts without a race simulation */
 }
 
-/* No mayhem (multi-car crash) cautions: the report has nothing to say. */
+/* No multi-car crashes: the mayhem report has nothing to say. */
 EXPORT void DeityGetYellowFlagMayhemReport(void *r) {}
 
 EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
@@ -643,24 +747,68 @@ EXPORT float QMGetGoalTime(void) {
 }
 EXPORT void QMDisallowQualifyTime(int car) {}
 
-/* Yellow flags: only stage cautions exist; they end by themselves. */
-EXPORT BOOL32 DeityCanSkipYellowFlag(void) { return S.stage_state == StageYellow; }
+/* Yellow flags: a stage caution ends by itself; a caution for a stopped car may be skipped once
+   every player is ready, or after a while. */
+static Car *player_car(int player) {
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (is_player(&S.car[i]) && player_of(&S.car[i]) == player) return &S.car[i];
+	return NULL;
+}
+
+EXPORT BOOL32 DeityCanSkipYellowFlag(void) {
+	if (S.stage_state == StageYellow) return 1;
+	if (!S.caution || S.skipped) return 0;
+	if (S.caution_time >= CAUTION_SKIP_TIME) return 1;
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (S.car[i].racing && !S.car[i].finished && is_player(&S.car[i]) && !S.car[i].ready_to_skip) return 0;
+	return 1;
+}
+/* The skip: the cars that pit go to their stall (a player who asked for it, an AI car with a lap or
+   more on its tires), and the restart countdown begins. */
 EXPORT BOOL32 DeitySkipYellowFlag(BOOL32 requested) {
+	if (requested && S.caution && !S.skipped) {
+		for (int i = 0; i < S.car_cnt; ++i) {
+			Car *c = &S.car[i];
+			if (!c->racing || c->finished) continue;
+			int pits = is_player(c) ? c->will_pit : c->laps_done - c->laps_at_stop >= 1;
+			c->yf_action = pits ? YFA_PITTED : YFA_DID_NOT_PIT;
+			if (!pits) continue;
+			c->pit_left = PIT_STOP_TIME;
+			c->laps_at_stop = c->laps_done;
+		}
+		S.skipped = 1;
+		S.restart_time = S.clock + RESTART_TIME;
+		return 1;
+	}
 	if (!requested || S.stage_state != StageYellow) return 0;
 	S.stage_yellow_left = 0;
 	return 1;
 }
-EXPORT void YF_PlayerCarRequestPit(int player, int intent) {}
-EXPORT BOOL32 YF_PlayerCarWillPit(int player) { return 0; }
+EXPORT void YF_PlayerCarRequestPit(int player, int intent) {
+	Car *c = player_car(player);
+	if (!c) return;
+	if (intent == YF_PITTING) c->will_pit = 1;
+	else if (intent == YF_NOT_PITTING || intent == YF_UNSTATED) c->will_pit = 0;
+	else c->ready_to_skip = intent == YF_READY_TO_SKIP;
+}
+EXPORT BOOL32 YF_PlayerCarWillPit(int player) {
+	Car *c = player_car(player);
+	return c && c->will_pit;
+}
 EXPORT void YFDebugTriggerYellowFlag(void) {}
 EXPORT void YFGetLeaderboard(YFLeaderboard *l) {
 	int pl[MAX_CARS];
 	memset(l, 0, sizeof *l);
 	l->cnt = place_list(pl);
 	for (int i = 0; i < l->cnt; ++i) {
+		const Car *c = &S.car[pl[i]];
 		l->e[i].car = pl[i];
 		l->e[i].place = i;
-		l->e[i].laps_down = S.car[pl[0]].laps_done - S.car[pl[i]].laps_done;
+		l->e[i].laps_down = S.car[pl[0]].laps_done - c->laps_done;
+		if (!S.caution) continue;
+		l->e[i].place_change_during_this_yellow = c->yf_place - i;
+		l->e[i].intends_to_pit = is_player(c) ? c->will_pit : !S.skipped && c->laps_done - c->laps_at_stop >= 1;
+		l->e[i].action_summary = c->yf_action;
 	}
 }
 EXPORT void YFGetCarStatus(YFCarStatus *s, int car) {

@@ -485,7 +485,8 @@ public class CareerFlowTests
 	/// <summary>
 	/// A career race day once DoRace has it: the landing screen in practice, Enter for the race-day
 	/// menu, Y to qualifying, Y to the race, Enter starts it; the field runs its laps to the speed
-	/// rating; then the results, the payout and the standings, each on Enter, until the front end is back.
+	/// rating, the player's car on the throttle (W held); then the results, the payout and the
+	/// standings, each on Enter, until the front end is back.
 	/// </summary>
 	static void RaceDayToResults()
 	{
@@ -494,8 +495,13 @@ public class CareerFlowTests
 		Wait(300);
 		foreach (KeyCode k in new[] { KeyCode.Return, KeyCode.Y, KeyCode.Y }) { BootedGame.Press(k); Wait(400); }
 		BootedGame.Press(KeyCode.Return);
-		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE, 600));
-		Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<DORNEMEXSpeedRatingPresenter>().Length > 0, 60000));
+		Input.SetKey(KeyCode.W, true);
+		try
+		{
+			Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE, 600));
+			Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<DORNEMEXSpeedRatingPresenter>().Length > 0, 60000));
+		}
+		finally { Input.SetKey(KeyCode.W, false); }
 		Wait(300);
 		BootedGame.Press(KeyCode.Escape);
 		for (int i = 0; i < 12 && !BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300); i++) BootedGame.Press(KeyCode.Return);

@@ -72,8 +72,14 @@ public class ChampionshipFlowTests
 		PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-		PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-		Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 30000), string.Join("\n", BootedGame.Errors));
+		// The player's car on the throttle (W) to the flag.
+		Input.SetKey(KeyCode.W, true);
+		try
+		{
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 30000), string.Join("\n", BootedGame.Errors));
+		}
+		finally { Input.SetKey(KeyCode.W, false); }
 		// The winner declines the burnout (Esc); Enter through the results, the standings, the trophy and the finish event, out of the track.
 		BootedGame.RunUntil(() => false, 300);
 		BootedGame.Press(KeyCode.Escape);
@@ -142,10 +148,15 @@ public class ChampionshipFlowTests
 			IScenarioManager sm = GSProxy.gameState.GetScenarioManager();
 			IScenarioPack pack = sm.GetCurrentPack();
 			Assert.Equal(2, pack.GetNumberOfScenarios());
-			// Enter on the first challenge: its race day starts in the race; the player's car runs to the flag.
+			// Enter on the first challenge: its race day starts in the race; the player's car runs to the flag on the throttle (W).
 			BootedGame.Press(KeyCode.Return);
-			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), string.Join("\n", BootedGame.Errors));
-			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 20000), string.Join("\n", BootedGame.Errors));
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), string.Join("\n", BootedGame.Errors));
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 20000), string.Join("\n", BootedGame.Errors));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
 			// Enter through the results and the challenge's outcome, out of the track and back through DoRace.
 			BootedGame.RunUntil(() => false, 300);
 			for (int i = 0; i < 20 && BootedGame.TopScreen == ""; i++)

@@ -30,27 +30,27 @@ public class RaceFlowTests
 	static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
 	{
 		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key);
+		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key + " " + string.Join("\n", BootedGame.Errors));
 		BootedGame.RunUntil(() => false, 100);
 	}
 
 	/// <summary>
-	/// On the quick race's track screen, the race settings (Y): down to the race length row (as the
-	/// screen shows it selected), Left or Right until it is the length wanted, back up to the row it
-	/// opened on (the screen remembers its row), and out (leaving asks to keep a change). The length
-	/// it had is returned.
+	/// On the quick race's track screen, the race settings (Y): down to the row (as the screen shows
+	/// it selected), Left or Right until it is the value wanted (read with the screen's request for
+	/// that row), back up to the row it opened on (the screen remembers its row), and out (leaving
+	/// asks to keep a change). The value it had is returned.
 	/// </summary>
-	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
+	static T SetRaceSetting<T>(string row, string request, T wanted)
 	{
 		Step(KeyCode.Y, "Options_TabRootHandler");
 		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
-		System.Func<TrackSettingsConfig.RaceLengthType> length = () => settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length");
+		System.Func<T> value = () => settings.GetValue<string, T>(request, row);
 		string first = settings.GetValue<string>("CurrentSelection");
 		int downs = 0;
-		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
-		TrackSettingsConfig.RaceLengthType was = length();
-		for (int i = 0; i < 8 && length() != wanted; i++) BootedGame.Press(length() > wanted ? KeyCode.LeftArrow : KeyCode.RightArrow);
-		Assert.Equal(wanted, length());
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != row; downs++) BootedGame.Press(KeyCode.DownArrow);
+		T was = value();
+		for (int i = 0; i < 8 && !value().Equals(wanted); i++) BootedGame.Press(System.Collections.Generic.Comparer<T>.Default.Compare(value(), wanted) > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+		Assert.Equal(wanted, value());
 		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
 		Assert.Equal(first, settings.GetValue<string>("CurrentSelection"));
 		BootedGame.Press(KeyCode.Escape);
@@ -58,6 +58,11 @@ public class RaceFlowTests
 		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 		else Assert.True(BootedGame.RunUntilTop("Common_MachTrackSelectionHandler"));
 		return was;
+	}
+
+	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
+	{
+		return SetRaceSetting("Race Length", "GetRacePayloadById", wanted);
 	}
 
 	/// <summary>The text a count box of the track screen shows.</summary>
@@ -111,13 +116,19 @@ public class RaceFlowTests
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-			var message = new PhysType.LDeityMessage();
-			PhysDLL.DeityGetMessage(message);
-			Assert.Equal(3, message.num_laps);
+			// The player drives on the throttle (W held) from the start.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				var message = new PhysType.LDeityMessage();
+				PhysDLL.DeityGetMessage(message);
+				Assert.Equal(3, message.num_laps);
 
-			// The field runs its laps; the player's car (first on the grid) takes the flag, the others follow.
-			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+				// The field runs its laps; the player's car, first on the grid and at full pace, takes the flag, the others follow.
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
 			CRecordProvider record = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
 			Assert.True(record.AreAllCarsFinished());
 			Assert.Equal(0, record.GetPlaceByCar(DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0)));
@@ -193,10 +204,16 @@ public class RaceFlowTests
 				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-
-				// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
-				Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				// Both players on the throttle: player one's W, player two's pad.
+				Input.SetKey(KeyCode.W, true);
+				pad.Held = ControllerDigitalControlType.DIG_THROTTLE;
+				try
+				{
+					PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+					// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
+					Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				}
+				finally { Input.SetKey(KeyCode.W, false); pad.Held = null; }
 				Assert.True(DORNEMEXProviderManager.GetGlobal().GetRecordProvider().AreAllCarsFinished());
 				BootedGame.RunUntil(() => false, 200);
 				PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
@@ -240,11 +257,83 @@ public class RaceFlowTests
 		}
 	}
 
-	static int PlayerLap()
+	static PhysType.LCarStats PlayerStats()
 	{
 		var stats = new PhysType.LCarStats();
 		PhysDLL.LMPhysicsGetCarStats(stats, DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0));
-		return stats.cur_lap;
+		return stats;
+	}
+
+	static int PlayerLap()
+	{
+		return PlayerStats().cur_lap;
+	}
+
+	static PhysType.RaceFlag Flag()
+	{
+		var message = new PhysType.LDeityMessage();
+		PhysDLL.DeityGetMessage(message);
+		return message.race_flag;
+	}
+
+	[Fact]
+	public void Without_the_throttle_the_players_car_stands_brings_out_a_caution_and_pits_under_it()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			// Yellow flags: all flags, in a race long enough to have them (the shorter lengths turn them off).
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_7);
+			TrackSettingsConfig.FlagSettingsType flags = SetRaceSetting("Flags", "GetFlagPayloadById", TrackSettingsConfig.FlagSettingsType.ALL_FLAGS);
+			ToRaceDay();
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0);
+
+			// No keys: the field goes green and leaves the player's car standing on its first lap, last.
+			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN, 1200));
+			PhysType.LPlaceList places;
+			PhysDLL.LMPhysicsGetPlaceList(out places);
+			Assert.True(BootedGame.RunUntil(() => PlayerStats().place == places.cnt - 1, 300));
+			// Standing under green it brings out a caution: the caution's leaderboard, the pits open.
+			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_YELLOW_MAYHEM && Shows<CautionLeaderboardController>(), 600));
+			Assert.Equal(1, PlayerLap());
+			Assert.True(PlayerStats().is_pit_open);
+			BootedGame.RunUntil(() => false, 100);
+
+			// Enter: the pit options; Enter pits, Enter is ready to skip the caution.
+			PressUntil(KeyCode.Return, () => Shows<CautionPittingOptionsController>());
+			PressUntil(KeyCode.Return, () => PhysDLL.YF_PlayerCarWillPit(0));
+			// The skip: the player's car stands in its stall for the pit tasks while the field rolls on to the restart.
+			BootedGame.Press(KeyCode.Return);
+			PhysType.LCarPitStopStatus stop = new PhysType.LCarPitStopStatus();
+			Assert.True(BootedGame.RunUntil(() => { PhysDLL.LMPhysicsGetPitStopStatus(out stop, car); return stop.status == PhysType.PitStopStatus.PitTasks; }, 600));
+			// W drives off at the green.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN && Shows<RearViewMirror>(), 1200));
+				Assert.True(BootedGame.RunUntil(() => DORNEMEXPhysXProvider.GetGlobal().IsCarEngaged(car), 300));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+			// Quit the race from the pause menu, leave the track, put the settings back.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceSetting("Flags", "GetFlagPayloadById", flags);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
 	}
 
 	[Fact]
@@ -261,7 +350,9 @@ public class RaceFlowTests
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-			Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+			Input.SetKey(KeyCode.W, true);
+			try { Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000)); }
+			finally { Input.SetKey(KeyCode.W, false); }
 
 			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());

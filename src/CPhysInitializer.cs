@@ -8,7 +8,7 @@ namespace DLLBridge
     /// <summary>
     /// Hands the host's providers to the native simulation and keeps them alive until Destroy.
     /// The simulation calls back into the record provider (laps, finishes, resets), the car data
-    /// provider (setups), the PhysX provider (car bodies) and the input control provider (the players' controls); the callback delegates are held here so they are not collected while
+    /// provider (setups), the PhysX provider (car bodies), the input control provider (the players' controls) and the pit tasks provider (a player's stop); the callback delegates are held here so they are not collected while
     /// native code has their pointers.
     /// </summary>
     public class CPhysInitializer
@@ -40,6 +40,10 @@ namespace DLLBridge
         private static extern void PhysHostSetInputControlProvider(input_analog_f analog);
         [DllImport("phys", PreserveSig=true)]
         private static extern void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void pit_tasks_get_f(out PitTasks dst, int player);
+        [DllImport("phys", PreserveSig=true)]
+        private static extern void PhysHostSetPitTasksProvider(pit_tasks_get_f get);
 
         private readonly List<object> m_items = new List<object>();
         private record_reset_f m_reset;
@@ -50,6 +54,7 @@ namespace DLLBridge
         private px_create_car_f m_px_create_car;
         private px_create_ghost_car_f m_px_create_ghost_car;
         private input_analog_f m_input_analog;
+        private pit_tasks_get_f m_pit_tasks_get;
         private IIntPtrValueFileService m_vf_service;
 
         public void AddItem(object item)
@@ -89,6 +94,13 @@ namespace DLLBridge
             {
                 m_input_analog = (player, control) => icp.GetAnalog(player, (DORNEMEX.Input.GameAnalogControlType)control);
                 PhysHostSetInputControlProvider(m_input_analog);
+            }
+
+            IPitTasksProvider ptp = item as IPitTasksProvider;
+            if (ptp != null)
+            {
+                m_pit_tasks_get = (out PitTasks dst, int player) => ptp.Get(out dst, player);
+                PhysHostSetPitTasksProvider(m_pit_tasks_get);
             }
 
             ICarDataProvider cdp = item as ICarDataProvider;
@@ -155,6 +167,7 @@ namespace DLLBridge
             PhysHostSetValueFileService(null);
             PhysHostSetPhysXProvider(null, null);
             PhysHostSetInputControlProvider(null);
+            PhysHostSetPitTasksProvider(null);
             if (m_vf_service != null)
             {
                 m_vf_service.AbandonAllHandles();

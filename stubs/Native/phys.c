@@ -16,7 +16,8 @@
  * Lap and finish events go to the host's record provider, setups are read from the host's car
  * data provider, and each created car gets its rigid body from the host's PhysX provider (all
  * handed over by CPhysInitializer through the PhysHost* exports); a player car's packet carries
- * its player's steering and throttle from the host's input control provider.
+ * its player's steering and throttle from the host's input control provider, and a player's pit
+ * stop lasts as long as the tasks the host's pit tasks provider holds for that player.
  *
  * The structs below mirror the sequential layouts declared in src/PhysType.cs.
  */
@@ -43,8 +44,10 @@
 #define STOPPED_CAUTION_TIME 5.0f
 #define CAUTION_PACE 0.5f
 #define CAUTION_SKIP_TIME 20.0f  /* the caution may be skipped after this long whoever is ready */
-#define PIT_STOP_TIME 4.0f
-#define RESTART_TIME 8.0f        /* from the skip to the green */
+#define TIRE_CHANGE_TIME 1.0f    /* a stop: seconds per tire changed */
+#define FUEL_CAN_TIME 2.0f       /* and per can of fuel */
+#define AI_STOP_TIME 6.0f        /* an AI car's stop: four tires and a can */
+#define RESTART_TIME 10.0f       /* from the skip to the green, longer than any stop */
 
 /* PhysType enums */
 enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
@@ -166,6 +169,13 @@ typedef void (*cardata_get_setup_f)(GarageSetup *dst, int car);
 typedef float (*track_info_real_f)(const char *table, const char *key, float dflt);
 typedef void (*px_create_car_f)(LFrame *f, float mass, Point3D *inertia, Point3D *model_offset, void *user);
 typedef void (*px_create_ghost_car_f)(LFrame *f, Point3D *model_offset);
+/* NHostData.PitTasks: what the crew does at a player's stop. */
+enum { PIT_TIRES_NONE, PIT_TIRES_FOUR, PIT_TIRES_TWO_LEFT, PIT_TIRES_TWO_RIGHT };
+typedef struct {
+	int tires, fuel, damage;
+	float wedge, tape, pressure_lf, pressure_rf, pressure_lr, pressure_rr, debug_force_pit_task_duration;
+} PitTasks;
+typedef void (*pit_tasks_get_f)(PitTasks *dst, int player);
 
 static record_reset_f g_rec_reset;
 static record_new_lap_f g_rec_new_lap;
@@ -177,6 +187,7 @@ static px_create_ghost_car_f g_px_create_ghost_car;
 /* The local players' driving controls (GameAnalogControlType: STEER 0, THROTTLE 3, BRAKE 4). */
 typedef float (*input_analog_f)(int player, int control);
 static input_analog_f g_input_analog;
+static pit_tasks_get_f g_pit_tasks_get;
 
 typedef struct {
 	CarPhobConstructionData d;
@@ -187,7 +198,7 @@ typedef struct {
 	float rate;          /* laps per second in the current tick */
 	float stopped_for;   /* seconds standing on track under green */
 	int will_pit, ready_to_skip, yf_action, yf_place;
-	float pit_left;      /* seconds left in the pit stall */
+	float pit_left, pit_time; /* seconds left in the pit stall, of a stop that long */
 	int laps_at_stop;    /* laps done at its last stop (its tires' age) */
 	int laps_done;
 	int laps_led;
@@ -286,7 +297,7 @@ static void reset_contest(void) {
 		c->finished = 0;
 		c->finish_place = -1;
 		c->race_time = 0;
-		c->pedal_pace = c->rate = c->stopped_for = c->pit_left = 0;
+		c->pedal_pace = c->rate = c->stopped_for = c->pit_left = c->pit_time = 0;
 		c->will_pit = c->ready_to_skip = c->yf_action = c->laps_at_stop = 0;
 		if (c->racing) c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
 	}
@@ -454,6 +465,7 @@ EXPORT void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost
 	g_px_create_car = create_car; g_px_create_ghost_car = create_ghost_car;
 }
 EXPORT void PhysHostSetInputControlProvider(input_analog_f f) { g_input_analog = f; }
+EXPORT void PhysHostSetPitTasksProvider(pit_tasks_get_f f) { g_pit_tasks_get = f; }
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -652,8 +664,8 @@ EXPORT void LMPhysicsGetPitStopStatus(LCarPitStopStatus *st, int car) {
 	memset(st, 0, sizeof *st);
 	if (car < 0 || car >= S.car_cnt || S.car[car].pit_left <= 0) return;
 	st->status = PSS_PIT_TASKS;
-	st->total_pit_time = PIT_STOP_TIME;
-	st->elapsed_time = PIT_STOP_TIME - S.car[car].pit_left;
+	st->total_pit_time = S.car[car].pit_time;
+	st->elapsed_time = S.car[car].pit_time - S.car[car].pit_left;
 }
 
 EXPORT void LMPhysicsGetRaceSummary(LRaceSummary *s) {
@@ -763,6 +775,17 @@ EXPORT BOOL32 DeityCanSkipYellowFlag(void) {
 		if (S.car[i].racing && !S.car[i].finished && is_player(&S.car[i]) && !S.car[i].ready_to_skip) return 0;
 	return 1;
 }
+/* A player's stop: its tires and fuel cans (PitFuel: none, splash, half, one, one and a half, two). */
+static float player_stop_time(const Car *c) {
+	static const float cans[] = { 0, 0.25f, 0.5f, 1, 1.5f, 2 };
+	PitTasks t;
+	memset(&t, 0, sizeof t);
+	if (g_pit_tasks_get) g_pit_tasks_get(&t, player_of(c));
+	if (t.debug_force_pit_task_duration > 0) return t.debug_force_pit_task_duration;
+	int tires = t.tires == PIT_TIRES_FOUR ? 4 : t.tires == PIT_TIRES_NONE ? 0 : 2;
+	return tires * TIRE_CHANGE_TIME + (t.fuel >= 0 && t.fuel < 6 ? cans[t.fuel] : 0) * FUEL_CAN_TIME;
+}
+
 /* The skip: the cars that pit go to their stall (a player who asked for it, an AI car with a lap or
    more on its tires), and the restart countdown begins. */
 EXPORT BOOL32 DeitySkipYellowFlag(BOOL32 requested) {
@@ -773,7 +796,7 @@ EXPORT BOOL32 DeitySkipYellowFlag(BOOL32 requested) {
 			int pits = is_player(c) ? c->will_pit : c->laps_done - c->laps_at_stop >= 1;
 			c->yf_action = pits ? YFA_PITTED : YFA_DID_NOT_PIT;
 			if (!pits) continue;
-			c->pit_left = PIT_STOP_TIME;
+			c->pit_left = c->pit_time = is_player(c) ? player_stop_time(c) : AI_STOP_TIME;
 			c->laps_at_stop = c->laps_done;
 		}
 		S.skipped = 1;

@@ -154,6 +154,16 @@ public sealed class BootedGame
 
 	sealed class Unpaid : IDisposable { public void Dispose() { Store.StoreService.SetForTest(Store.Licence.Trial, 0); } }
 
+	/// <summary>A local port free now (the system's pick for a listener, let go at once): for a test's own web service, or an address nothing answers.</summary>
+	public static int FreePort()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
 	class CoroutineHost : MonoBehaviour { }
 }
 

@@ -68,10 +68,7 @@ public class FrontEndFlowTests
 		{
 			// The shared progress popup (Common_MachBasicScreen): connecting to an address nothing answers, then its error, which Enter closes.
 			string service = Environment.GetEnvironmentVariable("WEB_SERVICE_URL");
-			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			probe.Start();
-			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/");
-			probe.Stop();
+			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", "http://127.0.0.1:" + BootedGame.FreePort() + "/");
 			try
 			{
 				OpenTile("MULTIPLAYER", "Multiplayer_ConnectionHandler", KeyCode.RightArrow, KeyCode.RightArrow);

@@ -4,9 +4,7 @@ using static Tests.Flow.MultiplayerFlowTests;
 // another user of the service, talking to it through its routes as the game's web layer does.
 using System;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -34,11 +32,7 @@ namespace Tests.Flow
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void Start()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			Server = new WebServiceStandIn.Server(port);
+			Server = new WebServiceStandIn.Server(BootedGame.FreePort());
 			Server.Start();
 			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
 			Call("POST", "admin/news", "{\"Id\":3,\"Title\":\"Lobbies open\",\"Text\":\"Race online tonight.\"}");
@@ -103,7 +97,7 @@ namespace Tests.Flow
 		/// The second player joins the one game session on the service as the game's join does: it
 		/// finds it by browsing, reserves a slot, joins with the reservation and sends its user data.
 		/// </summary>
-		internal static string second_player_joins()
+		internal static (string game, string token) second_player_joins()
 		{
 			string token = FlowWebService.SignIn("Second Driver");
 			JsonArray games = FlowWebService.Call("GET", "game?category=ALL_PLATFORMS&start_idx=0&max_results=20&val=s.master_name", null, token)["games"].AsArray();
@@ -111,7 +105,42 @@ namespace Tests.Flow
 			string rid = (string)FlowWebService.Call("POST", "game/" + id + "/reservation", "{\"count\":1}", token)["id"];
 			FlowWebService.Call("POST", "game/" + id + "/add_user", new JsonObject { ["reservation"] = rid }.ToJsonString(), token);
 			FlowWebService.Call("POST", "user/config", new JsonObject { ["config"] = new JsonObject { ["rolling_points"] = "0", ["c.state"] = "lobby" } }.ToJsonString(), token);
-			return id;
+			return (id, token);
+		}
+
+		/// <summary>The second player leaves the game session (the last one out ends it on the service).</summary>
+		internal static void leave(string game, string token) { FlowWebService.Call("POST", "game/" + game + "/del_user", "{\"reason\":\"UserRequest\"}", token); }
+
+		/// <summary>An id as the game's client serializes it for the service.</summary>
+		static string id(string value) { return DORNEMEX.NG.NGUtil.EncodeBase64("{\"__m_temp_serialize_val\":\"" + value + "\"}"); }
+
+		/// <summary>
+		/// The second player makes a lobby of its own as the game's create does: the game session with
+		/// the create's settings, joined, its user data, then the event's settings as its master.
+		/// </summary>
+		internal static (string game, string token) second_player_hosts()
+		{
+			string token = FlowWebService.SignIn("Second Driver");
+			var config = new JsonObject
+			{
+				["event_set_id"] = id("CUP_ALL"), ["c.randomize_user_list"] = "false", ["session_type"] = "NORMAL", ["c.force_sim_physics"] = "false",
+				["c.allow_custom_setups"] = "false", ["c.is_private"] = "false", ["league"] = "CUP", ["enable_ai"] = "false", ["enable_chat"] = "false", ["game_year"] = "PRESENT",
+			};
+			var create = new JsonObject { ["backend"] = new JsonObject { ["capacity"] = 20 }, ["config"] = config, ["category"] = "N2019", ["tid"] = null };
+			string game = (string)FlowWebService.Call("POST", "game", create.ToJsonString(), token)["id"];
+			FlowWebService.Call("POST", "game/" + game + "/add_user", "{\"reservation\":\"none\",\"trn_user_subgroup\":\"unified\"}", token);
+			var user = new JsonObject
+			{
+				["c.state"] = "lobby", ["user_driver"] = id("CUP_DRIVER_01"), ["appearance_id"] = id("CUP_DRIVER_01_CAR"), ["custom_paintjob"] = "", ["jingle"] = "None", ["rolling_points"] = "0",
+			};
+			FlowWebService.Call("POST", "user/config", new JsonObject { ["config"] = user }.ToJsonString(), token);
+			var settings = new JsonObject
+			{
+				["event_id"] = id("CUP_EVENT_1"), ["race_length"] = "PERCENT_4", ["num_laps"] = "6", ["wear_factor"] = "WEAR_1X", ["draft_influence"] = "DIF_NORMAL", ["flags"] = "NO_FLAGS",
+				["damage"] = "NO_DAMAGE", ["csenv.track_name"] = "RedRidge", ["stage_cfg"] = "{\"stage_cnt\":0,\"end_lap\":[0,0,0]}", ["friendly_track_name"] = "Red Ridge",
+			};
+			FlowWebService.Call("POST", "game/" + game, new JsonObject { ["config"] = settings }.ToJsonString(), token);
+			return (game, token);
 		}
 
 		internal static bool top(string name) { return BootedGame.TopScreen == name; }
@@ -187,7 +216,7 @@ namespace Tests.Flow
 			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
-			string game = second_player_joins();
+			var (game, second) = second_player_joins();
 			Assert.True(until(() => lobby_users() == 2));
 			// Leaving keeps the lobby on the service with the second player, who hosts it now; the
 			// lobby list shows it.
@@ -202,6 +231,32 @@ namespace Tests.Flow
 			Assert.Equal("Second Driver", listed.masterName);
 			BootedGame.Press(KeyCode.Escape);
 			Assert.True(until(() => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			leave(game, second);
+			back_to_main_menu();
+		}
+
+		[Fact]
+		public void Joins_a_lobby_another_player_made_from_the_lobby_list()
+		{
+			using var paid = BootedGame.PaidLicence();
+			var (game, host) = second_player_hosts();
+			try
+			{
+				to_multiplayer_home();
+				to_tab(0);
+				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+				var browser = DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel().Browser();
+				Assert.True(until(() => browser.GetList()?.Count == 1));
+				Assert.Equal("Second Driver", browser.GetList().Single().masterName);
+				// Enter on the listed lobby joins it: the lobby viewer with both players.
+				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 2), BootedGame.TopScreen);
+				Assert.Empty(BootedGame.Errors);
+				Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler") && lobby_users() == 0), BootedGame.TopScreen);
+				Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			}
+			finally { leave(game, host); }
 			back_to_main_menu();
 		}
 
@@ -221,15 +276,15 @@ namespace Tests.Flow
 			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, list.GetPayloadById<TrackSettingsConfig.RaceLengthType>("Race Length"));
 		}
 
-		/// <summary>The service's record of the game session's rounds: per round, the best lap and race time of each user.</summary>
-		internal static System.Collections.Generic.List<(int laps, int race_times)> service_rounds()
+		/// <summary>The service's record of the game session's rounds: per round, the best lap of each user and the count of race times.</summary>
+		internal static System.Collections.Generic.List<(double[] best_laps, int race_times)> service_rounds()
 		{
 			const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
 			var games = (System.Collections.IDictionary)typeof(WebServiceStandIn.Server).GetField("m_games", any).GetValue(FlowWebService.Server);
-			var rounds = new System.Collections.Generic.List<(int, int)>();
+			var rounds = new System.Collections.Generic.List<(double[], int)>();
 			foreach (object g in games.Values)
 				foreach (object r in ((System.Collections.IDictionary)g.GetType().GetField("rounds").GetValue(g)).Values)
-					rounds.Add((((System.Collections.ICollection)r.GetType().GetField("best_lap").GetValue(r)).Count, ((System.Collections.ICollection)r.GetType().GetField("race_time").GetValue(r)).Count));
+					rounds.Add((((System.Collections.Generic.IDictionary<string, double>)r.GetType().GetField("best_lap").GetValue(r)).Values.ToArray(), ((System.Collections.ICollection)r.GetType().GetField("race_time").GetValue(r)).Count));
 			return rounds;
 		}
 
@@ -315,6 +370,7 @@ namespace Tests.Flow
 		public void A_lobby_races_when_its_timer_ends_reports_the_times_and_comes_back_to_the_lobby()
 		{
 			using var paid = BootedGame.PaidLicence();
+			string lap = null;
 			to_multiplayer_home();
 			to_tab(0);
 			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
@@ -339,7 +395,8 @@ namespace Tests.Flow
 				PhysDLL.DeityGetMessage(message);
 				Assert.Equal(3, message.num_laps);
 				// The game's client posted its lap and race time for the round.
-				Assert.Contains((1, 1), service_rounds());
+				var round = service_rounds().Single(r => r.best_laps.Length == 1 && r.race_times == 1);
+				lap = VSUtil.FormatLapTime((float)round.best_laps[0]);
 				// The service's post-race wait ends: back through DoRace to the rolling season update (a normal lobby), then the lobby.
 				Assert.True(until(() => top("Multiplayer_RollingSeasonUpdateHandler") || top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen);
 				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbyViewerHandler")), BootedGame.TopScreen);
@@ -348,7 +405,47 @@ namespace Tests.Flow
 			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			// The race's posts read back on the leaderboards tab, for each period it offers: the races
+			// raced (its first board) and, at the race's series and track (the second track by name),
+			// the lap time.
+			to_tab(2);
+			string me = DORNEMEX.GameState.GSProxy.GetPlayerName(0);
+			Assert.Contains(me + " 1", board_rows("Daily Races Raced"));
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			Assert.Contains(me + " 1", board_rows("Weekly Races Raced"));
+			BootedGame.Press(KeyCode.RightArrow);
+			Assert.Contains(me + " 1", board_rows("All Time Races Raced"));
+			BootedGame.Press(KeyCode.UpArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			Assert.Contains(me + " 1", board_rows("All Time Races Won"));
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.RightArrow);
+			Assert.Contains(me + " " + lap, board_rows("All Time Fastest Lap Red Ridge"));
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.LeftArrow);
+			Assert.Contains(me + " " + lap, board_rows("Weekly Fastest Lap Red Ridge"));
+			BootedGame.Press(KeyCode.LeftArrow);
+			Assert.Contains(me + " " + lap, board_rows("Daily Fastest Lap Red Ridge"));
 			back_to_main_menu();
+		}
+
+		/// <summary>
+		/// The leaderboards page once its title names the board and period and its query is answered:
+		/// each filled row's name and value, as shown.
+		/// </summary>
+		internal static string[] board_rows(string title)
+		{
+			var page = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Multiplayer_Leaderboards.Multiplayer_Leaderboards>();
+			const BindingFlags any = BindingFlags.NonPublic | BindingFlags.Instance;
+			var bar = (TMPro.TextMeshProUGUI)typeof(DORNEMEX.UI.Screens.Multiplayer_Leaderboards.Multiplayer_Leaderboards).GetField("m_leaderboard_style_title_bar", any).GetValue(page);
+			var rows = (System.Collections.Generic.List<DORNEMEX.UI.Elements.MachElements.MachMultiplayerGlobalLeaderboardRowDataElement>)typeof(DORNEMEX.UI.Screens.Multiplayer_Leaderboards.Multiplayer_Leaderboards).GetField("m_data_list", any).GetValue(page);
+			Func<string[]> shown = () => rows.Where(r => r.GetTitle() != null && r.GetTitle() != "--").Select(r => r.GetTitle() + " " + r.GetSubHeading()).ToArray();
+			Assert.True(until(() => bar.text == title && shown().Length > 0), bar.text + ": " + string.Join(", ", shown()));
+			return shown();
 		}
 	}
 }

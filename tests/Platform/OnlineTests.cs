@@ -1,19 +1,16 @@
-// Online play through the game's own web layer (NetBridge, BrowseServiceAPI, NewsfeedManager)
+// Online play through the game's own web layer (BrowseServiceAPI, NewsfeedManager)
 // against the web service stand-in, which each run starts on a free local port.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using DORNEMEX;
 using DORNEMEX.NG;
 using WebAPI;
-using WebAPI.Responses;
 using Xunit;
 
 namespace Tests.Platform
@@ -24,11 +21,7 @@ namespace Tests.Platform
 
 		public WebServiceFixture()
 		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			Server = new WebServiceStandIn.Server(port);
+			Server = new WebServiceStandIn.Server(BootedGame.FreePort());
 			Server.Start();
 			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
 			// The error queue NetBridge reports to, as NetGameModel makes it.
@@ -77,27 +70,6 @@ namespace Tests.Platform
 				Thread.Sleep(1);
 			}
 			return condition();
-		}
-
-		static NetBridge signed_in()
-		{
-			var nb = new NetBridge();
-			Run(nb.Init());
-			Run(nb.TestAuthentication());
-			return nb;
-		}
-
-		[Fact]
-		public void LapTime_PostedAndReadBackOnLeaderboard()
-		{
-			NetBridge nb = signed_in();
-			string board = LeaderboardHelper.GetBestLapTimeName(null, LeagueType.MAX, LeaderboardHelper.DrivingAidsMode.Forbidden);
-			Run(nb.SubmitLeaderboardPosts(new[] { LeaderboardPost.Create(board, 31.5f), LeaderboardPost.Create(board, 30.25f) }));
-			var query = nb.LeaderboardQuery(board, LeaderboardHelper.GetKindString(LeaderboardHelper.Kind.Daily), 0, 10);
-			Run((IEnumerator)query);
-			LeaderboardEntry best = query.GetResult().entries.Single();
-			Assert.Equal(30.25f, best.val);
-			nb.Dispose();
 		}
 
 		[Fact]

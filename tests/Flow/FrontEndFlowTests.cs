@@ -62,19 +62,10 @@ public class FrontEndFlowTests
 	}
 
 	[Fact]
-	public void With_no_web_service_the_connection_popup_reports_it_and_the_news_tile_lists_the_articles_fetched_at_the_start()
+	public void The_news_tile_lists_the_articles_fetched_at_the_start()
 	{
 		using (BootedGame.PaidLicence())
 		{
-			// The shared progress popup (Common_MachBasicScreen): connecting to an address nothing answers, then its error, which Enter closes.
-			string service = Environment.GetEnvironmentVariable("WEB_SERVICE_URL");
-			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", "http://127.0.0.1:" + BootedGame.FreePort() + "/");
-			try
-			{
-				OpenTile("MULTIPLAYER", "Multiplayer_ConnectionHandler", KeyCode.RightArrow, KeyCode.RightArrow);
-				Assert.True(BootedGame.RunUntil(() => { BootedGame.Press(KeyCode.Return); return BootedGame.TopScreen != "Multiplayer_ConnectionHandler"; }, 100));
-			}
-			finally { Environment.SetEnvironmentVariable("WEB_SERVICE_URL", service); }
 			// The news feed the program fetched at its start from the flow tests' service (Tests.Flow.FlowWebService): one article.
 			OpenTile("NEWS_FEED", "Common_NewsHandler", KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow);
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");

@@ -183,6 +183,61 @@ public class FrontEndFlowTests
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
+
+	/// <summary>On the adjust tab, up to its preset row, Enter: the presets on the current one; the arrow, Enter; leaving saves.</summary>
+	static Settings.Experience PresetPicked(KeyCode arrow)
+	{
+		OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+		ToTab(0);
+		IMachScreen adjust = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
+		for (int i = 0; i < 20 && adjust.GetValue<string>("CurrentSelection") != "Difficulty Preset"; i++)
+			BootedGame.Press(KeyCode.UpArrow);
+		Step(KeyCode.Return, "Options_MachDifficultySelectionHandler");
+		BootedGame.Press(arrow);
+		Step(KeyCode.Return, "Options_TabRootHandler");
+		Step(KeyCode.Escape, "MachPopupHandler");
+		Step(KeyCode.Return, "Common_GridMainMenuHandler");
+		return GSProxy.playerState.GetSettingsData().experience;
+	}
+
+	[Fact]
+	public void A_difficulty_preset_picked_on_the_adjust_page_is_saved_on_leaving()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			// A neighbouring preset (the first run chose expert: the one before it), then the first again.
+			Settings.Experience was = GSProxy.playerState.GetSettingsData().experience;
+			int step = was == Settings.Experience.Casual ? 1 : -1;
+			Assert.Equal(was + step, PresetPicked(step > 0 ? KeyCode.RightArrow : KeyCode.LeftArrow));
+			Assert.Equal(was, PresetPicked(step > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow));
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void P_on_a_controller_page_tests_the_controller_the_throttle_following_W()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+			ToTab(0);
+			// Player 2's controller page: Enter keeps its device, P tests it.
+			for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.E);
+			BootedGame.Press(KeyCode.Return);
+			Step(KeyCode.P, "TestInput_PopupHandler");
+			FieldInfo slider = typeof(DORNEMEX.UI.Screens.Popups.TestInput_Popup.TestInput_Popup).GetField("m_throttle_slider", BindingFlags.NonPublic | BindingFlags.Instance);
+			Func<float> throttle = () => ((DORNEMEX.UI.Elements.MUI_Slider)slider.GetValue(UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Popups.TestInput_Popup.TestInput_Popup>())).selectedAmt;
+			Assert.Equal(0f, throttle());
+			Input.SetKey(KeyCode.W, true);
+			Assert.True(BootedGame.RunUntil(() => throttle() == 1f, 120), "throttle " + throttle());
+			Input.SetKey(KeyCode.W, false);
+			Assert.True(BootedGame.RunUntil(() => throttle() == 0f, 120), "throttle " + throttle());
+			Step(KeyCode.Escape, "Options_TabRootHandler");
+			ToTab(0);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
 }
 
 /// <summary>

@@ -25,10 +25,15 @@ namespace DORNEMEX
         ChallengeUnlockList IGameDataWarehouse.GetChallengeUnlocks() { return m_challenge_unlocks; }
 
         /// <summary>
-        /// The assets are ready once loaded; nothing more is built here.
+        /// The assets are ready once loaded; only the tweets get their ids, which their asset does
+        /// not store: each one's place in the list (the viewed tweets are saved by id).
         /// </summary>
         void IGameDataWarehouse.InitializeGameData()
         {
+            for (int i = 0; i < m_tweet_list.Count; ++i)
+            {
+                m_tweet_list[i].SetId(i);
+            }
         }
     }
 }

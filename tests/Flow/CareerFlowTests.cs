@@ -90,10 +90,12 @@ public class CareerFlowTests
 			// The Career tile is the main menu's first, right of the top-left tile (the menu keeps the last tile chosen).
 			foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
 			Step(KeyCode.Return, "Career_IntroHubHandler");
-			// The hub's tiles: Start My Career, Career Options, Custom Start.
-			BootedGame.Press(KeyCode.RightArrow);
+			// The hub's tiles: Start My Career, Career Options, Custom Start (the hub keeps the last one chosen).
+			foreach (KeyCode k in new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
 			Step(KeyCode.Return, "Options_TabRootHandler");
-			BootedGame.Press(KeyCode.DownArrow);
+			// The race length (a row the page has whatever the career's state), one step longer.
+			IMachScreen settings = Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
+			for (int downs = 0; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
 			BootedGame.Press(KeyCode.RightArrow);
 			// Leaving with a change asks to keep it; Enter saves.
 			Step(KeyCode.Escape, "MachPopupHandler");
@@ -160,8 +162,9 @@ public class CareerFlowTests
 			Assert.True(BootedGame.ToMainMenu());
 			ResetCareer();
 			Step(KeyCode.Return, "Career_IntroHubHandler");
-			// Career Options (right of Start My Career): the shortest races, for the first race below.
-			BootedGame.Press(KeyCode.RightArrow);
+			// Career Options (right of Start My Career; the hub keeps the last tile chosen): the
+			// shortest races, for the first race below.
+			foreach (KeyCode k in new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
 			ShortestCareerRaces(KeyCode.Return, "Career_IntroHubHandler");
 			BootedGame.Press(KeyCode.LeftArrow);
 			// Start My Career: the character creator in career mode, its first row the first name,
@@ -237,8 +240,12 @@ public class CareerFlowTests
 		return PopupsToHub();
 	}
 
-	/// <summary>After a race, its summary and what the race brought (an incentive contract's end, a new contract offer), the calendar, each taken with Enter, back to the hub.</summary>
-	static List<string> PopupsToHub()
+	/// <summary>
+	/// After a race, its summary and what the race brought (an incentive contract's end, a new contract
+	/// offer, the mentor's message, the tweets, left with Esc), the calendar, each taken with Enter, back
+	/// to the hub (or to the screen <paramref name="stop"/>, on top).
+	/// </summary>
+	static List<string> PopupsToHub(string stop = null)
 	{
 		var popups = new List<string>();
 		for (int i = 0; i < 20; i++)
@@ -249,9 +256,10 @@ public class CareerFlowTests
 			if (settled > 300) return popups;
 			Wait(450);
 			popups.Add(BootedGame.TopScreen);
+			if (BootedGame.TopScreen == stop) return popups;
 			// A new contract offer: Continue (its second choice) stays on the event tab.
 			if (BootedGame.TopScreen == "Career_NewContractHandler") BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.Return);
+			BootedGame.Press(BootedGame.TopScreen == "Career_TweetFeed_PopupHandler" ? KeyCode.Escape : KeyCode.Return);
 		}
 		Assert.Fail("on " + BootedGame.TopScreen + " after " + string.Join(", ", popups) + " " + string.Join("\n", BootedGame.Errors));
 		return popups;
@@ -307,13 +315,57 @@ public class CareerFlowTests
 		}
 	}
 
-	/// <summary>The hub's selected tab (its payload: event 0, then work plan, team management, team driver, standings, future plans, about me).</summary>
-	static int Tab()
+	/// <summary>The screen of the handler of this type on the window manager's stack.</summary>
+	static IMachScreen Screen(string handler)
 	{
 		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
 		foreach (IMachScreenHandler h in (Stack<IMachScreenHandler>)f.GetValue(MachUIWindowManager.Instance))
-			if (h.GetType().Name == "Career_TabRootHandler") return h.GetScreen().GetValue<int>("GetSelectedTab");
-		return -1;
+			if (h.GetType().Name == handler) return h.GetScreen();
+		return null;
+	}
+
+	[Fact]
+	public void After_a_race_the_mentor_message_and_the_tweets_show_and_a_compliment_raises_the_relationship()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewCareerToHub();
+			// A simulated race: after its summary, the series mentor's message (Enter), then the
+			// tweets about it, their tutorial first.
+			Step(KeyCode.Y, "MachPopupHandler");
+			Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
+			Assert.Contains("Career_BKMessageHandler", PopupsToHub("Career_TweetFeed_PopupHandler"));
+			if (BootedGame.RunUntilTop("BaseTutorialScreenHandler", 300)) Step(KeyCode.Return, "Career_TweetFeed_PopupHandler");
+			BootedGame.Press(KeyCode.DownArrow);
+			TweetDisplayInfo tweet = Screen("Career_TweetFeed_PopupHandler").GetValue<TweetDisplayInfo>("GetSelected");
+			Assert.Contains("@", tweet.message);
+			int before = InCareer(cp => cp.GetCurrentRelation(tweet.persona).score);
+			// X compliments the driver who wrote it; Esc leaves the feed.
+			BootedGame.Press(KeyCode.X);
+			Wait(150);
+			int after = InCareer(cp => cp.GetCurrentRelation(tweet.persona).score);
+			Assert.True(after > before, before + " -> " + after);
+			Assert.False(tweet.isInteractable);
+			Assert.DoesNotContain("Career_BKMessageHandler", PopupsToHub());
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(after, InCareer(cp => cp.GetCurrentRelation(tweet.persona).score));
+			// The mentor's message was read: the next race brings the tweets only.
+			List<string> next = SimulateRace();
+			Assert.Contains("Career_TweetFeed_PopupHandler", next);
+			Assert.DoesNotContain("Career_BKMessageHandler", next);
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The hub's selected tab (its payload: event 0, then work plan, team management, team driver, standings, future plans, about me).</summary>
+	static int Tab()
+	{
+		IMachScreen hub = Screen("Career_TabRootHandler");
+		return hub == null ? -1 : hub.GetValue<int>("GetSelectedTab");
 	}
 
 	[Fact]
@@ -456,6 +508,49 @@ public class CareerFlowTests
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			Step(KeyCode.Return, "Career_TabRootHandler");
 			Assert.Equal(string.Join(" ", grown), Team(series));
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The career paint kit of the series: its model, scheme (pinstripe set), base colour and number.</summary>
+	static string CareerKit(LeagueType series)
+	{
+		return InCareer(cp =>
+		{
+			var pk = GSProxy.playerState.GetPaintKitDefinition(series);
+			return pk.model + " " + pk.pinstripe.asset_bundle_idx + "/" + pk.pinstripe.set + "/" + pk.pinstripe.idx_in_set + " " + pk.base_color.color_idx + "/" + pk.base_color.shading_idx + " #" + pk.car_number;
+		});
+	}
+
+	[Fact]
+	public void About_me_Y_opens_the_owners_paint_kit_and_the_repainted_car_is_saved()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			NewOwnedTeamToHub();
+			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
+			string before = CareerKit(series);
+			// Left of the event tab, About Me (its tutorial first); Y the paint kit of the team's own car.
+			Step(KeyCode.Q, "BaseTutorialScreenHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(6, Tab());
+			Step(KeyCode.Y, "Common_PaintKitHandler");
+			// A career's kit keeps its sponsor's scheme (its row hidden): the style page opens on the
+			// base paint, its colour picker: the colour above. X leaves a career's kit, asking to save it.
+			Wait(150);
+			foreach (KeyCode k in new[] { KeyCode.Return, KeyCode.UpArrow, KeyCode.Return }) BootedGame.Press(k);
+			Step(KeyCode.X, "MachPopupHandler");
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(6, Tab());
+			string changed = CareerKit(series);
+			Assert.NotEqual(before, changed);
+			Step(KeyCode.Escape, "Career_TabRootHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Step(KeyCode.Return, "Career_TabRootHandler");
+			Assert.Equal(changed, CareerKit(series));
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 			Assert.Empty(BootedGame.Errors);
 		}

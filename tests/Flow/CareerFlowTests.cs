@@ -336,8 +336,12 @@ public class CareerFlowTests
 			Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
 			Assert.Contains("Career_BKMessageHandler", PopupsToHub("Career_TweetFeed_PopupHandler"));
 			if (BootedGame.RunUntilTop("BaseTutorialScreenHandler", 300)) Step(KeyCode.Return, "Career_TweetFeed_PopupHandler");
+			// Two tweets (the race's, and one on the win or the loss): down to the second.
+			IMachScreen feed = Screen("Career_TweetFeed_PopupHandler");
+			TweetDisplayInfo first = feed.GetValue<TweetDisplayInfo>("GetSelected");
 			BootedGame.Press(KeyCode.DownArrow);
-			TweetDisplayInfo tweet = Screen("Career_TweetFeed_PopupHandler").GetValue<TweetDisplayInfo>("GetSelected");
+			TweetDisplayInfo tweet = feed.GetValue<TweetDisplayInfo>("GetSelected");
+			Assert.NotEqual(first.tweetId, tweet.tweetId);
 			Assert.Contains("@", tweet.message);
 			int before = InCareer(cp => cp.GetCurrentRelation(tweet.persona).score);
 			// X compliments the driver who wrote it; Esc leaves the feed.

@@ -189,6 +189,9 @@ static struct {
 	int viewport_camera[MAX_VIEWPORTS];
 } S;
 
+/* The replay: the ticks run in the current contest (its recording) and playback's tick. */
+static struct { int recorded, tick, playing; } R;
+
 static int is_contest(void) {
 	return S.mode == RM_PRACTICE || S.mode == RM_QUALIFY || S.mode == RM_RACE;
 }
@@ -422,7 +425,15 @@ EXPORT void PhysicsRestartNewRaceMode(int mode, int restart_type) {
 	/* A new contest starts its records afresh; the race day's idle modes keep the last contest's
 	   (its results stay readable after the race). */
 	if (restart_type != PRT_CONTINUE && is_contest() && g_rec_reset) g_rec_reset();
+	if (restart_type != PRT_CONTINUE && is_contest()) R.recorded = 0;
+	/* A contest's player cars take the setups the host has now (a garage change between sessions). */
+	if (is_contest()) PhysicsUpdatePlayerSetups();
 	reset_contest();
+}
+
+/* Not the game's: the setup a car was last given, for a test to read back. */
+EXPORT void PhysTestGetCarSetup(GarageSetup *dst, int car) {
+	if (car >= 0 && car < S.car_cnt) *dst = S.car[car].setup;
 }
 
 EXPORT void PhysicsPause(void) { S.paused = 1; }
@@ -483,11 +494,11 @@ EXPORT int PhysTaskPXSectionA_EndTick(void) {
 	if (S.started && !S.paused) {
 		S.tick++;
 		advance(TICK_DT);
+		if (is_contest()) R.recorded++;
 	}
-	return 0;
+	return R.recorded;
 }
 EXPORT void PhysTaskPXSectionB(void) {}
-EXPORT int PhysTaskPXUpdateReplay(void) { return 0; }
 EXPORT void PhysTaskReloadAISkill(int strength, int custom) { S.opts.ai_strength = strength; S.opts.ai_custom_strength = custom; }
 EXPORT void PhysPXNotifyContact(void *user, Point3D *impulse, Point3D *pos, int surf, void *other) {}
 EXPORT void PhysPXNotifyTrigger(void *user, int surf) {}
@@ -518,7 +529,7 @@ EXPORT void LMPhysicsGetCarPacket(LCarPacket *p, int car) {
 	const Car *c = &S.car[car];
 	p->lap = c->laps_done;
 	p->cur_lap = c->laps_done + 1;
-	p->place = c->racing ? place_of(car) : -1;
+	p->place = c->racing ? place_of(car) + 1 : -1; /* places count from 1 */
 	if (c->d.cartype == PLAYER_CAR && g_input_analog) {
 		int player = (c->d.flags & 4) ? (c->d.flags & 3) : 0;
 		p->steering = g_input_analog(player, 0);
@@ -538,7 +549,7 @@ EXPORT void LMPhysicsGetCarStats(LCarStats *st, int car) {
 	const Car *c = &S.car[car];
 	int pl[MAX_CARS];
 	int n = place_list(pl);
-	st->place = place_of(car);
+	st->place = place_of(car) + 1;
 	st->cur_lap = c->laps_done + 1;
 	st->fastest_lap = c->fastest_lap;
 	st->last_laptime = c->last_lap;
@@ -688,14 +699,22 @@ EXPORT float SpotterGetCheerTimeRemaining(void) { return 0; }
 EXPORT void CarDisableAntiTorque(void) {}
 EXPORT void CarSetDrivingAids(const void *factors) {}
 
-/* Replay: nothing is recorded. */
-EXPORT BOOL32 PhysReplayPlayBegin(void) { return 0; }
-EXPORT void PhysReplayRewind(void) {}
-EXPORT void PhysReplayFastForward(void) {}
-EXPORT void PhysReplayPause(void) {}
-EXPORT void PhysReplayResume(void) {}
-EXPORT BOOL32 PhysReplayIsAtEnd(void) { return 1; }
-EXPORT void PhysReplayShuttle(float dt) {}
+/* Replay: playback steps through the ticks recorded (nothing else is kept) while resumed and the
+   physics runs, shuttled in seconds of 60 records each as the game counts them. */
+EXPORT BOOL32 PhysReplayPlayBegin(void) { R.tick = 0; R.playing = 1; return R.recorded > 0; }
+EXPORT void PhysReplayRewind(void) { R.tick = 0; }
+EXPORT void PhysReplayFastForward(void) { R.tick = R.recorded; }
+EXPORT void PhysReplayPause(void) { R.playing = 0; }
+EXPORT void PhysReplayResume(void) { R.playing = 1; }
+EXPORT BOOL32 PhysReplayIsAtEnd(void) { return R.tick >= R.recorded; }
+EXPORT void PhysReplayShuttle(float dt) {
+	R.tick += (int)(dt * 60.0f);
+	R.tick = R.tick < 0 ? 0 : (R.tick > R.recorded ? R.recorded : R.tick);
+}
+EXPORT int PhysTaskPXUpdateReplay(void) {
+	if (R.playing && !S.paused && R.tick < R.recorded) R.tick++;
+	return R.tick;
+}
 EXPORT BOOL32 PhysReplayIsCompletelyHosed(void) { return 0; }
 
 /* Utility. */

@@ -35,22 +35,23 @@ public class RaceFlowTests
 	}
 
 	/// <summary>
-	/// On the quick race's track screen, the race settings (Y): down to the race length row (as the
-	/// screen shows it selected), Left or Right until it is the length wanted, back up to the row it
-	/// opened on (the screen remembers its row), and out (leaving asks to keep a change). The length
-	/// it had is returned.
+	/// On the quick race's track screen, the race settings (Y): down to the row (as the screen shows
+	/// it selected, its value read by the screen's request), Left or Right until it has the value wanted, back up to the row it opened on
+	/// (the screen remembers its row), and out (leaving asks to keep a change). The value it had is
+	/// returned.
 	/// </summary>
-	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
+	static T SetRaceSetting<T>(string row, string request, T wanted) where T : struct, System.Enum
 	{
 		Step(KeyCode.Y, "Options_TabRootHandler");
 		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
-		System.Func<TrackSettingsConfig.RaceLengthType> length = () => settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length");
+		System.Func<int> value = () => System.Convert.ToInt32(settings.GetValue<string, T>(request, row));
 		string first = settings.GetValue<string>("CurrentSelection");
 		int downs = 0;
-		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
-		TrackSettingsConfig.RaceLengthType was = length();
-		for (int i = 0; i < 8 && length() != wanted; i++) BootedGame.Press(length() > wanted ? KeyCode.LeftArrow : KeyCode.RightArrow);
-		Assert.Equal(wanted, length());
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != row; downs++) BootedGame.Press(KeyCode.DownArrow);
+		T was = settings.GetValue<string, T>(request, row);
+		int w = System.Convert.ToInt32(wanted);
+		for (int i = 0; i < 8 && value() != w; i++) BootedGame.Press(value() > w ? KeyCode.LeftArrow : KeyCode.RightArrow);
+		Assert.Equal(w, value());
 		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
 		Assert.Equal(first, settings.GetValue<string>("CurrentSelection"));
 		BootedGame.Press(KeyCode.Escape);
@@ -58,6 +59,18 @@ public class RaceFlowTests
 		if (BootedGame.TopScreen == "MachPopupHandler") Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 		else Assert.True(BootedGame.RunUntilTop("Common_MachTrackSelectionHandler"));
 		return was;
+	}
+
+	/// <summary>The race length row of the race settings (see SetRaceSetting).</summary>
+	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
+	{
+		return SetRaceSetting("Race Length", "GetRacePayloadById", wanted);
+	}
+
+	/// <summary>A private field of a view.</summary>
+	static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	}
 
 	/// <summary>The text a count box of the track screen shows.</summary>
@@ -283,6 +296,151 @@ public class RaceFlowTests
 
 			// A race left unfinished records nothing; the quick race is there for the next one.
 			Assert.Equal(races, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			BootedGame.RunUntil(() => false, 300);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>From the landing screen on to the race-day menu in practice, then (Y twice) the race's.</summary>
+	static void ToRaceMenu()
+	{
+		PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+	}
+
+	/// <summary>From the winner's results (the burnout declined) to the trophy, the finish event and out of the track to the track screen.</summary>
+	static void LeaveFromResults()
+	{
+		PressUntil(KeyCode.Return, () => Shows<VSTrophy>());
+		BootedGame.RunUntil(() => false, 200);
+		PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
+		BootedGame.Press(KeyCode.Return);
+		BootedGame.Press(KeyCode.Return);
+		Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+	}
+
+	[Fact]
+	public void The_finished_race_replays_from_its_results_to_its_end_and_back()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
+			ToRaceDay();
+			ToRaceMenu();
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			BootedGame.RunUntil(() => false, 300);
+			// Esc declines the burnout: the results, the race replaying behind them.
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(DORNEMEXReplayController.GetGlobal().IsPlaybackMode());
+
+			// Y: the replay, its medium highlights first; Y cycles to the long ones, then to the full replay, which runs from the start to its end.
+			DORNEMEXReplayHighlightsController replay = DORNEMEXGameMaster.GetGlobal().GetReplayHighlightsController();
+			PressUntil(KeyCode.Y, () => Shows<VSReplay>());
+			Assert.Equal("Medium Replay", replay.GetFriendlyModeName());
+			PressUntil(KeyCode.Y, () => replay.GetFriendlyModeName() == "Long Replay");
+			PressUntil(KeyCode.Y, () => replay.GetFriendlyModeName() == "Full Replay" && replay.GetCurrentTick() < 100);
+			Assert.True(BootedGame.RunUntil(() => PhysDLL.PhysReplayIsAtEnd(), 6000));
+			System.Console.WriteLine("TICK " + replay.GetCurrentTick());
+			// Esc: back to the results, then on out of the track.
+			PressUntil(KeyCode.Escape, () => !Shows<VSReplay>());
+			LeaveFromResults();
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_longer_race_in_stages_shows_the_stage_results_at_its_first_stage_end()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			// Stages are offered from 13% of the race on (20 laps here, the first stage ending on lap 5).
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_13);
+			TrackSettingsConfig.EnableStagesType stages = SetRaceSetting("Stages", "GetEnableStages", TrackSettingsConfig.EnableStagesType.ENABLED);
+			ToRaceDay();
+			ToRaceMenu();
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			var status = new PhysType.StageStatus();
+			PhysDLL.StageGetStatus(status);
+			Assert.Equal(new[] { 3, 5, 10, 20 }, new[] { status.cfg.stage_cnt, status.cfg.end_lap[0], status.cfg.end_lap[1], status.cfg.end_lap[2] });
+
+			// The first stage ends under a stage yellow: the player's live, then final stage results.
+			Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
+			Assert.Equal(5, PlayerLap() - 1);
+			Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
+			VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
+			Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+			// Quit the race to its menu (P, Esc, Enter) and leave the track; the settings put back.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceSetting("Stages", "GetEnableStages", stages);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The setup the simulation stand-in last gave a car (a getter of the stand-in's own, not the game's).</summary>
+	[System.Runtime.InteropServices.DllImport("phys")]
+	static extern void PhysTestGetCarSetup(out NHostData.GarageSetup dst, int car);
+
+	[Fact]
+	public void A_setup_chosen_on_the_race_day_menu_reaches_the_car()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			ToRaceDay();
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			GarageSetupManager setups = DORNEMEXProviderManager.GetGlobal().GetGarageSetupManager();
+			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0), preset = setups.GetSelectedSetupIdx(0);
+			PhysTestGetCarSetup(out NHostData.GarageSetup before, car);
+
+			// X: the setups to choose from; Right the next recommended one (towards the advanced setup), Enter keeps it.
+			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
+			BootedGame.Press(KeyCode.RightArrow);
+			Assert.Equal(preset + 1, setups.GetSelectedSetupIdx(0));
+			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
+			NHostData.GarageSetup chosen = NMGIEngineCore.CarDataProvider.GetGlobal().GetPlayerSetup(0);
+			Assert.NotEqual(before.front.swaybar, chosen.front.swaybar);
+
+			// On to the race: its car runs the setup chosen.
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			PhysTestGetCarSetup(out NHostData.GarageSetup raced, car);
+			Assert.Equal(new[] { chosen.front.swaybar, chosen.wedge, chosen.trackbar_l }, new[] { raced.front.swaybar, raced.wedge, raced.trackbar_l });
+
+			// Quit the race to its menu (P, Esc, Enter), the setup it had chosen back (X, Left, Enter), and leave the track.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
+			BootedGame.Press(KeyCode.LeftArrow);
+			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
+			Assert.Equal(preset, setups.GetSelectedSetupIdx(0));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			BootedGame.RunUntil(() => false, 300);
 			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
 			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");

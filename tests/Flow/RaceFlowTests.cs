@@ -404,7 +404,7 @@ public class RaceFlowTests
 	static extern void PhysTestGetCarSetup(out NHostData.GarageSetup dst, int car);
 
 	[Fact]
-	public void A_setup_chosen_on_the_race_day_menu_reaches_the_car()
+	public void A_setup_changed_in_the_garage_reaches_the_car()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -415,27 +415,38 @@ public class RaceFlowTests
 			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0), preset = setups.GetSelectedSetupIdx(0);
 			PhysTestGetCarSetup(out NHostData.GarageSetup before, car);
 
-			// X: the setups to choose from; Right the next recommended one (towards the advanced setup), Enter keeps it.
+			// X: the setups to choose from; Down to the custom race setup, X opens the garage on it.
 			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
-			BootedGame.Press(KeyCode.RightArrow);
-			Assert.Equal(preset + 1, setups.GetSelectedSetupIdx(0));
-			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
-			NHostData.GarageSetup chosen = NMGIEngineCore.CarDataProvider.GetGlobal().GetPlayerSetup(0);
-			Assert.NotEqual(before.front.swaybar, chosen.front.swaybar);
+			BootedGame.Press(KeyCode.DownArrow);
+			Assert.Equal("Custom Race", setups.GetCurrentSetupInfo(0).name);
+			PressUntil(KeyCode.X, () => Shows<VSGarage>());
+			VSGarage garage = Object.FindObjectOfType<VSGarage>();
 
-			// On to the race: its car runs the setup chosen.
+			// Enter takes the first list (the shocks), Right steps its first row (left front bump) up, Esc leaves
+			// the list and Esc the garage, which asks to keep the change: Enter saves it.
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(garage.IsDirty());
+			PressUntil(KeyCode.Escape, () => Shows<VisualComponent>("GarageSetupConfirm"));
+			PressUntil(KeyCode.Return, () => !Shows<VSGarage>() && Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			NHostData.GarageSetup saved = setups.GetCurrentSetupInfo(0).setup;
+			Assert.Equal(before.wheel_lf.bump + 0.05f, saved.wheel_lf.bump, 3);
+			Assert.Equal(saved.wheel_lf.bump, NMGIEngineCore.CarDataProvider.GetGlobal().GetPlayerSetup(0).wheel_lf.bump);
+
+			// On to the race: its car runs the setup saved.
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
 			PhysTestGetCarSetup(out NHostData.GarageSetup raced, car);
-			Assert.Equal(new[] { chosen.front.swaybar, chosen.wedge, chosen.trackbar_l }, new[] { raced.front.swaybar, raced.wedge, raced.trackbar_l });
+			Assert.Equal(new[] { saved.wheel_lf.bump, saved.wheel_rf.bump, saved.front.swaybar }, new[] { raced.wheel_lf.bump, raced.wheel_rf.bump, raced.front.swaybar });
 
-			// Quit the race to its menu (P, Esc, Enter), the setup it had chosen back (X, Left, Enter), and leave the track.
+			// Quit the race to its menu (P, Esc, Enter), back to the recommended setup it had (X, Up, Enter), and leave the track.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
-			BootedGame.Press(KeyCode.LeftArrow);
+			BootedGame.Press(KeyCode.UpArrow);
 			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
 			Assert.Equal(preset, setups.GetSelectedSetupIdx(0));
 			BootedGame.Press(KeyCode.Escape);

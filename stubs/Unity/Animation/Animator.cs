@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (AnimationModule): the Animator keeps its parameters and, per layer,
 // the state it was told to play; a state's normalizedTime runs with time over the length of the clip of
-// that name in its controller (a state with no such clip counts as finished: 1). Each frame after the
+// that name in its controller (a state with no such clip counts as finished: 1; the base layer starts in
+// the state the controller marks as its entry). Each frame after the
 // updates, a set trigger moves to the state its controller names for it, the clip events passed are
 // sent to the object, and a state whose clip has played moves on to its next state. No pose is computed.
 using System;
@@ -45,7 +46,7 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		[Serializable]
-		public class State { public string name = ""; public float length; public string trigger = ""; public string next = ""; public AnimationEvent[] events = new AnimationEvent[0]; }
+		public class State { public string name = ""; public float length; public string trigger = ""; public string next = ""; public bool entry; public AnimationEvent[] events = new AnimationEvent[0]; }
 		[SerializeField] State[] m_States = new State[0];
 		AnimationClip[] m_clips;
 		public AnimationClip[] animationClips
@@ -55,6 +56,8 @@ namespace UnityEngine
 		}
 		/// <summary>The state a trigger of this name moves to, or null.</summary>
 		internal string StateForTrigger(string trigger) { return m_States.FirstOrDefault(st => st.trigger != "" && st.trigger == trigger)?.name; }
+		/// <summary>The state the base layer starts in (the machine's entry, marked "entry"), or null.</summary>
+		internal string EntryState() { return m_States.FirstOrDefault(st => st.entry)?.name; }
 		/// <summary>The state that follows this one when its clip has played (its exit), or null.</summary>
 		internal string NextState(int state) { State st = m_States.FirstOrDefault(x => Animator.StringToHash(x.name) == state); return st == null || st.next == "" ? null : st.next; }
 	}
@@ -120,7 +123,12 @@ namespace UnityEngine
 		public float playbackTime { get; set; }
 		public void StopPlayback() { }
 
-		Layer GetLayer(int layer) { if (!m_layers.TryGetValue(layer, out Layer l)) m_layers[layer] = l = new Layer { weight = layer == 0 ? 1f : 0f }; return l; }
+		Layer GetLayer(int layer)
+		{
+			if (!m_layers.TryGetValue(layer, out Layer l))
+				m_layers[layer] = l = new Layer { weight = layer == 0 ? 1f : 0f, state = layer == 0 && runtimeAnimatorController?.EntryState() is string entry ? StringToHash(entry) : 0 };
+			return l;
+		}
 		float Now { get { return (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time) + m_manual_time; } }
 		AnimationClip ClipOf(int stateHash)
 		{

@@ -441,12 +441,14 @@ public class RaceFlowTests
 			PhysTestGetCarSetup(out NHostData.GarageSetup raced, car);
 			Assert.Equal(new[] { saved.wheel_lf.bump, saved.wheel_rf.bump, saved.front.swaybar }, new[] { raced.wheel_lf.bump, raced.wheel_rf.bump, raced.front.swaybar });
 
-			// Quit the race to its menu (P, Esc, Enter), back to the recommended setup it had (X, Up, Enter), and leave the track.
+			// Quit the race to its menu (P, Esc, Enter), back to the recommended setup it had (X, Up to the first, Right to it,
+			// Enter), and leave the track.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
 			BootedGame.Press(KeyCode.UpArrow);
+			for (int i = 0; i < preset; i++) BootedGame.Press(KeyCode.RightArrow);
 			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
 			Assert.Equal(preset, setups.GetSelectedSetupIdx(0));
 			BootedGame.Press(KeyCode.Escape);

@@ -30,28 +30,27 @@ public class RaceFlowTests
 	static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
 	{
 		BootedGame.Press(key);
-		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key);
+		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key + " " + string.Join("\n", BootedGame.Errors));
 		BootedGame.RunUntil(() => false, 100);
 	}
 
 	/// <summary>
 	/// On the quick race's track screen, the race settings (Y): down to the row (as the screen shows
-	/// it selected, its value read by the screen's request), Left or Right until it has the value wanted, back up to the row it opened on
-	/// (the screen remembers its row), and out (leaving asks to keep a change). The value it had is
-	/// returned.
+	/// it selected), Left or Right until it is the value wanted (read with the screen's request for
+	/// that row), back up to the row it opened on (the screen remembers its row), and out (leaving
+	/// asks to keep a change). The value it had is returned.
 	/// </summary>
-	static T SetRaceSetting<T>(string row, string request, T wanted) where T : struct, System.Enum
+	static T SetRaceSetting<T>(string row, string request, T wanted)
 	{
 		Step(KeyCode.Y, "Options_TabRootHandler");
 		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
-		System.Func<int> value = () => System.Convert.ToInt32(settings.GetValue<string, T>(request, row));
+		System.Func<T> value = () => settings.GetValue<string, T>(request, row);
 		string first = settings.GetValue<string>("CurrentSelection");
 		int downs = 0;
 		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != row; downs++) BootedGame.Press(KeyCode.DownArrow);
-		T was = settings.GetValue<string, T>(request, row);
-		int w = System.Convert.ToInt32(wanted);
-		for (int i = 0; i < 8 && value() != w; i++) BootedGame.Press(value() > w ? KeyCode.LeftArrow : KeyCode.RightArrow);
-		Assert.Equal(w, value());
+		T was = value();
+		for (int i = 0; i < 8 && !value().Equals(wanted); i++) BootedGame.Press(System.Collections.Generic.Comparer<T>.Default.Compare(value(), wanted) > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+		Assert.Equal(wanted, value());
 		for (int i = 0; i < downs; i++) BootedGame.Press(KeyCode.UpArrow);
 		Assert.Equal(first, settings.GetValue<string>("CurrentSelection"));
 		BootedGame.Press(KeyCode.Escape);
@@ -61,7 +60,6 @@ public class RaceFlowTests
 		return was;
 	}
 
-	/// <summary>The race length row of the race settings (see SetRaceSetting).</summary>
 	static TrackSettingsConfig.RaceLengthType SetRaceLength(TrackSettingsConfig.RaceLengthType wanted)
 	{
 		return SetRaceSetting("Race Length", "GetRacePayloadById", wanted);
@@ -124,13 +122,19 @@ public class RaceFlowTests
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-			var message = new PhysType.LDeityMessage();
-			PhysDLL.DeityGetMessage(message);
-			Assert.Equal(3, message.num_laps);
+			// The player drives on the throttle (W held) from the start.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				var message = new PhysType.LDeityMessage();
+				PhysDLL.DeityGetMessage(message);
+				Assert.Equal(3, message.num_laps);
 
-			// The field runs its laps; the player's car (first on the grid) takes the flag, the others follow.
-			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+				// The field runs its laps; the player's car, first on the grid and at full pace, takes the flag, the others follow.
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
 			CRecordProvider record = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
 			Assert.True(record.AreAllCarsFinished());
 			Assert.Equal(0, record.GetPlaceByCar(DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0)));
@@ -206,10 +210,16 @@ public class RaceFlowTests
 				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 				PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-
-				// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
-				Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				// Both players on the throttle: player one's W, player two's pad.
+				Input.SetKey(KeyCode.W, true);
+				pad.Held = ControllerDigitalControlType.DIG_THROTTLE;
+				try
+				{
+					PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+					// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
+					Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
+				}
+				finally { Input.SetKey(KeyCode.W, false); pad.Held = null; }
 				Assert.True(DORNEMEXProviderManager.GetGlobal().GetRecordProvider().AreAllCarsFinished());
 				BootedGame.RunUntil(() => false, 200);
 				PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
@@ -253,11 +263,83 @@ public class RaceFlowTests
 		}
 	}
 
-	static int PlayerLap()
+	static PhysType.LCarStats PlayerStats()
 	{
 		var stats = new PhysType.LCarStats();
 		PhysDLL.LMPhysicsGetCarStats(stats, DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0));
-		return stats.cur_lap;
+		return stats;
+	}
+
+	static int PlayerLap()
+	{
+		return PlayerStats().cur_lap;
+	}
+
+	static PhysType.RaceFlag Flag()
+	{
+		var message = new PhysType.LDeityMessage();
+		PhysDLL.DeityGetMessage(message);
+		return message.race_flag;
+	}
+
+	[Fact]
+	public void Without_the_throttle_the_players_car_stands_brings_out_a_caution_and_pits_under_it()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			// Yellow flags: all flags, in a race long enough to have them (the shorter lengths turn them off).
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_7);
+			TrackSettingsConfig.FlagSettingsType flags = SetRaceSetting("Flags", "GetFlagPayloadById", TrackSettingsConfig.FlagSettingsType.ALL_FLAGS);
+			ToRaceDay();
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0);
+
+			// No keys: the field goes green and leaves the player's car standing on its first lap, last.
+			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN, 1200));
+			PhysType.LPlaceList places;
+			PhysDLL.LMPhysicsGetPlaceList(out places);
+			Assert.True(BootedGame.RunUntil(() => PlayerStats().place == places.cnt, 300));
+			// Standing under green it brings out a caution: the caution's leaderboard, the pits open.
+			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_YELLOW_MAYHEM && Shows<CautionLeaderboardController>(), 600));
+			Assert.Equal(1, PlayerLap());
+			Assert.True(PlayerStats().is_pit_open);
+			BootedGame.RunUntil(() => false, 100);
+
+			// Enter: the pit options; Enter pits, Enter is ready to skip the caution.
+			PressUntil(KeyCode.Return, () => Shows<CautionPittingOptionsController>());
+			PressUntil(KeyCode.Return, () => PhysDLL.YF_PlayerCarWillPit(0));
+			// The skip: the player's car stands in its stall for the pit tasks while the field rolls on to the restart.
+			BootedGame.Press(KeyCode.Return);
+			PhysType.LCarPitStopStatus stop = new PhysType.LCarPitStopStatus();
+			Assert.True(BootedGame.RunUntil(() => { PhysDLL.LMPhysicsGetPitStopStatus(out stop, car); return stop.status == PhysType.PitStopStatus.PitTasks; }, 600));
+			// W drives off at the green.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN && Shows<RearViewMirror>(), 1200));
+				Assert.True(BootedGame.RunUntil(() => DORNEMEXPhysXProvider.GetGlobal().IsCarEngaged(car), 300));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+
+			// Quit the race from the pause menu, leave the track, put the settings back.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceSetting("Flags", "GetFlagPayloadById", flags);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
 	}
 
 	[Fact]
@@ -274,7 +356,9 @@ public class RaceFlowTests
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-			Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+			Input.SetKey(KeyCode.W, true);
+			try { Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000)); }
+			finally { Input.SetKey(KeyCode.W, false); }
 
 			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());
@@ -332,8 +416,14 @@ public class RaceFlowTests
 			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
 			ToRaceDay();
 			ToRaceMenu();
-			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
-			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			// The player drives on the throttle (W held) to the flag.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
 			BootedGame.RunUntil(() => false, 300);
 			// Esc declines the burnout: the results, the race replaying behind them.
 			BootedGame.Press(KeyCode.Escape);
@@ -376,12 +466,17 @@ public class RaceFlowTests
 			PhysDLL.StageGetStatus(status);
 			Assert.Equal(new[] { 3, 5, 10, 20 }, new[] { status.cfg.stage_cnt, status.cfg.end_lap[0], status.cfg.end_lap[1], status.cfg.end_lap[2] });
 
-			// The first stage ends under a stage yellow: the player's live, then final stage results.
-			Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
-			Assert.Equal(5, PlayerLap() - 1);
-			Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
-			VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
-			Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+			// The player drives on the throttle (W held); the first stage ends under a stage yellow: the player's live, then final stage results.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
+				Assert.Equal(5, PlayerLap() - 1);
+				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
+				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
+				Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
 			// Quit the race to its menu (P, Esc, Enter) and leave the track; the settings put back.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());

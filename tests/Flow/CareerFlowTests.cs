@@ -79,19 +79,31 @@ public class CareerFlowTests
 		return InCareer(cp => cp.IsCareerInProgress() + " " + ((CareerProgress)cp).GetCharacterFirstName() + " " + ((CareerProgress)cp).GetCharacterLastName() + " " + cp.GetCareerPlayerState().GetMoney() + " " + cp.GetIntroSeries());
 	}
 
+	/// <summary>
+	/// From the main menu (a career left by an earlier test reset), Enter on the Career tile (the main
+	/// menu's first, right of the top-left tile): the intro hub, not yet a career.
+	/// </summary>
+	static void ToIntroHub()
+	{
+		Assert.True(BootedGame.ToMainMenu());
+		ResetCareer();
+		Step(KeyCode.Return, "Career_IntroHubHandler");
+	}
+
+	/// <summary>On the intro hub, its Career Options tile. The hub's tiles: Start My Career, Career Options, Custom Start (the hub keeps the last one chosen).</summary>
+	static void ToCareerOptionsTile()
+	{
+		foreach (KeyCode k in new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
+	}
+
 	[Fact]
 	public void Career_options_from_the_intro_hub_saves_a_change()
 	{
 		using (BootedGame.PaidLicence())
 		{
-			Assert.True(BootedGame.ToMainMenu());
-			ResetCareer();
+			ToIntroHub();
 			string before = CareerSettings();
-			// The Career tile is the main menu's first, right of the top-left tile (the menu keeps the last tile chosen).
-			foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
-			Step(KeyCode.Return, "Career_IntroHubHandler");
-			// The hub's tiles: Start My Career, Career Options, Custom Start (the hub keeps the last one chosen).
-			foreach (KeyCode k in new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
+			ToCareerOptionsTile();
 			Step(KeyCode.Return, "Options_TabRootHandler");
 			// The race length (a row the page has whatever the career's state), one step longer.
 			IMachScreen settings = Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
@@ -121,21 +133,43 @@ public class CareerFlowTests
 		Step(KeyCode.Return, "Career_ContractCommitmentHandler");
 		Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
 		Step(KeyCode.Return, "MachPopupHandler");
+		TeamChosenToHub();
+	}
+
+	/// <summary>
+	/// The new career's team taken (Enter on its last screen): the season's summary, the agent's new
+	/// season, the hub, which opens with the incentive offer and its tutorial over it.
+	/// </summary>
+	static void TeamChosenToHub()
+	{
 		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
 		Step(KeyCode.Return, "Career_AgentHandler");
 		Step(KeyCode.Return, "Career_AgentHandler");
-		// The hub opens with the incentive offer and its tutorial over it.
 		Step(KeyCode.Return, "BaseTutorialScreenHandler");
 		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
 		Step(KeyCode.Return, "Career_TabRootHandler");
 	}
 
+	/// <summary>
+	/// On the intro hub's Start My Career: the character creator in career mode, its first row the
+	/// first name, whose text entry takes typed letters (a short press: the entry accepts on Enter
+	/// held). X leaves a career's creator; Enter saves the driver, the new career starts with the
+	/// series' news, then the agent's call.
+	/// </summary>
+	static void NewDriverToTheAgent(params KeyCode[] first_name)
+	{
+		Step(KeyCode.Return, "Common_CharacterCreatorHandler");
+		EnterFirstName(first_name);
+		Step(KeyCode.X, "MachPopupHandler");
+		Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+		Step(KeyCode.Return, "Career_AgentHandler");
+	}
+
 	/// <summary>The new career's first steps, to its choice between joining a team and owning one.</summary>
 	static void NewCareerToTeamChoice()
 	{
-		Assert.True(BootedGame.ToMainMenu());
-		ResetCareer();
-		Step(KeyCode.Return, "Career_IntroHubHandler");
+		ToIntroHub();
 		BootedGame.Press(KeyCode.RightArrow);
 		BootedGame.Press(KeyCode.RightArrow);
 		Step(KeyCode.Return, "Career_CustomStartSelectHandler");
@@ -143,13 +177,8 @@ public class CareerFlowTests
 		Step(KeyCode.Return, "Career_IntroHubHandler");
 		BootedGame.Press(KeyCode.LeftArrow);
 		BootedGame.Press(KeyCode.LeftArrow);
-		Step(KeyCode.Return, "Common_CharacterCreatorHandler");
-		EnterFirstName(KeyCode.A, KeyCode.N, KeyCode.N);
-		Step(KeyCode.X, "MachPopupHandler");
-		Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
 		// The series' news and its agent, then the team: join one (its contract, the seat it offers) or own one.
-		Step(KeyCode.Return, "Career_AgentHandler");
-		Step(KeyCode.Return, "Career_AgentHandler");
+		NewDriverToTheAgent(KeyCode.A, KeyCode.N, KeyCode.N);
 		Step(KeyCode.Return, "Career_PostSeasonSplashHandler");
 		Step(KeyCode.Return, "Career_JoinOrOwnHandler");
 	}
@@ -159,24 +188,13 @@ public class CareerFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			Assert.True(BootedGame.ToMainMenu());
-			ResetCareer();
-			Step(KeyCode.Return, "Career_IntroHubHandler");
-			// Career Options (right of Start My Career; the hub keeps the last tile chosen): the
-			// shortest races, for the first race below.
-			foreach (KeyCode k in new[] { KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) BootedGame.Press(k);
+			ToIntroHub();
+			// Career Options (right of Start My Career): the shortest races, for the first race below.
+			ToCareerOptionsTile();
 			ShortestCareerRaces(KeyCode.Return, "Career_IntroHubHandler");
 			BootedGame.Press(KeyCode.LeftArrow);
-			// Start My Career: the character creator in career mode, its first row the first name,
-			// whose text entry takes typed letters (a short press: the entry accepts on Enter held).
-			Step(KeyCode.Return, "Common_CharacterCreatorHandler");
-			EnterFirstName(KeyCode.D, KeyCode.A, KeyCode.L, KeyCode.E);
-			// X leaves a career's creator; Enter saves the driver, the new career starts with the news.
-			Step(KeyCode.X, "MachPopupHandler");
-			Step(KeyCode.Return, "Career_NewsHeadlinesHandler");
-			// The series' news, the agent's call, then the first race (the intro's hot seat drive).
-			Step(KeyCode.Return, "Career_AgentHandler");
-			Step(KeyCode.Return, "Career_AgentHandler");
+			// Start My Career: the driver, the series' news, the agent's call, then the first race (the intro's hot seat drive).
+			NewDriverToTheAgent(KeyCode.D, KeyCode.A, KeyCode.L, KeyCode.E);
 			Wait(150);
 			BootedGame.Press(KeyCode.Return);
 			RaceDayToResults();
@@ -186,13 +204,7 @@ public class CareerFlowTests
 			PopupsToHub();
 			string hub = Saved() + " " + Season();
 			Assert.StartsWith("True dale ", hub);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(hub, Saved() + " " + Season());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			SavedHubShows(hub, () => Saved() + " " + Season());
 		}
 	}
 
@@ -203,19 +215,54 @@ public class CareerFlowTests
 		{
 			NewCareerToHub();
 			Assert.Empty(BootedGame.Errors);
-			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
-			string hub = Saved();
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
+			string hub = SeriesAndSaved();
+			Assert.StartsWith(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType + " True ann ", hub);
 			// Read back from the user folder, the Career tile opens the saved career's hub in its series.
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(series, LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
-			Assert.Equal(hub, Saved());
-			Assert.StartsWith("True ann ", hub);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(hub, SeriesAndSaved);
 		}
+	}
+
+	/// <summary>The series the game is on, then the saved career as Saved() reads it.</summary>
+	static string SeriesAndSaved() { return LeagueManager.Instance.GetCurrentLeagueInfo().leagueType + " " + Saved(); }
+
+	/// <summary>
+	/// Out of the hub to the main menu, the user folder read back as the next start does, Enter on the
+	/// Career tile: the saved career's hub again.
+	/// </summary>
+	static void ReopenSavedHub()
+	{
+		Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+		Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+		Step(KeyCode.Return, "Career_TabRootHandler");
+	}
+
+	/// <summary>Out of the hub to the main menu, no exception or error logged (a test's end).</summary>
+	static void LeaveHub()
+	{
+		Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+		Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+	}
+
+	/// <summary>The saved career's hub, after a load, shows what the hub showed before (<paramref name="shown"/>, as <paramref name="read"/> reads it); then out to the main menu.</summary>
+	static void SavedHubShows(string shown, System.Func<string> read)
+	{
+		ReopenSavedHub();
+		Assert.Equal(shown, read());
+		LeaveHub();
+	}
+
+	/// <summary>
+	/// After a race from the hub: the season on its next event, the player with more points and more
+	/// money than <paramref name="before"/> (as Season() read it then). The season now.
+	/// </summary>
+	static string RaceScoredAndPaid(string before)
+	{
+		string after = Season();
+		string[] b = before.Split(' '), a = after.Split(' ');
+		Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
+		Assert.True(int.Parse(a[1]) > int.Parse(b[1]), before + " -> " + after);
+		Assert.True(int.Parse(a[2]) > int.Parse(b[2]), before + " -> " + after);
+		return after;
 	}
 
 	/// <summary>The player's standings points, money and the season's current event, as the hub shows them.</summary>
@@ -231,13 +278,14 @@ public class CareerFlowTests
 
 	/// <summary>
 	/// Y on the hub's event tab simulates the race after a confirmation; its summary, then what the
-	/// race brought (an incentive contract's end), the calendar, each taken with Enter, back to the hub.
+	/// race brought (an incentive contract's end), the calendar, each taken with Enter, back to the hub
+	/// (or to the screen <paramref name="stop"/>, on top).
 	/// </summary>
-	static List<string> SimulateRace()
+	static List<string> SimulateRace(string stop = null)
 	{
 		Step(KeyCode.Y, "MachPopupHandler");
 		Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
-		return PopupsToHub();
+		return PopupsToHub(stop);
 	}
 
 	/// <summary>
@@ -266,36 +314,16 @@ public class CareerFlowTests
 	}
 
 	[Fact]
-	public void Simulated_race_from_the_hub_pays_and_scores_and_the_career_is_saved()
-	{
-		using (BootedGame.PaidLicence())
-		{
-			NewCareerToHub();
-			string before = Season();
-			Assert.Contains("Career_Calendar_PopupHandler", SimulateRace());
-			string after = Season();
-			string[] b = before.Split(' '), a = after.Split(' ');
-			Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
-			Assert.True(int.Parse(a[1]) > int.Parse(b[1]), before + " -> " + after);
-			Assert.True(int.Parse(a[2]) > int.Parse(b[2]), before + " -> " + after);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(after, Season());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
-		}
-	}
-
-	[Fact]
-	public void After_the_last_race_the_post_season_begins_the_next_season_and_it_is_saved()
+	public void Simulated_races_from_the_hub_pay_and_score_and_after_the_last_the_post_season_begins_the_next_season_and_it_is_saved()
 	{
 		using (BootedGame.PaidLicence())
 		{
 			NewCareerToHub();
 			int season = InCareer(cp => cp.GetCurrentSeasonCount());
-			for (int i = 0; i < 3; i++) SimulateRace();
+			string before = Season();
+			Assert.Contains("Career_Calendar_PopupHandler", SimulateRace());
+			RaceScoredAndPaid(before);
+			for (int i = 0; i < 2; i++) SimulateRace();
 			// The last race of the season leads into the post season: the agent, the splash, join a
 			// team, its contract and seat, the summary, the agent's new season, the hub on it.
 			List<string> post = SimulateRace();
@@ -304,14 +332,7 @@ public class CareerFlowTests
 			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
 			string next = Season();
 			Assert.StartsWith("0 0 ", next);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
-			Assert.Equal(next, Season());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(season + 1 + " " + next, () => InCareer(cp => cp.GetCurrentSeasonCount()) + " " + Season());
 		}
 	}
 
@@ -332,9 +353,7 @@ public class CareerFlowTests
 			NewCareerToHub();
 			// A simulated race: after its summary, the series mentor's message (Enter), then the
 			// tweets about it, their tutorial first.
-			Step(KeyCode.Y, "MachPopupHandler");
-			Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
-			Assert.Contains("Career_BKMessageHandler", PopupsToHub("Career_TweetFeed_PopupHandler"));
+			Assert.Contains("Career_BKMessageHandler", SimulateRace("Career_TweetFeed_PopupHandler"));
 			if (BootedGame.RunUntilTop("BaseTutorialScreenHandler", 300)) Step(KeyCode.Return, "Career_TweetFeed_PopupHandler");
 			// Two tweets (the race's, and one on the win or the loss): down to the second.
 			IMachScreen feed = Screen("Career_TweetFeed_PopupHandler");
@@ -351,17 +370,14 @@ public class CareerFlowTests
 			Assert.True(after > before, before + " -> " + after);
 			Assert.False(tweet.isInteractable);
 			Assert.DoesNotContain("Career_BKMessageHandler", PopupsToHub());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
 
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
+			ReopenSavedHub();
 			Assert.Equal(after, InCareer(cp => cp.GetCurrentRelation(tweet.persona).score));
 			// The mentor's message was read: the next race brings the tweets only.
 			List<string> next = SimulateRace();
 			Assert.Contains("Career_TweetFeed_PopupHandler", next);
 			Assert.DoesNotContain("Career_BKMessageHandler", next);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			LeaveHub();
 		}
 	}
 
@@ -370,6 +386,14 @@ public class CareerFlowTests
 	{
 		IMachScreen hub = Screen("Career_TabRootHandler");
 		return hub == null ? -1 : hub.GetValue<int>("GetSelectedTab");
+	}
+
+	/// <summary>A bumper to the hub's next (E) or previous (Q) tab, shown the first time with its tutorial (Enter): on that tab.</summary>
+	static void ToTabPastItsTutorial(KeyCode bumper, int tab)
+	{
+		Step(bumper, "BaseTutorialScreenHandler");
+		Step(KeyCode.Return, "Career_TabRootHandler");
+		Assert.Equal(tab, Tab());
 	}
 
 	[Fact]
@@ -392,9 +416,7 @@ public class CareerFlowTests
 			Assert.Equal(4, Tab());
 			BootedGame.Press(KeyCode.E);
 			// About me, its tutorial first: Enter the reputation, P the stats, X the driver.
-			Step(KeyCode.E, "BaseTutorialScreenHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(6, Tab());
+			ToTabPastItsTutorial(KeyCode.E, 6);
 			Step(KeyCode.Return, "Career_ReputationHandler");
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.P, "Career_StatsHandler");
@@ -409,13 +431,7 @@ public class CareerFlowTests
 			// Esc goes back to the event tab, then leaves.
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Assert.Equal(0, Tab());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(renamed, Saved());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(renamed, Saved);
 		}
 	}
 
@@ -445,11 +461,14 @@ public class CareerFlowTests
 		Step(KeyCode.X, "MachPopupHandler");
 		Step(KeyCode.Return, "BaseTutorialScreenHandler");
 		Step(KeyCode.Return, "Career_CarPreviewHandler");
-		Step(KeyCode.Return, "Career_PostSeasonConfirmHandler");
-		Step(KeyCode.Return, "Career_AgentHandler");
-		Step(KeyCode.Return, "Career_AgentHandler");
-		Step(KeyCode.Return, "BaseTutorialScreenHandler");
-		Step(KeyCode.Return, "Career_IncentiveSelection_PopupHandler");
+		TeamChosenToHub();
+	}
+
+	/// <summary>On an owner's tab, right to the next (free) slot, Enter: the screen that fills it (<paramref name="handler"/>); Enter takes the first offer, back on the hub.</summary>
+	static void BuyInTheNextSlot(string handler)
+	{
+		BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, handler);
 		Step(KeyCode.Return, "Career_TabRootHandler");
 	}
 
@@ -475,18 +494,10 @@ public class CareerFlowTests
 			Assert.Equal(new[] { "True", "1", "1" }, owned.Take(3));
 			// The owner's tabs: the work plan buys a chassis (right to the next slot, Enter), team
 			// management hires (right to the free slot) and Y raises a department (up, Enter).
-			Step(KeyCode.E, "BaseTutorialScreenHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(1, Tab());
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Career_PurchaseChassisHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Step(KeyCode.E, "BaseTutorialScreenHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(2, Tab());
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Career_EmployeeHireHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
+			ToTabPastItsTutorial(KeyCode.E, 1);
+			BuyInTheNextSlot("Career_PurchaseChassisHandler");
+			ToTabPastItsTutorial(KeyCode.E, 2);
+			BuyInTheNextSlot("Career_EmployeeHireHandler");
 			Step(KeyCode.Y, "Career_DepartmentManagementHandler");
 			BootedGame.Press(KeyCode.UpArrow);
 			Step(KeyCode.Return, "Career_TabRootHandler");
@@ -507,13 +518,7 @@ public class CareerFlowTests
 			Assert.Equal(new[] { "True", "2", "2", (int.Parse(owned[3]) + 1).ToString() }, grown.Take(4));
 			Assert.True(int.Parse(grown[4]) < int.Parse(owned[4]));
 			Assert.Empty(BootedGame.Errors);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(string.Join(" ", grown), Team(series));
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(string.Join(" ", grown), () => Team(series));
 		}
 	}
 
@@ -536,9 +541,7 @@ public class CareerFlowTests
 			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
 			string before = CareerKit(series);
 			// Left of the event tab, About Me (its tutorial first); Y the paint kit of the team's own car.
-			Step(KeyCode.Q, "BaseTutorialScreenHandler");
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(6, Tab());
+			ToTabPastItsTutorial(KeyCode.Q, 6);
 			Step(KeyCode.Y, "Common_PaintKitHandler");
 			// A career's kit keeps its sponsor's scheme (its row hidden): the style page opens on the
 			// base paint, its colour picker: the colour above. X leaves a career's kit, asking to save it.
@@ -550,13 +553,7 @@ public class CareerFlowTests
 			string changed = CareerKit(series);
 			Assert.NotEqual(before, changed);
 			Step(KeyCode.Escape, "Career_TabRootHandler");
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(changed, CareerKit(series));
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(changed, () => CareerKit(series));
 		}
 	}
 
@@ -621,18 +618,7 @@ public class CareerFlowTests
 			RaceDayToResults();
 			// Back through DoRace: the results committed, the summary, the calendar, the hub.
 			Assert.Contains("Career_Calendar_PopupHandler", PopupsToHub());
-			string after = Season();
-			string[] b = before.Split(' '), a = after.Split(' ');
-			Assert.Equal(int.Parse(b[0]) + 1, int.Parse(a[0]));
-			Assert.True(int.Parse(a[1]) > int.Parse(b[1]), before + " -> " + after);
-			Assert.True(int.Parse(a[2]) > int.Parse(b[2]), before + " -> " + after);
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Step(KeyCode.Return, "Career_TabRootHandler");
-			Assert.Equal(after, Season());
-			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
+			SavedHubShows(RaceScoredAndPaid(before), Season);
 		}
 	}
 }

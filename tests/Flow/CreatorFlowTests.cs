@@ -29,6 +29,21 @@ public class CreatorFlowTests
 		return cs.GetSelectedHeadShape() + " " + cs.SkinTone.color_idx + "/" + cs.SkinTone.shading_idx;
 	}
 
+	/// <summary>From the Career tile: down to Quick Race, right that many tiles (My Driver, then My Cars), Enter.</summary>
+	static void OpenRightOfQuickRace(int rights, string next)
+	{
+		BootedGame.Press(KeyCode.DownArrow);
+		for (int i = 0; i < rights; i++) BootedGame.Press(KeyCode.RightArrow);
+		Step(KeyCode.Return, next);
+	}
+
+	/// <summary>Leaving with changes asks to save them; Enter saves, back on the main menu.</summary>
+	static void SaveOnLeaving()
+	{
+		Step(KeyCode.Escape, "MachPopupHandler");
+		Step(KeyCode.Return, "Common_GridMainMenuHandler");
+	}
+
 	[Fact]
 	public void My_driver_changes_head_and_skin_tone_and_saves_them()
 	{
@@ -36,10 +51,7 @@ public class CreatorFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			string before = Driver();
-			// From the Career tile: down to Quick Race, right to My Driver.
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			Step(KeyCode.Return, "Common_CharacterCreatorHandler");
+			OpenRightOfQuickRace(1, "Common_CharacterCreatorHandler");
 			List<string> awards = Awards(() =>
 			{
 				// The first page opens on the head shape: the next shape, then down to the skin
@@ -49,9 +61,7 @@ public class CreatorFlowTests
 				BootedGame.Press(KeyCode.Return);
 				BootedGame.Press(KeyCode.UpArrow);
 				BootedGame.Press(KeyCode.Return);
-				// Leaving with changes asks to save them; Enter saves.
-				Step(KeyCode.Escape, "MachPopupHandler");
-				Step(KeyCode.Return, "Common_GridMainMenuHandler");
+				SaveOnLeaving();
 			});
 			Assert.Empty(BootedGame.Errors);
 			Assert.Contains("Achievement completed: CREATE_CHARACTER", awards);
@@ -64,90 +74,53 @@ public class CreatorFlowTests
 		}
 	}
 
-	/// <summary>From the Career tile: down to Quick Race, right past My Driver to My Cars.</summary>
-	static void ToMyCars()
-	{
-		BootedGame.Press(KeyCode.DownArrow);
-		BootedGame.Press(KeyCode.RightArrow);
-		BootedGame.Press(KeyCode.RightArrow);
-		Step(KeyCode.Return, "Common_PaintKitHandler");
-	}
-
+	/// <summary>The current series' kit: its make, base colour (colour/shade), number and rim style.</summary>
 	static string Kit()
 	{
 		var pk = GSProxy.playerState.GetPaintKitDefinition(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
-		return pk.model + " " + pk.base_color.color_idx + "/" + pk.base_color.shading_idx + " #" + pk.car_number;
+		return pk.model + " " + pk.base_color.color_idx + "/" + pk.base_color.shading_idx + " #" + pk.car_number + " " + pk.rim_style;
 	}
 
 	[Fact]
-	public void My_cars_paints_the_base_colour_and_saves_the_scheme()
+	public void My_cars_paints_the_base_colour_sets_number_rim_and_a_decal_saves_the_kit_and_shows_it_on_the_custom_car()
 	{
 		using (BootedGame.PaidLicence())
 		{
 			Assert.True(BootedGame.ToMainMenu());
-			string before = Kit();
+			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
+			string[] before = Kit().Split(' ');
 			bool given = ((DORNEMEX.Platform.PC.PCPlatAchievements)PlatformProxy.platformUserFeatures.GetAchievements()).IsCompleted(AwardType.CUSTOM_CAR_CREATED);
-			ToMyCars();
+			OpenRightOfQuickRace(2, "Common_PaintKitHandler");
 			List<string> awards = Awards(() =>
 			{
-				// The style page opens on the paint scheme: down to the base paint, its colour
-				// picker: the colour above, then the shade above it.
-				BootedGame.Press(KeyCode.DownArrow);
-				BootedGame.Press(KeyCode.Return);
-				BootedGame.Press(KeyCode.UpArrow);
-				BootedGame.Press(KeyCode.Return);
-				BootedGame.Press(KeyCode.UpArrow);
-				BootedGame.Press(KeyCode.Return);
-				Step(KeyCode.Escape, "MachPopupHandler");
-				Step(KeyCode.Return, "Common_GridMainMenuHandler");
+				// The style page opens on the paint scheme: down to the base paint, its colour picker:
+				// the colour above, accepted (the picker is done on it: the next Up and Enter are the
+				// menu's, back on the paint scheme).
+				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return }) BootedGame.Press(k);
+				// No stripe rows without a scheme: down past the base paint to the number, the next
+				// one; down past its fill to the rim style, the next one.
+				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow }) BootedGame.Press(k);
+				// The decals page opens on the hood: its picker, the next decal set, its first decal.
+				foreach (KeyCode k in new[] { KeyCode.E, KeyCode.Return, KeyCode.E, KeyCode.DownArrow, KeyCode.Return }) BootedGame.Press(k);
+				SaveOnLeaving();
 			});
 			Assert.Empty(BootedGame.Errors);
 			// Given on the first save of a kit (unless an earlier test's save gave it).
 			Assert.True(given || awards.Contains("Achievement completed: CUSTOM_CAR_CREATED"));
 
+			// The base colour, the number and the rim style changed.
 			string saved = Kit();
-			Assert.NotEqual(before, saved);
-			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Assert.Equal(saved, Kit());
-		}
-	}
-
-	[Fact]
-	public void My_cars_sets_number_rim_and_a_decal_and_shows_them_on_the_custom_car()
-	{
-		using (BootedGame.PaidLicence())
-		{
-			Assert.True(BootedGame.ToMainMenu());
-			var before = new PaintKitCarTextureBuilder.PaintKitDefinition(CarModel.FORD, LeagueType.CUP);
-			before.CopyPaintKitDefinition(GSProxy.playerState.GetPaintKitDefinition(LeagueType.CUP));
-			ToMyCars();
-			// The style page (no stripe rows without a scheme): down past the base paint to the
-			// number, the next one; down past its fill to the rim style, the next one.
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.RightArrow);
-			// The decals page opens on the hood: its picker, the next decal set, its first decal.
-			BootedGame.Press(KeyCode.E);
-			BootedGame.Press(KeyCode.Return);
-			BootedGame.Press(KeyCode.E);
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.Return);
-			Step(KeyCode.Escape, "MachPopupHandler");
-			Step(KeyCode.Return, "Common_GridMainMenuHandler");
-			Assert.Empty(BootedGame.Errors);
-
-			var kit = GSProxy.playerState.GetPaintKitDefinition(LeagueType.CUP);
-			Assert.NotEqual(before.car_number, kit.car_number);
-			Assert.NotEqual(before.rim_style, kit.rim_style);
+			for (int i = 1; i < 4; i++) Assert.NotEqual(before[i], saved.Split(' ')[i]);
+			var kit = GSProxy.playerState.GetPaintKitDefinition(series);
 			// The second decal set is the name table's flags, in the first bundle.
 			Assert.Equal("0:1:0", kit.decals[0].asset_bundle_idx + ":" + kit.decals[0].set + ":" + kit.decals[0].idx_in_set);
 
 			// The car shown on leaving is the custom car, on the texture the saved kit was built on.
-			ICarAppearance car = CarAppearanceManager.GetCarAppearance(CarAppearanceId.GetLocalCustomAppearanceId(LeagueType.CUP));
-			Assert.Same(PaintKitCarTextureBuilder.Instance.GetRenderedCarTexture(LeagueType.CUP), car.paintjob);
+			ICarAppearance car = CarAppearanceManager.GetCarAppearance(CarAppearanceId.GetLocalCustomAppearanceId(series));
+			Assert.Same(PaintKitCarTextureBuilder.Instance.GetRenderedCarTexture(series), car.paintjob);
+
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Assert.Equal(saved, Kit());
 		}
 	}
 
@@ -173,11 +146,10 @@ public class CreatorFlowTests
 		{
 			Assert.True(BootedGame.ToMainMenu());
 			CarModel make = GSProxy.playerState.GetPaintKitDefinition(LeagueType.XFINITY).model;
-			ToMyCars();
+			OpenRightOfQuickRace(2, "Common_PaintKitHandler");
 			SwitchSeries(KeyCode.DownArrow, true, LeagueType.XFINITY);
 			// The make differs from the one saved for the series: leaving asks to save it.
-			Step(KeyCode.Escape, "MachPopupHandler");
-			Step(KeyCode.Return, "Common_GridMainMenuHandler");
+			SaveOnLeaving();
 			Assert.Equal((CarModel)(((int)make + 1) % 3), GSProxy.playerState.GetPaintKitDefinition(LeagueType.XFINITY).model);
 
 			// Back to the first series on its saved make, which leaves without asking.

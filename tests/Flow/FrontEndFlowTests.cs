@@ -43,22 +43,11 @@ public class FrontEndFlowTests
 		Assert.Equal(tab, Tab());
 	}
 
-	[Fact]
-	public void E_and_Q_page_the_options_tabs()
+	/// <summary>From the main menu, the Options tile (two down from the top-left tile), on its first tab.</summary>
+	static void OpenOptions()
 	{
-		using (BootedGame.PaidLicence())
-		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
-			BootedGame.Press(KeyCode.E);
-			Assert.Equal(1, Tab());
-			BootedGame.Press(KeyCode.E);
-			BootedGame.Press(KeyCode.Q);
-			Assert.Equal(1, Tab());
-			ToTab(0);
-			Assert.True(BootedGame.ToMainMenu());
-			Assert.Empty(BootedGame.Errors);
-		}
+		OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+		ToTab(0);
 	}
 
 	[Fact]
@@ -105,8 +94,7 @@ public class FrontEndFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			for (int i = 0; i < 4; i++) BootedGame.Press(KeyCode.E);
 			// Up from the first control wraps to the last (replay: toggle music); Enter waits for its new key.
 			BootedGame.Press(KeyCode.UpArrow);
@@ -141,12 +129,11 @@ public class FrontEndFlowTests
 	}
 
 	[Fact]
-	public void Options_changed_on_each_kind_of_page_are_saved_on_leaving_and_the_age_gate_is_21()
+	public void Options_changed_on_each_kind_of_page_are_saved_on_leaving_E_and_Q_page_the_tabs_and_the_age_gate_is_21()
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			string before = SavedSettings();
 			// A value on the driving, controller, visual and sound pages (tabs 1, 2, 5, 6; the adjust page's
 			// rows are saved in the first-run test's expert settings).
@@ -158,6 +145,9 @@ public class FrontEndFlowTests
 				foreach (KeyCode k in per_tab[tab]) BootedGame.Press(k);
 				BootedGame.Press(KeyCode.E);
 			}
+			// Q pages back one tab.
+			BootedGame.Press(KeyCode.Q);
+			Assert.Equal(per_tab.Length - 1, Tab());
 			// Leaving asks to save the changes; Enter saves them.
 			Step(KeyCode.Escape, "MachPopupHandler");
 			Step(KeyCode.Return, "Common_GridMainMenuHandler");
@@ -172,8 +162,7 @@ public class FrontEndFlowTests
 			Assert.Equal(saved, SavedSettings());
 
 			// The age verification tab: a birthday 20 years back is refused, 21 years back accepted.
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			for (int i = 0; i < 7; i++) BootedGame.Press(KeyCode.E);
 			Assert.False(AgeVerifiedWithBirthYearBack(2, 20));
 			Assert.True(AgeVerifiedWithBirthYearBack(0, 21));
@@ -187,8 +176,7 @@ public class FrontEndFlowTests
 	/// <summary>On the adjust tab, up to its preset row, Enter: the presets on the current one; the arrow, Enter; leaving saves.</summary>
 	static Settings.Experience PresetPicked(KeyCode arrow)
 	{
-		OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-		ToTab(0);
+		OpenOptions();
 		IMachScreen adjust = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
 		for (int i = 0; i < 20 && adjust.GetValue<string>("CurrentSelection") != "Difficulty Preset"; i++)
 			BootedGame.Press(KeyCode.UpArrow);
@@ -219,8 +207,7 @@ public class FrontEndFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			// Player 2's controller page: Enter keeps its device, P tests it.
 			for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.E);
 			BootedGame.Press(KeyCode.Return);

@@ -10,17 +10,30 @@ namespace Tests.UI
 		class Series { }
 		class Options { }
 
+		/// <summary>The test on a new history; after it, the game's one history made again, as UIInit makes it.</summary>
+		static void OnNewHistory(System.Action<UIScreenHistory> test)
+		{
+			UIScreenHistory h = new UIScreenHistory();
+			try { test(h); }
+			finally { h.Destroy(); new UIScreenHistory(); }
+		}
+
+		/// <summary>A visit of a screen, its item chosen, left.</summary>
+		static void Visit(UIScreenHistory h, System.Type screen, string selected)
+		{
+			h.SelectionStorageSetCurrentScreen(screen, null);
+			h.SelectionStorageSetSelected(selected);
+			h.SelectionStorageLeaveCurrentScreen();
+		}
+
 		[Fact]
 		public void RootScreenKeepsItsSelectionNestedScreenStartsFresh()
 		{
-			UIScreenHistory h = new UIScreenHistory();
-			try
+			OnNewHistory(h =>
 			{
 				h.SelectionStorageSetCurrentScreen(typeof(MainMenu), null);
 				h.SelectionStorageSetSelected("RACE");
-				h.SelectionStorageSetCurrentScreen(typeof(Series), null);
-				h.SelectionStorageSetSelected("TRUCK");
-				h.SelectionStorageLeaveCurrentScreen();
+				Visit(h, typeof(Series), "TRUCK");
 				Assert.Equal("RACE", h.SelectionStorageGetSelected());
 				h.SelectionStorageLeaveCurrentScreen();
 
@@ -28,40 +41,30 @@ namespace Tests.UI
 				Assert.Equal("RACE", h.SelectionStorageGetSelected());
 				h.SelectionStorageSetCurrentScreen(typeof(Series), null);
 				Assert.Null(h.SelectionStorageGetSelected());
-			}
-			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
+			});
 		}
 
 		[Fact]
 		public void NewChoiceOnARootScreenForgetsTheScreensVisitedAfterIt()
 		{
-			UIScreenHistory h = new UIScreenHistory();
-			try
+			OnNewHistory(h =>
 			{
-				h.SelectionStorageSetCurrentScreen(typeof(MainMenu), null);
-				h.SelectionStorageSetSelected("RACE");
-				h.SelectionStorageLeaveCurrentScreen();
-				h.SelectionStorageSetCurrentScreen(typeof(Options), null);
-				h.SelectionStorageSetSelected("AUDIO");
-				h.SelectionStorageLeaveCurrentScreen();
+				Visit(h, typeof(MainMenu), "RACE");
+				Visit(h, typeof(Options), "AUDIO");
 				Assert.Equal(2, h.m_selection_storage.Count);
 
-				h.SelectionStorageSetCurrentScreen(typeof(MainMenu), null);
-				h.SelectionStorageSetSelected("CAREER");
-				h.SelectionStorageLeaveCurrentScreen();
+				Visit(h, typeof(MainMenu), "CAREER");
 				Assert.Single(h.m_selection_storage);
 
 				h.SelectionStorageSetCurrentScreen(typeof(Options), null);
 				Assert.Null(h.SelectionStorageGetSelected());
-			}
-			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
+			});
 		}
 
 		[Fact]
 		public void EachTabRemembersItsOwnItem()
 		{
-			UIScreenHistory h = new UIScreenHistory();
-			try
+			OnNewHistory(h =>
 			{
 				h.SelectionStorageSetCurrentScreen(typeof(Options), null);
 				h.SetTabMode(true);
@@ -77,8 +80,7 @@ namespace Tests.UI
 				h.SelectionStorageIgnoreInput(true);
 				h.SelectionStorageSetSelected("SFX");
 				Assert.Equal("MUSIC", h.SelectionStorageGetSelected());
-			}
-			finally { h.Destroy(); new UIScreenHistory(); } // the game keeps one history, as UIInit makes it
+			});
 		}
 	}
 }

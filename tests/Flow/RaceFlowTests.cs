@@ -21,13 +21,13 @@ using Xunit;
 public class RaceFlowTests
 {
 	/// <summary>The in-race visual of this type showing (under that collection, if named).</summary>
-	static bool Shows<T>(string collection = null) where T : Component
+	internal static bool Shows<T>(string collection = null) where T : Component
 	{
 		return Object.FindObjectsOfType<T>().Any(v => collection == null || v.transform.parent.name == collection);
 	}
 
 	/// <summary>The key, then frames until the next visual shows and its transition has played.</summary>
-	static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
+	internal static void PressUntil(KeyCode key, System.Func<bool> shown, int frames = 1200)
 	{
 		BootedGame.Press(key);
 		Assert.True(BootedGame.RunUntil(shown, frames), "nothing came after " + key + " " + string.Join("\n", BootedGame.Errors));
@@ -65,6 +65,12 @@ public class RaceFlowTests
 		return SetRaceSetting("Race Length", "GetRacePayloadById", wanted);
 	}
 
+	/// <summary>A private field of a view.</summary>
+	static T Field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+	}
+
 	/// <summary>The text a count box of the track screen shows.</summary>
 	static string Count(string box)
 	{
@@ -75,7 +81,7 @@ public class RaceFlowTests
 	}
 
 	/// <summary>From the main menu to the quick race's track screen.</summary>
-	static void ToQuickRaceTrack()
+	internal static void ToQuickRaceTrack()
 	{
 		Assert.True(BootedGame.ToMainMenu());
 		// Career is selected: down to Quick Race.
@@ -86,7 +92,7 @@ public class RaceFlowTests
 	}
 
 	/// <summary>Enter on the track: the race day opens in practice, its landing screen over the in-game overlay.</summary>
-	static void ToRaceDay()
+	internal static void ToRaceDay()
 	{
 		BootedGame.Press(KeyCode.Return);
 		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000));
@@ -296,7 +302,7 @@ public class RaceFlowTests
 			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN, 1200));
 			PhysType.LPlaceList places;
 			PhysDLL.LMPhysicsGetPlaceList(out places);
-			Assert.True(BootedGame.RunUntil(() => PlayerStats().place == places.cnt - 1, 300));
+			Assert.True(BootedGame.RunUntil(() => PlayerStats().place == places.cnt, 300));
 			// Standing under green it brings out a caution: the caution's leaderboard, the pits open.
 			Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_YELLOW_MAYHEM && Shows<CautionLeaderboardController>(), 600));
 			Assert.Equal(1, PlayerLap());
@@ -374,6 +380,175 @@ public class RaceFlowTests
 
 			// A race left unfinished records nothing; the quick race is there for the next one.
 			Assert.Equal(races, GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races);
+			BootedGame.RunUntil(() => false, 300);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>From the landing screen on to the race-day menu in practice, then (Y twice) the race's.</summary>
+	static void ToRaceMenu()
+	{
+		PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+		PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+	}
+
+	/// <summary>From the winner's results (the burnout declined) to the trophy, the finish event and out of the track to the track screen.</summary>
+	static void LeaveFromResults()
+	{
+		PressUntil(KeyCode.Return, () => Shows<VSTrophy>());
+		BootedGame.RunUntil(() => false, 200);
+		PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
+		BootedGame.Press(KeyCode.Return);
+		BootedGame.Press(KeyCode.Return);
+		Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+	}
+
+	[Fact]
+	public void The_finished_race_replays_from_its_results_to_its_end_and_back()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_2);
+			ToRaceDay();
+			ToRaceMenu();
+			// The player drives on the throttle (W held) to the flag.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			BootedGame.RunUntil(() => false, 300);
+			// Esc declines the burnout: the results, the race replaying behind them.
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(DORNEMEXReplayController.GetGlobal().IsPlaybackMode());
+
+			// Y: the replay, its medium highlights first; Y cycles to the long ones, then to the full replay, which runs from the start to its end.
+			DORNEMEXReplayHighlightsController replay = DORNEMEXGameMaster.GetGlobal().GetReplayHighlightsController();
+			PressUntil(KeyCode.Y, () => Shows<VSReplay>());
+			Assert.Equal("Medium Replay", replay.GetFriendlyModeName());
+			PressUntil(KeyCode.Y, () => replay.GetFriendlyModeName() == "Long Replay");
+			PressUntil(KeyCode.Y, () => replay.GetFriendlyModeName() == "Full Replay" && replay.GetCurrentTick() < 100);
+			Assert.True(BootedGame.RunUntil(() => PhysDLL.PhysReplayIsAtEnd(), 6000));
+			System.Console.WriteLine("TICK " + replay.GetCurrentTick());
+			// Esc: back to the results, then on out of the track.
+			PressUntil(KeyCode.Escape, () => !Shows<VSReplay>());
+			LeaveFromResults();
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	[Fact]
+	public void A_longer_race_in_stages_shows_the_stage_results_at_its_first_stage_end()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			// Stages are offered from 13% of the race on (20 laps here, the first stage ending on lap 5).
+			TrackSettingsConfig.RaceLengthType length = SetRaceLength(TrackSettingsConfig.RaceLengthType.PERCENT_13);
+			TrackSettingsConfig.EnableStagesType stages = SetRaceSetting("Stages", "GetEnableStages", TrackSettingsConfig.EnableStagesType.ENABLED);
+			ToRaceDay();
+			ToRaceMenu();
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			var status = new PhysType.StageStatus();
+			PhysDLL.StageGetStatus(status);
+			Assert.Equal(new[] { 3, 5, 10, 20 }, new[] { status.cfg.stage_cnt, status.cfg.end_lap[0], status.cfg.end_lap[1], status.cfg.end_lap[2] });
+
+			// The player drives on the throttle (W held); the first stage ends under a stage yellow: the player's live, then final stage results.
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
+				Assert.Equal(5, PlayerLap() - 1);
+				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
+				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
+				Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			// Quit the race to its menu (P, Esc, Enter) and leave the track; the settings put back.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+			BootedGame.RunUntil(() => false, 300);
+			SetRaceSetting("Stages", "GetEnableStages", stages);
+			SetRaceLength(length);
+			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");
+			Step(KeyCode.Escape, "Common_GridMainMenuHandler");
+			Assert.Empty(BootedGame.Errors);
+		}
+	}
+
+	/// <summary>The setup the simulation stand-in last gave a car (a getter of the stand-in's own, not the game's).</summary>
+	[System.Runtime.InteropServices.DllImport("phys")]
+	static extern void PhysTestGetCarSetup(out NHostData.GarageSetup dst, int car);
+
+	[Fact]
+	public void A_setup_changed_in_the_garage_reaches_the_car()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			ToQuickRaceTrack();
+			ToRaceDay();
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			GarageSetupManager setups = DORNEMEXProviderManager.GetGlobal().GetGarageSetupManager();
+			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0), preset = setups.GetSelectedSetupIdx(0);
+			PhysTestGetCarSetup(out NHostData.GarageSetup before, car);
+
+			// X: the setups to choose from; Down to the custom race setup, X opens the garage on it.
+			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
+			BootedGame.Press(KeyCode.DownArrow);
+			Assert.Equal("Custom Race", setups.GetCurrentSetupInfo(0).name);
+			PressUntil(KeyCode.X, () => Shows<VSGarage>());
+			VSGarage garage = Object.FindObjectOfType<VSGarage>();
+
+			// Enter takes the first list (the shocks), Right steps its first row (left front bump) up, Esc leaves
+			// the list and Esc the garage, which asks to keep the change: Enter saves it.
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.Press(KeyCode.RightArrow);
+			BootedGame.Press(KeyCode.Escape);
+			Assert.True(garage.IsDirty());
+			PressUntil(KeyCode.Escape, () => Shows<VisualComponent>("GarageSetupConfirm"));
+			PressUntil(KeyCode.Return, () => !Shows<VSGarage>() && Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			NHostData.GarageSetup saved = setups.GetCurrentSetupInfo(0).setup;
+			Assert.Equal(before.wheel_lf.bump + 0.05f, saved.wheel_lf.bump, 3);
+			Assert.Equal(saved.wheel_lf.bump, NMGIEngineCore.CarDataProvider.GetGlobal().GetPlayerSetup(0).wheel_lf.bump);
+
+			// On to the race: its car runs the setup saved.
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
+			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+			PhysTestGetCarSetup(out NHostData.GarageSetup raced, car);
+			Assert.Equal(new[] { saved.wheel_lf.bump, saved.wheel_rf.bump, saved.front.swaybar }, new[] { raced.wheel_lf.bump, raced.wheel_rf.bump, raced.front.swaybar });
+
+			// Quit the race to its menu (P, Esc, Enter), back to the recommended setup it had (X, Up to the first, Right to it,
+			// Enter), and leave the track.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			PressUntil(KeyCode.X, () => Shows<VSGarageSetupChooser>());
+			BootedGame.Press(KeyCode.UpArrow);
+			for (int i = 0; i < preset; i++) BootedGame.Press(KeyCode.RightArrow);
+			PressUntil(KeyCode.Return, () => !Shows<VSGarageSetupChooser>());
+			Assert.Equal(preset, setups.GetSelectedSetupIdx(0));
+			BootedGame.Press(KeyCode.Escape);
+			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			BootedGame.RunUntil(() => false, 300);
 			Step(KeyCode.Escape, "Common_MachDriverSelectionHandler");
 			Step(KeyCode.Escape, "Common_MachLeagueSelectionHandler");

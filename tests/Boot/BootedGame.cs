@@ -87,16 +87,35 @@ public sealed class BootedGame
 		on_done();
 	}
 
-	/// <summary>The screen handler on top of the window manager's stack ("" when none).</summary>
-	public static string TopScreen
+	/// <summary>The window manager's stack of screen handlers (null before there is one).</summary>
+	static Stack<IMachScreenHandler> ScreenHandlers
 	{
 		get
 		{
 			MachUIWindowManager wm = MachUIWindowManager.Instance;
 			FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
-			Stack<IMachScreenHandler> stack = wm == null ? null : (Stack<IMachScreenHandler>)f.GetValue(wm);
+			return wm == null ? null : (Stack<IMachScreenHandler>)f.GetValue(wm);
+		}
+	}
+
+	/// <summary>The screen handler on top of the window manager's stack ("" when none).</summary>
+	public static string TopScreen
+	{
+		get
+		{
+			Stack<IMachScreenHandler> stack = ScreenHandlers;
 			return stack == null || stack.Count == 0 ? "" : stack.Peek().GetType().Name;
 		}
+	}
+
+	/// <summary>The screen of the handler of this type on the window manager's stack, the topmost one (null when none).</summary>
+	public static IMachScreen ScreenOf(string handler)
+	{
+		Stack<IMachScreenHandler> stack = ScreenHandlers;
+		if (stack != null)
+			foreach (IMachScreenHandler h in stack)
+				if (h.GetType().Name == handler) return h.GetScreen();
+		return null;
 	}
 
 	/// <summary>Steps frames until that screen handler is on top and has stayed there a few frames (its screen shown).</summary>

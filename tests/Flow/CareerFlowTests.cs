@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DORNEMEX;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
@@ -336,15 +335,6 @@ public class CareerFlowTests
 		}
 	}
 
-	/// <summary>The screen of the handler of this type on the window manager's stack.</summary>
-	static IMachScreen Screen(string handler)
-	{
-		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
-		foreach (IMachScreenHandler h in (Stack<IMachScreenHandler>)f.GetValue(MachUIWindowManager.Instance))
-			if (h.GetType().Name == handler) return h.GetScreen();
-		return null;
-	}
-
 	[Fact]
 	public void After_a_race_the_mentor_message_and_the_tweets_show_and_a_compliment_raises_the_relationship()
 	{
@@ -356,7 +346,7 @@ public class CareerFlowTests
 			Assert.Contains("Career_BKMessageHandler", SimulateRace("Career_TweetFeed_PopupHandler"));
 			if (BootedGame.RunUntilTop("BaseTutorialScreenHandler", 300)) Step(KeyCode.Return, "Career_TweetFeed_PopupHandler");
 			// Two tweets (the race's, and one on the win or the loss): down to the second.
-			IMachScreen feed = Screen("Career_TweetFeed_PopupHandler");
+			IMachScreen feed = BootedGame.ScreenOf("Career_TweetFeed_PopupHandler");
 			TweetDisplayInfo first = feed.GetValue<TweetDisplayInfo>("GetSelected");
 			BootedGame.Press(KeyCode.DownArrow);
 			TweetDisplayInfo tweet = feed.GetValue<TweetDisplayInfo>("GetSelected");
@@ -384,7 +374,7 @@ public class CareerFlowTests
 	/// <summary>The hub's selected tab (its payload: event 0, then work plan, team management, team driver, standings, future plans, about me).</summary>
 	static int Tab()
 	{
-		IMachScreen hub = Screen("Career_TabRootHandler");
+		IMachScreen hub = BootedGame.ScreenOf("Career_TabRootHandler");
 		return hub == null ? -1 : hub.GetValue<int>("GetSelectedTab");
 	}
 

@@ -18,23 +18,17 @@ using Xunit;
 [Collection("Game, front end")]
 public class FrontEndFlowTests
 {
-	static IMachScreen TopScreenOf()
-	{
-		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
-		return ((Stack<IMachScreenHandler>)f.GetValue(MachUIWindowManager.Instance)).Peek().GetScreen();
-	}
-
 	/// <summary>From the main menu, the top-left tile (Challenges), the arrows given, then Enter.</summary>
 	static void OpenTile(string tile, string next, params KeyCode[] arrows)
 	{
 		Assert.True(BootedGame.ToMainMenu());
 		foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow }) BootedGame.Press(k);
 		foreach (KeyCode k in arrows) BootedGame.Press(k);
-		Assert.Equal(tile, TopScreenOf().GetValue<string>("GetSelectedPayload"));
+		Assert.Equal(tile, ScreenOf(TopScreen).GetValue<string>("GetSelectedPayload"));
 		Step(KeyCode.Return, next);
 	}
 
-	static int Tab() { return TopScreenOf().GetValue<int>("GetSelectedTab"); }
+	static int Tab() { return ScreenOf(TopScreen).GetValue<int>("GetSelectedTab"); }
 
 	/// <summary>Q back to that options tab (the options remember the last one).</summary>
 	static void ToTab(int tab)

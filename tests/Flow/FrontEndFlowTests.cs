@@ -18,23 +18,17 @@ using Xunit;
 [Collection("Game, front end")]
 public class FrontEndFlowTests
 {
-	static IMachScreen TopScreenOf()
-	{
-		FieldInfo f = typeof(MachUIWindowManager).GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance);
-		return ((Stack<IMachScreenHandler>)f.GetValue(MachUIWindowManager.Instance)).Peek().GetScreen();
-	}
-
 	/// <summary>From the main menu, the top-left tile (Challenges), the arrows given, then Enter.</summary>
 	static void OpenTile(string tile, string next, params KeyCode[] arrows)
 	{
 		Assert.True(BootedGame.ToMainMenu());
 		foreach (KeyCode k in new[] { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.LeftArrow, KeyCode.LeftArrow }) BootedGame.Press(k);
 		foreach (KeyCode k in arrows) BootedGame.Press(k);
-		Assert.Equal(tile, TopScreenOf().GetValue<string>("GetSelectedPayload"));
+		Assert.Equal(tile, ScreenOf(TopScreen).GetValue<string>("GetSelectedPayload"));
 		Step(KeyCode.Return, next);
 	}
 
-	static int Tab() { return TopScreenOf().GetValue<int>("GetSelectedTab"); }
+	static int Tab() { return ScreenOf(TopScreen).GetValue<int>("GetSelectedTab"); }
 
 	/// <summary>Q back to that options tab (the options remember the last one).</summary>
 	static void ToTab(int tab)
@@ -43,22 +37,11 @@ public class FrontEndFlowTests
 		Assert.Equal(tab, Tab());
 	}
 
-	[Fact]
-	public void E_and_Q_page_the_options_tabs()
+	/// <summary>From the main menu, the Options tile (two down from the top-left tile), on its first tab.</summary>
+	static void OpenOptions()
 	{
-		using (BootedGame.PaidLicence())
-		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
-			BootedGame.Press(KeyCode.E);
-			Assert.Equal(1, Tab());
-			BootedGame.Press(KeyCode.E);
-			BootedGame.Press(KeyCode.Q);
-			Assert.Equal(1, Tab());
-			ToTab(0);
-			Assert.True(BootedGame.ToMainMenu());
-			Assert.Empty(BootedGame.Errors);
-		}
+		OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
+		ToTab(0);
 	}
 
 	[Fact]
@@ -105,8 +88,7 @@ public class FrontEndFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			for (int i = 0; i < 4; i++) BootedGame.Press(KeyCode.E);
 			// Up from the first control wraps to the last (replay: toggle music); Enter waits for its new key.
 			BootedGame.Press(KeyCode.UpArrow);
@@ -141,12 +123,11 @@ public class FrontEndFlowTests
 	}
 
 	[Fact]
-	public void Options_changed_on_each_kind_of_page_are_saved_on_leaving_and_the_age_gate_is_21()
+	public void Options_changed_on_each_kind_of_page_are_saved_on_leaving_E_and_Q_page_the_tabs_and_the_age_gate_is_21()
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			string before = SavedSettings();
 			// A value on the driving, controller, visual and sound pages (tabs 1, 2, 5, 6; the adjust page's
 			// rows are saved in the first-run test's expert settings).
@@ -158,6 +139,9 @@ public class FrontEndFlowTests
 				foreach (KeyCode k in per_tab[tab]) BootedGame.Press(k);
 				BootedGame.Press(KeyCode.E);
 			}
+			// Q pages back one tab.
+			BootedGame.Press(KeyCode.Q);
+			Assert.Equal(per_tab.Length - 1, Tab());
 			// Leaving asks to save the changes; Enter saves them.
 			Step(KeyCode.Escape, "MachPopupHandler");
 			Step(KeyCode.Return, "Common_GridMainMenuHandler");
@@ -172,8 +156,7 @@ public class FrontEndFlowTests
 			Assert.Equal(saved, SavedSettings());
 
 			// The age verification tab: a birthday 20 years back is refused, 21 years back accepted.
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			for (int i = 0; i < 7; i++) BootedGame.Press(KeyCode.E);
 			Assert.False(AgeVerifiedWithBirthYearBack(2, 20));
 			Assert.True(AgeVerifiedWithBirthYearBack(0, 21));
@@ -187,8 +170,7 @@ public class FrontEndFlowTests
 	/// <summary>On the adjust tab, up to its preset row, Enter: the presets on the current one; the arrow, Enter; leaving saves.</summary>
 	static Settings.Experience PresetPicked(KeyCode arrow)
 	{
-		OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-		ToTab(0);
+		OpenOptions();
 		IMachScreen adjust = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Options_MachAdjustSettings.Options_MachAdjustSettings>();
 		for (int i = 0; i < 20 && adjust.GetValue<string>("CurrentSelection") != "Difficulty Preset"; i++)
 			BootedGame.Press(KeyCode.UpArrow);
@@ -219,8 +201,7 @@ public class FrontEndFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			OpenTile("OPTIONS", "Options_TabRootHandler", KeyCode.DownArrow, KeyCode.DownArrow);
-			ToTab(0);
+			OpenOptions();
 			// Player 2's controller page: Enter keeps its device, P tests it.
 			for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.E);
 			BootedGame.Press(KeyCode.Return);

@@ -88,7 +88,7 @@ public sealed class BootedGame
 	}
 
 	/// <summary>The window manager's stack of screen handlers (null before there is one).</summary>
-	static Stack<IMachScreenHandler> ScreenHandlers
+	public static Stack<IMachScreenHandler> ScreenHandlers
 	{
 		get
 		{

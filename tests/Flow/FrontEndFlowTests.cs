@@ -130,8 +130,11 @@ public class FrontEndFlowTests
 			OpenOptions();
 			string before = SavedSettings();
 			// A value on the driving, controller, visual and sound pages (tabs 1, 2, 5, 6; the adjust page's
-			// rows are saved in the first-run test's expert settings).
-			KeyCode[][] per_tab = { new KeyCode[0], new[] { KeyCode.RightArrow }, new[] { KeyCode.LeftArrow }, new KeyCode[0], new KeyCode[0],
+			// rows are saved in the first-run test's expert settings). Player 1's device card goes to the
+			// other device (of two, not wrapping) than the one chosen: the first-run test's wheel, a gamepad
+			// when ToMainMenu went through the first run itself.
+			KeyCode device = GSProxy.playerState.GetPerPlayerSettingsData(0).wheelHint ? KeyCode.LeftArrow : KeyCode.RightArrow;
+			KeyCode[][] per_tab = { new KeyCode[0], new[] { KeyCode.RightArrow }, new[] { device }, new KeyCode[0], new KeyCode[0],
 				new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow }, new[] { KeyCode.RightArrow } };
 			for (int tab = 0; tab < per_tab.Length; tab++)
 			{
@@ -148,6 +151,8 @@ public class FrontEndFlowTests
 			string saved = SavedSettings();
 			var changed = new List<string>();
 			foreach (var p in JObject.Parse(before).Properties()) if (!JToken.DeepEquals(p.Value, JObject.Parse(saved)[p.Name])) changed.Add(p.Name);
+			// The first save of the sound page names the default spotter ("" until then).
+			if ((string)JObject.Parse(before)["spotter"] == "") changed.Remove("spotter");
 			Assert.Equal(new[] { "musicVolume", "VSync", "drivingAidsPreset", "perPlayerSettings" }, changed);
 
 			// Read back from the user folder, as the next start does.

@@ -179,9 +179,7 @@ namespace Tests.Flow
 		/// <summary>The e-sports page's count of tournaments it lists.</summary>
 		internal static int listed_tournaments()
 		{
-			var stack = (System.Collections.Generic.Stack<DORNEMEX.UI.MachUI.IMachScreenHandler>)typeof(DORNEMEX.UI.MachUI.MachUIWindowManager)
-				.GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DORNEMEX.UI.MachUI.MachUIWindowManager.Instance);
-			var root = stack.OfType<Multiplayer_TabRootHandler>().FirstOrDefault();
+			var root = BootedGame.ScreenHandlers.OfType<Multiplayer_TabRootHandler>().FirstOrDefault();
 			var esports = (Multiplayer_ESportsHandler)typeof(Multiplayer_TabRootHandler).GetField("m_esports_handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
 			return esports == null ? 0 : esports.TournamentCount();
 		}
@@ -347,9 +345,7 @@ namespace Tests.Flow
 		{
 			using var paid = BootedGame.PaidLicence();
 			Assert.True(BootedGame.ToMainMenu(), BootedGame.TopScreen);
-			var stack = (System.Collections.Generic.Stack<DORNEMEX.UI.MachUI.IMachScreenHandler>)typeof(DORNEMEX.UI.MachUI.MachUIWindowManager)
-				.GetField("m_screen_handler_stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DORNEMEX.UI.MachUI.MachUIWindowManager.Instance);
-			var menu = (Common_GridMainMenuHandler)stack.Peek();
+			var menu = (Common_GridMainMenuHandler)BootedGame.ScreenHandlers.Peek();
 			var news = (System.Collections.Generic.List<Common_GridMainMenuHandler.news_item>)typeof(Common_GridMainMenuHandler).GetField("m_our_news_items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
 			Common_GridMainMenuHandler.news_item item = news.Single();
 			Assert.Equal("Lobbies open", item.news_title);
@@ -402,6 +398,8 @@ namespace Tests.Flow
 			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			// The lobby's polls end with it: no error popup for the session gone from the service.
+			Assert.False(until(() => top("MachPopupHandler"), 2));
 			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			// The race's posts read back on the leaderboards tab, for each period it offers: the races
 			// raced (its first board) and, at the race's series and track (the second track by name),

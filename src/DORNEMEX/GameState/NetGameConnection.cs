@@ -272,13 +272,14 @@ namespace DORNEMEX.GameState
 
 		private IEnumerator pull_gamedata()
 		{
-			// Returning null ends the polling chain for good, because nothing schedules a new pull
-			// after a disconnect or leaving the session.
+			// Ending here ends the polling chain for good, because nothing schedules a new pull
+			// after a disconnect or leaving the session. The checks run when the pull does, after
+			// retry_gamedata_pull's wait, so a session left meanwhile is not asked for.
 			if (!IsConnected())
-				return null;
+				yield break;
 			if (!m_ng.IsInGameSession())
-				return null;
-			return do_the_thing(m_ng.GetUserInfoForCurrentGameSession(NetGameModel.GetTournamentUserSubgroup()), handle_game_users, retry_failed_gamedata_pull);
+				yield break;
+			yield return do_the_thing(m_ng.GetUserInfoForCurrentGameSession(NetGameModel.GetTournamentUserSubgroup()), handle_game_users, retry_failed_gamedata_pull);
 		}
 
 		// The ongoing updates of game info

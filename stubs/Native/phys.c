@@ -8,7 +8,8 @@
  * keep grid order. A player's car runs at a pace its player's pedals give (the host's input control
  * provider): the throttle brings it up to the full pace of its grid slot's lap time, the brake and
  * no throttle bring it down to a stop.
- * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow;
+ * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow,
+ * as does the end of a stage (in a race with stages, whatever the rules);
  * the field follows the pace car at caution pace, the pits are open, and the caution can be skipped
  * once every player is ready (or after a while). At the skip the cars that pit (a player who asked
  * for it, an AI car with a lap or more on its tires) stand in their stall while the field rolls on,
@@ -35,7 +36,6 @@
 #define BASE_LAP_TIME 30.0f
 #define LAP_TIME_STEP 0.25f
 #define ROLLING_START_TIME 2.0f
-#define STAGE_YELLOW_TIME 5.0f
 /* A player's pedals: pace gained per second at full throttle, lost at full brake and without throttle. */
 #define PLAYER_ACCEL 1.0f
 #define PLAYER_BRAKE 1.0f
@@ -214,7 +214,6 @@ static struct {
 	GameOptions opts;
 	StageConfiguration stages;
 	int cur_stage, stage_state;
-	float stage_yellow_left;
 	Car car[MAX_CARS];
 	int car_cnt;
 	int begun, started, paused, raceday;
@@ -291,7 +290,6 @@ static void reset_contest(void) {
 	S.leader_finished = S.finish_cnt = S.race_over = 0;
 	S.cur_stage = 0;
 	S.stage_state = (S.mode == RM_RACE && S.stages.stage_cnt > 0) ? StageGreen : StageInactive;
-	S.stage_yellow_left = 0;
 	for (int i = 0; i < S.car_cnt; ++i) {
 		Car *c = &S.car[i];
 		c->progress = 0;
@@ -334,6 +332,24 @@ static int yellows_on(void) {
 	return S.opts.rules == RULES_FLAGS_ALL || S.opts.rules == RULES_FLAGS_ALL_STRICT_YELLOWS || S.opts.rules == RULES_FLAGS_ALL_MANUAL;
 }
 
+/* A caution comes out under that flag: no one has asked to pit or is ready to skip yet, and the
+   places at its start are kept for the caution's leaderboard. */
+static void start_caution(int flag) {
+	S.caution = 1;
+	S.skipped = 0;
+	S.caution_time = 0;
+	S.flag = flag;
+	int pl[MAX_CARS];
+	int n = place_list(pl);
+	for (int k = 0; k < n; ++k) {
+		Car *e = &S.car[pl[k]];
+		e->stopped_for = 0;
+		e->will_pit = e->ready_to_skip = 0;
+		e->yf_action = YFA_INVALID;
+		e->yf_place = k;
+	}
+}
+
 static void car_completes_lap(int i, float t) {
 	Car *c = &S.car[i];
 	int lap = ++c->laps_done;
@@ -369,12 +385,11 @@ static void car_completes_lap(int i, float t) {
 		return;
 	}
 
-	/* Stage ends when the leader completes its end lap. */
+	/* Stage ends when the leader completes its end lap: the stage's caution. */
 	if (first && S.stage_state == StageGreen && S.cur_stage < S.stages.stage_cnt
 	    && lap == S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps) {
 		S.stage_state = StageYellow;
-		S.stage_yellow_left = STAGE_YELLOW_TIME;
-		S.flag = RF_YELLOW_STAGE;
+		start_caution(RF_YELLOW_STAGE);
 	}
 }
 
@@ -395,14 +410,18 @@ static void run_crossings(float t0, float t_end) {
 	}
 }
 
-/* A car stopped on track under green brings out a caution; the caution ends with the green after
-   its skip's restart countdown. */
+/* A car stopped on track under green brings out a caution; a caution (a stage's too) ends with the
+   green after its skip's restart countdown, a stage's with the next stage. */
 static void update_caution(float dt) {
 	if (S.mode != RM_RACE) return;
 	if (S.caution) {
 		S.caution_time += dt;
 		if (S.skipped && S.clock >= S.restart_time) {
 			S.caution = S.skipped = 0;
+			if (S.stage_state == StageYellow) {
+				S.cur_stage++;
+				S.stage_state = StageGreen;
+			}
 			if (!S.leader_finished) S.flag = RF_GREEN;
 		}
 		return;
@@ -413,18 +432,7 @@ static void update_caution(float dt) {
 		if (!c->racing || c->finished || c->pit_left > 0 || pace(c) > 0) { c->stopped_for = 0; continue; }
 		c->stopped_for += dt;
 		if (c->stopped_for < STOPPED_CAUTION_TIME) continue;
-		S.caution = 1;
-		S.caution_time = 0;
-		S.flag = RF_YELLOW_MAYHEM;
-		int pl[MAX_CARS];
-		int n = place_list(pl);
-		for (int k = 0; k < n; ++k) {
-			Car *e = &S.car[pl[k]];
-			e->stopped_for = 0;
-			e->will_pit = e->ready_to_skip = 0;
-			e->yf_action = YFA_INVALID;
-			e->yf_place = k;
-		}
+		start_caution(RF_YELLOW_MAYHEM);
 		return;
 	}
 }
@@ -436,14 +444,6 @@ static void advance(float dt) {
 		if (S.car[i].racing && is_player(&S.car[i])) drive(&S.car[i], dt);
 	if (S.clock < S.green_time) return;
 	if (S.flag == RF_YELLOW_ROLLING_START) S.flag = RF_GREEN;
-	if (S.stage_state == StageYellow) {
-		S.stage_yellow_left -= dt;
-		if (S.stage_yellow_left <= 0) {
-			S.cur_stage++;
-			S.stage_state = StageGreen;
-			if (!S.leader_finished) S.flag = RF_GREEN;
-		}
-	}
 	update_caution(dt);
 	float t = S.clock - S.green_time, t0 = t - dt > 0 ? t - dt : 0;
 	for (int i = 0; i < S.car_cnt; ++i) {
@@ -770,8 +770,8 @@ EXPORT float QMGetGoalTime(void) {
 }
 EXPORT void QMDisallowQualifyTime(int car) {}
 
-/* Yellow flags: a stage caution ends by itself; a caution for a stopped car may be skipped once
-   every player is ready, or after a while. */
+/* Yellow flags: a caution (a stopped car's or a stage's) may be skipped once every player is ready,
+   or after a while. */
 static Car *player_car(int player) {
 	for (int i = 0; i < S.car_cnt; ++i)
 		if (is_player(&S.car[i]) && player_of(&S.car[i]) == player) return &S.car[i];
@@ -779,7 +779,6 @@ static Car *player_car(int player) {
 }
 
 EXPORT BOOL32 DeityCanSkipYellowFlag(void) {
-	if (S.stage_state == StageYellow) return 1;
 	if (!S.caution || S.skipped) return 0;
 	if (S.caution_time >= CAUTION_SKIP_TIME) return 1;
 	for (int i = 0; i < S.car_cnt; ++i)
@@ -814,9 +813,7 @@ EXPORT BOOL32 DeitySkipYellowFlag(BOOL32 requested) {
 		S.restart_time = S.clock + RESTART_TIME;
 		return 1;
 	}
-	if (!requested || S.stage_state != StageYellow) return 0;
-	S.stage_yellow_left = 0;
-	return 1;
+	return 0;
 }
 EXPORT void YF_PlayerCarRequestPit(int player, int intent) {
 	Car *c = player_car(player);

@@ -451,7 +451,7 @@ public class RaceFlowTests
 	}
 
 	[Fact]
-	public void A_longer_race_in_stages_shows_the_stage_results_at_its_first_stage_end()
+	public void A_longer_race_in_stages_shows_the_stage_results_at_its_stage_ends_and_runs_to_its_end()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -475,14 +475,29 @@ public class RaceFlowTests
 				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
 				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
 				Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+				// Then the stage's caution: its screens, the pits open, skipped after a while (no one asked), the restart,
+				// and the green of the second stage.
+				Assert.True(BootedGame.RunUntil(() => Shows<CautionLeaderboardController>(), 900));
+				Assert.True(PlayerStats().is_pit_open);
+				Assert.True(BootedGame.RunUntil(() => Flag() == PhysType.RaceFlag.RF_GREEN && Shows<RearViewMirror>(), 3000));
+				PhysDLL.StageGetStatus(status);
+				Assert.Equal(new[] { 1, (int)PhysType.StageState.StageGreen }, new[] { status.cur_stage, (int)status.state });
+				// The second stage ends the same way, the last with the race: the winner's speed rating.
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 30000));
+				PhysDLL.StageGetStatus(status);
+				Assert.Equal(new[] { 2, (int)PhysType.StageState.StageComplete }, new[] { status.cur_stage, (int)status.state });
 			}
 			finally { Input.SetKey(KeyCode.W, false); }
-			// Quit the race to its menu (P, Esc, Enter) and leave the track; the settings put back.
-			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
-			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
-			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+			// Esc declines the burnout; Y the replay: its medium highlights hold the stage wins. Esc back, on out of the track; the settings put back.
+			BootedGame.RunUntil(() => false, 300);
 			BootedGame.Press(KeyCode.Escape);
-			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
+			DORNEMEXReplayHighlightsController replay = DORNEMEXGameMaster.GetGlobal().GetReplayHighlightsController();
+			PressUntil(KeyCode.Y, () => Shows<VSReplay>());
+			Assert.Equal("Medium Replay", replay.GetFriendlyModeName());
+			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 1"), 600));
+			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 2"), 1200));
+			PressUntil(KeyCode.Escape, () => !Shows<VSReplay>());
+			LeaveFromResults();
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			BootedGame.RunUntil(() => false, 300);
 			SetRaceSetting("Stages", "GetEnableStages", stages);

@@ -4,10 +4,13 @@
  * No physics is simulated. The library keeps the race state the setters give (options, stage
  * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
  * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the AI
- * cars run laps at constant, slightly different lap times (from the track's reference lap), so they
- * keep grid order. A player's car runs at a pace its player's pedals give (the host's input control
- * provider): the throttle brings it up to the full pace of its grid slot's lap time, the brake and
- * no throttle bring it down to a stop.
+ * cars run laps at constant, slightly different lap times (from the track's reference lap, by their
+ * place in the car list), so they keep their order. A player's car runs at a pace its player's pedals
+ * give (the host's input control provider): the throttle brings it up to the full pace of its lap
+ * time, the brake and no throttle bring it down to a stop.
+ * Qualifying: once the qualify sequence has started, a player's qualifying time is its fastest lap
+ * completed in qualifying, an AI car's its lap time; the cars are placed by time (from 1), a car
+ * without one behind them, and the race starts in that order unless the options say the car list's.
  * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow,
  * as does the end of a stage (in a race with stages, whatever the rules);
  * the field follows the pace car at caution pace, the pits are open, and the caution can be skipped
@@ -192,7 +195,10 @@ static pit_tasks_get_f g_pit_tasks_get;
 typedef struct {
 	CarPhobConstructionData d;
 	int racing;          /* takes part in the contest (not pace or ghost car) */
-	float lap_time;      /* lap time at full pace: the AI's keep grid order */
+	float lap_time;      /* lap time at full pace: the AI's keep car list order */
+	int slot;            /* its place on the grid at the start of the contest, from 0 */
+	float qualify_lap;   /* a player's car: its fastest lap in qualifying (0: none yet) */
+	int no_qualify_time; /* its qualifying time is disallowed */
 	float progress;      /* laps run in the current contest, fractional */
 	float pedal_pace;    /* a player's car: the pace (0..1 of full) its pedals have given it */
 	float rate;          /* laps per second in the current tick */
@@ -246,7 +252,7 @@ static int racing_count(void) {
 }
 
 /* Cars ordered by distance run (a finished car by its laps; finished cars among themselves by
-   finish place); ties keep grid order. */
+   finish place); at the same distance a finished car is ahead, other ties keep the start's grid order. */
 static int place_list(int *dst) {
 	int n = 0;
 	for (int i = 0; i < S.car_cnt; ++i)
@@ -257,7 +263,8 @@ static int place_list(int *dst) {
 			const Car *a = &S.car[dst[j]], *b = &S.car[c];
 			int b_ahead;
 			if (a->finished && b->finished) b_ahead = b->finish_place < a->finish_place;
-			else b_ahead = b->progress > a->progress;
+			else if (b->progress != a->progress) b_ahead = b->progress > a->progress;
+			else b_ahead = b->finished != a->finished ? b->finished : b->slot < a->slot;
 			if (!b_ahead) break;
 			dst[j + 1] = dst[j];
 			--j;
@@ -282,8 +289,36 @@ static void fetch_setup(int car) {
 	}
 }
 
+/* A car's qualifying time (0: none): a player's fastest lap in qualifying, an AI car's its lap time. */
+static float qualify_time(const Car *c) {
+	if (!c->racing || c->no_qualify_time) return 0;
+	return c->d.cartype == PLAYER_CAR ? c->qualify_lap : c->lap_time;
+}
+
+/* Cars ordered by qualifying time, those without one behind them; ties keep car list order. */
+static int qualify_list(int *dst) {
+	int n = 0;
+	for (int i = 0; i < S.car_cnt; ++i)
+		if (S.car[i].racing) dst[n++] = i;
+	for (int i = 1; i < n; ++i) {
+		int c = dst[i], j = i - 1;
+		float tc = qualify_time(&S.car[c]);
+		while (j >= 0) {
+			float tj = qualify_time(&S.car[dst[j]]);
+			if (!(tc > 0 && (tj <= 0 || tc < tj))) break;
+			dst[j + 1] = dst[j];
+			--j;
+		}
+		dst[j + 1] = c;
+	}
+	return n;
+}
+
+/* The grid: a race after qualifying starts in qualifying order (unless the options ask for the car
+   list's), every other contest in car list order. */
 static void reset_contest(void) {
 	int grid = 0;
+	int ql[MAX_CARS];
 	S.clock = 0;
 	S.green_time = (S.mode == RM_RACE) ? ROLLING_START_TIME : 0;
 	S.flag = (S.mode == RM_RACE) ? RF_YELLOW_ROLLING_START : (is_contest() ? RF_GREEN : RF_PRACTICE);
@@ -300,7 +335,14 @@ static void reset_contest(void) {
 		c->race_time = 0;
 		c->pedal_pace = c->rate = c->stopped_for = c->pit_left = c->pit_time = 0;
 		c->will_pit = c->ready_to_skip = c->yf_action = c->laps_at_stop = 0;
-		if (c->racing) c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
+		if (c->racing) {
+			c->slot = grid;
+			c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
+		}
+	}
+	if (S.mode == RM_RACE && S.qm_state != QMS_Uninitialized && !S.opts.start_race_in_carlist_order) {
+		int n = qualify_list(ql);
+		for (int k = 0; k < n; ++k) S.car[ql[k]].slot = k;
 	}
 	S.caution = S.skipped = 0;
 	S.caution_time = S.restart_time = 0;
@@ -366,6 +408,7 @@ static void car_completes_lap(int i, float t) {
 
 	if (g_rec_new_lap) g_rec_new_lap(i, lap, lt, place_of(i));
 
+	if (S.mode == RM_QUALIFY && is_player(c) && (c->qualify_lap <= 0 || lt < c->qualify_lap)) c->qualify_lap = lt;
 	if (S.mode != RM_RACE) return;
 
 	if (S.leader_finished || lap >= S.opts.race_laps) {
@@ -739,19 +782,25 @@ EXPORT void CameraSetBlimpCameraIndex(int idx, int vid) {}
 EXPORT void CameraToggleBlimpCameraRelativeToCar(int vid) {}
 EXPORT void CameraSetPitboxCameraFrame(void *f, float fov, int vid) {}
 
-/* Qualifying: the field qualifies in grid order at its constant lap times. */
-EXPORT void QMStartQualifySequence(void) { S.qm_state = QMS_InProgress; }
+/* Qualifying: one round; a player's time is its fastest lap in qualifying (none until it completes
+   one), the AI's their lap times; places by time count from 1 (pole is 1), a car without a time
+   behind the field. */
+EXPORT void QMStartQualifySequence(void) {
+	S.qm_state = QMS_InProgress;
+	for (int i = 0; i < S.car_cnt; ++i) S.car[i].qualify_lap = 0;
+}
 EXPORT void QMNotifyQualifyStageIsComplete(BOOL32 abandoned) { if (!abandoned) S.qm_state = QMS_Complete; }
 EXPORT int QMAdvance(void) { S.qm_state = QMS_Complete; return QMA_IS_COMPLETE; }
 EXPORT BOOL32 QMIsAnyPlayerParticipatingInCurrentStage(void) { return S.qm_state == QMS_InProgress; }
 EXPORT void QMGetQualifyResult(DetailedQualifyResult *r, int car) {
 	memset(r, 0, sizeof *r);
-	int grid = 0;
-	for (int i = 0; i < S.car_cnt && i < car; ++i) grid += S.car[i].racing;
-	r->place = grid;
+	int ql[MAX_CARS];
+	int n = qualify_list(ql);
+	for (int k = 0; k < n; ++k)
+		if (ql[k] == car) r->place = k + 1;
 	r->round = 0;
-	r->is_valid = S.qm_state == QMS_Complete && car >= 0 && car < S.car_cnt && S.car[car].racing;
-	r->lap_time = r->is_valid ? S.car[car].lap_time : 0;
+	r->is_valid = S.qm_state != QMS_Uninitialized && r->place > 0 && qualify_time(&S.car[car]) > 0;
+	r->lap_time = r->is_valid ? qualify_time(&S.car[car]) : 0;
 }
 EXPORT void QMGetQualifyStatus(QualifyStatus *s) {
 	memset(s, 0, sizeof *s);
@@ -759,16 +808,14 @@ EXPORT void QMGetQualifyStatus(QualifyStatus *s) {
 	s->round_cnt = 1;
 	s->place_required_to_advance = S.goal_place;
 }
+/* The goal place counts from 0 (pole); its time is the qualifying time of the car there. */
 EXPORT void QMSetGoalPlace(int place) { S.goal_place = place; }
 EXPORT float QMGetGoalTime(void) {
-	int grid = 0;
-	for (int i = 0; i < S.car_cnt; ++i) {
-		if (!S.car[i].racing) continue;
-		if (grid++ == S.goal_place) return S.car[i].lap_time;
-	}
-	return 0;
+	int ql[MAX_CARS];
+	int n = qualify_list(ql);
+	return S.goal_place >= 0 && S.goal_place < n ? qualify_time(&S.car[ql[S.goal_place]]) : 0;
 }
-EXPORT void QMDisallowQualifyTime(int car) {}
+EXPORT void QMDisallowQualifyTime(int car) { if (car >= 0 && car < S.car_cnt) S.car[car].no_qualify_time = 1; }
 
 /* Yellow flags: a caution (a stopped car's or a stage's) may be skipped once every player is ready,
    or after a while. */

@@ -118,15 +118,27 @@ public class RaceFlowTests
 			int[] lifetime = { stats.races, stats.wins };
 			float miles = stats.miles_raced;
 
-			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying, Y to the race.
+			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying.
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
-			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-			// The player drives on the throttle (W held) from the start.
+			// The player drives on the throttle (W held) from qualifying on: Enter qualifies; after two laps (the second at full
+			// pace) the pause menu's Y qualifies with the fastest, Enter confirms, Enter on the results goes on to the race.
+			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0);
 			Input.SetKey(KeyCode.W, true);
 			try
 			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_QUALIFY);
+				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 3, 3000));
+				float fastest = PlayerStats().fastest_lap;
+				PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
+				PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+				BootedGame.Press(KeyCode.Return);
+				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+				// On pole with its fastest lap; the race starts in qualifying order.
+				PhysDLL.QMGetQualifyResult(out PhysType.DetailedQualifyResult qualified, car);
+				Assert.Equal((true, 1, fastest), (qualified.is_valid, qualified.place, qualified.lap_time));
 				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.Equal(1, PlayerStats().place);
 				var message = new PhysType.LDeityMessage();
 				PhysDLL.DeityGetMessage(message);
 				Assert.Equal(3, message.num_laps);

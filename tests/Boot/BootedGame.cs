@@ -146,10 +146,13 @@ public sealed class BootedGame
 	/// selected as on its first showing (the menu remembers the last tile: the arrows take it to the
 	/// top left, then one to the right): Enter on the title and through a first-run setup, Escape out
 	/// of anything else (Enter on a popup asking to leave). The licence is the test's to set.
+	/// Between screens and on the loading screen it waits, up to two minutes, pressing nothing: the
+	/// program loads the save data and assets on threads, in wall time however fast the frames are stepped.
 	/// </summary>
 	public static bool ToMainMenu(int max_presses = 40)
 	{
-		for (int i = 0; i < max_presses; i++)
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; i < max_presses && clock.Elapsed.TotalMinutes < 2; )
 		{
 			if (RunUntilTop("Common_GridMainMenuHandler", 600))
 			{
@@ -157,9 +160,10 @@ public sealed class BootedGame
 				return true;
 			}
 			string top = TopScreen;
-			if (top == "") continue;
+			if (top == "" || top == "Common_LoadingAssetsHandler") continue;
 			bool enter = top == "Common_MachTitleHandler" || top.StartsWith("Intro_") || top == "Common_MachWinJingleHandler" || top == "MachPopupHandler";
 			Press(enter ? KeyCode.Return : KeyCode.Escape);
+			i++;
 		}
 		return false;
 	}
@@ -181,6 +185,20 @@ public sealed class BootedGame
 		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		return port;
+	}
+
+	/// <summary>
+	/// The web service stand-in started on a free local port. Test processes start side by side: one
+	/// may take the port another probed before that one's service binds it, which then takes another.
+	/// </summary>
+	public static WebServiceStandIn.Server StartWebService()
+	{
+		for (int i = 0; ; i++)
+		{
+			var server = new WebServiceStandIn.Server(FreePort());
+			try { server.Start(); return server; }
+			catch (Exception) when (i < 9) { server.Dispose(); }
+		}
 	}
 
 	class CoroutineHost : MonoBehaviour { }

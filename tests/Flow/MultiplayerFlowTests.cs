@@ -32,8 +32,7 @@ namespace Tests.Flow
 		[System.Runtime.CompilerServices.ModuleInitializer]
 		internal static void Start()
 		{
-			Server = new WebServiceStandIn.Server(BootedGame.FreePort());
-			Server.Start();
+			Server = BootedGame.StartWebService();
 			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
 			Call("POST", "admin/news", "{\"Id\":3,\"Title\":\"Lobbies open\",\"Text\":\"Race online tonight.\"}");
 		}

@@ -21,8 +21,7 @@ namespace Tests.Platform
 
 		public WebServiceFixture()
 		{
-			Server = new WebServiceStandIn.Server(BootedGame.FreePort());
-			Server.Start();
+			Server = BootedGame.StartWebService();
 			Environment.SetEnvironmentVariable("WEB_SERVICE_URL", Server.BaseUrl);
 			// The error queue NetBridge reports to, as NetGameModel makes it.
 			new DORNEMEX.GameState.NetErrorQueue();

@@ -132,7 +132,11 @@ public class RaceFlowTests
 				float fastest = PlayerStats().fastest_lap;
 				PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
 				PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
-				BootedGame.Press(KeyCode.Return);
+				// The qualifying results list the player first, with its fastest lap.
+				PressUntil(KeyCode.Return, () => Shows<VSQualifyResults>());
+				Transform pole = Object.FindObjectOfType<VSQualifyResults>().transform.Find("Row1");
+				Assert.Equal(NMGIEngineCore.CarList.GetGlobal()[car].driver_name, pole.Find("DriverName").GetComponent<TMPro.TextMeshProUGUI>().text);
+				Assert.Equal(VSUtil.FormatLapTime(fastest), pole.Find("TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);
 				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 				// On pole with its fastest lap; the race starts in qualifying order.
 				PhysDLL.QMGetQualifyResult(out PhysType.DetailedQualifyResult qualified, car);

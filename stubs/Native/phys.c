@@ -480,7 +480,24 @@ static void update_caution(float dt) {
 	}
 }
 
+/* Sleepy practice (the race day's practice session, before its first lap): the player's car is
+   asleep until its player presses the throttle, which starts practice, a new contest's records. */
+static void wake_from_sleepy_practice(void) {
+	if (!S.started || S.paused || S.raceday || S.mode != VRM_SLEEPY_PRACTICE) return;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		if (!S.car[i].racing || !is_player(&S.car[i]) || input(&S.car[i], GA_THROTTLE) <= 0) continue;
+		S.mode = RM_PRACTICE;
+		if (g_rec_reset) g_rec_reset();
+		R.recorded = 0;
+		for (int j = 0; j < S.car_cnt; ++j)
+			if (is_player(&S.car[j])) fetch_setup(j);
+		reset_contest();
+		return;
+	}
+}
+
 static void advance(float dt) {
+	wake_from_sleepy_practice();
 	if (!S.started || S.paused || S.raceday || !is_contest() || S.race_over) return;
 	S.clock += dt;
 	for (int i = 0; i < S.car_cnt; ++i)

@@ -120,6 +120,22 @@ public class RaceFlowTests
 
 			// Enter on the landing screen: the race-day menu in practice; Y skips to qualifying.
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			// Enter practises: the car sleeps until the throttle (W) starts practice; after a lap, P pauses and Esc quits
+			// practice to its times screen, which lists the player's lap; Enter goes back to the practice menu.
+			PressUntil(KeyCode.Return, () => !Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
+			Input.SetKey(KeyCode.W, true);
+			try
+			{
+				Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE, 600));
+				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			float practice_lap = PlayerStats().fastest_lap;
+			PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
+			PressUntil(KeyCode.Escape, () => Shows<VSPracticeTimes>());
+			Transform first = Object.FindObjectOfType<VSPracticeTimes>().transform.Find("PracticeTime1");
+			Assert.Equal(VSUtil.FormatLapTime(practice_lap), first.Find("TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);
+			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
 			// The player drives on the throttle (W held) from qualifying on: Enter qualifies; after two laps (the second at full
 			// pace) the pause menu's Y qualifies with the fastest, Enter confirms, Enter on the results goes on to the race.

@@ -50,6 +50,8 @@
 #define TIRE_CHANGE_TIME 1.0f    /* a stop: seconds per tire changed */
 #define FUEL_CAN_TIME 2.0f       /* and per can of fuel */
 #define AI_STOP_TIME 6.0f        /* an AI car's stop: four tires and a can */
+#define GALLON_LITRES 3.79f      /* a setup's fuel level is in gallons, the car's fuel in litres */
+#define FUEL_FLOW 0.05f          /* litres a second at full pace, for the estimate per lap */
 #define RESTART_TIME 10.0f       /* from the skip to the green, longer than any stop */
 
 /* PhysType enums */
@@ -780,12 +782,14 @@ EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
 	}
 }
 
-/* Fuel is the setup's fuel level (nothing burns it: no physics). */
+/* Fuel is the setup's fuel level (nothing burns it: no physics); a lap at full pace would take its
+   lap time's worth of fuel flow. */
 EXPORT void LMPhysicsGetCarComponentStatus(LCarComponentStatus *st, int car) {
 	memset(st, 0, sizeof *st);
 	if (car < 0 || car >= S.car_cnt) return;
 	const Car *c = &S.car[car];
-	if (c->has_setup) st->fuel = c->setup.fuel_level;
+	if (c->has_setup) st->fuel = c->setup.fuel_level * GALLON_LITRES;
+	st->est_fuel_per_lap = FUEL_FLOW * c->lap_time;
 	for (int w = 0; w < 4; ++w) st->tire_status[w].wear = 1.0f;
 }
 
@@ -898,7 +902,7 @@ EXPORT void YFGetLeaderboard(YFLeaderboard *l) {
 	for (int i = 0; i < l->cnt; ++i) {
 		const Car *c = &S.car[pl[i]];
 		l->e[i].car = pl[i];
-		l->e[i].place = i;
+		l->e[i].place = i + 1; /* places count from 1 */
 		l->e[i].laps_down = S.car[pl[0]].laps_done - c->laps_done;
 		if (!S.caution) continue;
 		l->e[i].place_change_during_this_yellow = c->yf_place - i;

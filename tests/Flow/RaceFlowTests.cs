@@ -340,14 +340,26 @@ public class RaceFlowTests
 			Assert.Equal(1, PlayerLap());
 			Assert.True(PlayerStats().is_pit_open);
 			BootedGame.RunUntil(() => false, 100);
+			// Its rows: the last places, down to the player's car, not pitting yet.
+			LeaderRowController[] rows = Field<LeaderRowController[]>(Object.FindObjectOfType<CautionLeaderboardController>(), "m_leader_rows");
+			Assert.Equal(Enumerable.Range(places.cnt - rows.Length + 1, rows.Length).Select(p => p.ToString()), rows.Select(r => r.place));
+			Assert.Equal(NMGIEngineCore.CarList.GetGlobal()[car].driver_name, rows[rows.Length - 1].driverName);
+			Assert.Equal("---", rows[rows.Length - 1].pitting);
 
-			// Enter: the pit options; Enter pits, Enter is ready to skip the caution.
+			// Enter: the pit options; Down to the tires, Left from none to four; Enter pits, Enter is ready to skip the caution.
 			PressUntil(KeyCode.Return, () => Shows<CautionPittingOptionsController>());
+			BasicPittingOptionController tires = Object.FindObjectsOfType<BasicPittingOptionController>().Single(o => o.name == "Tires");
+			BootedGame.Press(KeyCode.DownArrow);
+			BootedGame.Press(KeyCode.LeftArrow);
+			Assert.Equal((int)NHostData.PitTires.PIT_TIRES_FOUR, tires.GetValue());
 			PressUntil(KeyCode.Return, () => PhysDLL.YF_PlayerCarWillPit(0));
-			// The skip: the player's car stands in its stall for the pit tasks while the field rolls on to the restart.
+			Assert.True(BootedGame.RunUntil(() => rows[rows.Length - 1].pitting == "Pitting", 60));
+			// The skip: the player's car stands in its stall for the pit tasks while the field rolls on to the restart,
+			// as long as four tires (a second each) and the half can of fuel left chosen (two seconds a can) take.
 			BootedGame.Press(KeyCode.Return);
 			PhysType.LCarPitStopStatus stop = new PhysType.LCarPitStopStatus();
 			Assert.True(BootedGame.RunUntil(() => { PhysDLL.LMPhysicsGetPitStopStatus(out stop, car); return stop.status == PhysType.PitStopStatus.PitTasks; }, 600));
+			Assert.Equal(5f, stop.total_pit_time);
 			// W drives off at the green.
 			Input.SetKey(KeyCode.W, true);
 			try
@@ -361,6 +373,7 @@ public class RaceFlowTests
 			// Quit the race from the pause menu, leave the track, put the settings back.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Escape, () => Shows<DORNEMEXCautionConfirmView>());
+			Assert.Equal("Quit Race", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXCautionConfirmView>(), "m_title_text").text);
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 			BootedGame.Press(KeyCode.Escape);
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");

@@ -462,19 +462,19 @@ public class CareerFlowTests
 		Step(KeyCode.Return, "Career_TabRootHandler");
 	}
 
-	/// <summary>The player's team in the series: owned, its employees, chassis and engine department level in the player's bay, the money.</summary>
+	/// <summary>The player's team in the series: owned, its employees, chassis and engine department level in the player's bay, the money, its sponsor's name.</summary>
 	static string Team(LeagueType series)
 	{
 		return InCareer(cp =>
 		{
 			int bay = cp.GetPlayerBayIndex(series);
 			return cp.HasPlayerOwnedTeamInLeague(series) + " " + cp.GetAllEmployees(series, bay).Length + " " + cp.GetChassisCount(series, bay) + " "
-				+ cp.GetDepartment(series, bay, TeamDepartmentType.TDT_ENGINE).level + " " + cp.GetCareerPlayerState().GetMoney();
+				+ cp.GetDepartment(series, bay, TeamDepartmentType.TDT_ENGINE).level + " " + cp.GetCareerPlayerState().GetMoney() + " " + cp.GetCareerPlayerState().GetJoinedTeamByLeague(series).sponsor.name;
 		});
 	}
 
 	[Fact]
-	public void Owning_a_team_takes_a_logo_sponsor_chassis_employee_and_work_plan_and_the_owner_buys_hires_upgrades_works_and_picks_the_race_chassis()
+	public void Owning_a_team_takes_a_logo_sponsor_chassis_employee_and_work_plan_and_the_owner_buys_hires_upgrades_works_picks_the_race_chassis_and_races()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -508,7 +508,11 @@ public class CareerFlowTests
 			Assert.Equal(new[] { "True", "2", "2", (int.Parse(owned[3]) + 1).ToString() }, grown.Take(4));
 			Assert.True(int.Parse(grown[4]) < int.Parse(owned[4]));
 			Assert.Empty(BootedGame.Errors);
-			SavedHubShows(string.Join(" ", grown), () => Team(series));
+			// Y simulates the race: its summary (an owner's with the chassis wear) and what it
+			// brought, back to the hub; the team, its sponsor and the season read back after a load.
+			string before = Season();
+			SimulateRace();
+			SavedHubShows(Team(series) + " " + RaceScoredAndPaid(before), () => Team(series) + " " + Season());
 		}
 	}
 

@@ -877,8 +877,9 @@ namespace DORNEMEX.GameState
             // sponsor
             ISponsorInfo sponsor_info = m_sponsor_manager.GetSponsor(league, sponsor_id);
             SponsorDisplay sponsor_display = new SponsorDisplay(sponsor_info, m_sponsor_manager.GetLogo(sponsor_id));
-            // The player state keeps the new sponsor's name (a loaded team reads it from there).
-            cpsc.SetSponsorName(league, sponsor_display.name);
+            // The sponsor display keeps the sponsor's info and logo, but its name is replaced by
+            // the name stored in the player state.
+            sponsor_display.name = cpsc.GetSponsorName(league);
             team.sponsor = sponsor_display;
 
             cpsc.ActivatePlayerOwnedTeamForLeague( league );

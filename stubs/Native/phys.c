@@ -4,10 +4,12 @@
  * No physics is simulated. The library keeps the race state the setters give (options, stage
  * configuration, cars, race mode, pause, raceday) and answers the getters from it. Each physics
  * tick (PhysTaskPXSectionA_EndTick) advances the race clock by a fixed step; in a contest the AI
- * cars run laps at constant, slightly different lap times (from the track's reference lap, by their
- * place in the car list), so they keep their order. A player's car runs at a pace its player's pedals
- * give (the host's input control provider): the throttle brings it up to the full pace of its lap
- * time, the brake and no throttle bring it down to a stop.
+ * cars run laps at constant lap times: the lap of the AI strength the game gives (the options' and
+ * PhysTaskReloadAISkill's custom strength, from the track's reference lap), each car of the field a
+ * little slower than the one before it in the car list, so they keep their order. A player's car runs
+ * at a pace its player's pedals give (the host's input control provider): the throttle brings it up
+ * to its full pace, the reference lap's for every player, the brake and no throttle bring it down to
+ * a stop. A race's cars start from their grid slots, one behind the other.
  * Qualifying: once the qualify sequence has started, a player's qualifying time is its fastest lap
  * completed in qualifying, an AI car's its lap time; the cars are placed by time (from 1), a car
  * without one behind them, and the race starts in that order unless the options say the car list's.
@@ -37,7 +39,12 @@
 
 #define TICK_DT 0.02f
 #define BASE_LAP_TIME 30.0f
-#define LAP_TIME_STEP 0.25f
+#define LAP_TIME_STEP 0.25f     /* the AI field's cars apart, in car list order */
+/* The AI strength (the custom strength, on the track rating scale 85..105): an AI car of strength
+   RATING_REF runs the track's reference lap, each point below it RATING_STEP of that lap slower. */
+#define RATING_REF 100
+#define RATING_STEP 0.005f
+#define GRID_SPACING 0.1f       /* a race's grid slots apart, in seconds at the reference lap's pace */
 #define ROLLING_START_TIME 2.0f
 /* A player's pedals: pace gained per second at full throttle, lost at full brake and without throttle. */
 #define PLAYER_ACCEL 1.0f
@@ -195,7 +202,7 @@ static pit_tasks_get_f g_pit_tasks_get;
 typedef struct {
 	CarPhobConstructionData d;
 	int racing;          /* takes part in the contest (not pace or ghost car) */
-	float lap_time;      /* lap time at full pace: the AI's keep car list order */
+	float lap_time;      /* lap time at full pace */
 	int slot;            /* its place on the grid at the start of the contest, from 0 */
 	float qualify_lap;   /* a player's car: its fastest lap in qualifying (0: none yet) */
 	int no_qualify_time; /* its qualifying time is disallowed */
@@ -229,7 +236,7 @@ static struct {
 	float green_time;    /* contest time at which the field goes green */
 	int flag;
 	int leader_finished, finish_cnt, race_over;
-	float base_lap_time; /* the leader's lap time */
+	float base_lap_time; /* the track's reference lap */
 	int caution, skipped;
 	float caution_time, restart_time;
 	int qm_state;
@@ -314,8 +321,25 @@ static int qualify_list(int *dst) {
 	return n;
 }
 
+/* The lap an AI car of that strength runs at this track. */
+static float ai_lap_time(int strength) {
+	return S.base_lap_time * (1 + RATING_STEP * (RATING_REF - strength));
+}
+
+/* Full-pace lap times: a player's car runs the track's reference lap, the AI cars the lap of the AI
+   strength the game gave, each car of the AI field LAP_TIME_STEP behind the one before it. */
+static void set_lap_times(void) {
+	int k = 0;
+	for (int i = 0; i < S.car_cnt; ++i) {
+		Car *c = &S.car[i];
+		if (c->racing)
+			c->lap_time = c->d.cartype == PLAYER_CAR ? S.base_lap_time : ai_lap_time(S.opts.ai_custom_strength) + LAP_TIME_STEP * k++;
+	}
+}
+
 /* The grid: a race after qualifying starts in qualifying order (unless the options ask for the car
-   list's), every other contest in car list order. */
+   list's), every other contest in car list order; in a race each car starts its slot's distance
+   behind the line. */
 static void reset_contest(void) {
 	int grid = 0;
 	int ql[MAX_CARS];
@@ -335,15 +359,15 @@ static void reset_contest(void) {
 		c->race_time = 0;
 		c->pedal_pace = c->rate = c->stopped_for = c->pit_left = c->pit_time = 0;
 		c->will_pit = c->ready_to_skip = c->yf_action = c->laps_at_stop = 0;
-		if (c->racing) {
-			c->slot = grid;
-			c->lap_time = S.base_lap_time + LAP_TIME_STEP * grid++;
-		}
+		if (c->racing) c->slot = grid++;
 	}
+	set_lap_times();
 	if (S.mode == RM_RACE && S.qm_state != QMS_Uninitialized && !S.opts.start_race_in_carlist_order) {
 		int n = qualify_list(ql);
 		for (int k = 0; k < n; ++k) S.car[ql[k]].slot = k;
 	}
+	if (S.mode == RM_RACE)
+		for (int i = 0; i < S.car_cnt; ++i) S.car[i].progress = -GRID_SPACING * S.car[i].slot / S.base_lap_time;
 	S.caution = S.skipped = 0;
 	S.caution_time = S.restart_time = 0;
 }
@@ -666,7 +690,11 @@ EXPORT int PhysTaskPXSectionA_EndTick(void) {
 	return R.recorded;
 }
 EXPORT void PhysTaskPXSectionB(void) {}
-EXPORT void PhysTaskReloadAISkill(int strength, int custom) { S.opts.ai_strength = strength; S.opts.ai_custom_strength = custom; }
+EXPORT void PhysTaskReloadAISkill(int strength, int custom) {
+	S.opts.ai_strength = strength;
+	S.opts.ai_custom_strength = custom;
+	if (S.started) set_lap_times();
+}
 EXPORT void PhysPXNotifyContact(void *user, Point3D *impulse, Point3D *pos, int surf, void *other) {}
 EXPORT void PhysPXNotifyTrigger(void *user, int surf) {}
 EXPORT void PhysPXUpdatePXObject(void *user, LFrame *f, Point3D *v, Point3D *av) {}
@@ -917,7 +945,13 @@ EXPORT void PlayerCarForceAI(BOOL32 b) {}
 EXPORT void PlayerCarSetLitePhysics(BOOL32 b) {}
 EXPORT void AIConfigureDraftBuddy(int car, float a, float b) {}
 EXPORT void AIGetDiags(void *dst, int car) {}
-EXPORT int AIGetCustomSkillForLapTime(float laptime) { return S.opts.ai_custom_strength; }
+/* The AI strength whose AI car runs that lap here (the inverse of ai_lap_time), to the nearest
+   point; no lap (0 or less) is the least strength, 85. */
+EXPORT int AIGetCustomSkillForLapTime(float laptime) {
+	if (laptime <= 0) return 85;
+	float r = RATING_REF - (laptime / S.base_lap_time - 1) / RATING_STEP;
+	return (int)(r < 0 ? r - 0.5f : r + 0.5f);
+}
 EXPORT void AIGetDraftBuddies(DraftBuddyInfo *dst, int car) { for (int i = 0; i < 4; ++i) dst->buddies[i] = -1; }
 EXPORT void AIAdjustSkillPosition(int car, int delta) {}
 EXPORT void AIDebugCommand(int car, const char *cmd, int arg) {}

@@ -47,12 +47,15 @@ public class ChampionshipFlowTests
 		BootedGame.RunUntil(() => false, 100);
 	}
 
-	/// <summary>From the season's home, the championship settings (X): the race length row to its shortest, back up to the row it opened on, and out (keeping the change).</summary>
+	/// <summary>From the season's home, the championship settings (X): the AI strength down to 90 (the player on the throttle wins at it) and the race length row to its shortest, back up to the row it opened on, and out (keeping the change).</summary>
 	static void ShortestRaces()
 	{
 		Step(KeyCode.X, "Options_TabRootHandler");
 		IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
 		int downs = 0;
+		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "AI Difficulty"; downs++) BootedGame.Press(KeyCode.DownArrow);
+		for (int i = 0; i < 10; i++) BootedGame.Press(KeyCode.LeftArrow);
+		Assert.Equal(90, settings.GetValue<string, int>("GetPayloadById", "AI Difficulty"));
 		for (; downs < 16 && settings.GetValue<string>("CurrentSelection") != "Race Length"; downs++) BootedGame.Press(KeyCode.DownArrow);
 		for (int i = 0; i < 8; i++) BootedGame.Press(KeyCode.LeftArrow);
 		Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, settings.GetValue<string, TrackSettingsConfig.RaceLengthType>("GetRacePayloadById", "Race Length"));
@@ -80,6 +83,7 @@ public class ChampionshipFlowTests
 			Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 30000), string.Join("\n", BootedGame.Errors));
 		}
 		finally { Input.SetKey(KeyCode.W, false); }
+		Assert.Equal(0, DORNEMEXProviderManager.GetGlobal().GetRecordProvider().GetPlaceByCar(DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0)));
 		// The winner declines the burnout (Esc); Enter through the results, the standings, the trophy and the finish event, out of the track.
 		BootedGame.RunUntil(() => false, 300);
 		BootedGame.Press(KeyCode.Escape);

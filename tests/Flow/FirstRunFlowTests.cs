@@ -1,5 +1,7 @@
 using static BootedGame;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.MachUI;
+using DORNEMEX.UI.Screens.Options_MachAdjustSettings;
 using DORNEMEX.Utility.MemCard;
 using UnityEngine;
 using Xunit;
@@ -22,8 +24,10 @@ public class FirstRunFlowTests
 			BootedGame.Press(KeyCode.RightArrow);
 			BootedGame.Press(KeyCode.RightArrow);
 			Step(KeyCode.Return, "Options_TabRootHandler");
-			BootedGame.Press(KeyCode.DownArrow);
-			BootedGame.Press(KeyCode.RightArrow);
+			// Down to the AI strength (Expert's custom 100), Left to 90: the quick races of the tests after hold W to win at it.
+			IMachScreen settings = Object.FindObjectOfType<Options_MachAdjustSettings>();
+			for (int i = 0; i < 16 && settings.GetValue<string>("CurrentSelection") != "AI Difficulty"; i++) BootedGame.Press(KeyCode.DownArrow);
+			for (int i = 0; i < 10; i++) BootedGame.Press(KeyCode.LeftArrow);
 			// Leaving the changed expert settings page asks to keep the changes; Enter keeps them.
 			Step(KeyCode.Escape, "MachPopupHandler");
 			Step(KeyCode.Return, "Common_MachWinJingleHandler");
@@ -37,6 +41,9 @@ public class FirstRunFlowTests
 			Assert.True(GSProxy.playerState.GetHasShownIntro());
 			Assert.True(GSProxy.playerState.GetPerPlayerSettingsData(0).wheelHint);
 			Assert.Equal(Settings.Experience.Expert, GSProxy.playerState.GetSettingsData().experience);
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			Assert.Equal(90, GSProxy.gameState.GetTrackSettingsData().custom_ai);
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 		}
 	}
 }

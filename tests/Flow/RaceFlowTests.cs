@@ -167,6 +167,7 @@ public class RaceFlowTests
 				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));
 			}
 			finally { Input.SetKey(KeyCode.W, false); }
+			int fast = DORNEMEXOptionsHub.GetGlobal().GetTrackRatingController().GetRecentSpeedRating();
 			CRecordProvider record = DORNEMEXProviderManager.GetGlobal().GetRecordProvider();
 			Assert.True(record.AreAllCarsFinished());
 			Assert.Equal(0, record.GetPlaceByCar(DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0)));
@@ -189,6 +190,23 @@ public class RaceFlowTests
 			Assert.EndsWith((before.wins + 1).ToString(), Count("m_wins_box"));
 			Assert.True(((PCPlatAchievements)PlatformProxy.platformUserFeatures.GetAchievements()).IsCompleted(AwardType.WIN_RACE));
 			Assert.Equal(lifetime[0] + 1, ((PCPlatformStats)PlatformProxy.platformUserFeatures.GetStats()).races);
+
+			// A slower race at the track, W held half the time from the back of the grid: a lower speed rating, and no win.
+			BootedGame.RunUntil(() => false, 300);
+			ToRaceDay();
+			ToRaceMenu();
+			int frame = 0;
+			try
+			{
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.True(BootedGame.RunUntil(() => { Input.SetKey(KeyCode.W, frame++ % 100 < 50); return Shows<DORNEMEXSpeedRatingPresenter>(); }, 8000));
+			}
+			finally { Input.SetKey(KeyCode.W, false); }
+			int slow = DORNEMEXOptionsHub.GetGlobal().GetTrackRatingController().GetRecentSpeedRating();
+			Assert.True(slow < fast, slow + " after " + fast);
+			BootedGame.RunUntil(() => false, 300);
+			BootedGame.Press(KeyCode.Escape);
+			for (int i = 0; i < 12 && !BootedGame.RunUntilTop("Common_MachTrackSelectionHandler", 200); i++) BootedGame.Press(KeyCode.Return);
 			BootedGame.RunUntil(() => false, 300);
 			SetRaceLength(length);
 
@@ -199,9 +217,9 @@ public class RaceFlowTests
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
 			TrackRecord after = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0);
-			Assert.Equal(new[] { before.races + 1, before.wins + 1, results.GetPlayerResult().TrackRating }, new[] { after.races, after.wins, after.rating });
+			Assert.Equal(new[] { before.races + 2, before.wins + 1, results.GetPlayerResult().TrackRating }, new[] { after.races, after.wins, after.rating });
 			stats = GSProxy.playerState.GetGameYearAgnosticStats();
-			Assert.Equal(new[] { lifetime[0] + 1, lifetime[1] + 1 }, new[] { stats.races, stats.wins });
+			Assert.Equal(new[] { lifetime[0] + 2, lifetime[1] + 1 }, new[] { stats.races, stats.wins });
 			Assert.True(stats.miles_raced > miles);
 			GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 			Assert.Empty(BootedGame.Errors);

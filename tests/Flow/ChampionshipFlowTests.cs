@@ -21,10 +21,10 @@ public class ChampionshipFlowTests
 		Step(KeyCode.Return, next);
 	}
 
-	static bool SlotSaved()
+	static bool SlotSaved(int slot)
 	{
 		GSProxy.SetCurrentGameMode(GSProxy.GameMode.CHAMPIONSHIP);
-		bool saved = GSProxy.gameState.GetChampionship().SaveContainsDataForChampionship(0);
+		bool saved = GSProxy.gameState.GetChampionship().SaveContainsDataForChampionship(slot);
 		GSProxy.SetCurrentGameMode(GSProxy.GameMode.MAIN_MENU);
 		return saved;
 	}
@@ -32,6 +32,25 @@ public class ChampionshipFlowTests
 	static bool Shows<T>(string collection = null) where T : Component
 	{
 		return Object.FindObjectsOfType<T>().Any(v => collection == null || v.transform.parent.name == collection);
+	}
+
+	/// <summary>The challenge result screen's header, body and action text while it shows (null when not).</summary>
+	static string[] ChallengeTexts()
+	{
+		VSChallenge view = Object.FindObjectOfType<VSChallenge>();
+		return view == null ? null : new[] { "m_header_text", "m_body_text", "m_primary_action_text" }.Select(f => ((TMPro.TextMeshProUGUI)typeof(VSChallenge).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view)).text).ToArray();
+	}
+
+	/// <summary>Enter, after the last screen has settled, until the condition holds.</summary>
+	static void ReturnUntil(System.Func<bool> done)
+	{
+		BootedGame.RunUntil(() => false, 300);
+		for (int i = 0; i < 20 && !done(); i++)
+		{
+			BootedGame.Press(KeyCode.Return);
+			BootedGame.RunUntil(done, 300);
+		}
+		Assert.True(done(), string.Join("\n", BootedGame.Errors));
 	}
 
 	/// <summary>The key (again while nothing comes: a race-day menu takes it once it has settled), then frames until the next visual shows and its transition has played.</summary>
@@ -118,20 +137,43 @@ public class ChampionshipFlowTests
 			Step(KeyCode.Y, "Common_SeasonStandingsHandler");
 			Step(KeyCode.Escape, "Championship_MachSeasonHomeHandler");
 			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");
+			// The second slot (of three) begins another season, of the next series (Right in the series popup).
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Championship_SeriesSelectionPopupHandler");
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Return, "Championship_TypePopupHandler");
+			Step(KeyCode.Return, "Common_MachDriverSelectionHandler");
+			Step(KeyCode.Return, "Championship_MachSeasonHomeHandler");
+			LeagueType second = GSProxy.gameState.GetSeasonProgress().GetSeasonInfo().leagueType;
+			Assert.NotEqual(LeagueType.CUP, second);
+			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");
 			Assert.True(BootedGame.ToMainMenu());
 
-			// Read back from the user folder, as a restart would: the slot holds the season and continues.
+			// Read back from the user folder, as a restart would: each slot holds its season and continues.
 			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
-			Assert.True(SlotSaved());
+			Assert.True(SlotSaved(0) && SlotSaved(1) && !SlotSaved(2));
+			// The slots open on the one last chosen (the second); Left the first.
 			OpenTile(3, "Championship_MachChampionshipSelectionHandler");
 			Step(KeyCode.Return, "Championship_MachSeasonHomeHandler");
+			Assert.Equal(second, GSProxy.gameState.GetSeasonProgress().GetSeasonInfo().leagueType);
+			Assert.Equal(0, GSProxy.gameState.GetSeasonProgress().GetCurrentEventIdx());
+			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");
+			BootedGame.Press(KeyCode.LeftArrow);
+			Step(KeyCode.Return, "Championship_MachSeasonHomeHandler");
+			Assert.Equal(LeagueType.CUP, GSProxy.gameState.GetSeasonProgress().GetSeasonInfo().leagueType);
+			Assert.True(GSProxy.gameState.GetSeasonProgress().IsSeasonFinished());
 			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");
 
-			// Y deletes the saved season, after its prompt.
+			// Y on the second slot asks to delete its season: Esc declines, Enter deletes; the first stays.
+			BootedGame.Press(KeyCode.RightArrow);
+			Step(KeyCode.Y, "MachPopupHandler");
+			Step(KeyCode.Escape, "Championship_MachChampionshipSelectionHandler");
+			Assert.True(GSProxy.gameState.GetChampionship().SaveContainsDataForChampionship(1));
 			Step(KeyCode.Y, "MachPopupHandler");
 			Step(KeyCode.Return, "Championship_MachChampionshipSelectionHandler");
 			Assert.True(BootedGame.ToMainMenu());
-			Assert.False(SlotSaved());
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 6000));
+			Assert.True(SlotSaved(0) && !SlotSaved(1));
 			Assert.Empty(BootedGame.Errors);
 		}
 	}
@@ -148,22 +190,30 @@ public class ChampionshipFlowTests
 			IScenarioManager sm = GSProxy.gameState.GetScenarioManager();
 			IScenarioPack pack = sm.GetCurrentPack();
 			Assert.Equal(2, pack.GetNumberOfScenarios());
-			// Enter on the first challenge: its race day starts in the race; the player's car runs to the flag on the throttle (W).
+			// Enter on the first challenge: its race day starts in the race; the player's car on the throttle (W), lifted now and then, falls behind the field to the flag, outside the goal.
 			BootedGame.Press(KeyCode.Return);
+			Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), string.Join("\n", BootedGame.Errors));
+			int frame = 0;
+			try { Assert.True(BootedGame.RunUntil(() => { Input.SetKey(KeyCode.W, frame < 90 || frame % 50 < 12); frame++; return Shows<DORNEMEXSpeedRatingPresenter>(); }, 30000), string.Join("\n", BootedGame.Errors)); }
+			finally { Input.SetKey(KeyCode.W, false); }
+			// Enter through the results to the fail screen: the challenge's name, its outcome and the action.
+			string header = sm.GetCurrentScenario().m_display.friendlyName;
+			ReturnUntil(() => ChallengeTexts() != null);
+			Assert.Equal(new[] { header, "Challenge failed.", "RETRY" }, ChallengeTexts());
+			Assert.False(sm.IsScenarioCompleted(pack.id, 0));
+			// Enter retries: the race again, the player's car on the throttle (W) to the flag.
 			Input.SetKey(KeyCode.W, true);
 			try
 			{
-				Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), string.Join("\n", BootedGame.Errors));
+				BootedGame.Press(KeyCode.Return);
+				Assert.True(BootedGame.RunUntil(() => ChallengeTexts() == null && !Shows<DORNEMEXSpeedRatingPresenter>(), 600));
 				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 20000), string.Join("\n", BootedGame.Errors));
 			}
 			finally { Input.SetKey(KeyCode.W, false); }
-			// Enter through the results and the challenge's outcome, out of the track and back through DoRace.
-			BootedGame.RunUntil(() => false, 300);
-			for (int i = 0; i < 20 && BootedGame.TopScreen == ""; i++)
-			{
-				BootedGame.Press(KeyCode.Return);
-				BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300);
-			}
+			// Enter through the results to the success screen, then out of the track and back through DoRace.
+			ReturnUntil(() => ChallengeTexts() != null);
+			Assert.Equal(new[] { header, "Challenge complete!", "CONTINUE" }, ChallengeTexts());
+			ReturnUntil(() => BootedGame.TopScreen != "");
 			Assert.True(BootedGame.RunUntilTop("Challenge_MachSelectionHandler"), "on " + BootedGame.TopScreen + ": " + string.Join("\n", BootedGame.Errors));
 			// The challenge beaten: the selection offers it as a replay, and the completion is saved.
 			Assert.True(sm.IsScenarioCompleted(pack.id, 0));

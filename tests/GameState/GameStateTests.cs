@@ -112,10 +112,10 @@ namespace Tests.GameState
 			DORNEMEXScenario scenario = sm.GetCurrentScenario();
 			Assert.Equal(5, scenario.GetWinningFinishPositionThreshold());
 			Assert.NotNull(GSProxy.gameState.GetGameDataProvider().eventList.GetById(scenario.GetEventId()));
-			// Fixed drivers by car number, one random one, and the player in the car numbered 9.
+			// Fixed drivers by car number, two random ones, and the player in the car numbered 9.
 			IPersonaList league_personas = GameDataManager.GetLeagueData().personaList;
 			IPersonaList grid = GSProxy.gameState.GetGameDataProvider().personaList;
-			Assert.Equal(4, GSProxy.gameState.MakeCarList().Count);
+			Assert.Equal(8, GSProxy.gameState.MakeCarList().Count);
 			Assert.Equal(2, grid[0].carNumber);
 			Assert.Equal(3, grid[1].carNumber);
 			Assert.Equal(ScenarioManager.get_persona_by_number(league_personas, 9).id, GSProxy.gameState.GetSelectedDrivers()[0].base_persona_id);

@@ -3,7 +3,9 @@ using System.Linq;
 using DORNEMEX;
 using DORNEMEX.Game;
 using DORNEMEX.GameState;
+using DORNEMEX.UI.Elements.MachElements;
 using DORNEMEX.UI.MachUI;
+using DORNEMEX.Utility;
 using DORNEMEX.Utility.MemCard;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -53,6 +55,9 @@ public class CareerFlowTests
 	}
 
 	static void Wait(int frames) { BootedGame.RunUntil(() => false, frames); }
+
+	/// <summary>The texts shown under these views.</summary>
+	static HashSet<string> Shown(IEnumerable<Component> views) { return views.SelectMany(v => v.GetComponentsInChildren<TMPro.TextMeshProUGUI>()).Select(t => t.text).ToHashSet(); }
 
 	/// <summary>What the career state reads, in career mode as the main menu reads it (the mode is put back).</summary>
 	static T InCareer<T>(System.Func<ICareerProgress, T> read)
@@ -165,19 +170,24 @@ public class CareerFlowTests
 		Step(KeyCode.Return, "Career_AgentHandler");
 	}
 
-	/// <summary>The new career's first steps, to its choice between joining a team and owning one.</summary>
-	static void NewCareerToTeamChoice()
+	/// <summary>
+	/// The new career's first steps, to its choice between joining a team and owning one: Custom
+	/// Start in the series <paramref name="series"/> Rights along its list (Dirt, Truck, Challenger, Cup).
+	/// </summary>
+	static void NewCareerToTeamChoice(int series = 1)
 	{
 		ToIntroHub();
 		BootedGame.Press(KeyCode.RightArrow);
 		BootedGame.Press(KeyCode.RightArrow);
 		Step(KeyCode.Return, "Career_CustomStartSelectHandler");
-		BootedGame.Press(KeyCode.RightArrow);
+		for (int i = 0; i < series; i++) BootedGame.Press(KeyCode.RightArrow);
 		Step(KeyCode.Return, "Career_IntroHubHandler");
 		BootedGame.Press(KeyCode.LeftArrow);
 		BootedGame.Press(KeyCode.LeftArrow);
 		// The series' news and its agent, then the team: join one (its contract, the seat it offers) or own one.
 		NewDriverToTheAgent(KeyCode.A, KeyCode.N, KeyCode.N);
+		// Past Dirt, Dirt offers contracts too: the series choice, the chosen series joined (Enter).
+		if (series > 1) Step(KeyCode.Return, "Career_SeriesInvolvementSelectionHandler");
 		Step(KeyCode.Return, "Career_PostSeasonSplashHandler");
 		Step(KeyCode.Return, "Career_JoinOrOwnHandler");
 	}
@@ -212,17 +222,35 @@ public class CareerFlowTests
 	{
 		using (BootedGame.PaidLicence())
 		{
-			NewCareerToHub();
+			// The Truck series; joining a team, its contract, then the seat choice: a tile per team
+			// member, the first selected; Right to the next, Enter takes that seat (confirmed).
+			NewCareerToTeamChoice(2);
+			Step(KeyCode.Return, "Career_ContractCommitmentHandler");
+			Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
+			IMachScreen seats = BootedGame.ScreenOf("Career_TeamMemberReplacementSelectionHandler");
+			int tiles = ((Component)seats).GetComponentsInChildren<RelationshipTile>().Length;
+			string first = seats.GetValue<PersonaId>("GetSelectedPayload").ToString();
+			BootedGame.Press(KeyCode.RightArrow);
+			string taken = seats.GetValue<PersonaId>("GetSelectedPayload").ToString();
+			Assert.NotEqual(first, taken);
+			Step(KeyCode.Return, "MachPopupHandler");
+			TeamChosenToHub();
 			Assert.Empty(BootedGame.Errors);
 			string hub = SeriesAndSaved();
-			Assert.StartsWith(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType + " True ann ", hub);
+			Assert.StartsWith("TRUCK True ann ", hub);
+			// The player in the seat taken, the other drivers kept.
+			string[] team = InCareer(cp => cp.GetCareerPlayerState().GetJoinedTeamByLeague(LeagueType.TRUCK).members.Select(m => m.id.ToString()).ToArray());
+			Assert.Equal(tiles, team.Length);
+			Assert.Contains(PersonaId.CAREER_PERSONA_ID.ToString(), team);
+			Assert.Contains(first, team);
+			Assert.DoesNotContain(taken, team);
 			// Read back from the user folder, the Career tile opens the saved career's hub in its series.
 			SavedHubShows(hub, SeriesAndSaved);
 		}
 	}
 
-	/// <summary>The series the game is on, then the saved career as Saved() reads it.</summary>
-	static string SeriesAndSaved() { return LeagueManager.Instance.GetCurrentLeagueInfo().leagueType + " " + Saved(); }
+	/// <summary>The series the game is on, then the saved career as Saved() reads it but its intro series (kept for the session only, not saved).</summary>
+	static string SeriesAndSaved() { string s = Saved(); return LeagueManager.Instance.GetCurrentLeagueInfo().leagueType + " " + s.Substring(0, s.LastIndexOf(' ')); }
 
 	/// <summary>
 	/// Out of the hub to the main menu, the user folder read back as the next start does, Enter on the
@@ -325,9 +353,14 @@ public class CareerFlowTests
 			for (int i = 0; i < 2; i++) SimulateRace();
 			// The last race of the season leads into the post season: the agent, the splash, join a
 			// team, its contract and seat, the summary, the agent's new season, the hub on it.
-			List<string> post = SimulateRace();
+			List<string> post = SimulateRace("Career_PostSeasonConfirmHandler");
 			Assert.Contains("Career_PostSeasonSplashHandler", post);
-			Assert.Contains("Career_PostSeasonConfirmHandler", post);
+			// Its summary: the lineup, a card per team joined.
+			NewSeasonSeriesCard[] cards = Object.FindObjectsOfType<NewSeasonSeriesCard>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+			string[] teams = InCareer(cp => cp.GetCareerPlayerState().GetJoinedTeams().Select(t => t.teamName).ToArray());
+			Assert.Equal(teams.Length, cards.Length);
+			Assert.Subset(Shown(cards), teams.ToHashSet());
+			PopupsToHub();
 			Assert.Equal(season + 1, InCareer(cp => cp.GetCurrentSeasonCount()));
 			string next = Season();
 			Assert.StartsWith("0 0 ", next);
@@ -397,6 +430,11 @@ public class CareerFlowTests
 			var tabs = new List<int>();
 			for (int i = 0; i < 3; i++) { BootedGame.Press(KeyCode.E); Wait(100); tabs.Add(Tab()); }
 			Assert.Equal(new[] { 3, 4, 5 }, tabs);
+			// The team tab shows the teammates, by name.
+			LeagueType series = LeagueManager.Instance.GetCurrentLeagueInfo().leagueType;
+			string[] mates = InCareer(cp => cp.GetCareerPlayerState().GetJoinedTeamByLeague(series).members.Where(m => m.id != PersonaId.CAREER_PERSONA_ID).Select(m => cp.GetCurrentRelation(m.id).driverName).ToArray());
+			Assert.NotEmpty(mates);
+			Assert.Subset(Shown(Object.FindObjectsOfType<DORNEMEX.UI.Screens.Career_Team_Driver.Career_Team_Driver>()), mates.ToHashSet());
 			// Future plans: Y the selected team's interest, X the sponsors'.
 			Step(KeyCode.Y, "Career_TeamInterestHandler");
 			Step(KeyCode.Escape, "Career_TabRootHandler");
@@ -405,8 +443,11 @@ public class CareerFlowTests
 			BootedGame.Press(KeyCode.Q);
 			Assert.Equal(4, Tab());
 			BootedGame.Press(KeyCode.E);
-			// About me, its tutorial first: Enter the reputation, P the stats, X the driver.
+			// About me, its tutorial first: the career's totals (races, seasons, top 10s and 5s, wins,
+			// championships); Enter the reputation, P the stats, X the driver.
 			ToTabPastItsTutorial(KeyCode.E, 6);
+			string[] totals = InCareer(cp => new[] { cp.CalcTotalRaces(), cp.GetCurrentSeasonCount(), cp.CalcTotalTop10s(), cp.CalcTotalTop5s(), cp.CalcTotalWins(), cp.CalcTotalChampionshipWins() }.Select(StringUtil.MakeCountString).ToArray());
+			Assert.Equal(totals, Object.FindObjectOfType<DORNEMEX.UI.Screens.Career_AboutMe.Career_AboutMe>().GetComponentsInChildren<CareerStatTotalDisplay>().Take(6).Select(d => d.GetComponentInChildren<TMPro.TextMeshProUGUI>().text));
 			Step(KeyCode.Return, "Career_ReputationHandler");
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.P, "Career_StatsHandler");

@@ -1,7 +1,9 @@
 // Stand-in for the Unity player: it plays the engine's part and no more. It loads the game
 // assembly, runs its [RuntimeInitializeOnLoadMethod] methods around the first scene's load, then
 // steps frames until Application.Quit or the frame count given on the command line, printing the
-// game's log as it goes. Keys typed at its terminal (Enter, Esc, Tab, arrows, letters) are the keyboard's.
+// game's log as it goes. Keys typed at its terminal (Enter, Esc, Tab, arrows, letters) are the keyboard's;
+// at a terminal the frames come at the engine's frame rate in wall time, with its input redirected (a
+// check's run) as fast as they can.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -78,6 +80,8 @@ public static class Player
 		Start(start_ui_scene);
 		KeyCode held = KeyCode.None;
 		int held_frames = 0;
+		bool paced = !Console.IsInputRedirected;
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			if (Engine.QuitRequested) break;
@@ -89,6 +93,8 @@ public static class Player
 				if (held != KeyCode.None) { Input.SetKey(held, true); held_frames = 10; }
 			}
 			Engine.Step();
+			int ahead = (int)((frame + 1) * Time.FrameStep * 1000 - clock.ElapsedMilliseconds);
+			if (paced && ahead > 0) System.Threading.Thread.Sleep(ahead);
 		}
 		Engine.Shutdown();
 		Console.WriteLine("[Player] stopped after " + Time.frameCount + " frames" + (Engine.QuitRequested ? " (Application.Quit)" : ""));

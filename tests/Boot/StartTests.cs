@@ -13,7 +13,8 @@ public class StartTests
 		string user = Directory.CreateTempSubdirectory("game-start-user-").FullName;
 		try
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+			// Input redirected: a check's run, whose frames step as fast as they can (no one types at it).
+			ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 			psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 			psi.ArgumentList.Add("600");
 			psi.Environment["USERPROFILE"] = user;

@@ -52,11 +52,17 @@ public class CreatorFlowTests
 			Assert.True(BootedGame.ToMainMenu());
 			string before = Driver();
 			OpenRightOfQuickRace(1, "Common_CharacterCreatorHandler");
+			int skin = DORNEMEXColorPickerColor.MakeDefault(CharacterCreatorConstructorType.Skin).color_idx;
 			List<string> awards = Awards(() =>
 			{
-				// The first page opens on the head shape: the next shape, then down to the skin
-				// tone, whose colour picker takes the tone above (skin has no shades).
+				// The first page opens on the head shape: the next shape, saved; the skin tone
+				// is still the default the code made.
 				BootedGame.Press(KeyCode.RightArrow);
+				SaveOnLeaving();
+				Assert.Equal(skin, CareerCharacterState.GetCharacterState().SkinTone.color_idx);
+				// Again, down to the skin tone, whose colour picker takes the tone above (skin has no shades).
+				Assert.True(BootedGame.ToMainMenu());
+				OpenRightOfQuickRace(1, "Common_CharacterCreatorHandler");
 				for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.DownArrow);
 				BootedGame.Press(KeyCode.Return);
 				BootedGame.Press(KeyCode.UpArrow);
@@ -65,6 +71,7 @@ public class CreatorFlowTests
 			});
 			Assert.Empty(BootedGame.Errors);
 			Assert.Contains("Achievement completed: CREATE_CHARACTER", awards);
+			Assert.Equal(skin - 1, CareerCharacterState.GetCharacterState().SkinTone.color_idx);
 
 			string saved = Driver();
 			Assert.NotEqual(before, saved);

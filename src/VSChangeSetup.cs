@@ -12,7 +12,7 @@ public class VSChangeSetup : MonoBehaviour
 
 	/// <summary>
 	/// Competition mode always shows the button; otherwise it depends on the driving aids preset
-	/// ordinal reaching Assisted or higher.
+	/// ordinal reaching NORMAL or higher.
 	/// </summary>
 	public static bool IsGarageButtonActive()
 	{

@@ -39,7 +39,7 @@ public class VSQualifyTime : MonoBehaviour, IVisualRequiringViewport
 		PhysDLL.QMGetQualifyResult(out result_last, carNo);
         PQRSetting pqrSetting = GSProxy.gameState.GetGameStatePolicy().pqrSetting;
 		
-        // HIDDEN and QUALIFY are the time-based modes, where the goal time matters more than the
+        // PRACTICE_QUALIFY and QUALIFY are the time-based modes, where the goal time matters more than the
         // grid place.
         bool isTimeBasedSubsection = pqrSetting == PQRSetting.PRACTICE_QUALIFY ||
                                       pqrSetting == PQRSetting.QUALIFY;

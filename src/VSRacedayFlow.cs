@@ -227,7 +227,7 @@ public class VSRaceDayFlow : MonoBehaviour, IVisualRequiringViewport
 
 		PhysType.QualifyStatus qStatus;
 		PhysDLL.QMGetQualifyStatus(out qStatus);
-		// Stays at 1 unless the policy is HIDDEN or QUALIFY, so other policies always show a
+		// Stays at 1 unless the policy is PRACTICE_QUALIFY or QUALIFY, so other policies always show a
 		// single qualifying circle.
 		int qCircleCnt = 1;
 		int qCurRound = qStatus.current_round;

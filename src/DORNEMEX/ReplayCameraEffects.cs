@@ -81,7 +81,7 @@ namespace DORNEMEX
             }
             else
             {
-                // Every mode other than PLAYING, including pause, switches the effect off.
+                // Every mode other than Playback switches the effect off.
                 disable();
             }
         }
@@ -144,7 +144,7 @@ namespace DORNEMEX
 
         private void enable()
         {
-            // The guard keeps handlers from being subscribed twice when Startup and a PLAYING
+            // The guard keeps handlers from being subscribed twice when Startup and a Playback
             // status both call enable.
             if (m_enabled)
             {

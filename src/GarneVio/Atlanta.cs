@@ -149,7 +149,7 @@ dst.arcade_power = 0.99f;
 
 
 /// <summary>
-/// Returns null for any league without its own class, BUSCH included, so callers must handle null.
+/// Returns null for any league without its own class, DIRT included, so callers must handle null.
 /// </summary>
 ID2DLeagueSpecificTrackData ID2DConvertedTrackData.GetLeagueSpecificTrackData(DORNEMEX.LeagueType lt)
 {

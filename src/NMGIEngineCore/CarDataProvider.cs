@@ -271,7 +271,7 @@ public class CarDataProvider : ICarDataProvider {
 			setup = get_league_track_data().GetAISetup();
 			return;
 		}
-		// Every player car gets slot 0, whatever its player_idx.
+		// A player car gets the setup slot of its player_idx.
 		setup = m_player_setup[((PlayerCarEntry)CarList.GetGlobal()[car_idx]).player_idx];
 	}
 

@@ -240,7 +240,7 @@ namespace DORNEMEX.GameState
         }
 
         /// <summary>
-        /// Uses m_instance directly, so the singleton must already exist before a snapshot is set
+        /// Uses s_instance directly, so the singleton must already exist before a snapshot is set
         /// or read.
         /// </summary>
         public static void SetCharacterSnapshot(Texture2D snapshot)

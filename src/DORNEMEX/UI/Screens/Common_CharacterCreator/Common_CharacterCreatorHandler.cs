@@ -1615,7 +1615,7 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 			CharacterState cr = get_character_state();
 			for (int ii = 0; ii < 6; ++ii)
 			{
-				// Same 1-based rule as adjust_blendshapes: shape n drives BST_EYE_DEEP + (n - 1),
+				// Same 1-based rule as adjust_blendshapes: shape n drives BST_EYE_SHAPE_00 + (n - 1),
 				// and shape 0 zeroes all six.
 				float val = shape == (ii + 1) ? strength : 0;
 				cr.BlendshapeVals[(int)BlendShapeType.BST_EYE_SHAPE_00 + ii] = val;

@@ -90,7 +90,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_CompetitionStats
                         {
                             play_sound(HandlerAction.HA_OPTION);
                             // This cycles through league types, wrapping back to CUP once the
-                            // value reaches LENGTH.
+                            // value reaches MAX.
                             m_league_type++;
                             if (m_league_type >= LeagueType.MAX)
                             {

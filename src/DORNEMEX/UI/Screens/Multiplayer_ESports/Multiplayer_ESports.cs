@@ -405,7 +405,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_ESports
         private void set_competition_player_ranking(TournamentClass rs_class, int rank, int bracket_size,
             double personal_time, float leader_time, float last_time)
         {
-            // A class that sorts before TC_invalid means the player entered this challenge. Any
+            // A class that sorts before Invalid means the player entered this challenge. Any
             // other class shows the non-participant panel instead.
             bool is_participant = rs_class < TournamentClass.Invalid;
             m_competition_participant_display.SetActive(is_participant);

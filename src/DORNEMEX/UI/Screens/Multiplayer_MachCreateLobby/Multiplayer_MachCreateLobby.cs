@@ -57,8 +57,8 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
             "INVALID",
             "Hosted",
             "Normal",
-            "No Rules", // NetGameSessionType.RESULTS
-            "Duel"      // NetGameSessionType.PASSPLAY
+            "No Rules", // NetGameSessionType.NO_RULES
+            "Duel"      // NetGameSessionType.DUEL
         };
 
         string[] PRIVACY_SETTINGS = new string[]
@@ -806,8 +806,8 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachCreateLobby
         }
 
         /// <summary>
-        /// Lobby Type choices come from the NetGameSessionType enum itself. INVALID, RESULTS and
-        /// PASSPLAY are left out, so their labels are never shown.
+        /// Lobby Type choices come from the NetGameSessionType enum itself. INVALID, NO_RULES and
+        /// DUEL are left out, so their labels are never shown.
         /// </summary>
         private List<MachVListBasicControlNode> create_session_type_control_nodes()
         {

@@ -95,7 +95,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             Sprite league_logo = InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueInfo(lobby_info.league).logo;
             Sprite class_logo = null;
             // A class logo and the player-class mismatch flag are only set for classes ordered
-            // before the one just below Unranked. All other lobbies keep a null logo and no
+            // before the one just below _Delimiter. All other lobbies keep a null logo and no
             // mismatch.
             if (!is_lobby_rs_class && lobby_info.tournamentClass < TournamentClass._Delimiter - 1)
             {
@@ -522,7 +522,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
                             {
                                 retVal = new Multiplayer_MachLobbySelectReturn(HandlerAction.HA_ACCEPT);
                                 retVal.joined_lobby = true;
-                                // Lobbies whose class is ordered before Unranked count as
+                                // Lobbies whose class is ordered before _Delimiter count as
                                 // competition lobbies.
                                 retVal.is_competition = lobby_info.tournamentClass < TournamentClass._Delimiter ? true : false;
                                 this.SetReturnValue(retVal);
@@ -678,7 +678,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbySelect
             bool is_kiosk_mode = is_lan_kiosk_client() || is_lan_kiosk_lobby_creator();
 
             // LeagueType.MAX means no filter. With a filter, only lobbies in that league with a
-            // class ordered before Unranked are listed.
+            // class ordered before _Delimiter are listed.
             if (m_league_filter == LeagueType.MAX)
             {
                 yield return nlm.Browser().RefreshList(is_kiosk_mode);

@@ -651,7 +651,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
                 yield break;
             }
 
-            // NONE means the lobby settings have not been read yet. get_lobby_settings sets
+            // INVALID means the lobby settings have not been read yet. get_lobby_settings sets
             // m_lobby_type from the lobby info.
             if (m_lobby_type == NetGameSessionType.INVALID)
             {
@@ -1129,7 +1129,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
         /// <summary>
         /// Reads lobby state that changes rarely: host role, session type, privacy, chat,
         /// single-event lock and player cap. run_update reruns this while m_lobby_type is still
-        /// NONE.
+        /// INVALID.
         /// </summary>
         private System.Collections.IEnumerator get_lobby_settings (INetGameConnection nc)
         {

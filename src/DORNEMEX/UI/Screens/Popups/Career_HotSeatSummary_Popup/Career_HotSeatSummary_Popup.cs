@@ -140,8 +140,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_HotSeatSummary_Popup
             // overshoots, so the loop always ends exactly on new_money.
             for (int cur_int = updateParams.start + 1; cur_int <= new_money; cur_int += calculate_increase(cur_int, new_money))
             {
-				// Every step but the last plays PositionIncrease. The final value plays
-				// PositionIncreased.
+				// Every step plays PositionIncrease, the final value too.
 				trans_seq_list.Add(new DORNEMEXAnimSequenceSound(
 					(cur_int == new_money) ? UISound.PositionIncrease : UISound.PositionIncrease, 
 					(cur_int != new_money)));

@@ -142,7 +142,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_RaceSummary_Popup
             int increase_step = 0;
 
             // Steps shrink as the count nears the target and never exceed the remaining gap, so i
-            // lands exactly on new_money and only that last step plays Confirm. Example: start 100
+            // lands exactly on new_money and only that last step plays Action. Example: start 100
             // and earned 23 give 101, 105, 108, 111, 113, 115, then 116 to 123 in ones.
             for (int i = updateParams.start + (increase_step = 1); i <= new_money; i += increase_step = calculate_increase(i, new_money))
             {

@@ -160,7 +160,8 @@ public sealed class BootedGame
 				return true;
 			}
 			string top = TopScreen;
-			if (top == "" || top == "Common_LoadingAssetsHandler") continue;
+			// The main menu itself may have opened in the last frames of the wait: wait on (Escape would take it back to the title).
+			if (top == "" || top == "Common_LoadingAssetsHandler" || top == "Common_GridMainMenuHandler") continue;
 			bool enter = top == "Common_MachTitleHandler" || top.StartsWith("Intro_") || top == "Common_MachWinJingleHandler" || top == "MachPopupHandler";
 			Press(enter ? KeyCode.Return : KeyCode.Escape);
 			i++;

@@ -451,6 +451,7 @@ public class CareerFlowTests
 			Step(KeyCode.Return, "Career_ReputationHandler");
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.P, "Career_StatsHandler");
+			Assert.Equal(totals[0], Object.FindObjectOfType<DORNEMEX.UI.Screens.Career_Stats.Career_Stats>().GetComponentInChildren<CareerStatTotalDisplay>().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.X, "Common_CharacterCreatorHandler");
 			EnterFirstName(KeyCode.B, KeyCode.O);

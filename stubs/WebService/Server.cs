@@ -20,8 +20,9 @@ namespace WebServiceStandIn
 	{
 		public const int DefaultPort = 5080;
 
-		// Lobby countdown and the load/post-race limits, in seconds.
-		public double LobbySeconds = 60, LoadSeconds = 60, PostRaceSeconds = 30;
+		// Lobby countdown and the load/post-race limits, in seconds; a paused lobby timer holds for
+		// PauseSeconds (the game reads more than an hour left as paused).
+		public double LobbySeconds = 60, LoadSeconds = 60, PostRaceSeconds = 30, PauseSeconds = 24 * 3600;
 
 		readonly HttpListener m_listener = new HttpListener();
 		readonly object m_lock = new object();
@@ -58,7 +59,7 @@ namespace WebServiceStandIn
 			public Dictionary<string, Round> rounds = new Dictionary<string, Round>();
 		}
 		class Post { public string user; public float val; public DateTime at; }
-		class Tournament { public JsonObject info; public string event_id; public List<JsonObject> history = new List<JsonObject>(); }
+		class Tournament { public JsonObject info; public string event_id; public DateTime posted; public List<JsonObject> history = new List<JsonObject>(); }
 
 		readonly Dictionary<string, User> m_users = new Dictionary<string, User>();
 		readonly Dictionary<string, Game> m_games = new Dictionary<string, Game>();
@@ -324,7 +325,7 @@ namespace WebServiceStandIn
 					return new JsonObject();
 				case "op":
 					if (game.master != u.id) return new JsonObject { ["error"] = "Only the session master can run game operations." };
-					if (p[3] == "PauseTimer") { game.paused = true; return new JsonObject { ["error"] = null }; }
+					if (p[3] == "PauseTimer") { game.paused = true; game.state_end = DateTime.UtcNow.AddSeconds(PauseSeconds); return new JsonObject { ["error"] = null }; }
 					if (p[3] == "UnpauseTimer") { game.paused = false; if (game.state == "lobby") restart_lobby_timer(game); return new JsonObject { ["error"] = null }; }
 					return new JsonObject { ["error"] = "Unknown operation " + p[3] + "." };
 				case "users":
@@ -431,9 +432,9 @@ namespace WebServiceStandIn
 			DateTime now = DateTime.UtcNow;
 			foreach (Game g in m_games.Values)
 			{
-				if (g.paused && g.state == "lobby") { g.state_end = now.AddSeconds(LobbySeconds); continue; }
 				if (now < g.state_end) continue;
-				if (g.state == "lobby") start_round(g);
+				if (g.paused && g.state == "lobby") { g.paused = false; restart_lobby_timer(g); }
+				else if (g.state == "lobby") start_round(g);
 				else if (g.state == "load_and_sync") { g.state = "racing"; g.state_end = DateTime.MaxValue; }
 				else if (g.state == "postrace") restart_lobby_timer(g);
 			}
@@ -478,8 +479,9 @@ namespace WebServiceStandIn
 					return g.state == "lobby" ? (g.paused ? "Waiting for host" : "Starting soon") : g.state == "load_and_sync" ? "Loading" : g.state == "racing" ? "Racing" : "Results";
 				case "s.round_id": return g.round.ToString(CultureInfo.InvariantCulture);
 				case "s.state_timeout":
-					if (g.state_end == DateTime.MaxValue || (g.paused && g.state == "lobby")) return "-20";
-					return Math.Max(0, (int)Math.Ceiling((g.state_end - DateTime.UtcNow).TotalSeconds)).ToString(CultureInfo.InvariantCulture);
+					// Milliseconds left; -20 (infinite) for a state without a limit.
+					if (g.state_end == DateTime.MaxValue) return "-20";
+					return Math.Max(0, (int)Math.Ceiling((g.state_end - DateTime.UtcNow).TotalMilliseconds)).ToString(CultureInfo.InvariantCulture);
 				case "s.platform_session_id": return g.id;
 				case "s.trnclass": return g.tid_adv != null ? "RegularSeason" : "";
 				case "s.min_users_for_scoring": return "2";
@@ -518,9 +520,9 @@ namespace WebServiceStandIn
 			return new JsonObject { ["users"] = users };
 		}
 
-		// A name with "_LAPTIME_" keeps each user's lowest value, ranked lowest first; any other
-		// board adds the values up, ranked highest first.
-		static bool is_laptime(string name) { return name.Contains("_LAPTIME_"); }
+		// A name with "_LAPTIME_" and a tournament's race times ("trn.") keep each user's lowest
+		// value, ranked lowest first; any other board adds the values up, ranked highest first.
+		static bool is_laptime(string name) { return name.Contains("_LAPTIME_") || name.StartsWith("trn."); }
 
 		JsonNode leaderboard_route(bool post, string[] p, Dictionary<string, List<string>> q, JsonNode req, User u)
 		{
@@ -579,7 +581,8 @@ namespace WebServiceStandIn
 		}
 
 		const double NoTime = 1e37;
-		const int RegularSeason = 4;
+		// TournamentClass: RegularSeason, and Invalid for a player without a place; TRNEventState.ES_Invalid.
+		const int RegularSeason = 4, Unranked = 6, NoEvent = 7;
 
 		JsonNode tournament_route(string what, string key, User u)
 		{
@@ -591,18 +594,22 @@ namespace WebServiceStandIn
 				return new JsonObject { ["PastEvents"] = past };
 			}
 			if (what != "event_info") throw refuse(404, "No such route.");
+			// A series without a tournament: an event in no state, without a config.
 			if (t == null || t.info == null)
-				return new JsonObject { ["EventInfo"] = null, ["LeaderboardClass"] = RegularSeason, ["CompletedEventsPerClass"] = new JsonArray() };
+				return new JsonObject { ["EventInfo"] = new JsonObject { ["State"] = NoEvent, ["ClassBrackets"] = new JsonArray() }, ["LeaderboardClass"] = RegularSeason, ["CompletedEventsPerClass"] = new JsonArray() };
 			var b = board("trn." + key.Replace('/', '.') + "." + t.event_id, "alltime");
 			int rank = b.FindIndex(x => x.Key == u.id);
 			var lb = new JsonArray();
 			foreach (var kv in b) lb.Add(entry(m_users[kv.Key], kv.Value));
 			var info = (JsonObject)t.info.DeepClone();
 			info["ClassBrackets"] = new JsonArray(new JsonObject { ["PlayerCount"] = b.Count });
+			// The minutes posted count down from the time of the post.
+			DateTime ends = t.posted.AddMinutes((int?)info["MinutesRemainingInState"] ?? 0);
+			info["MinutesRemainingInState"] = Math.Max(0, (int)Math.Ceiling((ends - DateTime.UtcNow).TotalMinutes));
 			return new JsonObject
 			{
 				["EventInfo"] = info,
-				["RegularSeasonRank"] = new JsonObject { ["RSClass"] = RegularSeason, ["Rank"] = rank + 1, ["RaceTime"] = rank >= 0 ? b[rank].Value : NoTime },
+				["RegularSeasonRank"] = rank_of(b, rank),
 				["FinalRank"] = null,
 				["LeaderboardClass"] = RegularSeason,
 				["Leaderboard"] = lb,
@@ -617,11 +624,15 @@ namespace WebServiceStandIn
 			string id = str(e, "EventId");
 			var b = board("trn." + key.Replace('/', '.') + "." + id, "alltime");
 			int rank = b.FindIndex(x => x.Key == u.id);
-			return new JsonObject
-			{
-				["EventId"] = id, ["StartDate"] = str(e, "StartDate"), ["EndDate"] = str(e, "EndDate"), ["RSClass"] = RegularSeason,
-				["Rank"] = rank + 1, ["RaceTime"] = rank >= 0 ? b[rank].Value : NoTime,
-			};
+			JsonObject past = rank_of(b, rank);
+			past["EventId"] = id; past["StartDate"] = str(e, "StartDate"); past["EndDate"] = str(e, "EndDate");
+			return past;
+		}
+
+		// The player's zero-based place on the event's board; without a time, unranked (-1).
+		static JsonObject rank_of(List<KeyValuePair<string, float>> b, int rank)
+		{
+			return new JsonObject { ["RSClass"] = rank >= 0 ? RegularSeason : Unranked, ["Rank"] = rank, ["RaceTime"] = rank >= 0 ? b[rank].Value : NoTime };
 		}
 
 		JsonNode admin_route(string[] p, JsonNode req)
@@ -659,6 +670,7 @@ namespace WebServiceStandIn
 						t.history.Add(new JsonObject { ["EventId"] = t.event_id, ["StartDate"] = "", ["EndDate"] = DateTime.UtcNow.ToString("o") });
 					t.info = info;
 					t.event_id = event_id;
+					t.posted = DateTime.UtcNow;
 					return new JsonObject();
 				}
 			}

@@ -175,13 +175,15 @@ namespace Tests.Flow
 		/// <summary>Pages with the right bumper to a tab: 0 home, 1 e-sports, 2 leaderboards.</summary>
 		internal static void to_tab(int tab) { Assert.True(press_until(KeyCode.E, () => selected_tab() == tab, 6)); }
 
-		/// <summary>The e-sports page's count of tournaments it lists.</summary>
-		internal static int listed_tournaments()
+		/// <summary>The home's e-sports page (null before it opens).</summary>
+		internal static Multiplayer_ESportsHandler esports_page()
 		{
 			var root = BootedGame.ScreenHandlers.OfType<Multiplayer_TabRootHandler>().FirstOrDefault();
-			var esports = (Multiplayer_ESportsHandler)typeof(Multiplayer_TabRootHandler).GetField("m_esports_handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
-			return esports == null ? 0 : esports.TournamentCount();
+			return (Multiplayer_ESportsHandler)typeof(Multiplayer_TabRootHandler).GetField("m_esports_handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(root);
 		}
+
+		/// <summary>The e-sports page's count of tournaments it lists.</summary>
+		internal static int listed_tournaments() { return esports_page()?.TournamentCount() ?? 0; }
 
 		internal static void back_to_main_menu()
 		{
@@ -215,6 +217,20 @@ namespace Tests.Flow
 			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
 			var (game, second) = second_player_joins();
 			Assert.True(until(() => lobby_users() == 2));
+			// The lobby's timer counts down to the race; the lobby shows the track its host's game set.
+			var viewer = BootedGame.ScreenOf("Multiplayer_MachLobbyViewerHandler");
+			var countdown = field<TMPro.TextMeshProUGUI>(viewer, "m_countdown_text");
+			Func<int> seconds_left = () =>
+			{
+				var m = System.Text.RegularExpressions.Regex.Match(countdown.text, @"^(\d+):(\d\d) UNTIL RACE$");
+				return m.Success ? int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value) : -1;
+			};
+			Assert.True(until(() => seconds_left() > 0), countdown.text);
+			int first = seconds_left();
+			Assert.True(until(() => seconds_left() > 0 && seconds_left() < first), countdown.text);
+			string track = (string)FlowWebService.Call("GET", "game/" + game + "?val=friendly_track_name", null, second)["games"][0]["fields"][0];
+			Assert.False(string.IsNullOrEmpty(track));
+			Assert.Equal(track, field<TMPro.TextMeshProUGUI[]>(viewer, "m_track_text")[0].text);
 			// Leaving keeps the lobby on the service with the second player, who hosts it now; the
 			// lobby list shows it.
 			BootedGame.Press(KeyCode.Escape);
@@ -285,21 +301,76 @@ namespace Tests.Flow
 			return rounds;
 		}
 
-		[Fact]
-		public void Lists_a_published_tournament_on_the_esports_page_and_opens_its_stats()
+		/// <summary>The first event of a series, serialized as the service's tournament posts name it, and its track.</summary>
+		static (string id, string track) first_event(LeagueType league)
 		{
-			using var paid = BootedGame.PaidLicence();
-			string cup_event = DORNEMEX.NG.NGUtil.SerializeId(DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(DORNEMEX.LeagueType.CUP).eventList.Cast<IEventInfo>().First().id);
+			IEventInfo e = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(league).eventList.Cast<IEventInfo>().First();
+			return (DORNEMEX.NG.NGUtil.SerializeId(e.id), e.track.trackName);
+		}
+
+		/// <summary>Whoever runs the service publishes a regular-season tournament for the series.</summary>
+		static void publish_tournament(LeagueType league, int minutes)
+		{
 			var info = new JsonObject
 			{
-				["RaceStartPermission"] = 0, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = 1565,
-				["Config"] = new JsonObject { ["EventId"] = cup_event, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "NORMAL", ["LapCount"] = "5", ["League"] = "CUP" },
+				["RaceStartPermission"] = 1, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = minutes,
+				["Config"] = new JsonObject { ["EventId"] = first_event(league).id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "NORMAL", ["LapCount"] = "5", ["League"] = league.ToString() },
 			};
-			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-CUP", ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
+			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-" + league, ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
+		}
+
+		/// <summary>
+		/// Another player races in the series' tournament as the game's client does: a tournament
+		/// lobby of its own, whose (shortened) timer starts the round, and its race time posted for it.
+		/// </summary>
+		static void player_races_in(string name, LeagueType league, double race_time)
+		{
+			string token = FlowWebService.SignIn(name);
+			var create = new JsonObject { ["backend"] = new JsonObject { ["capacity"] = 20 }, ["config"] = new JsonObject { ["league"] = league.ToString() }, ["category"] = "N2019", ["tid"] = new JsonObject { ["Adv"] = "release-" + league, ["Subgroup"] = "unified" } };
+			string game = (string)FlowWebService.Call("POST", "game", create.ToJsonString(), token)["id"];
+			FlowWebService.Server.LobbySeconds = 0;
+			try { FlowWebService.Call("POST", "game/" + game + "/add_user", "{\"reservation\":\"none\"}", token); }
+			finally { FlowWebService.Server.LobbySeconds = 60; }
+			Assert.Equal("load_and_sync", (string)FlowWebService.Call("GET", "game/" + game + "?val=s.state", null, token)["games"][0]["fields"][0]);
+			FlowWebService.Call("POST", "game/" + game + "/round/1/score", new JsonObject { ["racetime_data"] = new JsonObject { ["racetime"] = race_time, ["laps_down"] = 0, ["finish_place"] = 1 } }.ToJsonString(), token);
+			leave(game, token);
+		}
+
+		static T field<T>(object o, string name) { return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+
+		[Fact]
+		public void Lists_published_tournaments_on_the_esports_page_and_opens_their_stats()
+		{
+			using var paid = BootedGame.PaidLicence();
+			// Tournaments for two series, neither the one the stats open on; two other players have
+			// raced in the first, the faster second.
+			publish_tournament(LeagueType.XFINITY, 1565);
+			publish_tournament(LeagueType.TRUCK, 95);
+			player_races_in("Second Driver", LeagueType.XFINITY, 321.5);
+			player_races_in("Third Driver", LeagueType.XFINITY, 300.25);
 			to_multiplayer_home();
 			to_tab(1);
-			Assert.True(until(() => listed_tournaments() == 1));
+			Assert.True(until(() => listed_tournaments() == 2));
+			// The panel of the one selected, then Down to the next: its track, round and time left;
+			// the player, who has not raced in it, is not ranked.
+			var page = (Multiplayer_ESports)((DORNEMEX.UI.MachUI.IMachScreenHandler)esports_page()).GetScreen();
+			Func<string> panel = () => field<TMPro.TextMeshProUGUI>(page, "m_competition_track_name").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_title").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_countdown").text;
+			string xfinity = first_event(LeagueType.XFINITY).track + ", Qualify Round, 1d 2h 5m", truck = first_event(LeagueType.TRUCK).track + ", Qualify Round, 1h 35m";
+			Assert.True(until(() => panel() == xfinity), panel());
+			Assert.True(field<GameObject>(page, "m_competition_nonparticipant_display").activeSelf);
+			Assert.True(press_until(KeyCode.DownArrow, () => panel() == truck), panel());
+			// The stats open on the first series, which has no tournament; Y goes through the others.
 			Assert.True(press_until(KeyCode.X, () => top("Multiplayer_CompetitionStatsHandler")), BootedGame.TopScreen);
+			var stats = BootedGame.ScreenOf("Multiplayer_CompetitionStatsHandler");
+			var rows = field<System.Collections.Generic.List<DORNEMEX.UI.Elements.MachElements.MachMultiplayerGlobalLeaderboardRowDataElement>>(stats, "m_data_list");
+			Func<bool> no_competition = () => field<GameObject>(stats, "m_no_competition_display").activeSelf && field<TMPro.TextMeshProUGUI>(stats, "m_no_competition_text").text == "No Competition\nCurrently Active";
+			Func<string> first_row = () => rows.Count == 0 ? "" : rows[0].GetTitle() + " " + rows[0].GetSubHeading();
+			Assert.True(until(no_competition));
+			Assert.True(press_until(KeyCode.Y, () => first_row() == "Third Driver " + VSUtil.FormatRaceTime(300.25f)), first_row());
+			Assert.False(no_competition());
+			Assert.True(press_until(KeyCode.Y, () => first_row() == "-- --"), first_row());
+			Assert.True(press_until(KeyCode.Y, no_competition));
+			Assert.Empty(BootedGame.Errors);
 			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			back_to_main_menu();
 		}

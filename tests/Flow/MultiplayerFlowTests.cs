@@ -289,6 +289,24 @@ namespace Tests.Flow
 			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_2, list.GetPayloadById<TrackSettingsConfig.RaceLengthType>("Race Length"));
 		}
 
+		/// <summary>
+		/// From the create lobby screen, with the service's lobby timer shortened: Enter creates the
+		/// lobby; its timer ends and the lobby viewer hands over to DoRace, whose race day loads, syncs
+		/// its start with the title connection and starts the race. The driver holds the throttle (W)
+		/// from the green flag, as the game disconnects a player who never touches the controls, to the results.
+		/// </summary>
+		internal static void race_when_the_timer_ends()
+		{
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
+			Assert.True(until(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 60), BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
+			FlowWebService.Server.LobbySeconds = 60;
+			Input.SetKey(KeyCode.W, true);
+			try { Assert.True(until(() => UnityEngine.Object.FindObjectOfType<VSMultiplayerResults>() != null || BootedGame.Errors.Count > 0, 120)); }
+			finally { Input.SetKey(KeyCode.W, false); }
+			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+		}
+
 		/// <summary>The service's record of the game session's rounds: per round, the best lap of each user and the count of race times.</summary>
 		internal static System.Collections.Generic.List<(double[] best_laps, int race_times)> service_rounds()
 		{
@@ -314,7 +332,7 @@ namespace Tests.Flow
 			var info = new JsonObject
 			{
 				["RaceStartPermission"] = 1, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = minutes,
-				["Config"] = new JsonObject { ["EventId"] = first_event(league).id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "NORMAL", ["LapCount"] = "5", ["League"] = league.ToString() },
+				["Config"] = new JsonObject { ["EventId"] = first_event(league).id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "DIF_NORMAL", ["LapCount"] = "5", ["League"] = league.ToString() },
 			};
 			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-" + league, ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
 		}
@@ -343,17 +361,18 @@ namespace Tests.Flow
 		{
 			using var paid = BootedGame.PaidLicence();
 			// Tournaments for two series, neither the one the stats open on; two other players have
-			// raced in the first, the faster second.
+			// raced in the first, the second faster than the player's race below, the first slower.
 			publish_tournament(LeagueType.XFINITY, 1565);
 			publish_tournament(LeagueType.TRUCK, 95);
 			player_races_in("Second Driver", LeagueType.XFINITY, 321.5);
-			player_races_in("Third Driver", LeagueType.XFINITY, 300.25);
+			player_races_in("Third Driver", LeagueType.XFINITY, 30.25);
 			to_multiplayer_home();
 			to_tab(1);
 			Assert.True(until(() => listed_tournaments() == 2));
 			// The panel of the one selected, then Down to the next: its track, round and time left;
 			// the player, who has not raced in it, is not ranked.
-			var page = (Multiplayer_ESports)((DORNEMEX.UI.MachUI.IMachScreenHandler)esports_page()).GetScreen();
+			Func<Multiplayer_ESports> shown = () => (Multiplayer_ESports)((DORNEMEX.UI.MachUI.IMachScreenHandler)esports_page()).GetScreen();
+			var page = shown();
 			Func<string> panel = () => field<TMPro.TextMeshProUGUI>(page, "m_competition_track_name").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_title").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_countdown").text;
 			string xfinity = first_event(LeagueType.XFINITY).track + ", Qualify Round, 1d 2h 5m", truck = first_event(LeagueType.TRUCK).track + ", Qualify Round, 1h 35m";
 			Assert.True(until(() => panel() == xfinity), panel());
@@ -366,12 +385,30 @@ namespace Tests.Flow
 			Func<bool> no_competition = () => field<GameObject>(stats, "m_no_competition_display").activeSelf && field<TMPro.TextMeshProUGUI>(stats, "m_no_competition_text").text == "No Competition\nCurrently Active";
 			Func<string> first_row = () => rows.Count == 0 ? "" : rows[0].GetTitle() + " " + rows[0].GetSubHeading();
 			Assert.True(until(no_competition));
-			Assert.True(press_until(KeyCode.Y, () => first_row() == "Third Driver " + VSUtil.FormatRaceTime(300.25f)), first_row());
+			Assert.True(press_until(KeyCode.Y, () => first_row() == "Third Driver " + VSUtil.FormatRaceTime(30.25f)), first_row());
 			Assert.False(no_competition());
 			Assert.True(press_until(KeyCode.Y, () => first_row() == "-- --"), first_row());
 			Assert.True(press_until(KeyCode.Y, no_competition));
 			Assert.Empty(BootedGame.Errors);
 			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			// The player races once in the first: Enter opens its lobby list, Y the create screen of
+			// a tournament lobby. Back on the page, its panel shows the player's place among three.
+			page = shown();
+			Assert.True(press_until(KeyCode.UpArrow, () => panel() == xfinity), panel());
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
+			try { race_when_the_timer_ends(); Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen); }
+			finally { FlowWebService.Server.LobbySeconds = 60; FlowWebService.Server.PostRaceSeconds = 30; }
+			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			to_tab(1);
+			page = shown();
+			Func<string> place = () => field<TMPro.TextMeshProUGUI>(page, "m_competition_rank_text").text;
+			Assert.True(until(() => panel() == xfinity && place() == "2nd<alpha=#aa><size=75%> / 3</size>"), panel() + " " + place());
+			Assert.False(field<GameObject>(page, "m_competition_nonparticipant_display").activeSelf);
 			back_to_main_menu();
 		}
 
@@ -443,17 +480,7 @@ namespace Tests.Flow
 			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
 			try
 			{
-				BootedGame.Press(KeyCode.Return);
-				Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
-				// The timer ends: the lobby viewer hands over to DoRace; the race day loads, syncs its
-				// start with the title connection and starts the race. The driver holds the throttle
-				// (W) from the green flag, as the game disconnects a player who never touches the controls.
-				Assert.True(until(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 60), BootedGame.TopScreen);
-				FlowWebService.Server.LobbySeconds = 60;
-				Input.SetKey(KeyCode.W, true);
-				try { Assert.True(until(() => UnityEngine.Object.FindObjectOfType<VSMultiplayerResults>() != null || BootedGame.Errors.Count > 0, 120)); }
-				finally { Input.SetKey(KeyCode.W, false); }
-				Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+				race_when_the_timer_ends();
 				var message = new PhysType.LDeityMessage();
 				PhysDLL.DeityGetMessage(message);
 				Assert.Equal(3, message.num_laps);

@@ -1140,7 +1140,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             //sort by last race position, if they placed
             if (a.GetInt3() != b.GetInt3() && (a.GetInt3() >= 0 || b.GetInt3() >= 0))
             {
-                if (a.GetInt3() < 0) return a.GetInt3();
+                if (a.GetInt3() < 0) return -a.GetInt3();
                 if (b.GetInt3() < 0) return b.GetInt3();
                 
                 return a.GetInt3() - b.GetInt3();

@@ -409,6 +409,14 @@ namespace Tests.Flow
 			Func<string> place = () => field<TMPro.TextMeshProUGUI>(page, "m_competition_rank_text").text;
 			Assert.True(until(() => panel() == xfinity && place() == "2nd<alpha=#aa><size=75%> / 3</size>"), panel() + " " + place());
 			Assert.False(field<GameObject>(page, "m_competition_nonparticipant_display").activeSelf);
+			// The tournament lobby took its series; the player takes the first again on the home (Y:
+			// the series, then Enter keeps the driver), which the tests after start on.
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Y, () => top("Common_MachLeagueSelectionHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.LeftArrow);
+			Assert.True(press_until(KeyCode.Return, () => top("Common_MachDriverSelectionHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			Assert.Equal(LeagueType.CUP, LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
 			back_to_main_menu();
 		}
 

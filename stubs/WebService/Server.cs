@@ -487,7 +487,19 @@ namespace WebServiceStandIn
 				case "s.min_users_for_scoring": return "2";
 				case "s.is_pro_mode": return "false";
 			}
+			// A tournament's game races the tournament's event (and names its track, when the
+			// tournament does) in place of the event its master sets, once the master has set one.
+			JsonNode trn = g.config.ContainsKey(k) ? tournament_of(g)?.info["Config"] : null;
+			if (k == "event_id" && trn != null) return str(trn, "EventId");
+			if (k == "friendly_track_name" && str(trn, "TrackName") != null) return str(trn, "TrackName");
 			return g.config.GetValueOrDefault(k) ?? "";
+		}
+
+		// The published tournament a game was created for; null for any other game.
+		Tournament tournament_of(Game g)
+		{
+			if (g.tid_adv == null || !m_tournaments.TryGetValue(g.tid_adv + "/" + g.tid_sub, out Tournament t) || t.info == null) return null;
+			return t;
 		}
 
 		JsonObject user_info(User u, List<string> keys, Round r)
@@ -574,7 +586,8 @@ namespace WebServiceStandIn
 
 		void record_tournament_time(Game g, User u, double race_time)
 		{
-			if (g.tid_adv == null || !m_tournaments.TryGetValue(g.tid_adv + "/" + g.tid_sub, out Tournament t) || t.info == null) return;
+			Tournament t = tournament_of(g);
+			if (t == null) return;
 			string name = "trn." + g.tid_adv + "." + g.tid_sub + "." + t.event_id;
 			if (!m_boards.TryGetValue(name, out var l)) m_boards[name] = l = new List<Post>();
 			l.Add(new Post { user = u.id, val = (float)race_time, at = DateTime.UtcNow });

@@ -319,20 +319,21 @@ namespace Tests.Flow
 			return rounds;
 		}
 
-		/// <summary>The first event of a series, serialized as the service's tournament posts name it, and its track.</summary>
-		static (string id, string track) first_event(LeagueType league)
+		/// <summary>An event of a series (0 its first), serialized as the service's tournament posts name it, and its track.</summary>
+		static (string id, string track) series_event(LeagueType league, int index)
 		{
-			IEventInfo e = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(league).eventList.Cast<IEventInfo>().First();
+			IEventInfo e = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(league).eventList.Cast<IEventInfo>().ElementAt(index);
 			return (DORNEMEX.NG.NGUtil.SerializeId(e.id), e.track.trackName);
 		}
 
-		/// <summary>Whoever runs the service publishes a regular-season tournament for the series.</summary>
-		static void publish_tournament(LeagueType league, int minutes)
+		/// <summary>Whoever runs the service publishes a regular-season tournament for the series on one of its events.</summary>
+		static void publish_tournament(LeagueType league, int index, int minutes)
 		{
+			var (event_id, track) = series_event(league, index);
 			var info = new JsonObject
 			{
 				["RaceStartPermission"] = 1, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = minutes,
-				["Config"] = new JsonObject { ["EventId"] = first_event(league).id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "DIF_NORMAL", ["LapCount"] = "5", ["League"] = league.ToString() },
+				["Config"] = new JsonObject { ["EventId"] = event_id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "DIF_NORMAL", ["LapCount"] = "5", ["TrackName"] = track, ["League"] = league.ToString() },
 			};
 			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-" + league, ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
 		}
@@ -360,10 +361,11 @@ namespace Tests.Flow
 		public void Lists_published_tournaments_on_the_esports_page_and_opens_their_stats()
 		{
 			using var paid = BootedGame.PaidLicence();
-			// Tournaments for two series, neither the one the stats open on; two other players have
-			// raced in the first, the second faster than the player's race below, the first slower.
-			publish_tournament(LeagueType.XFINITY, 1565);
-			publish_tournament(LeagueType.TRUCK, 95);
+			// Tournaments for two series, neither the one the stats open on, the first on its series'
+			// second event; two other players have raced in the first, the second faster than the
+			// player's race below, the first slower.
+			publish_tournament(LeagueType.XFINITY, 1, 1565);
+			publish_tournament(LeagueType.TRUCK, 0, 95);
 			player_races_in("Second Driver", LeagueType.XFINITY, 321.5);
 			player_races_in("Third Driver", LeagueType.XFINITY, 30.25);
 			to_multiplayer_home();
@@ -374,7 +376,7 @@ namespace Tests.Flow
 			Func<Multiplayer_ESports> shown = () => (Multiplayer_ESports)((DORNEMEX.UI.MachUI.IMachScreenHandler)esports_page()).GetScreen();
 			var page = shown();
 			Func<string> panel = () => field<TMPro.TextMeshProUGUI>(page, "m_competition_track_name").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_title").text + ", " + field<TMPro.TextMeshProUGUI>(page, "m_competition_round_countdown").text;
-			string xfinity = first_event(LeagueType.XFINITY).track + ", Qualify Round, 1d 2h 5m", truck = first_event(LeagueType.TRUCK).track + ", Qualify Round, 1h 35m";
+			string xfinity = series_event(LeagueType.XFINITY, 1).track + ", Qualify Round, 1d 2h 5m", truck = series_event(LeagueType.TRUCK, 0).track + ", Qualify Round, 1h 35m";
 			Assert.True(until(() => panel() == xfinity), panel());
 			Assert.True(field<GameObject>(page, "m_competition_nonparticipant_display").activeSelf);
 			Assert.True(press_until(KeyCode.DownArrow, () => panel() == truck), panel());
@@ -392,14 +394,23 @@ namespace Tests.Flow
 			Assert.Empty(BootedGame.Errors);
 			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			// The player races once in the first: Enter opens its lobby list, Y the create screen of
-			// a tournament lobby. Back on the page, its panel shows the player's place among three.
+			// a tournament lobby, which races the tournament's event. Back in the lobby, its host's
+			// Enter changes nothing there; back on the page, its panel shows the player's place among three.
 			page = shown();
 			Assert.True(press_until(KeyCode.UpArrow, () => panel() == xfinity), panel());
 			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
 			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
 			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
-			try { race_when_the_timer_ends(); Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen); }
+			try
+			{
+				race_when_the_timer_ends();
+				Assert.Equal(series_event(LeagueType.XFINITY, 1).track, DORNEMEXOptionsHub.GetGlobal().GetEventInfo().track.trackName);
+				Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen);
+			}
 			finally { FlowWebService.Server.LobbySeconds = 60; FlowWebService.Server.PostRaceSeconds = 30; }
+			var lobby_viewer = BootedGame.ScreenHandlers.Peek();
+			Assert.True(until(() => field<EventId>(lobby_viewer, "m_last_known_event_id") != null));
+			BootedGame.Press(KeyCode.Return);
 			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);

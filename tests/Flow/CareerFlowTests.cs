@@ -193,7 +193,7 @@ public class CareerFlowTests
 	}
 
 	[Fact]
-	public void Start_my_career_creates_the_driver_with_its_name_races_the_first_hot_seat_and_opens_the_hub_after_a_load()
+	public void Start_my_career_creates_the_driver_with_its_name_races_the_first_hot_seat_checks_for_an_offer_and_opens_the_hub_after_a_load()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -208,9 +208,13 @@ public class CareerFlowTests
 			BootedGame.Press(KeyCode.Return);
 			RaceDayToResults();
 			// Back through DoRace to the hub: the race's summary and what it brought
-			// (the hot seat's summary and what comes next, the intro season's end, its team choice
-			// and summary, the new season) each on Enter.
+			// (the hot seat's summary and what comes next, the mentor, the tweets, the calendar) each on Enter.
 			PopupsToHub();
+			// The intro season's next event, no hot seat: Enter calls the team for an offer, and none comes.
+			Step(KeyCode.Return, "Career_CheckingOffer_PopupHandler");
+			Component checking = (Component)BootedGame.ScreenOf("Career_CheckingOffer_PopupHandler");
+			Assert.True(BootedGame.RunUntil(() => Shown(new[] { checking }).Contains("No Offer"), 600));
+			Assert.True(BootedGame.RunUntilTop("Career_TabRootHandler"));
 			string hub = Saved() + " " + Season();
 			Assert.StartsWith("True dale ", hub);
 			SavedHubShows(hub, () => Saved() + " " + Season());

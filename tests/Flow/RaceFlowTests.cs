@@ -162,6 +162,11 @@ public class RaceFlowTests
 				var message = new PhysType.LDeityMessage();
 				PhysDLL.DeityGetMessage(message);
 				Assert.Equal(3, message.num_laps);
+				// The dials show the player's place of the field.
+				Assert.True(BootedGame.RunUntil(() => Shows<VSInGamePosition>(), 1200));
+				BootedGame.RunUntil(() => false, 10);
+				Transform position = Object.FindObjectOfType<VSInGamePosition>().transform;
+				Assert.Equal("1 / " + NMGIEngineCore.CarList.GetGlobal().GetRacingCarCount(), position.Find("Position").GetComponent<TMPro.TextMeshProUGUI>().text + " " + position.Find("PositionTotal").GetComponent<TMPro.TextMeshProUGUI>().text);
 
 				// The field runs its laps; the player's car, first on the grid and at full pace, takes the flag, the others follow.
 				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));

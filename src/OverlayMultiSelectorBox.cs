@@ -303,8 +303,8 @@ public class OverlayMultiSelectorBox : MonoBehaviour, IOverlaySelectable, IOverl
     private void init(List<ValueSelectorInitializer> initializers)
     {
         // Initializers are matched to child selectors in hierarchy order; a shorter initializer
-        // list throws.
-        var value_selectors = GetComponentsInChildren<OverlayValueSelector>();
+        // list throws. Inactive ones count, as Init may come before the box is first enabled.
+        var value_selectors = GetComponentsInChildren<OverlayValueSelector>(true);
 
         int i = 0;
 

@@ -216,9 +216,9 @@ public class OverlayValueSelector : MonoBehaviour, IOverlaySelectable, IOverlayN
     }
 
     private void find_text_objects() {
-        // Includes inactive-free children only as GetComponentsInChildren returns them; m_texts is
-        // also what the Set* methods restyle.
-        m_texts = new List<TextMeshProUGUI>(GetComponentsInChildren<TextMeshProUGUI>());
+        // Includes inactive children, as Init may come before the selector is first enabled; m_texts
+        // is also what the Set* methods restyle.
+        m_texts = new List<TextMeshProUGUI>(GetComponentsInChildren<TextMeshProUGUI>(true));
         foreach(var text in m_texts) {
             // Only the first child named "Field" is used; if none is found, set_index fails on
             // m_field_text.

@@ -111,11 +111,12 @@ namespace Overlay
 			{
 				OverlayHelper.PlaySound(AudioSystem.UISound.Unpause);
 				DORNEMEXPauseController.GetGlobal().Unpause();
-				// The return overlay must be set before closing; it is cleared so a stale target
-				// isn't reused.
+				// The return overlay must be set before closing; it is cleared on Start so a stale
+				// target isn't reused, and kept on the Deactivate of a window opened over the menu.
 				DORNEMEXDebug.Assert(this.m_return_to_overlay != null);
 				IOverlay result = this.m_lib[this.m_return_to_overlay];
-				this.m_return_to_overlay = null;
+				if (k.msg == Message.Start)
+					this.m_return_to_overlay = null;
 				return result;
 			}
 			if (k.msg == Message.SecondarySelect)

@@ -426,6 +426,13 @@ public class RaceFlowTests
 			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());
 			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
+			// X opens the driving aids and Esc leaves them; Y's confirm window cancelled (Esc) is left too; P still resumes.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.X, () => Shows<VSDrivingAids>());
+			PressUntil(KeyCode.Escape, () => !Shows<VSDrivingAids>() && Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Escape, () => !Shows<DORNEMEXCautionConfirmView>() && Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
 			// Y restarts the race once confirmed: the field back on its first lap behind the pace car.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());

@@ -540,7 +540,9 @@ public class RaceFlowTests
 			Input.SetKey(KeyCode.W, true);
 			try
 			{
-				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXStageResult>(), 6000));
+				Assert.Equal("STAGE 1", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXStageResult>(), "m_title_text").text);
+				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 600));
 				Assert.Equal(5, PlayerLap() - 1);
 				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
 				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();

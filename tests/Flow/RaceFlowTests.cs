@@ -431,6 +431,13 @@ public class RaceFlowTests
 			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu") && PhysDLL._PhysicsIsPaused());
 			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
+			// X opens the driving aids and Esc leaves them; Y's confirm window cancelled (Esc) is left too; P still resumes.
+			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.X, () => Shows<VSDrivingAids>());
+			PressUntil(KeyCode.Escape, () => !Shows<VSDrivingAids>() && Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+			PressUntil(KeyCode.Escape, () => !Shows<DORNEMEXCautionConfirmView>() && Shows<VisualComponent>("RacePauseMenu"));
+			PressUntil(KeyCode.P, () => !Shows<VisualComponent>("RacePauseMenu") && !PhysDLL._PhysicsIsPaused());
 			// Y restarts the race once confirmed: the field back on its first lap behind the pace car.
 			PressUntil(KeyCode.P, () => Shows<VisualComponent>("RacePauseMenu"));
 			PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
@@ -538,7 +545,9 @@ public class RaceFlowTests
 			Input.SetKey(KeyCode.W, true);
 			try
 			{
-				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 6000));
+				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXStageResult>(), 6000));
+				Assert.Equal("STAGE 1", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXStageResult>(), "m_title_text").text);
+				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 600));
 				Assert.Equal(5, PlayerLap() - 1);
 				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
 				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();

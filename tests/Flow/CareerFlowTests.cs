@@ -618,9 +618,10 @@ public class CareerFlowTests
 	/// A career race day once DoRace has it: the landing screen in practice, Enter for the race-day
 	/// menu, Y to qualifying, Y to the race, Enter starts it; the field runs its laps to the speed
 	/// rating, the player's car on the throttle (W held); then the results, the payout and the
-	/// standings, each on Enter, until the front end is back.
+	/// standings, each on Enter, until the front end is back. The payout's total as its continue
+	/// screen shows it (null without a payout).
 	/// </summary>
-	static void RaceDayToResults()
+	static string RaceDayToResults()
 	{
 		Assert.True(BootedGame.RunUntil(() => DORNEMEXGameMaster.TryGlobal() != null && DORNEMEXGameMaster.GetGlobal().HasPhysicsStarted(), 3000), "on " + BootedGame.TopScreen + " " + string.Join("\n", BootedGame.Errors));
 		Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_PRACTICE, 600));
@@ -636,8 +637,15 @@ public class CareerFlowTests
 		finally { Input.SetKey(KeyCode.W, false); }
 		Wait(300);
 		BootedGame.Press(KeyCode.Escape);
-		for (int i = 0; i < 12 && !BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300); i++) BootedGame.Press(KeyCode.Return);
+		string payout = null;
+		for (int i = 0; i < 12 && !BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300); i++)
+		{
+			VSCareerPayout shown = Object.FindObjectOfType<VSCareerPayout>();
+			if (shown != null) payout = shown.transform.Find("TotalMoneyText").GetComponent<TMPro.TextMeshProUGUI>().text;
+			BootedGame.Press(KeyCode.Return);
+		}
 		Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
+		return payout;
 	}
 
 	[Fact]
@@ -651,10 +659,13 @@ public class CareerFlowTests
 			// Enter on the event tab (once it takes input): the race day.
 			Wait(300);
 			BootedGame.Press(KeyCode.Return);
-			RaceDayToResults();
+			string payout = RaceDayToResults();
 			// Back through DoRace: the results committed, the summary, the calendar, the hub.
 			Assert.Contains("Career_Calendar_PopupHandler", PopupsToHub());
-			SavedHubShows(RaceScoredAndPaid(before), Season);
+			string after = RaceScoredAndPaid(before);
+			// The payout showed the money the race paid.
+			Assert.Equal(StringUtil.MakeCashString(int.Parse(after.Split(' ')[2]) - int.Parse(before.Split(' ')[2])), payout);
+			SavedHubShows(after, Season);
 		}
 	}
 }

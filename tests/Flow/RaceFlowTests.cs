@@ -266,6 +266,9 @@ public class RaceFlowTests
 				try
 				{
 					PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+					// Player one, first over the line, sees their place in their half of the screen.
+					Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSplitscreenRaceResult>(), 6000));
+					Assert.Equal("1st", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXSplitscreenRaceResult>(), "m_finish_pos").text);
 					// No speed rating in split screen: once both players are in, the winner's trophy, the finish event, out.
 					Assert.True(BootedGame.RunUntil(() => Shows<VSTrophy>(), 6000));
 				}

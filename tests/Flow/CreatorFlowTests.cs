@@ -81,15 +81,16 @@ public class CreatorFlowTests
 		}
 	}
 
-	/// <summary>The current series' kit: its make, base colour (colour/shade), number and rim style.</summary>
+	/// <summary>The current series' kit: its make, base colour (colour/shade), number, rim style, paint scheme and first stripe's colour.</summary>
 	static string Kit()
 	{
 		var pk = GSProxy.playerState.GetPaintKitDefinition(LeagueManager.Instance.GetCurrentLeagueInfo().leagueType);
-		return pk.model + " " + pk.base_color.color_idx + "/" + pk.base_color.shading_idx + " #" + pk.car_number + " " + pk.rim_style;
+		return pk.model + " " + pk.base_color.color_idx + "/" + pk.base_color.shading_idx + " #" + pk.car_number + " " + pk.rim_style
+			+ " " + pk.pinstripe.idx_in_set + " " + pk.pinstripe1_start.color_idx + "/" + pk.pinstripe1_start.shading_idx;
 	}
 
 	[Fact]
-	public void My_cars_paints_the_base_colour_sets_number_rim_and_a_decal_saves_the_kit_and_shows_it_on_the_custom_car()
+	public void My_cars_paints_the_base_colour_takes_a_scheme_and_its_stripe_colour_sets_number_rim_and_a_decal_saves_the_kit_and_shows_it_on_the_custom_car()
 	{
 		using (BootedGame.PaidLicence())
 		{
@@ -100,13 +101,15 @@ public class CreatorFlowTests
 			OpenRightOfQuickRace(2, "Common_PaintKitHandler");
 			List<string> awards = Awards(() =>
 			{
-				// The style page opens on the paint scheme: down to the base paint, its colour picker:
-				// the colour above, accepted (the picker is done on it: the next Up and Enter are the
-				// menu's, back on the paint scheme).
-				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return }) BootedGame.Press(k);
-				// No stripe rows without a scheme: down past the base paint to the number, the next
-				// one; down past its fill to the rim style, the next one.
-				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow }) BootedGame.Press(k);
+				// The style page opens on the paint scheme, none: Right takes the first scheme, whose one
+				// stripe shows its colour row below the base paint. Down to the base paint, its colour
+				// picker: the colour above, accepted (the picker is done on it: the next Up and Enter are
+				// the menu's); down to the stripe's row, the same.
+				foreach (KeyCode k in new[] { KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return }) BootedGame.Press(k);
+				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.Return, KeyCode.UpArrow, KeyCode.Return }) BootedGame.Press(k);
+				// Down past the other stripes' hidden rows to the number, the next one; down past its
+				// fill to the rim style, the next one.
+				foreach (KeyCode k in new[] { KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.RightArrow }) BootedGame.Press(k);
 				// The decals page opens on the hood: its picker, the next decal set, its first decal.
 				foreach (KeyCode k in new[] { KeyCode.E, KeyCode.Return, KeyCode.E, KeyCode.DownArrow, KeyCode.Return }) BootedGame.Press(k);
 				SaveOnLeaving();
@@ -115,9 +118,10 @@ public class CreatorFlowTests
 			// Given on the first save of a kit (unless an earlier test's save gave it).
 			Assert.True(given || awards.Contains("Achievement completed: CUSTOM_CAR_CREATED"));
 
-			// The base colour, the number and the rim style changed.
+			// The base colour, the number, the rim style, the scheme (the first) and its stripe's colour changed.
 			string saved = Kit();
-			for (int i = 1; i < 4; i++) Assert.NotEqual(before[i], saved.Split(' ')[i]);
+			for (int i = 1; i < 6; i++) Assert.NotEqual(before[i], saved.Split(' ')[i]);
+			Assert.Equal("0", saved.Split(' ')[4]);
 			var kit = GSProxy.playerState.GetPaintKitDefinition(series);
 			// The second decal set is the name table's flags, in the first bundle.
 			Assert.Equal("0:1:0", kit.decals[0].asset_bundle_idx + ":" + kit.decals[0].set + ":" + kit.decals[0].idx_in_set);

@@ -79,18 +79,22 @@ public static class Player
 
 		Start(start_ui_scene);
 		KeyCode held = KeyCode.None;
-		int held_frames = 0;
+		float changed_at = -1f;
 		bool paced = !Console.IsInputRedirected;
 		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			if (Engine.QuitRequested) break;
-			// A key typed at the terminal is the engine's keyboard state: held for a few frames, then released.
-			if (held_frames > 0 && --held_frames == 0) Input.SetKey(held, false);
-			if (held_frames == 0 && !Console.IsInputRedirected && Console.KeyAvailable)
+			// A key typed at the terminal is one press of the engine's keyboard: down until a fixed step (where the
+			// game polls its input) has run, then up until one has run again, before the next typed key goes down.
+			if (Time.fixedTime > changed_at)
 			{
-				held = TerminalKey(Console.ReadKey(true).Key);
-				if (held != KeyCode.None) { Input.SetKey(held, true); held_frames = 10; }
+				if (held != KeyCode.None) { Input.SetKey(held, false); held = KeyCode.None; changed_at = Time.fixedTime; }
+				else if (!Console.IsInputRedirected && Console.KeyAvailable)
+				{
+					held = TerminalKey(Console.ReadKey(true).Key);
+					if (held != KeyCode.None) { Input.SetKey(held, true); changed_at = Time.fixedTime; }
+				}
 			}
 			Engine.Step();
 			int ahead = (int)((frame + 1) * Time.FrameStep * 1000 - clock.ElapsedMilliseconds);

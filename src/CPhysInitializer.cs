@@ -8,7 +8,7 @@ namespace DLLBridge
     /// <summary>
     /// Hands the host's providers to the native simulation and keeps them alive until Destroy.
     /// The simulation calls back into the record provider (laps, finishes, resets), the car data
-    /// provider (setups), the PhysX provider (car bodies), the input control provider (the players' controls) and the pit tasks provider (a player's stop); the callback delegates are held here so they are not collected while
+    /// provider (setups), the PhysX provider (car bodies), the input control provider (the players' controls) and the pit tasks provider (a player's stop, and the tasks it starts from); the callback delegates are held here so they are not collected while
     /// native code has their pointers.
     /// </summary>
     public class CPhysInitializer
@@ -42,8 +42,10 @@ namespace DLLBridge
         private static extern void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost_car_f create_ghost_car);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         private delegate void pit_tasks_get_f(out PitTasks dst, int player);
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate void pit_tasks_init_f(ref PitTasks p, int player);
         [DllImport("phys", PreserveSig=true)]
-        private static extern void PhysHostSetPitTasksProvider(pit_tasks_get_f get);
+        private static extern void PhysHostSetPitTasksProvider(pit_tasks_init_f init, pit_tasks_get_f get);
 
         private readonly List<object> m_items = new List<object>();
         private record_reset_f m_reset;
@@ -55,6 +57,7 @@ namespace DLLBridge
         private px_create_ghost_car_f m_px_create_ghost_car;
         private input_analog_f m_input_analog;
         private pit_tasks_get_f m_pit_tasks_get;
+        private pit_tasks_init_f m_pit_tasks_init;
         private IIntPtrValueFileService m_vf_service;
 
         public void AddItem(object item)
@@ -100,7 +103,8 @@ namespace DLLBridge
             if (ptp != null)
             {
                 m_pit_tasks_get = (out PitTasks dst, int player) => ptp.Get(out dst, player);
-                PhysHostSetPitTasksProvider(m_pit_tasks_get);
+                m_pit_tasks_init = (ref PitTasks p, int player) => ptp.NotifyInit(p, player);
+                PhysHostSetPitTasksProvider(m_pit_tasks_init, m_pit_tasks_get);
             }
 
             ICarDataProvider cdp = item as ICarDataProvider;
@@ -167,7 +171,7 @@ namespace DLLBridge
             PhysHostSetValueFileService(null);
             PhysHostSetPhysXProvider(null, null);
             PhysHostSetInputControlProvider(null);
-            PhysHostSetPitTasksProvider(null);
+            PhysHostSetPitTasksProvider(null, null);
             if (m_vf_service != null)
             {
                 m_vf_service.AbandonAllHandles();

@@ -23,7 +23,8 @@
  * data provider, and each created car gets its rigid body from the host's PhysX provider (all
  * handed over by CPhysInitializer through the PhysHost* exports); a player car's packet carries
  * its player's steering and throttle from the host's input control provider, and a player's pit
- * stop lasts as long as the tasks the host's pit tasks provider holds for that player.
+ * stop lasts as long as the tasks the host's pit tasks provider holds for that player (told, with each
+ * setup a player's car is given, of the tasks it starts from).
  *
  * The structs below mirror the sequential layouts declared in src/PhysType.cs.
  */
@@ -188,6 +189,7 @@ typedef struct {
 	float wedge, tape, pressure_lf, pressure_rf, pressure_lr, pressure_rr, debug_force_pit_task_duration;
 } PitTasks;
 typedef void (*pit_tasks_get_f)(PitTasks *dst, int player);
+typedef void (*pit_tasks_init_f)(const PitTasks *p, int player);
 
 static record_reset_f g_rec_reset;
 static record_new_lap_f g_rec_new_lap;
@@ -200,6 +202,7 @@ static px_create_ghost_car_f g_px_create_ghost_car;
 typedef float (*input_analog_f)(int player, int control);
 static input_analog_f g_input_analog;
 static pit_tasks_get_f g_pit_tasks_get;
+static pit_tasks_init_f g_pit_tasks_init;
 
 typedef struct {
 	CarPhobConstructionData d;
@@ -291,10 +294,26 @@ static int place_of(int car) {
 	return n;
 }
 
+static int player_of(const Car *c);
+
+/* A car's setup from the host; a player's pit tasks start from it (no fuel, tires or repair; its
+   grille tape, wedge and tire pressures as they are). */
 static void fetch_setup(int car) {
 	if (g_get_setup && car < S.car_cnt && S.car[car].racing) {
-		g_get_setup(&S.car[car].setup, car);
-		S.car[car].has_setup = 1;
+		Car *c = &S.car[car];
+		g_get_setup(&c->setup, car);
+		c->has_setup = 1;
+		if (g_pit_tasks_init && c->d.cartype == PLAYER_CAR) {
+			PitTasks t;
+			memset(&t, 0, sizeof t);
+			t.tape = c->setup.front[3];
+			t.wedge = c->setup.wedge;
+			t.pressure_lf = c->setup.wheel[0][4];
+			t.pressure_rf = c->setup.wheel[1][4];
+			t.pressure_lr = c->setup.wheel[2][4];
+			t.pressure_rr = c->setup.wheel[3][4];
+			g_pit_tasks_init(&t, player_of(c));
+		}
 	}
 }
 
@@ -554,7 +573,7 @@ EXPORT void PhysHostSetPhysXProvider(px_create_car_f create_car, px_create_ghost
 	g_px_create_car = create_car; g_px_create_ghost_car = create_ghost_car;
 }
 EXPORT void PhysHostSetInputControlProvider(input_analog_f f) { g_input_analog = f; }
-EXPORT void PhysHostSetPitTasksProvider(pit_tasks_get_f f) { g_pit_tasks_get = f; }
+EXPORT void PhysHostSetPitTasksProvider(pit_tasks_init_f init, pit_tasks_get_f get) { g_pit_tasks_init = init; g_pit_tasks_get = get; }
 
 /* Race state. */
 EXPORT int GetRaceMode(void) { return S.begun ? S.mode : RM_INVALID; }
@@ -709,6 +728,8 @@ EXPORT void LMPhysicsGetPacket(LPhysicsPacket *p, int num_viewports) {
 	p->gameinfo.tick = S.tick;
 	p->gameinfo.approximate_time_to_green = S.clock < S.green_time ? S.green_time - S.clock
 		: S.skipped && S.clock < S.restart_time ? S.restart_time - S.clock : 0;
+	/* the caution is skipped anyway after a while */
+	p->gameinfo.time_to_syf = S.caution && !S.skipped ? CAUTION_SKIP_TIME - S.caution_time : 0;
 	int pl[MAX_CARS];
 	int n = place_list(pl);
 	for (int v = 0; v < MAX_VIEWPORTS; ++v) {
@@ -931,9 +952,11 @@ EXPORT void YFGetLeaderboard(YFLeaderboard *l) {
 		const Car *c = &S.car[pl[i]];
 		l->e[i].car = pl[i];
 		l->e[i].place = i + 1; /* places count from 1 */
-		l->e[i].laps_down = S.car[pl[0]].laps_done - c->laps_done;
+		/* whole laps behind the leader */
+		l->e[i].laps_down = (int)(S.car[pl[0]].progress - c->progress);
 		if (!S.caution) continue;
-		l->e[i].place_change_during_this_yellow = c->yf_place - i;
+		/* places lost since the caution came out (a gain is negative) */
+		l->e[i].place_change_during_this_yellow = i - c->yf_place;
 		l->e[i].intends_to_pit = is_player(c) ? c->will_pit : !S.skipped && c->laps_done - c->laps_at_stop >= 1;
 		l->e[i].action_summary = c->yf_action;
 	}
@@ -941,6 +964,9 @@ EXPORT void YFGetLeaderboard(YFLeaderboard *l) {
 EXPORT void YFGetCarStatus(YFCarStatus *s, int car) {
 	memset(s, 0, sizeof *s);
 	if (car >= 0 && car < S.car_cnt && S.mode == RM_RACE) s->laps_remaining = S.opts.race_laps - S.car[car].laps_done;
+	/* the laps its fuel lasts, as the component status estimates them */
+	if (car >= 0 && car < S.car_cnt && S.car[car].has_setup && S.car[car].lap_time > 0)
+		s->fuel_laps_remaining = S.car[car].setup.fuel_level * GALLON_LITRES / (FUEL_FLOW * S.car[car].lap_time);
 	for (int w = 0; w < 4; ++w) s->tire_wear[w] = 0;
 }
 

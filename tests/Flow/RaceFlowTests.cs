@@ -378,6 +378,13 @@ public class RaceFlowTests
 			PhysType.LCarPitStopStatus stop = new PhysType.LCarPitStopStatus();
 			Assert.True(BootedGame.RunUntil(() => { PhysDLL.LMPhysicsGetPitStopStatus(out stop, car); return stop.status == PhysType.PitStopStatus.PitTasks; }, 600));
 			Assert.Equal(5f, stop.total_pit_time);
+			// The caution's summary: the player's car last, pitted, its place kept; the field did not pit.
+			Assert.True(BootedGame.RunUntil(() => Shows<CautionSummaryController>(), 300));
+			SummaryRowController[] summary = Field<SummaryRowController[]>(Object.FindObjectOfType<CautionSummaryController>(), "m_summary_rows");
+			Assert.Equal(places.cnt + ".", summary[summary.Length - 1].place);
+			Assert.Equal("Pitted", summary[summary.Length - 1].pitting);
+			Assert.Equal("--", Field<TMPro.TextMeshProUGUI>(summary[summary.Length - 1], "m_position_change").text);
+			Assert.Equal("---", summary[0].pitting);
 			// W drives off at the green.
 			Input.SetKey(KeyCode.W, true);
 			try

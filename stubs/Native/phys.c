@@ -997,12 +997,17 @@ EXPORT void UtilStringCopy(char *dst, const char *src, intptr_t n) {
 EXPORT const char *VersionGetString(void) { return "phys stand-in"; }
 EXPORT int VersionGetNumber(void) { return 0; }
 
-/* Multiplayer: no other peer races here. The one packet exchanged is the sync point's: a request
-   ('R', id, lead in ms) goes out in the next outgoing packet, and the title server's answer ('P', id,
-   its clock's time of the point as a double) fills the sync point pair. */
+/* Multiplayer: no other peer sends packets here; a peer's car (a net car) runs as the AI's do, and
+   the others count as connected while one is in the race (a spectator's racers). The one packet
+   exchanged is the sync point's: a request ('R', id, lead in ms) goes out in the next outgoing packet,
+   and the title server's answer ('P', id, its clock's time of the point as a double) fills the sync
+   point pair. */
 typedef struct { int32_t len; unsigned char data[1400]; } NetPacket;
 static int s_sync_next_id, s_sync_req_id = -1, s_sync_req_ms;
-EXPORT BOOL32 MultiIsEveryoneElseDisconnected(void) { return 1; }
+EXPORT BOOL32 MultiIsEveryoneElseDisconnected(void) {
+	for (int i = 0; i < S.car_cnt; i++) if (S.car[i].d.cartype == NET_CAR) return 0;
+	return 1;
+}
 EXPORT BOOL32 MultiSendPacket(NetPacket *p) {
 	if (s_sync_req_id < 0) return 0;
 	p->data[0] = 'R';

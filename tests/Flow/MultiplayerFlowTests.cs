@@ -252,7 +252,11 @@ namespace Tests.Flow
 		public void Joins_a_lobby_another_player_made_from_the_lobby_list()
 		{
 			using var paid = BootedGame.PaidLicence();
+			// Its timer ends at once and the host loads: the lobby is racing when the player joins.
+			FlowWebService.Server.LobbySeconds = 0;
 			var (game, host) = second_player_hosts();
+			FlowWebService.Server.LobbySeconds = 60;
+			FlowWebService.Call("POST", "user/config", "{\"config\":{\"c.state\":\"loaded_and_synced\"}}", host);
 			try
 			{
 				to_multiplayer_home();
@@ -263,9 +267,11 @@ namespace Tests.Flow
 				Assert.Equal("Second Driver", browser.GetList().Single().masterName);
 				// Enter on the listed lobby joins it: the lobby viewer with both players.
 				Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 2), BootedGame.TopScreen);
+				// P spectates its race (the spectator's view), P again leaves it for the lobby list.
+				Assert.True(press_until(KeyCode.P, () => DORNEMEXGameMaster.TryGlobal() != null, 5), BootedGame.TopScreen);
+				Assert.True(until(() => RaceFlowTests.Shows<VSMultiplayerRaceTimeLimit>("MultiplayerSpectator")), string.Join("\n", BootedGame.Errors));
 				Assert.Empty(BootedGame.Errors);
-				Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
-				BootedGame.Press(KeyCode.Return);
+				Assert.True(press_until(KeyCode.P, () => !RaceFlowTests.Shows<VSMultiplayerRaceTimeLimit>("MultiplayerSpectator"), 5));
 				Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler") && lobby_users() == 0), BootedGame.TopScreen);
 				Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			}

@@ -13,6 +13,8 @@
  * Qualifying: once the qualify sequence has started, a player's qualifying time is its fastest lap
  * completed in qualifying, an AI car's its lap time; the cars are placed by time (from 1), a car
  * without one behind them, and the race starts in that order unless the options say the car list's.
+ * A car's qualifying run is QUALIFY_LAPS laps (the session's laps in the deity message, untimed):
+ * at its last it is in, its finish going to the record provider with its qualifying place.
  * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow,
  * as does the end of a stage (in a race with stages, whatever the rules);
  * the field follows the pace car at caution pace, the pits are open, and the caution can be skipped
@@ -60,6 +62,7 @@
 #define GALLON_LITRES 3.79f      /* a setup's fuel level is in gallons, the car's fuel in litres */
 #define FUEL_FLOW 0.05f          /* litres a second at full pace, for the estimate per lap */
 #define RESTART_TIME 10.0f       /* from the skip to the green, longer than any stop */
+#define QUALIFY_LAPS 2           /* a qualifying run: the faster of two laps counts */
 
 /* PhysType enums */
 enum { RM_INVALID = -1, RM_PRACTICE = 0, RM_QUALIFY, RM_RACE, VRM_BURNOUT_MODE,
@@ -435,6 +438,12 @@ static void car_completes_lap(int i, float t) {
 	if (g_rec_new_lap) g_rec_new_lap(i, lap, lt, place_of(i));
 
 	if (S.mode == RM_QUALIFY && is_player(c) && (c->qualify_lap <= 0 || lt < c->qualify_lap)) c->qualify_lap = lt;
+	if (S.mode == RM_QUALIFY && lap >= QUALIFY_LAPS) {
+		int ql[MAX_CARS], k = 0, n = qualify_list(ql);
+		while (k < n && ql[k] != i) ++k;
+		c->finished = 1;
+		if (g_rec_race_over) g_rec_race_over(i, 0, c->laps_led, t, k + 1);
+	}
 	if (S.mode != RM_RACE) return;
 
 	if (S.leader_finished || lap >= S.opts.race_laps) {
@@ -784,7 +793,7 @@ EXPORT void LMPhysicsGetRaceSummary(LRaceSummary *s) {
 
 EXPORT void DeityGetMessage(LDeityMessage *m) {
 	m->race_flag = S.begun ? S.flag : RF_INVALID;
-	m->num_laps = S.mode == RM_RACE ? S.opts.race_laps : 0;
+	m->num_laps = S.mode == RM_RACE ? S.opts.race_laps : S.mode == RM_QUALIFY ? QUALIFY_LAPS : 0;
 	m->time_remaining = 0;
 	m->hard_time_remaining = 0;
 	m->is_restart_gwc = 0; /* no overtime restarts without a race simulation */

@@ -137,19 +137,20 @@ public class RaceFlowTests
 			Assert.Equal(VSUtil.FormatLapTime(practice_lap), first.Find("TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
-			// The player drives on the throttle (W held) from qualifying on: Enter qualifies; after two laps (the second at full
-			// pace) the pause menu's Y qualifies with the fastest, Enter confirms, Enter on the results goes on to the race.
+			// The player drives on the throttle (W held) from qualifying on: Enter qualifies; the run ends after its two laps (the
+			// second at full pace), its card shows the place and the fastest lap, then the results; Enter goes on to the race.
 			int car = DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0);
 			Input.SetKey(KeyCode.W, true);
 			try
 			{
 				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_QUALIFY);
-				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 3, 3000));
+				Assert.True(BootedGame.RunUntil(() => Shows<VSQualifyTime>(), 3000));
 				float fastest = PlayerStats().fastest_lap;
-				PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
-				PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+				Transform card = Object.FindObjectOfType<VSQualifyTime>().transform;
+				Assert.Equal(("1st", VSUtil.FormatLapTime(fastest)), (card.Find("PosText").GetComponent<TMPro.TextMeshProUGUI>().text, card.Find("TimeText").GetComponent<TMPro.TextMeshProUGUI>().text));
 				// The qualifying results list the player first, with its fastest lap.
-				PressUntil(KeyCode.Return, () => Shows<VSQualifyResults>());
+				Assert.True(BootedGame.RunUntil(() => Shows<VSQualifyResults>(), 1200));
+				BootedGame.RunUntil(() => false, 100);
 				Transform pole = Object.FindObjectOfType<VSQualifyResults>().transform.Find("Row1");
 				Assert.Equal(NMGIEngineCore.CarList.GetGlobal()[car].driver_name, pole.Find("DriverName").GetComponent<TMPro.TextMeshProUGUI>().text);
 				Assert.Equal(VSUtil.FormatLapTime(fastest), pole.Find("TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);

@@ -433,10 +433,20 @@ public class RaceFlowTests
 			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
-			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
-			PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
 			Input.SetKey(KeyCode.W, true);
-			try { Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000)); }
+			try
+			{
+				// After one qualifying lap the qualifying pause menu's Y qualifies with it, once confirmed (Enter): the results, then the race.
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_QUALIFY);
+				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+				PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
+				PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
+				PressUntil(KeyCode.Return, () => Shows<VSQualifyResults>());
+				Assert.Equal(VSUtil.FormatLapTime(PlayerStats().fastest_lap), Object.FindObjectOfType<VSQualifyResults>().transform.Find("Row1/TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);
+				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
+				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
+			}
 			finally { Input.SetKey(KeyCode.W, false); }
 
 			// P pauses (the pause menu over the race, the simulation stopped) and P again resumes.

@@ -793,20 +793,22 @@ EXPORT void DeityGetMessage(LDeityMessage *m) {
 /* No multi-car crashes: the mayhem report has nothing to say. */
 EXPORT void DeityGetYellowFlagMayhemReport(void *r) {}
 
+/* The viewport's focus car among the two cars ahead of it and the one behind, in running order;
+   places count from 1, the gaps are seconds at the focus car's pace. */
 EXPORT void LMPhysicsGetAheadBehindList(LAheadBehindList *dst, int viewport) {
 	int pl[MAX_CARS];
 	int n = place_list(pl);
 	int focus = S.viewport_focus[viewport < 0 || viewport >= MAX_VIEWPORTS ? 0 : viewport];
 	int pos = place_of(focus);
-	int offs[4] = { -2, -1, 1, 2 };
+	int offs[4] = { -2, -1, 0, 1 };
 	memset(dst, 0, sizeof *dst);
 	for (int k = 0; k < 4; ++k) {
 		int p = pos + offs[k];
 		LAheadBehindElement *e = &dst->elem[k];
 		if (p < 0 || p >= n) { e->car_idx = -1; e->place = -1; continue; }
 		e->car_idx = pl[p];
-		e->place = p;
-		e->time_from_focus_car = (S.car[focus].progress - S.car[pl[p]].progress) * S.car[focus].lap_time;
+		e->place = p + 1;
+		e->time_from_focus_car = (S.car[focus].progress - S.car[pl[p]].progress) * S.car[focus].lap_time * (offs[k] < 0 ? -1 : 1);
 	}
 }
 

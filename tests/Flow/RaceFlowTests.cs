@@ -162,6 +162,8 @@ public class RaceFlowTests
 				var message = new PhysType.LDeityMessage();
 				PhysDLL.DeityGetMessage(message);
 				Assert.Equal(3, message.num_laps);
+				// After its first lap the race lap panel shows the two laps to go.
+				Assert.True(BootedGame.RunUntil(() => Object.FindObjectOfType<VSRaceLapPanel>()?.transform.Find("LapsToGo").GetComponent<TMPro.TextMeshProUGUI>().text == VSLapPanelHelper.GetLapsToGoText(2), 3000));
 
 				// The field runs its laps; the player's car, first on the grid and at full pace, takes the flag, the others follow.
 				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));

@@ -168,6 +168,8 @@ public class RaceFlowTests
 				BootedGame.RunUntil(() => false, 10);
 				Transform position = Object.FindObjectOfType<VSInGamePosition>().transform;
 				Assert.Equal("1 / " + NMGIEngineCore.CarList.GetGlobal().GetRacingCarCount(), position.Find("Position").GetComponent<TMPro.TextMeshProUGUI>().text + " " + position.Find("PositionTotal").GetComponent<TMPro.TextMeshProUGUI>().text);
+				// After its first lap the race lap panel shows the two laps to go.
+				Assert.True(BootedGame.RunUntil(() => Object.FindObjectOfType<VSRaceLapPanel>()?.transform.Find("LapsToGo").GetComponent<TMPro.TextMeshProUGUI>().text == VSLapPanelHelper.GetLapsToGoText(2), 3000));
 
 				// The field runs its laps; the player's car, first on the grid and at full pace, takes the flag, the others follow.
 				Assert.True(BootedGame.RunUntil(() => Shows<DORNEMEXSpeedRatingPresenter>(), 6000));

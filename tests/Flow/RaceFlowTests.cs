@@ -157,7 +157,11 @@ public class RaceFlowTests
 				// On pole with its fastest lap; the race starts in qualifying order.
 				PhysDLL.QMGetQualifyResult(out PhysType.DetailedQualifyResult qualified, car);
 				Assert.Equal((true, 1, fastest), (qualified.is_valid, qualified.place, qualified.lap_time));
-				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				// Enter on the race menu plays the race intro, the player's driver on its card, then the race starts.
+				PressUntil(KeyCode.Return, () => Shows<VSDriverName>("TL_Driver"));
+				Assert.Equal(NMGIEngineCore.CarList.GetGlobal()[car].driver_name, Object.FindObjectOfType<VSDriverName>().GetComponent<TMPro.TextMeshProUGUI>().text);
+				Assert.True(BootedGame.RunUntil(() => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE));
+				BootedGame.RunUntil(() => false, 100);
 				Assert.Equal(1, PlayerStats().place);
 				var message = new PhysType.LDeityMessage();
 				PhysDLL.DeityGetMessage(message);

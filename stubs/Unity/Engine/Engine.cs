@@ -13,6 +13,7 @@ namespace UnityEngine.StandIn
 	{
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<Animator> s_animators = new List<Animator>();
+		static readonly List<Playables.PlayableDirector> s_directors = new List<Playables.PlayableDirector>();
 		static readonly List<KeyValuePair<float, Object>> s_destroy_queue = new List<KeyValuePair<float, Object>>();
 		static readonly List<Action> s_end_of_frame = new List<Action>();
 		static readonly Dictionary<string, MethodInfo> s_messages = new Dictionary<string, MethodInfo>();
@@ -74,6 +75,7 @@ namespace UnityEngine.StandIn
 		internal static void ComponentAdded(Component c)
 		{
 			if (c is Animator an) s_animators.Add(an);
+			if (c is Playables.PlayableDirector pd) s_directors.Add(pd);
 			if (!(c is MonoBehaviour mb)) return;
 			s_behaviours.Add(mb);
 			if (mb.gameObject.activeInHierarchy) Wake(mb);
@@ -177,6 +179,9 @@ namespace UnityEngine.StandIn
 			s_animators.RemoveAll(a => !Object.IsAlive(a));
 			foreach (Animator a in s_animators.ToList())
 				if (Object.IsAlive(a) && a.enabled && a.gameObject.activeInHierarchy) a.Evaluate();
+			s_directors.RemoveAll(d => !Object.IsAlive(d));
+			foreach (Playables.PlayableDirector d in s_directors.ToList())
+				if (Object.IsAlive(d) && d.enabled && d.gameObject.activeInHierarchy) d.Evaluate();
 			Each("LateUpdate");
 			StepCoroutines(Coroutine.Phase.EndOfFrame);
 			foreach (Action a in s_end_of_frame.ToList()) { s_end_of_frame.Remove(a); a(); }

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (DirectorModule: UnityEngine.Playables, and the Timeline package:
 // UnityEngine.Timeline). A director plays its asset: its time runs with game time while playing and it
 // stops (or holds, or loops) at the asset's end; a timeline's duration is the end of its last clip.
-// Tracks bind nothing and animate nothing.
+// A director written in data binds its timeline's output tracks, in order, to the objects of its
+// m_SceneBindings; while it plays, an activation track's bound object is active within the track's
+// clips (and left as it is once the director stops). Other tracks animate nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +26,7 @@ namespace UnityEngine.Playables
 		float m_last_clock;
 		PlayState m_state = PlayState.Paused;
 		Dictionary<Object, Object> m_bindings = new Dictionary<Object, Object>();
+		[SerializeField] Object[] m_SceneBindings = new Object[0];
 		internal override void ResetForClone() { m_bindings = new Dictionary<Object, Object>(m_bindings); }
 
 		public PlayableAsset playableAsset { get; set; }
@@ -58,7 +61,26 @@ namespace UnityEngine.Playables
 		public void Resume() { Play(); }
 		public void Stop() { m_state = PlayState.Paused; m_time = 0.0; }
 		public void SetGenericBinding(Object key, Object value) { if (key != null) m_bindings[key] = value; }
-		public Object GetGenericBinding(Object key) { return key != null && m_bindings.TryGetValue(key, out Object v) ? v : null; }
+		public Object GetGenericBinding(Object key)
+		{
+			if (key == null) return null;
+			if (m_bindings.TryGetValue(key, out Object v)) return v;
+			int i = playableAsset is TimelineAsset tl ? tl.GetOutputTracks().ToList().IndexOf(key as TrackAsset) : -1;
+			return i >= 0 && i < m_SceneBindings.Length ? m_SceneBindings[i] : null;
+		}
+
+		/// <summary>Once a frame (the player loop's): while playing, each activation track's bound object active within its clips.</summary>
+		internal void Evaluate()
+		{
+			if (state != PlayState.Playing || !(playableAsset is TimelineAsset tl)) return;
+			double t = time;
+			foreach (ActivationTrack track in tl.GetOutputTracks().OfType<ActivationTrack>())
+				if (!track.muted && GetGenericBinding(track) is GameObject go)
+				{
+					bool on = track.GetClips().Any(c => c.start <= t && t < c.end);
+					if (go.activeSelf != on) go.SetActive(on);
+				}
+		}
 	}
 }
 
@@ -80,8 +102,10 @@ namespace UnityEngine.Timeline
 	[Serializable]
 	public class TimelineClip
 	{
-		public double start { get; set; }
-		public double duration { get; set; }
+		[SerializeField] double m_Start;
+		[SerializeField] double m_Duration;
+		public double start { get { return m_Start; } set { m_Start = value; } }
+		public double duration { get { return m_Duration; } set { m_Duration = value; } }
 		public double end { get { return start + duration; } }
 		public double timeScale { get; set; } = 1.0;
 		public string displayName { get; set; } = "";
@@ -105,6 +129,7 @@ namespace UnityEngine.Timeline
 		internal bool RemoveClip(TimelineClip c) { return m_Clips.Remove(c); }
 		internal TimelineClip AddClip(Object asset, double length) { TimelineClip c = new TimelineClip { start = duration, duration = length, asset = asset, displayName = asset != null ? asset.name : "", parentTrack = this }; m_Clips.Add(c); return c; }
 		internal void AddChild(TrackAsset t) { t.parent = this; t.timelineAsset = timelineAsset; m_Children.Add(t); }
+		internal void Adopt() { foreach (TrackAsset t in m_Children) { t.parent = this; t.timelineAsset = timelineAsset; t.Adopt(); } }
 	}
 
 	[Serializable] [TrackBindingType(typeof(GameObject))] public class ActivationTrack : TrackAsset { }
@@ -124,6 +149,9 @@ namespace UnityEngine.Timeline
 		public double fixedDuration { get; set; }
 		public override double duration { get { return durationMode == DurationMode.FixedLength ? fixedDuration : m_Tracks.Select(t => t.duration).DefaultIfEmpty(0.0).Max(); } }
 		public IEnumerable<TrackAsset> GetRootTracks() { return m_Tracks; }
+		/// <summary>A timeline read from data: its tracks know their parents and timeline, as the engine loads them.</summary>
+		[System.Runtime.Serialization.OnDeserialized]
+		void Loaded(System.Runtime.Serialization.StreamingContext context) { foreach (TrackAsset t in m_Tracks) { t.parent = this; t.timelineAsset = this; t.Adopt(); } }
 		/// <summary>Every track that binds to something: all tracks but groups, depth first.</summary>
 		public IEnumerable<TrackAsset> GetOutputTracks() { return Flatten(m_Tracks).Where(t => !(t is GroupTrack)); }
 		static IEnumerable<TrackAsset> Flatten(IEnumerable<TrackAsset> tracks) { foreach (TrackAsset t in tracks) { yield return t; foreach (TrackAsset c in Flatten(t.GetChildTracks())) yield return c; } }

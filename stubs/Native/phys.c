@@ -361,6 +361,13 @@ static void set_lap_times(void) {
 	}
 }
 
+/* A car's place in qualifying order, from 1 (0: not in it). */
+static int qualify_place(int car) {
+	int ql[MAX_CARS], k = 0, n = qualify_list(ql);
+	while (k < n && ql[k] != car) ++k;
+	return k < n ? k + 1 : 0;
+}
+
 /* The grid: a race after qualifying starts in qualifying order (unless the options ask for the car
    list's), every other contest in car list order; in a race each car starts its slot's distance
    behind the line. */
@@ -458,10 +465,8 @@ static void car_completes_lap(int i, float t) {
 
 	if (S.mode == RM_QUALIFY && is_player(c) && (c->qualify_lap <= 0 || lt < c->qualify_lap)) c->qualify_lap = lt;
 	if (S.mode == RM_QUALIFY && lap >= QUALIFY_LAPS) {
-		int ql[MAX_CARS], k = 0, n = qualify_list(ql);
-		while (k < n && ql[k] != i) ++k;
 		c->finished = 1;
-		if (g_rec_race_over) g_rec_race_over(i, 0, c->laps_led, t, k + 1);
+		if (g_rec_race_over) g_rec_race_over(i, 0, c->laps_led, t, qualify_place(i));
 	}
 	if (S.mode != RM_RACE) return;
 
@@ -875,10 +880,7 @@ EXPORT int QMAdvance(void) { S.qm_state = QMS_Complete; return QMA_IS_COMPLETE; 
 EXPORT BOOL32 QMIsAnyPlayerParticipatingInCurrentStage(void) { return S.qm_state == QMS_InProgress; }
 EXPORT void QMGetQualifyResult(DetailedQualifyResult *r, int car) {
 	memset(r, 0, sizeof *r);
-	int ql[MAX_CARS];
-	int n = qualify_list(ql);
-	for (int k = 0; k < n; ++k)
-		if (ql[k] == car) r->place = k + 1;
+	r->place = qualify_place(car);
 	r->round = 0;
 	r->is_valid = S.qm_state != QMS_Uninitialized && r->place > 0 && qualify_time(&S.car[car]) > 0;
 	r->lap_time = r->is_valid ? qualify_time(&S.car[car]) : 0;

@@ -276,6 +276,8 @@ namespace WebServiceStandIn
 				var g = new Game { id = new_id("g"), category = str(req, "category"), cap = (int)req["backend"]["capacity"], master = u.id };
 				g.config = dict(req["config"]);
 				g.tid_adv = str(req["tid"], "Adv"); g.tid_sub = str(req["tid"], "Subgroup");
+				// A game created for a tournament (its tid) is the service's own: no user is its master.
+				if (g.tid_adv != null) g.master = "";
 				m_games[g.id] = g;
 				code = 201;
 				return new JsonObject { ["id"] = g.id };
@@ -294,7 +296,8 @@ namespace WebServiceStandIn
 			if (sub == null && !post) return new JsonObject { ["games"] = new JsonArray(game_info(game, keys_of(q))) };
 			if (sub == null)
 			{
-				if (game.master != u.id) throw refuse(400, "Only the session master can change the game session.");
+				// A tournament's game takes the settings its players' clients send; it races its tournament's event (game_field).
+				if (game.master != u.id && game.tid_adv == null) throw refuse(400, "Only the session master can change the game session.");
 				foreach (var kv in dict(req["config"])) game.config[kv.Key] = kv.Value;
 				return new JsonObject();
 			}
@@ -355,7 +358,7 @@ namespace WebServiceStandIn
 			g.users.Add(u.id);
 			g.mpidx[u.id] = g.next_idx++;
 			u.game = g.id;
-			if (!g.users.Contains(g.master)) g.master = u.id;
+			if (g.tid_adv == null && !g.users.Contains(g.master)) g.master = u.id;
 			if (g.state == "lobby" && g.state_end == DateTime.MaxValue) restart_lobby_timer(g);
 			var isn = new JsonObject { ["srv_seq"] = RandomNumberGenerator.GetInt32(int.MaxValue), ["cli_seq"] = RandomNumberGenerator.GetInt32(int.MaxValue) };
 			var cipher = new JsonObject
@@ -487,11 +490,13 @@ namespace WebServiceStandIn
 				case "s.min_users_for_scoring": return "2";
 				case "s.is_pro_mode": return "false";
 			}
-			// A tournament's game races the tournament's event (and names its track, when the
-			// tournament does) in place of the event its master sets, once the master has set one.
+			// A tournament's game races the tournament's event (with its track's name and lap count,
+			// when the tournament names them) in place of the event its creator's client sends,
+			// once that client has sent one.
 			JsonNode trn = g.config.ContainsKey(k) ? tournament_of(g)?.info["Config"] : null;
 			if (k == "event_id" && trn != null) return str(trn, "EventId");
 			if (k == "friendly_track_name" && str(trn, "TrackName") != null) return str(trn, "TrackName");
+			if (k == "num_laps" && str(trn, "LapCount") != null) return str(trn, "LapCount");
 			return g.config.GetValueOrDefault(k) ?? "";
 		}
 

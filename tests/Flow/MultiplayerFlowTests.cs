@@ -325,21 +325,21 @@ namespace Tests.Flow
 			return rounds;
 		}
 
-		/// <summary>An event of a series (0 its first), serialized as the service's tournament posts name it, and its track.</summary>
-		static (string id, string track) series_event(LeagueType league, int index)
+		/// <summary>An event of a series (0 its first), serialized as the service's tournament posts name it, its track and its laps at the tournaments' race length.</summary>
+		static (string id, string track, int laps) series_event(LeagueType league, int index)
 		{
 			IEventInfo e = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueDataProvider(league).eventList.Cast<IEventInfo>().ElementAt(index);
-			return (DORNEMEX.NG.NGUtil.SerializeId(e.id), e.track.trackName);
+			return (DORNEMEX.NG.NGUtil.SerializeId(e.id), e.track.trackName, DORNEMEX.Utility.MultiplayerUtil.GetLapCount(e, TrackSettingsConfig.RaceLengthType.PERCENT_2));
 		}
 
 		/// <summary>Whoever runs the service publishes a regular-season tournament for the series on one of its events.</summary>
 		static void publish_tournament(LeagueType league, int index, int minutes)
 		{
-			var (event_id, track) = series_event(league, index);
+			var (event_id, track, laps) = series_event(league, index);
 			var info = new JsonObject
 			{
 				["RaceStartPermission"] = 1, ["State"] = (int)WebAPI.Responses.TRNEventState.ES_RegularSeason, ["MinutesRemainingInState"] = minutes,
-				["Config"] = new JsonObject { ["EventId"] = event_id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "DIF_NORMAL", ["LapCount"] = "5", ["TrackName"] = track, ["League"] = league.ToString() },
+				["Config"] = new JsonObject { ["EventId"] = event_id, ["RaceLength"] = "PERCENT_2", ["WearFactor"] = "WEAR_1X", ["DraftEffect"] = "DIF_NORMAL", ["LapCount"] = laps.ToString(), ["TrackName"] = track, ["League"] = league.ToString() },
 			};
 			FlowWebService.Call("POST", "admin/tournament", new JsonObject { ["Adv"] = "release-" + league, ["Subgroup"] = "unified", ["EventInfo"] = info }.ToJsonString());
 		}
@@ -400,8 +400,8 @@ namespace Tests.Flow
 			Assert.Empty(BootedGame.Errors);
 			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
 			// The player races once in the first: Enter opens its lobby list, Y the create screen of
-			// a tournament lobby, which races the tournament's event. Back in the lobby, its host's
-			// Enter changes nothing there; back on the page, its panel shows the player's place among three.
+			// a tournament lobby, which races the tournament's event. Back in the lobby, which has no
+			// host, Enter changes nothing there; back on the page, its panel shows the player's place among three.
 			page = shown();
 			Assert.True(press_until(KeyCode.UpArrow, () => panel() == xfinity), panel());
 			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
@@ -411,6 +411,7 @@ namespace Tests.Flow
 			{
 				race_when_the_timer_ends();
 				Assert.Equal(series_event(LeagueType.XFINITY, 1).track, DORNEMEXOptionsHub.GetGlobal().GetEventInfo().track.trackName);
+				Assert.Equal(series_event(LeagueType.XFINITY, 1).laps, DORNEMEXGameMaster.GetGlobal().GetNumLaps());
 				Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler"), 60), BootedGame.TopScreen);
 			}
 			finally { FlowWebService.Server.LobbySeconds = 60; FlowWebService.Server.PostRaceSeconds = 30; }

@@ -1141,8 +1141,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
             m_chat_enabled = lobbyInfo.enableChat;
 
             IEventSet eventSet = MultiplayerUtil.FindEventSetGivenId(lobbyInfo.eventSetId, lobbyInfo.league);
-            // A tournament lobby races its tournament's one event, so it counts as locked to it.
-            m_is_single_event = eventSet.ShouldLockToSingleEvent() || is_tournament_lobby (lobbyInfo);
+            m_is_single_event = eventSet.ShouldLockToSingleEvent();
             m_max_users = lobbyInfo.maxPlayers;
 
             // The current league is switched to the lobby's league only when it differs.

@@ -443,6 +443,8 @@ public class CareerFlowTests
 			Step(KeyCode.Y, "Career_TeamInterestHandler");
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			Step(KeyCode.X, "Career_SponsorInterestHandler");
+			// A card for the sponsors of the player's rank, with the per-race payout.
+			Assert.Contains(InCareer(cp => StringUtil.MakeCashString(cp.GetAvailableSponsors(series)[0].racePayout)), Shown(Object.FindObjectsOfType<DORNEMEX.UI.Screens.Career_SponsorInterest.Career_SponsorInterest>()));
 			Step(KeyCode.Escape, "Career_TabRootHandler");
 			BootedGame.Press(KeyCode.Q);
 			Assert.Equal(4, Tab());

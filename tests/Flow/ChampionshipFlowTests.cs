@@ -106,11 +106,16 @@ public class ChampionshipFlowTests
 		// The winner declines the burnout (Esc); Enter through the results, the standings, the trophy and the finish event, out of the track.
 		BootedGame.RunUntil(() => false, 300);
 		BootedGame.Press(KeyCode.Escape);
+		Color row_text = Color.clear;
 		for (int i = 0; i < 20 && BootedGame.TopScreen == ""; i++)
 		{
 			BootedGame.Press(KeyCode.Return);
 			BootedGame.RunUntil(() => BootedGame.TopScreen != "", 300);
+			DriverStandingsRow row = Object.FindObjectOfType<DriverStandingsRow>();
+			if (row != null) row_text = row.m_driver_text.color;
 		}
+		// The standings' rows were drawn in the font provider's colours, not transparent.
+		Assert.NotEqual(0f, row_text.a);
 		// Back through DoRace: the schedule moves on (the runner's progression screen), then the season's home.
 		Assert.True(BootedGame.RunUntilTop("Championship_SeasonScheduleUpdateHandler"), "on " + BootedGame.TopScreen + ": " + string.Join("\n", BootedGame.Errors));
 		Assert.True(BootedGame.RunUntilTop("Championship_MachSeasonHomeHandler"), "on " + BootedGame.TopScreen);

@@ -85,18 +85,21 @@ public static class Player
 		for (int frame = 0; frames < 0 || frame < frames; frame++)
 		{
 			if (Engine.QuitRequested) break;
-			// A key typed at the terminal is one press of the engine's keyboard: down until a fixed step (where the
-			// game polls its input) has run, then up until one has run again, before the next typed key goes down.
+			// A key typed at the terminal is one press of the engine's keyboard: the game samples the keyboard in Update
+			// and reads that sample in a later fixed step, so the key is down until a fixed step has run after an Update
+			// that saw it down, then up until one has run after an Update that saw it up, before the next typed key goes down.
+			bool changed = false;
 			if (Time.fixedTime > changed_at)
 			{
-				if (held != KeyCode.None) { Input.SetKey(held, false); held = KeyCode.None; changed_at = Time.fixedTime; }
+				if (held != KeyCode.None) { Input.SetKey(held, false); held = KeyCode.None; changed = true; }
 				else if (!Console.IsInputRedirected && Console.KeyAvailable)
 				{
 					held = TerminalKey(Console.ReadKey(true).Key);
-					if (held != KeyCode.None) { Input.SetKey(held, true); changed_at = Time.fixedTime; }
+					if (held != KeyCode.None) { Input.SetKey(held, true); changed = true; }
 				}
 			}
 			Engine.Step();
+			if (changed) changed_at = Time.fixedTime;
 			int ahead = (int)((frame + 1) * Time.FrameStep * 1000 - clock.ElapsedMilliseconds);
 			if (paced && ahead > 0) System.Threading.Thread.Sleep(ahead);
 		}

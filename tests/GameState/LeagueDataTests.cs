@@ -26,6 +26,25 @@ namespace Tests.GameState
 		}
 
 		[Fact]
+		public void TeamRankingsAreLeagueRanksTheCareerKnows()
+		{
+			// A joined team's ranking is the career's league rank (momentum, incentive class, hot seats).
+			foreach (string league in new[] { "Dirt", "Truck", "Challenger", "Cup" })
+				foreach (ITeamInfo team in Resources.Load<DORNEMEX.TeamResourceList>("Leagues/" + league + "/Teams"))
+					Assert.InRange(team.ranking, CareerPlayerState.MIN_LEAGUE_RANK, CareerPlayerState.MAX_LEAGUE_RANK);
+		}
+
+		[Fact]
+		public void SponsorNeedingABetterStandingRanksHigher()
+		{
+			// Only the highest signable rank is offered, so a sponsor whose standing is harder to reach must outrank the easier one.
+			foreach (string league in new[] { "Dirt", "Truck", "Challenger", "Cup" })
+				foreach (ISponsorInfo a in Resources.Load<DORNEMEX.SponsorInfoResourceList>("Leagues/" + league + "/Sponsors"))
+					foreach (ISponsorInfo b in Resources.Load<DORNEMEX.SponsorInfoResourceList>("Leagues/" + league + "/Sponsors"))
+						if (a.posReq < b.posReq) Assert.True(a.rank > b.rank, a.sponsorName + " " + a.rank + ", " + b.sponsorName + " " + b.rank);
+		}
+
+		[Fact]
 		public void WalletKeepsEarningsThroughSaveAndLoad()
 		{
 			IIncentivePayoutSchedule schedule = Resources.Load<IncentivePayoutSchedule>("Leagues/IncentivePayoutSchedule");

@@ -482,6 +482,9 @@ namespace Overlay
 		{
 			String layout = "LeaveTrackConfirm";
 
+			// Used to set the text inside the prompt
+			GetComponentFromVisualPackage<DORNEMEXCautionConfirmPresenter>( vl[layout] ).SetMode( DORNEMEXCautionConfirmPresenter.Mode.LeaveTrack );
+
 			// Declared before the lambda so the fade can go from this same overlay; it is assigned
 			// before any message can reach the lambda.
 			IOverlay this_ov = null ;

@@ -191,7 +191,8 @@ public class RaceFlowTests
 			BootedGame.RunUntil(() => false, 200);
 			PressUntil(KeyCode.Return, () => Shows<DORNEMEXRaceSummaryView>());
 			BootedGame.Press(KeyCode.Return);
-			BootedGame.Press(KeyCode.Return);
+			PressUntil(KeyCode.Return, () => Shows<DORNEMEXCautionConfirmView>());
+			Assert.Equal("Leave Track", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXCautionConfirmView>(), "m_title_text").text);
 			Step(KeyCode.Return, "Common_MachTrackSelectionHandler");
 			Assert.True(BootedGame.Errors.Count == 0, string.Join("\n", BootedGame.Errors));
 			// The track screen counts the races and wins up from the record the quick race kept before

@@ -71,6 +71,8 @@ namespace WebServiceStandIn
 		readonly List<DateTime> m_finished_races = new List<DateTime>();
 		bool m_store_enabled, m_ps4_store_enabled;
 		int m_next_id = 1;
+		// The master of a tournament's game: the service itself (users' ids are "u" and a number).
+		const string ServiceMaster = "service", ServiceMasterName = "Tournament";
 
 		public static int PortSetting(string[] args)
 		{
@@ -259,13 +261,15 @@ namespace WebServiceStandIn
 			string name = str(auth, "username");
 			if (string.IsNullOrEmpty(name)) throw refuse(400, "A user name is required.");
 			string esport = str(auth, "esport_platform_uid");
-			var u = new User
+			string platform_user_id = string.IsNullOrEmpty(esport) ? platform + ":" + str(auth, "device_uid") + ":" + name : esport;
+			// A known platform user id signs that user in again, with a new token.
+			User u = m_users.Values.FirstOrDefault(x => x.platform_user_id == platform_user_id);
+			if (u == null)
 			{
-				id = new_id("u"), token = new_secret(24), name = name, platform = platform,
-				platform_user_id = string.IsNullOrEmpty(esport) ? platform + ":" + str(auth, "device_uid") + ":" + name : esport,
-				last_seen = DateTime.UtcNow,
-			};
-			m_users[u.id] = u;
+				u = new User { id = new_id("u"), platform = platform, platform_user_id = platform_user_id };
+				m_users[u.id] = u;
+			}
+			u.token = new_secret(24); u.name = name; u.expired = false; u.last_seen = DateTime.UtcNow;
 			return new JsonObject { ["dornemex_token"] = u.token, ["session_id"] = u.id };
 		}
 
@@ -276,8 +280,9 @@ namespace WebServiceStandIn
 				var g = new Game { id = new_id("g"), category = str(req, "category"), cap = (int)req["backend"]["capacity"], master = u.id };
 				g.config = dict(req["config"]);
 				g.tid_adv = str(req["tid"], "Adv"); g.tid_sub = str(req["tid"], "Subgroup");
-				// A game created for a tournament (its tid) is the service's own: no user is its master.
-				if (g.tid_adv != null) g.master = "";
+				// A game created for a tournament (its tid) is the service's own: its master is the
+				// service, an id no user has, so no client is its host.
+				if (g.tid_adv != null) g.master = ServiceMaster;
 				m_games[g.id] = g;
 				code = 201;
 				return new JsonObject { ["id"] = g.id };
@@ -475,7 +480,7 @@ namespace WebServiceStandIn
 			switch (k)
 			{
 				case "s.master_user_id": return g.master;
-				case "s.master_name": return master?.name ?? "";
+				case "s.master_name": return g.master == ServiceMaster ? ServiceMasterName : master?.name ?? "";
 				case "s.master_is_verified": return "false";
 				case "s.state": return g.state;
 				case "s.friendly_state":

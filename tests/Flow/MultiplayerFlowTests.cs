@@ -115,27 +115,28 @@ namespace Tests.Flow
 
 		/// <summary>
 		/// The second player makes a lobby of its own as the game's create does: the game session with
-		/// the create's settings, joined, its user data, then the event's settings as its master.
+		/// the create's settings (a Cup lobby, or a series' tournament lobby), joined, its user data, then the event's settings as its master.
 		/// </summary>
-		internal static (string game, string token) second_player_hosts()
+		internal static (string game, string token) second_player_hosts(LeagueType? tournament = null)
 		{
 			string token = FlowWebService.SignIn("Second Driver");
+			string series = (tournament ?? LeagueType.CUP).ToString();
 			var config = new JsonObject
 			{
-				["event_set_id"] = id("CUP_ALL"), ["c.randomize_user_list"] = "false", ["session_type"] = "NORMAL", ["c.force_sim_physics"] = "false",
-				["c.allow_custom_setups"] = "false", ["c.is_private"] = "false", ["league"] = "CUP", ["enable_ai"] = "false", ["enable_chat"] = "false", ["game_year"] = "PRESENT",
+				["event_set_id"] = id(series + "_ALL"), ["c.randomize_user_list"] = "false", ["session_type"] = "NORMAL", ["c.force_sim_physics"] = "false",
+				["c.allow_custom_setups"] = "false", ["c.is_private"] = "false", ["league"] = series, ["enable_ai"] = "false", ["enable_chat"] = "false", ["game_year"] = "PRESENT",
 			};
-			var create = new JsonObject { ["backend"] = new JsonObject { ["capacity"] = 20 }, ["config"] = config, ["category"] = "N2019", ["tid"] = null };
+			var create = new JsonObject { ["backend"] = new JsonObject { ["capacity"] = 20 }, ["config"] = config, ["category"] = "N2019", ["tid"] = tournament == null ? null : new JsonObject { ["Adv"] = "release-" + tournament, ["Subgroup"] = "unified" } };
 			string game = (string)FlowWebService.Call("POST", "game", create.ToJsonString(), token)["id"];
 			FlowWebService.Call("POST", "game/" + game + "/add_user", "{\"reservation\":\"none\",\"trn_user_subgroup\":\"unified\"}", token);
 			var user = new JsonObject
 			{
-				["c.state"] = "lobby", ["user_driver"] = id("CUP_DRIVER_01"), ["appearance_id"] = id("CUP_DRIVER_01_CAR"), ["custom_paintjob"] = "", ["jingle"] = "None", ["rolling_points"] = "0",
+				["c.state"] = "lobby", ["user_driver"] = id(series + "_DRIVER_01"), ["appearance_id"] = id(series + "_DRIVER_01_CAR"), ["custom_paintjob"] = "", ["jingle"] = "None", ["rolling_points"] = "0",
 			};
 			FlowWebService.Call("POST", "user/config", new JsonObject { ["config"] = user }.ToJsonString(), token);
 			var settings = new JsonObject
 			{
-				["event_id"] = id("CUP_EVENT_1"), ["race_length"] = "PERCENT_4", ["num_laps"] = "6", ["wear_factor"] = "WEAR_1X", ["draft_influence"] = "DIF_NORMAL", ["flags"] = "NO_FLAGS",
+				["event_id"] = id(series + "_EVENT_1"), ["race_length"] = "PERCENT_4", ["num_laps"] = "6", ["wear_factor"] = "WEAR_1X", ["draft_influence"] = "DIF_NORMAL", ["flags"] = "NO_FLAGS",
 				["damage"] = "NO_DAMAGE", ["csenv.track_name"] = "RedRidge", ["stage_cfg"] = "{\"stage_cnt\":0,\"end_lap\":[0,0,0]}", ["friendly_track_name"] = "Red Ridge",
 			};
 			FlowWebService.Call("POST", "game/" + game, new JsonObject { ["config"] = settings }.ToJsonString(), token);
@@ -404,7 +405,12 @@ namespace Tests.Flow
 			// host, Enter changes nothing there; back on the page, its panel shows the player's place among three.
 			page = shown();
 			Assert.True(press_until(KeyCode.UpArrow, () => panel() == xfinity), panel());
+			var (other_lobby, other) = second_player_hosts(LeagueType.XFINITY);
 			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			// Another player's tournament lobby is listed, its host the service's.
+			var browser = DORNEMEX.GameState.GSProxy.gameState.GetNetGameModel().Browser();
+			try { Assert.True(until(() => browser.GetList()?.SingleOrDefault()?.masterName == "Tournament")); }
+			finally { leave(other_lobby, other); }
 			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
 			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;
 			try

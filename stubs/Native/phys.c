@@ -11,12 +11,16 @@
  * to its full pace, the reference lap's for every player, the brake and no throttle bring it down to
  * a stop. A race's cars start from their grid slots, one behind the other.
  * Qualifying: once the qualify sequence has started, a player's qualifying time is its fastest lap
- * completed in qualifying, an AI car's its lap time; the cars are placed by time (from 1), a car
+ * completed in qualifying, an AI car's its lap time, kept when its run ends (a later AI strength
+ * changes its laps, not its qualifying time); the cars are placed by time (from 1), a car
  * without one behind them, and the race starts in that order unless the options say the car list's.
  * A car's qualifying run is QUALIFY_LAPS laps (the session's laps in the deity message, untimed):
  * at its last it is in, its finish going to the record provider with its qualifying place.
+ * Stages: a stage ends when the leader completes its end lap; each car finishes it, with its time,
+ * as it completes its lap (a lapped car a lap down), placed among them in that order.
  * Cautions (the rules with yellow flags): a car stopped on track under green brings out a yellow,
- * as does the end of a stage (in a race with stages, whatever the rules);
+ * as does the end of a stage once every running car has finished it (in a race with stages,
+ * whatever the rules);
  * the field follows the pace car at caution pace, the pits are open, and the caution can be skipped
  * once every player is ready (or after a while). At the skip the cars that pit (a player who asked
  * for it, an AI car with a lap or more on its tires) stand in their stall while the field rolls on,
@@ -212,7 +216,8 @@ typedef struct {
 	int racing;          /* takes part in the contest (not pace or ghost car) */
 	float lap_time;      /* lap time at full pace */
 	int slot;            /* its place on the grid at the start of the contest, from 0 */
-	float qualify_lap;   /* a player's car: its fastest lap in qualifying (0: none yet) */
+	float qualify_lap;   /* its qualifying time: a player's fastest lap in qualifying, an AI car's lap time
+	                        kept when its run ends (0: none yet) */
 	int no_qualify_time; /* its qualifying time is disallowed */
 	float progress;      /* laps run in the current contest, fractional */
 	float pedal_pace;    /* a player's car: the pace (0..1 of full) its pedals have given it */
@@ -224,6 +229,8 @@ typedef struct {
 	int laps_done;
 	int laps_led;
 	float lap_start, last_lap, fastest_lap;
+	int stage_lap;       /* the current stage: the lap on which it finished it (0: not yet), */
+	float stage_time;    /* at that time */
 	int finished, finish_place;
 	float race_time;
 	GarageSetup setup;
@@ -267,7 +274,8 @@ static int racing_count(void) {
 }
 
 /* Cars ordered by distance run (a finished car by its laps; finished cars among themselves by
-   finish place); at the same distance a finished car is ahead, other ties keep the start's grid order. */
+   finish place, cars that have finished the stage by its lap and time); at the same distance a
+   finished car is ahead, other ties keep the start's grid order. */
 static int place_list(int *dst) {
 	int n = 0;
 	for (int i = 0; i < S.car_cnt; ++i)
@@ -278,6 +286,8 @@ static int place_list(int *dst) {
 			const Car *a = &S.car[dst[j]], *b = &S.car[c];
 			int b_ahead;
 			if (a->finished && b->finished) b_ahead = b->finish_place < a->finish_place;
+			else if (a->stage_lap && b->stage_lap)
+				b_ahead = b->stage_lap != a->stage_lap ? b->stage_lap > a->stage_lap : b->stage_time < a->stage_time;
 			else if (b->progress != a->progress) b_ahead = b->progress > a->progress;
 			else b_ahead = b->finished != a->finished ? b->finished : b->slot < a->slot;
 			if (!b_ahead) break;
@@ -320,10 +330,11 @@ static void fetch_setup(int car) {
 	}
 }
 
-/* A car's qualifying time (0: none): a player's fastest lap in qualifying, an AI car's its lap time. */
+/* A car's qualifying time (0: none): a player's fastest lap in qualifying, an AI car's its lap time
+   (the one kept when its run ended). */
 static float qualify_time(const Car *c) {
 	if (!c->racing || c->no_qualify_time) return 0;
-	return c->d.cartype == PLAYER_CAR ? c->qualify_lap : c->lap_time;
+	return c->d.cartype == PLAYER_CAR || c->qualify_lap > 0 ? c->qualify_lap : c->lap_time;
 }
 
 /* Cars ordered by qualifying time, those without one behind them; ties keep car list order. */
@@ -384,7 +395,8 @@ static void reset_contest(void) {
 		Car *c = &S.car[i];
 		c->progress = 0;
 		c->laps_done = c->laps_led = 0;
-		c->lap_start = c->last_lap = c->fastest_lap = 0;
+		c->lap_start = c->last_lap = c->fastest_lap = c->stage_time = 0;
+		c->stage_lap = 0;
 		c->finished = 0;
 		c->finish_place = -1;
 		c->race_time = 0;
@@ -466,6 +478,7 @@ static void car_completes_lap(int i, float t) {
 	if (S.mode == RM_QUALIFY && is_player(c) && (c->qualify_lap <= 0 || lt < c->qualify_lap)) c->qualify_lap = lt;
 	if (S.mode == RM_QUALIFY && lap >= QUALIFY_LAPS) {
 		c->finished = 1;
+		if (!is_player(c)) c->qualify_lap = c->lap_time;
 		if (g_rec_race_over) g_rec_race_over(i, 0, c->laps_led, t, qualify_place(i));
 	}
 	if (S.mode != RM_RACE) return;
@@ -487,11 +500,18 @@ static void car_completes_lap(int i, float t) {
 		return;
 	}
 
-	/* Stage ends when the leader completes its end lap: the stage's caution. */
+	/* Stage ends when the leader completes its end lap; each car finishes it as it completes its lap
+	   (a lapped car a lap down), and with the last one in, the stage's caution. */
 	if (first && S.stage_state == StageGreen && S.cur_stage < S.stages.stage_cnt
-	    && lap == S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps) {
+	    && lap == S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps)
 		S.stage_state = StageYellow;
-		start_caution(RF_YELLOW_STAGE);
+	if (S.stage_state == StageYellow && !c->stage_lap) {
+		int in = 1;
+		c->stage_lap = lap;
+		c->stage_time = t;
+		for (int j = 0; j < S.car_cnt; ++j)
+			if (S.car[j].racing && !S.car[j].finished && !S.car[j].stage_lap) in = 0;
+		if (in) start_caution(RF_YELLOW_STAGE);
 	}
 }
 
@@ -520,9 +540,10 @@ static void update_caution(float dt) {
 		S.caution_time += dt;
 		if (S.skipped && S.clock >= S.restart_time) {
 			S.caution = S.skipped = 0;
-			if (S.stage_state == StageYellow) {
+			if (S.flag == RF_YELLOW_STAGE) {
 				S.cur_stage++;
 				S.stage_state = StageGreen;
+				for (int i = 0; i < S.car_cnt; ++i) S.car[i].stage_lap = 0, S.car[i].stage_time = 0;
 			}
 			if (!S.leader_finished) S.flag = RF_GREEN;
 		}
@@ -791,7 +812,8 @@ EXPORT void LMPhysicsGetCarStats(LCarStats *st, int car) {
 	if (n > 0 && c->racing)
 		st->time_from_leader = (S.car[pl[0]].progress - c->progress) * c->lap_time;
 	st->driver_status = c->d.cartype == PLAYER_CAR ? DRIVERSTATUS_IS_PLAYER : 0;
-	st->has_finished_stage = S.stage_state == StageYellow;
+	st->has_finished_stage = S.stage_state == StageYellow && c->stage_lap;
+	st->questionable_stage_finish_time = c->stage_time;
 	st->is_pit_open = S.caution && !S.skipped;
 }
 
@@ -875,8 +897,14 @@ EXPORT void QMStartQualifySequence(void) {
 	S.qm_state = QMS_InProgress;
 	for (int i = 0; i < S.car_cnt; ++i) S.car[i].qualify_lap = 0;
 }
-EXPORT void QMNotifyQualifyStageIsComplete(BOOL32 abandoned) { if (!abandoned) S.qm_state = QMS_Complete; }
-EXPORT int QMAdvance(void) { S.qm_state = QMS_Complete; return QMA_IS_COMPLETE; }
+/* Qualifying over: the runs still going end, each AI car keeping its lap time. */
+static void complete_qualifying(void) {
+	for (int i = 0; i < S.car_cnt && S.qm_state == QMS_InProgress; ++i)
+		if (!is_player(&S.car[i]) && S.car[i].qualify_lap <= 0) S.car[i].qualify_lap = S.car[i].lap_time;
+	S.qm_state = QMS_Complete;
+}
+EXPORT void QMNotifyQualifyStageIsComplete(BOOL32 abandoned) { if (!abandoned) complete_qualifying(); }
+EXPORT int QMAdvance(void) { complete_qualifying(); return QMA_IS_COMPLETE; }
 EXPORT BOOL32 QMIsAnyPlayerParticipatingInCurrentStage(void) { return S.qm_state == QMS_InProgress; }
 EXPORT void QMGetQualifyResult(DetailedQualifyResult *r, int car) {
 	memset(r, 0, sizeof *r);

@@ -439,18 +439,21 @@ public class RaceFlowTests
 			int races = GSProxy.playerState.GetTrackRecord(league, race.track.id, 0).races;
 			PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayPracticeMenu"));
 			PressUntil(KeyCode.Y, () => Shows<VSRaceDayFlow>("RacedayQualifyMenu"));
-			Input.SetKey(KeyCode.W, true);
 			try
 			{
-				// After one qualifying lap the qualifying pause menu's Y qualifies with it, once confirmed (Enter): the results, then the race.
+				// Off late (W once qualifying runs), after one lap the qualifying pause menu's Y qualifies with it, once confirmed (Enter):
+				// the results, the player behind AI cars with that lap, then the race, which starts from that place.
 				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_QUALIFY);
+				Input.SetKey(KeyCode.W, true);
 				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
 				PressUntil(KeyCode.P, () => PhysDLL._PhysicsIsPaused());
 				PressUntil(KeyCode.Y, () => Shows<DORNEMEXCautionConfirmView>());
 				PressUntil(KeyCode.Return, () => Shows<VSQualifyResults>());
-				Assert.Equal(VSUtil.FormatLapTime(PlayerStats().fastest_lap), Object.FindObjectOfType<VSQualifyResults>().transform.Find("Row1/TimeText").GetComponent<TMPro.TextMeshProUGUI>().text);
+				DORNEMEX.ResultsDisplay.ContestResult qualified = Field<DORNEMEX.ResultsDisplay.ContestResult[]>(Object.FindObjectOfType<VSQualifyResults>(), "m_results").Single(r => r.car == DORNEMEXGameMaster.GetGlobal().GetPlayerCar(0));
+				Assert.Equal((VSUtil.FormatLapTime(PlayerStats().fastest_lap), true), (VSUtil.FormatLapTime(qualified.time), qualified.place > 1));
 				PressUntil(KeyCode.Return, () => Shows<VSRaceDayFlow>("RacedayRaceMenu"));
 				PressUntil(KeyCode.Return, () => PhysDLL.GetRaceMode() == PhysType.RaceMode.RM_RACE);
+				Assert.Equal(qualified.place, PlayerStats().place);
 				Assert.True(BootedGame.RunUntil(() => PlayerLap() == 2, 3000));
 			}
 			finally { Input.SetKey(KeyCode.W, false); }
@@ -576,9 +579,12 @@ public class RaceFlowTests
 				Assert.Equal("STAGE 1", Field<TMPro.TextMeshProUGUI>(Object.FindObjectOfType<DORNEMEXStageResult>(), "m_title_text").text);
 				Assert.True(BootedGame.RunUntil(() => Shows<VSStageResults>(), 600));
 				Assert.Equal(5, PlayerLap() - 1);
-				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 600));
+				Assert.True(BootedGame.RunUntil(() => Object.FindObjectsOfType<VSStageResults>().Any(v => Field<bool>(v, "m_is_final")), 1800));
 				VSStageResults final = Object.FindObjectsOfType<VSStageResults>().First();
 				Assert.Equal("STAGE 1 FINAL RESULTS", Field<TMPro.TextMeshProUGUI>(final, "m_title_text").text);
+				// Its rows: each car's own time at the stage's end, in stage order.
+				float[] times = Field<DORNEMEX.ResultsDisplay.ContestResult[]>(final, "m_results").Take(5).Select(r => r.time).ToArray();
+				Assert.Equal(times.Where(t => t > 0).OrderBy(t => t).Select(t => VSUtil.FormatLapTime(t)), Enumerable.Range(1, 5).Select(r => final.transform.Find("Row" + r + "/TimeText").GetComponent<TMPro.TextMeshProUGUI>().text));
 				// Then the stage's caution: its screens, the pits open, skipped after a while (no one asked), the restart,
 				// and the green of the second stage.
 				Assert.True(BootedGame.RunUntil(() => Shows<CautionLeaderboardController>(), 900));

@@ -809,8 +809,10 @@ EXPORT void LMPhysicsGetCarStats(LCarStats *st, int car) {
 	st->last_laptime = c->last_lap;
 	float t = S.clock - S.green_time;
 	st->elapsed_lap_time = (c->finished || t < 0) ? 0 : t - c->lap_start;
+	/* a car that finished the stage laps behind its leader: those laps, negative */
 	if (n > 0 && c->racing)
-		st->time_from_leader = (S.car[pl[0]].progress - c->progress) * c->lap_time;
+		st->time_from_leader = c->stage_lap && S.car[pl[0]].stage_lap > c->stage_lap ? c->stage_lap - S.car[pl[0]].stage_lap
+			: (S.car[pl[0]].progress - c->progress) * c->lap_time;
 	st->driver_status = c->d.cartype == PLAYER_CAR ? DRIVERSTATUS_IS_PLAYER : 0;
 	st->has_finished_stage = S.stage_state == StageYellow && c->stage_lap;
 	st->questionable_stage_finish_time = c->stage_time;

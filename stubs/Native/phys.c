@@ -500,10 +500,11 @@ static void car_completes_lap(int i, float t) {
 		return;
 	}
 
-	/* Stage ends when the leader completes its end lap; each car finishes it as it completes its lap
+	/* Stage ends when the leader completes its end lap (or a later one, the stage before having
+	   waited past it for a stopped car); each car finishes it as it completes its lap
 	   (a lapped car a lap down), and with the last one in, the stage's caution. */
 	if (first && S.stage_state == StageGreen && S.cur_stage < S.stages.stage_cnt
-	    && lap == S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps)
+	    && lap >= S.stages.end_lap[S.cur_stage] && lap < S.opts.race_laps)
 		S.stage_state = StageYellow;
 	if (S.stage_state == StageYellow && !c->stage_lap) {
 		int in = 1;

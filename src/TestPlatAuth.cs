@@ -11,7 +11,7 @@ internal class TestPlatAuth : IPlatformAuth
 		// in length but not unique across devices.
 		string name = GSProxy.GetPlayerName(0);
 		m_auth.username = name;
-		m_auth.device_uid = WindowsDevice.deviceUniqueIdentifier.GetHashCode().ToString("X8");
+		m_auth.device_uid = System.Linq.Enumerable.Aggregate(WindowsDevice.deviceUniqueIdentifier, 0u, (h, c) => h * 31 + c).ToString("X8");
 	    m_auth.esport_platform_uid = DORNEMEX.PlatformProxy.platformFeatures.GetCommandLineParams().EsportTestPlatformUserID();
 	}
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -88,5 +89,41 @@ namespace Tests.Platform
 			offline.Destroy();
 			File.Delete(cache);
 		}
+
+		/// <summary>The game's sign-in (the request its platform auth makes, sent through its web layer): the service user it gets.</summary>
+		internal static string SignIn()
+		{
+			IEnumerator<IWWWResult> request = PlatAuth.Create().MakeUserCreateRequest();
+			request.MoveNext();
+			IEnumerator<IWWWResult> login = new WebapiBridge(NGUtil.GetBaseURL()).Login((WebAPI.Request.UserSessionCreateRequest)request.Current.Data());
+			while (login.MoveNext() && login.Current == null) Thread.Sleep(1);
+			return ((WebAPI.InternalResponse.UserSessionCreateResponse)login.Current.Data()).session_id;
+		}
+
+		[Fact]
+		public void SignIn_SecondProgramStartOnThisMachine_IsTheSameServiceUser()
+		{
+			// Another start of the program on this machine, a process of its own (the StartupHook below, run before its
+			// host's Main), signs in the same user first; this start's sign-in is that service user again.
+			var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+			psi.ArgumentList.Add(typeof(Online).Assembly.Location);
+			psi.Environment["DOTNET_STARTUP_HOOKS"] = typeof(Online).Assembly.Location;
+			using Process p = Process.Start(psi);
+			System.Threading.Tasks.Task<string> second = p.StandardOutput.ReadToEndAsync();
+			Assert.True(p.WaitForExit(30000));
+			Assert.Equal(second.Result, SignIn());
+		}
+	}
+}
+
+/// <summary>The other program start of the sign-in test (DOTNET_STARTUP_HOOKS): the game's sign-in, its service user written out, then the process ends.</summary>
+internal static class StartupHook
+{
+	public static void Initialize()
+	{
+		new PlatformProxy();
+		PlatformProxy.platformUserFeatures.UpdateUserInfo();
+		Console.Write(Tests.Platform.Online.SignIn());
+		Environment.Exit(0);
 	}
 }

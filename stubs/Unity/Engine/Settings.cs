@@ -68,7 +68,7 @@ namespace UnityEngine
 	public sealed class SystemInfo
 	{
 		public static string processorType { get { return Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
+		public static string deviceUniqueIdentifier { get { return Convert.ToHexStringLower(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))); } }
 		public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.Null; } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }
 	}

@@ -310,21 +310,22 @@ public class CareerFlowTests
 	/// <summary>
 	/// Y on the hub's event tab simulates the race after a confirmation; its summary, then what the
 	/// race brought (an incentive contract's end), the calendar, each taken with Enter, back to the hub
-	/// (or to the screen <paramref name="stop"/>, on top).
+	/// (or to the screen <paramref name="stop"/>, on top); <paramref name="compliment"/> as PopupsToHub.
 	/// </summary>
-	static List<string> SimulateRace(string stop = null)
+	static List<string> SimulateRace(string stop = null, bool compliment = false)
 	{
 		Step(KeyCode.Y, "MachPopupHandler");
 		Step(KeyCode.Return, "Career_RaceSummary_PopupHandler");
-		return PopupsToHub(stop);
+		return PopupsToHub(stop, compliment);
 	}
 
 	/// <summary>
 	/// After a race, its summary and what the race brought (an incentive contract's end, a new contract
 	/// offer, the mentor's message, the tweets, left with Esc), the calendar, each taken with Enter, back
-	/// to the hub (or to the screen <paramref name="stop"/>, on top).
+	/// to the hub (or to the screen <paramref name="stop"/>, on top); with <paramref name="compliment"/>,
+	/// X compliments the writers of the race's two tweets first.
 	/// </summary>
-	static List<string> PopupsToHub(string stop = null)
+	static List<string> PopupsToHub(string stop = null, bool compliment = false)
 	{
 		var popups = new List<string>();
 		for (int i = 0; i < 20; i++)
@@ -338,6 +339,7 @@ public class CareerFlowTests
 			if (BootedGame.TopScreen == stop) return popups;
 			// A new contract offer: Continue (its second choice) stays on the event tab.
 			if (BootedGame.TopScreen == "Career_NewContractHandler") BootedGame.Press(KeyCode.DownArrow);
+			if (compliment && BootedGame.TopScreen == "Career_TweetFeed_PopupHandler") foreach (KeyCode k in new[] { KeyCode.X, KeyCode.DownArrow, KeyCode.X }) { BootedGame.Press(k); Wait(150); }
 			BootedGame.Press(BootedGame.TopScreen == "Career_TweetFeed_PopupHandler" ? KeyCode.Escape : KeyCode.Return);
 		}
 		Assert.Fail("on " + BootedGame.TopScreen + " after " + string.Join(", ", popups) + " " + string.Join("\n", BootedGame.Errors));
@@ -369,6 +371,40 @@ public class CareerFlowTests
 			string next = Season();
 			Assert.StartsWith("0 0 ", next);
 			SavedHubShows(season + 1 + " " + next, () => InCareer(cp => cp.GetCurrentSeasonCount()) + " " + Season());
+		}
+	}
+
+	[Fact]
+	public void A_special_offer_taken_in_the_season_is_the_post_season_contract_past_the_lists_three_slots_and_its_team_is_joined()
+	{
+		using (BootedGame.PaidLicence())
+		{
+			// A Truck career whose races' tweets are all complimented: once two drivers are friends
+			// (reputation 2) a season's fourth race earns its fourth pick and a team's special offer
+			// (taken), which the post season lists after the picks.
+			NewCareerToTeamChoice(2);
+			Step(KeyCode.Return, "Career_ContractCommitmentHandler");
+			Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
+			Step(KeyCode.Return, "MachPopupHandler");
+			TeamChosenToHub();
+			List<TeamContractDisplay> contracts = null;
+			for (int race = 0; race < 24 && contracts == null; race++)
+			{
+				if (SimulateRace("Career_ContractCommitmentHandler", true).Last() != "Career_ContractCommitmentHandler") continue;
+				contracts = InCareer(cp => cp.GetTeamContracts(LeagueType.TRUCK));
+				if (contracts.Count <= 3) { contracts = null; PopupsToHub(null, true); }
+			}
+			Assert.NotNull(contracts);
+			// Right along the list's three slots to its last contract, the special offer's team; Enter takes it.
+			IMachScreen list = BootedGame.ScreenOf("Career_ContractCommitmentHandler");
+			for (int i = 1; i < contracts.Count; i++) BootedGame.Press(KeyCode.RightArrow);
+			ITeamDisplay offer = contracts.Last().team;
+			Assert.Equal(offer.id, list.GetValue<DORNEMEX.UI.Screens.Career_ContractCommitment.TeamJoinParams>("GetSelectedPayload").team_to_join);
+			Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
+			Step(KeyCode.Return, "MachPopupHandler");
+			PopupsToHub();
+			Assert.Equal(offer.teamName, InCareer(cp => cp.GetCareerPlayerState().GetJoinedTeamByLeague(LeagueType.TRUCK).teamName));
+			LeaveHub();
 		}
 	}
 

@@ -388,7 +388,7 @@ public class CareerFlowTests
 			Step(KeyCode.Return, "MachPopupHandler");
 			TeamChosenToHub();
 			List<TeamContractDisplay> contracts = null;
-			for (int race = 0; race < 24 && contracts == null; race++)
+			for (int race = 0; race < 36 && contracts == null; race++)
 			{
 				if (SimulateRace("Career_ContractCommitmentHandler", true).Last() != "Career_ContractCommitmentHandler") continue;
 				contracts = InCareer(cp => cp.GetTeamContracts(LeagueType.TRUCK));

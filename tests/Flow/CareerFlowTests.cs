@@ -127,13 +127,13 @@ public class CareerFlowTests
 	}
 
 	/// <summary>
-	/// From the main menu, a new career by Custom Start in the series right of the first (the Career
+	/// From the main menu, a new career by Custom Start in the series <paramref name="series"/> Rights along its list (the Career
 	/// tile, Custom Start, the series, Start My Career, the creator with a first name typed, the
 	/// series' news and agent, joining a team), to the hub over its incentive offer and tutorial.
 	/// </summary>
-	static void NewCareerToHub()
+	static void NewCareerToHub(int series = 1)
 	{
-		NewCareerToTeamChoice();
+		NewCareerToTeamChoice(series);
 		Step(KeyCode.Return, "Career_ContractCommitmentHandler");
 		Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
 		Step(KeyCode.Return, "MachPopupHandler");
@@ -382,11 +382,7 @@ public class CareerFlowTests
 			// A Truck career whose races' tweets are all complimented: once two drivers are friends
 			// (reputation 2) a season's fourth race earns its fourth pick and a team's special offer
 			// (taken), which the post season lists after the picks.
-			NewCareerToTeamChoice(2);
-			Step(KeyCode.Return, "Career_ContractCommitmentHandler");
-			Step(KeyCode.Return, "Career_TeamMemberReplacementSelectionHandler");
-			Step(KeyCode.Return, "MachPopupHandler");
-			TeamChosenToHub();
+			NewCareerToHub(2);
 			List<TeamContractDisplay> contracts = null;
 			for (int race = 0; race < 36 && contracts == null; race++)
 			{

@@ -45,6 +45,7 @@ public class AnimatedVisualComponent : VisualComponent
 			}
 			if (this.m_anim != null)
 			{
+				yield return null;
 				while (this.m_anim.IsInTransition(0))
 				{
 					yield return this;

@@ -137,8 +137,10 @@ internal class CIntPtrValueFileService : IIntPtrValueFileService {
     if (vfw != null) {
       vfw.NotifyDestroy();
     }
-    // This runs even for a NULL handle, which the manufacturer never registered.
-    m_hm.DestroyHandle( p );
+    // The NULL handle was never registered by the manufacturer, so it is not destroyed.
+    if (p != m_hm.GetNULL()) {
+      m_hm.DestroyHandle( p );
+    }
   }
 
   IntPtr IIntPtrValueFileService.TryTrackInfoTable( string name ) {

@@ -423,8 +423,8 @@ public class CRecordProvider: NHostData.IRecordProvider, DORNEMEX.Game.IRaceReco
 	}
 
 	/// <summary>
-	/// Builds the zero-based place-to-car table; it relies on the sanity test because a failed
-	/// assert does not stop execution.
+	/// Builds the zero-based place-to-car table; cars without a usable finish place are skipped
+	/// because a failed assert does not stop execution.
 	/// </summary>
 	public void ConsolidateRaceResults() {
 		DORNEMEXDebug.Assert(PhysDLL.GetRaceMode()==PhysType.RaceMode.RM_RACE, "Current mode is not race mode");
@@ -439,7 +439,13 @@ public class CRecordProvider: NHostData.IRecordProvider, DORNEMEX.Game.IRaceReco
 
 		for(int i=0;i<m_carinfo.Length;i++) {
 			CarInfo c=m_carinfo[i];
+			if(c.finish_info==null) {
+				continue;
+			}
 			int p=c.finish_info.finish_place-1;
+			if(p<0 || p>=m_car_by_place.Length) {
+				continue;
+			}
 			m_car_by_place[p]=i;
 		}
 	}

@@ -388,7 +388,9 @@ public class CarAppearanceLoader
         Object.DestroyImmediate(appearance.matmap, true);
         // The generic car number icon is shared through UIAssetWarehouse and may be handed out to
         // many appearances, so destroying it here would break every other user of that sprite.
-        if (appearance.car_number_sprite != UIAssetWarehouse.GetGenericCarNumberIcon())
+        // Net custom appearances take their number sprite from the shared career number list, so
+        // it is kept as well.
+        if (!CarAppearanceId.IsNetCustomAppearanceId(appearanceId) && appearance.car_number_sprite != UIAssetWarehouse.GetGenericCarNumberIcon())
         {
             Object.DestroyImmediate(appearance.car_number_sprite, true);
         }

@@ -110,8 +110,8 @@ class CarCollisionSetupData
 
     public void AddCollisionVolumes(GameObject g, PxObject px, DORNEMEXWallScrapeClient wsc)
     {
-        // With no scrape client the colliders get the empty tag.
-        string tag_name = wsc != null ? wsc.GetNoWallSkidTagName() : string.Empty;
+        // With no scrape client the colliders get the built-in Untagged tag.
+        string tag_name = wsc != null ? wsc.GetNoWallSkidTagName() : "Untagged";
 
         // Create game object for collider spheres where skids are always disabled.
         GameObject sphere_parent_noskids = create_sphere_parent(g, "sphere_colliders_no_wall_skid");

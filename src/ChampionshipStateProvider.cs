@@ -260,7 +260,7 @@ public class ChampionshipStateProvider : GameStateDelegator, IMemCardSavable, IC
 			m_save.championshipSeasons.RemoveAt( idx_of_season_in_data );
 		}
 
-		if ( season_is_active ) {
+		if ( season_is_active || season_exists_in_data ) {
 			if ( season_slot_idx == m_current_season_slot_idx ) {
 				SetState( new PreSelectionState() );
 			}
@@ -324,9 +324,11 @@ public class ChampionshipStateProvider : GameStateDelegator, IMemCardSavable, IC
 
 				if ( !get_championship_state( c_season.seasonSlotIdx ).NotifyLoad( c_season.saveData ) ) {
 					yield return false;
+					yield break;
 				}
 
 				yield return true;
+				yield break;
 			}
 		}
 

@@ -497,7 +497,7 @@ namespace DORNEMEX
             for(int i = 0; i < mats.Length; i++)
             {
               // The submesh index is taken as the material slot index.
-              if(mats[i].shader.name == SPOILER_SHADER_NAME)
+              if(mats[i] != null && mats[i].shader.name == SPOILER_SHADER_NAME)
               {
                 m_car_spoilers.Add(new CarSpoiler{
                   m_car_blender = blender,

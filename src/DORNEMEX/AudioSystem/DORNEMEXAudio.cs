@@ -628,9 +628,10 @@ namespace DORNEMEX.AudioSystem
          public static void Start (Ramp ramp, string name, float duration, Action<float> func)
          {
             // Starting a ramp whose earlier run has finished but not yet been removed would
-            // otherwise collide with the stale entry in Add. A ramp that is still running is not
-            // removed here.
+            // otherwise collide with the stale entry in Add. A ramp that is still running is
+            // stopped before it is added again.
             stop_and_clear_finished_ramps ();
+            Stop (ramp);
 
             // A zero duration would divide by zero, so such a ramp skips progress and calls back
             // with 1 on its first tick.
@@ -701,10 +702,11 @@ namespace DORNEMEX.AudioSystem
 
             if (0 == m_running_ramps.Count) return;
 
-            // Ramps stopped from inside a callback during this loop would change the collection
-            // being iterated. Only finished ramps go through the deferred list.
+            // The keys are copied first, so ramps stopped or started from inside a callback during
+            // this loop do not change the collection being iterated.
             foreach (var ramp in m_running_ramps.Keys)
             {
+               if (!m_running_ramps.ContainsKey (ramp)) continue;
                var d = m_running_ramps [ramp];
                if (d.paused)
                {

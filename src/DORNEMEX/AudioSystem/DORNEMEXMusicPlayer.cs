@@ -38,6 +38,7 @@ namespace DORNEMEX.AudioSystem
 
         // vars  
         DORNEMEXAudio.Ramp m_ramp = new DORNEMEXAudio.Ramp("MUSIC PLAYER");
+        Action m_ramp_finished_func;
         PlaybackState m_playback_state = PlaybackState.STOPPED;
         
         DORNEMEXAudioEvent m_music_event = new DORNEMEXAudioEvent();
@@ -157,12 +158,14 @@ namespace DORNEMEX.AudioSystem
             float v2 = target_volume;
 
             m_ramp.Stop();
+            m_ramp_finished_func = finished_func;
             m_ramp.Start(ramp_time, (t) =>
             {
                 var new_volume = Mathf.Clamp01(Mathf.Lerp(v1, v2, t));
                 m_music_event.volume = new_volume;
                 if (Mathf.Approximately(new_volume, target_volume))
                 {
+                    m_ramp_finished_func = null;
                     if (finished_func != null)
                         finished_func();
                 }
@@ -232,6 +235,10 @@ namespace DORNEMEX.AudioSystem
                 return;
 
             m_ramp.Stop();
+            Action pending_ramp_func = m_ramp_finished_func;
+            m_ramp_finished_func = null;
+            if (pending_ramp_func != null)
+                pending_ramp_func();
             m_music_event.DestroyInstance();
 
             switch (m_playback_state)

@@ -254,10 +254,8 @@ namespace DORNEMEX.AudioSystem
 
             // music
             if (DORNEMEXAudio.musicPlayer.IsPlaying())
-                DORNEMEXAudio.musicPlayer.Pause(ramp_time: 2.0f, 
-                    callback: m_audio_event.Play);
-            // Plays right away even while music fades out. The Pause callback then calls Play a
-            // second time once the fade ends.
+                DORNEMEXAudio.musicPlayer.Pause(ramp_time: 2.0f);
+            // Plays right away, also while music fades out, and only here.
             m_audio_event.Play();
 
             // snapshots

@@ -153,8 +153,8 @@ namespace DORNEMEX
 
             for (int i = 0; i < 5; ++i)
             {
-                // A type with zero tracks has 0 == 0, so its award fires too.
-                if (num_total_tracks_by_type[i] == num_wins_at_track_type[i])
+                // A type with zero tracks is skipped, so its award does not fire.
+                if (num_total_tracks_by_type[i] > 0 && num_total_tracks_by_type[i] == num_wins_at_track_type[i])
                 {
                     var track_type = (TrackData.TrackType)i;
                     if (i == (int)TrackData.TrackType.DIRT)

@@ -445,8 +445,16 @@ namespace DORNEMEX
             if (Instance.m_loaded_appearances.TryGetValue(id, out ed))
             {
                 CarAppearanceLoader.DestroyCarAppearance(ed);
-                // Only the given key is removed.
+                // The given key and any other key that maps to the same appearance are removed.
                 Instance.m_loaded_appearances.Remove(id);
+                List<CarAppearanceId> keys = new List<CarAppearanceId>();
+                foreach (var kvp in Instance.m_loaded_appearances)
+                {
+                    if (kvp.Value == ed)
+                        keys.Add(kvp.Key);
+                }
+                for (int e = 0; e < keys.Count; e++)
+                    Instance.m_loaded_appearances.Remove(keys[e]);
             }
         }
 

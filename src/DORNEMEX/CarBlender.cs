@@ -695,7 +695,7 @@ namespace DORNEMEX
                     m_last_replay_blend = null;
                     ResetBlends();
                 }
-                else
+                else if(!v)
                 {
                     m_is_replay = false;
                 }

@@ -380,6 +380,16 @@ namespace DORNEMEX.CarManager
 
         void OnDestroy()
         {
+            // Either global may already be gone when the scene unloads, and its event with it.
+            if (DORNEMEXProviderManager.GetGlobal() != null)
+            {
+                DORNEMEXProviderManager.GetGlobal().GetPitTasksProvider().DamageRepaired -= cb_damage_repaired;
+            }
+            if (m_chassis_changer != null && TimeOfDayToggle.GetGlobal() != null)
+            {
+                TimeOfDayToggle.GetGlobal().TimeOfDayUpdateEvent -= update_tod;
+            }
+
             if (m_mat_manager != null)
             {
                 m_mat_manager.DestroyMaterials();

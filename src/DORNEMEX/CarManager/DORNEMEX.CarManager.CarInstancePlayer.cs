@@ -339,8 +339,9 @@ namespace DORNEMEX.CarManager
                     RaceCameras.RaceCameraPackage>.Instance.GetCamera(cur_viewport_idx);
             // Always detached first, so a hidden hood leaves no stale motion-vector draw on the
             // camera.
-            cam.RemoveCommandBuffer(CameraEvent.BeforeImageEffectsOpaque,
-                    m_hood_motion_vector_commands);
+            if (m_hood_motion_vector_commands != null)
+                cam.RemoveCommandBuffer(CameraEvent.BeforeImageEffectsOpaque,
+                        m_hood_motion_vector_commands);
             
             if (is_vis && cam_prop.IsFocusCarCockpitVisible() ) {
                 draw_hood(cam);

@@ -192,7 +192,7 @@ public class TireLoader
                                                               tire.lowSpeedMaterial,
                                                               tire.highSpeedMaterial);
 
-            m_tires_list[league].tires[j] = t;
+            m_tires_list[m_tires_list.Count - 1].tires[j] = t;
         }
     }
 

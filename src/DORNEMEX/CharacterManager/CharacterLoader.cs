@@ -682,7 +682,8 @@ namespace DORNEMEX.CharacterManager
             // Moves the custom prefab into the saved slot. Clearing m_driver_custom is what makes
             // MakeAnimCharacter fall back to the saved prefab, and it keeps release_assets from
             // destroying it unless saved assets are included.
-            m_saved_character = m_driver_custom;
+            if (m_driver_custom != null)
+                m_saved_character = m_driver_custom;
             m_driver_custom = null;
         }
 

@@ -183,12 +183,12 @@ namespace DORNEMEX.CharacterManager
     }
 
     /// <summary>
-    /// The upper bound is exclusive, so the shape at upper_blend_shape itself is never looked at.
+    /// The upper bound is inclusive, so the shape at upper_blend_shape itself is also checked.
     /// The first positive value in the range is returned, and 60 is returned when none are set.
     /// </summary>
     private float get_selected_blendshape_from_range_amount(BlendShapeType lower_blend_shape, BlendShapeType upper_blend_shape)
     {
-      for (int i = (int)lower_blend_shape; i < (int)upper_blend_shape; ++i)
+      for (int i = (int)lower_blend_shape; i <= (int)upper_blend_shape; ++i)
       {
         if (BlendshapeVals[i] > 0.0f)
         {

@@ -144,8 +144,8 @@ namespace DORNEMEX {
 		}
 
 		/// <summary>
-		/// Returns null until loading has begun; a slot that is still null or failed is handed
-		/// straight to Instantiate.
+		/// Returns null until loading has begun, or while the requested slot is still null or
+		/// failed to load.
 		/// </summary>
 		public PlayableDirector StartCutScene(CSType type)
 		{
@@ -154,6 +154,9 @@ namespace DORNEMEX {
 			}
 
 			var original = m_lib[(int)type];
+			if (original == null) {
+				return null;
+			}
 			var created = Object.Instantiate(original);
 			created.name = remove_clone_from_name(created.name);
 			var director = created.GetComponent<PlayableDirector>();

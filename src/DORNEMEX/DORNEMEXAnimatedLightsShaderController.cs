@@ -27,6 +27,7 @@ namespace DORNEMEX
 
         private float[] m_last_v = new float[2];
         private int[] m_property_ids = new int[3];
+        private DORNEMEXRaceMessageRelayer m_relayer;
 
         void Start()
         {
@@ -40,7 +41,16 @@ namespace DORNEMEX
 
             // Updates are driven by the race relayer tick rather than Unity's Update, so the blink
             // follows game ticks.
-            MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance.e_OnUpdate += update;
+            m_relayer = MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance;
+            m_relayer.e_OnUpdate += update;
+        }
+
+        void OnDestroy()
+        {
+            if (m_relayer != null)
+            {
+                m_relayer.e_OnUpdate -= update;
+            }
         }
 
         void OnValidate()

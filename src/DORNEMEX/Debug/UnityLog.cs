@@ -70,7 +70,7 @@ namespace DORNEMEX.Debug
 			HumanReadableFormatter.AddFields(sb, fields);
 
 			var f = get_nocontext_log_f(l);
-			f(sb.ToString());
+			f("{0}", sb.ToString());
 		}
 
 

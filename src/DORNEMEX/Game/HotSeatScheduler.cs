@@ -51,7 +51,7 @@ namespace DORNEMEX.Game
 			// An empty shortlist leaves no index to pick.
 			List<IHotSeat> shortlist = find_hot_seats_by_rank(rank, hot_seat_list);
 
-			int high = shortlist.Count - 1;
+			int high = shortlist.Count;
 			int result = UnityEngine.Random.Range(0, high);
 
 			return shortlist[result];
@@ -86,7 +86,7 @@ namespace DORNEMEX.Game
 
 		public IHotSeat MakeRandomHotSeat(int rank, ITeamInfo team)
 		{
-			int random_persona = team.members.Count - 1;
+			int random_persona = team.members.Count;
 			// The replaced driver is drawn from the team's members, so the team needs at least one
 			// member.
 			IPersona to_replace = team.members[UnityEngine.Random.Range(0, random_persona)];

@@ -637,7 +637,7 @@ public class RelationManager
 
 	/// <summary>
 	/// Returns false without changing anything if the data is not from GetRelationManagerSaveData.
-	/// Add throws on a duplicate id, so scores that are already present will fail the load.
+	/// Scores already held are replaced by the saved ones.
 	/// </summary>
 	public bool NotifyRelationManagerLoad( object data ) {
 		RivalManagerSaveable load = data as RivalManagerSaveable;
@@ -649,6 +649,7 @@ public class RelationManager
 		m_last_pleasantry_list = new List< IncidentPacket >();
 		m_recent_rival_list = new List< PersonaId >();
 		m_recent_friend_list = new List< PersonaId >();
+		m_relationship_scores.Clear();
 		for( int i = 0; i < load.relationship_scores.Length; ++i )
 			m_relationship_scores.Add( load.relationship_scores[ i ].personaId, load.relationship_scores[ i ].relationshipScore );
 		return true;

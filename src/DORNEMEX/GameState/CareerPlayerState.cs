@@ -384,8 +384,10 @@ namespace DORNEMEX.GameState
             m_awarded_practice_payout = false;
             if (race_results != null) {
                 update_momentum(race_results.GetPlayerResult(), league);
-                m_data.recentPosUpRaceTimeDelta = race_results.GetPlayerResult().PosUpRaceTimeDelta;
-                m_data.recentPosDownRaceTimeDelta = race_results.GetPlayerResult().PosDownRaceTimeDelta;
+                if (race_results.GetPlayerResult() != null) {
+                    m_data.recentPosUpRaceTimeDelta = race_results.GetPlayerResult().PosUpRaceTimeDelta;
+                    m_data.recentPosDownRaceTimeDelta = race_results.GetPlayerResult().PosDownRaceTimeDelta;
+                }
             }
         }
         void ICareerPlayerStateController.NotifyReadyToRace() {
@@ -418,7 +420,7 @@ namespace DORNEMEX.GameState
         /// the custom team path, and before participation is reset.
         /// </summary>
         void ICareerPlayerStateController.NotifyStartPostSeason() {
-            if (m_data.isInHotSeatSeason && m_data.hotSeatTeams.Count == 0) {
+            if (m_data.isInHotSeatSeason && m_data.hotSeatTeams.Count == 0 && m_mod_data.hotSeatsThisSeason.Count > 0) {
                 int index = UnityEngine.Random.Range(0, m_mod_data.hotSeatsThisSeason.Count);
                 m_data.hotSeatTeams.Add(m_mod_data.hotSeatsThisSeason[index].hotSeat.team.id);
             }
@@ -635,6 +637,24 @@ namespace DORNEMEX.GameState
                     inactive_player_team = player_owned_team;
                 }
                 m_mod_data.currentTeams.Add(inactive_player_team);
+            }
+            m_mod_data.teamsDuringSeason = new List<ITeamDisplay>(csts.teamsDuringSeason.Length);
+            for (int team_idx = 0; team_idx < csts.teamsDuringSeason.Length; team_idx++) {
+                TeamDisplaySaveable saved_team = csts.teamsDuringSeason[team_idx];
+                ITeamDisplay recent_team;
+                if (saved_team.isPlayerOwned) {
+                    recent_team = m_mod_data.playerOwnedTeams.GetByLeague(saved_team.league);
+                } else {
+                    ITeamInfo recent_info = p.team_manager.FindTeamById(saved_team.id);
+                    recent_team = new TeamDisplay(recent_info, p.sponsor_manager.GetSponsorByTeam(recent_info));
+                    for (int member_idx = recent_team.members.Count - 1; member_idx >= 0; member_idx--) {
+                        if (System.Array.IndexOf(saved_team.memberIds, recent_team.members[member_idx].id) < 0) {
+                            recent_team.members.RemoveAt(member_idx);
+                        }
+                    }
+                    recent_team.members.Add(GSProxy.gameState.GetGameDataProvider().personaList.GetById(PersonaId.CAREER_PERSONA_ID));
+                }
+                m_mod_data.teamsDuringSeason.Add(recent_team);
             }
             if (csts.hotSeat != null) {
                 // The league comes from the saved Data, not from m_data.

@@ -576,6 +576,11 @@ namespace DORNEMEX.GameState
             update_incentive(pr);
 
             Incentive updated_incentive = cpsc.GetIncentive(league);
+            if (updated_incentive == null)
+            {
+                m_incentive_result_display = null;
+                return;
+            }
             for (int goal_idx = 0; goal_idx < updated_incentive.goals.Count; ++goal_idx)
             {
                 // Assumes the updated incentive has the same goal count as the initial one. More
@@ -651,7 +656,11 @@ namespace DORNEMEX.GameState
             {
                 ICareerPlayerStateController cpsc = m_career_player_state;
                 LeagueType league = get_current_league();
-                cpsc.GetIncentive(league).UpdateIncentive(pr);
+                Incentive incentive = cpsc.GetIncentive(league);
+                if (incentive != null)
+                {
+                    incentive.UpdateIncentive(pr);
+                }
             }
         }
 

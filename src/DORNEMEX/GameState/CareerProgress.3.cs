@@ -24,10 +24,10 @@ namespace DORNEMEX.GameState {
             switch(department_type) {
                 case TeamDepartmentType.TDT_ENGINE:
                     // Engine and radiator damage count double for the engine department. Example:
-                    // engine damage 0.5 with the rest at 0 gives 1.0 / 4 = 0.25 of max_damage.
+                    // engine damage 0.5 with the rest at 0 gives 1.0 / 6, about 0.17 of max_damage.
                     damage_factor = (damage_report.damage_engine + damage_report.damage_radiator) * 2f + 
                         damage_report.damage_aero + damage_report.damage_chassis;
-                    damage_factor /= 4f;
+                    damage_factor /= 6f;
                     return DORNEMEXMath.Map(0f, 1f, 0f, max_damage, damage_factor);
                 case TeamDepartmentType.TDT_AERODYNAMICS:
                     // Aero damage counts double here; the divisor 5 is the sum of the weights, so

@@ -538,6 +538,7 @@ namespace DORNEMEX.GameState {
                 controller.SetTeamPick(league, options[0].team.id, i);
               } else {
                 controller.RemoveTeamPickSlot(league, i);
+                i--;
               }
             }
           }

@@ -35,8 +35,8 @@ namespace DORNEMEX.GameState {
         }
 
         public void AddFans(int amt) {
-            m_fans += amt;
-            m_fans = clamp_to_max (m_fans);
+            long sum = (long)m_fans + amt;
+            m_fans = sum < 0 ? 0 : clamp_to_max (sum > MAX_FANS ? MAX_FANS : (int)sum);
         }
 
 		//______________________________________________________________

@@ -1504,7 +1504,7 @@ namespace DORNEMEX.GameState {
 
                     int championshipPoints = ( temp_points_standings_init[i].championshipPoints + ( direction * eventResultTotal.championshipPoints ) );
                     int playoffPoints = ( temp_points_standings_init[i].playoffPoints + ( direction * eventResultTotal.playoffPoints ) );
-                    int unappliedPlayoffPoints = ( temp_points_standings_init[i].unappliedPlayoffPoints + eventResultTotal.unappliedPlayoffPoints );
+                    int unappliedPlayoffPoints = ( temp_points_standings_init[i].unappliedPlayoffPoints + ( direction * eventResultTotal.unappliedPlayoffPoints ) );
                     int totalWins = ( temp_points_standings_init[i].totalWins + ( direction * eventResultTotal.totalWins ) );
                     int winsInCurrentBracket = ( temp_points_standings_init[i].winsInCurrentBracket + ( direction * eventResultTotal.winsInCurrentBracket ) );
 

@@ -122,17 +122,18 @@ namespace DORNEMEX.GameState
         }
 
         /// <summary>
-        /// Expects the entry added last. The decrement undoes the increment that
-        /// add_finish_position made for a win.
+        /// Expects the entry added last. The streak is then recounted from the remaining entries,
+        /// so it matches what add_finish_position built before the removed entry.
         /// </summary>
         private void remove_finish_position(int event_idx)
         {
-            if (m_finish_positions[event_idx] == FIRST_PLACE_IDX)
-            {
-                m_win_streak -= 1;
-            }
-
             m_finish_positions.RemoveAt(event_idx);
+
+            m_win_streak = 0;
+            for (int i = m_finish_positions.Count - 1; i >= 0 && m_finish_positions[i] == FIRST_PLACE_IDX; --i)
+            {
+                m_win_streak += 1;
+            }
         }
 
         private void update_is_in_chase(ISeasonProgress season_progress, ISeasonInfo season_info,
@@ -229,7 +230,7 @@ namespace DORNEMEX.GameState
             int furthest_bracket_reached_idx = participant_season_info.furthestBracketReachedIdx;
             int current_event_idx = (!season_progress.IsSeasonFinished() ?
                                      season_progress.GetCurrentEventIdx() :
-                                     season_info.seasonEventList.Count - 1);
+                                     season_info.seasonEventList.Count);
 
             if (!look_at_next_event)
             {

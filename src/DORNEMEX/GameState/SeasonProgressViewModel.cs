@@ -154,7 +154,7 @@ namespace DORNEMEX.GameState
 				if(season_progress.IsSeasonFinished())
 				{
 					var last_bracket_idx = m_bracket_snapshots.Count - 1;
-					var out_of_bounds_bracket_idx = m_bracket_snapshots.Count;
+					var out_of_bounds_bracket_idx = season_info.seasonBracketList.Count;
 					var last_bracket_standings = m_bracket_snapshots[last_bracket_idx].standings;
 					// Passing an index one past the last bracket makes
 					// create_future_bracket_snapshot show exactly one driver, the champion.
@@ -259,13 +259,13 @@ namespace DORNEMEX.GameState
 				points_sorted_display_standings.Sort(sort_by_chase_bracket);
 				var num_drivers_in_bracket			= season_info.seasonBracketList[bracket_idx].numChaseDrivers;
 				// Converts an absolute bracket index into a snapshot slot. next_bracket_idx is a
-				// slot index, not a bracket index, yet it is passed on as a bracket index below.
+				// slot index, and the preview is given the matching bracket index bracket_idx + 1.
 				var bracket_offset_for_state		= bracket_idx - m_first_playoff_bracket;
 				var next_bracket_idx				= bracket_offset_for_state + 1;
 				// Only the active playoff bracket and the preview of the one after it are
 				// refreshed. Older snapshots keep their values.
 				m_bracket_snapshots[bracket_offset_for_state].standings		= points_sorted_display_standings.GetRange(0, num_drivers_in_bracket);
-				m_bracket_snapshots[next_bracket_idx].standings				= create_future_bracket_snapshot(season_progress, season_info, points_sorted_display_standings, next_bracket_idx);
+				m_bracket_snapshots[next_bracket_idx].standings				= create_future_bracket_snapshot(season_progress, season_info, points_sorted_display_standings, bracket_idx + 1);
 			}
 		}
 
@@ -341,7 +341,7 @@ namespace DORNEMEX.GameState
 					points_sorted_standings[i].championshipPoints,
 					points_sorted_standings[i].playoffPoints,
 					points_sorted_standings[i].unappliedPlayoffPoints,
-					points_sorted_standings[i].championshipPoints - (i > next_bracket_idx_chase_cutoff ? eliminated_driver_cutoff_points : championship_points),
+					points_sorted_standings[i].championshipPoints - (participant_to_bracket_position[driver.participantId] > next_bracket_idx_chase_cutoff ? eliminated_driver_cutoff_points : championship_points),
 					should_display_wins_toward_bracket,
 					should_display_points_behind_leader
 				));

@@ -88,6 +88,8 @@ namespace DORNEMEX.GameState
 				careerDifficulty	= d.careerDifficulty;
 				raceLength			= d.raceLength;
 				wearFactor			= d.wearFactor;
+				playerTireWear		= d.playerTireWear;
+				playerTireWearGripFalloff	= d.playerTireWearGripFalloff;
 				flag 				= d.flag;
 				enableStages		= d.enableStages;
 			}
@@ -100,6 +102,8 @@ namespace DORNEMEX.GameState
 					careerDifficulty  == d.careerDifficulty &&
 					raceLength		  == d.raceLength &&
 					wearFactor		  == d.wearFactor &&
+					playerTireWear	  == d.playerTireWear &&
+					playerTireWearGripFalloff == d.playerTireWearGripFalloff &&
 					flag			  == d.flag &&
 					enableStages	  == d.enableStages);
 			}

@@ -27,12 +27,16 @@ namespace DORNEMEX.GameState
 
 		private static int clamp_to_max(int m)
 		{
-			// Negative results also map to the cap, so a sum that wraps past int.MaxValue still
-			// ends at 999,999,999.
-			if(m < 0 || m > MAX_MONEY)
+			// Results above the cap map to 999,999,999; a balance below zero stays as it is.
+			if(m > MAX_MONEY)
 				return MAX_MONEY;
 
 			return m;
+		}
+
+		private static int clamp_sum(long m)
+		{
+			return (int)System.Math.Min(m, (long)MAX_MONEY);
 		}
 
 		private void clamp_money_vars()
@@ -48,9 +52,9 @@ namespace DORNEMEX.GameState
 
 		public void AddMoney(int amt)
 		{
-			m_balance += amt;
+			m_balance = clamp_sum((long)m_balance + amt);
 			// Total earnings counts every amount added, regardless of later spending.
-			m_total_earnings += amt;
+			m_total_earnings = clamp_sum((long)m_total_earnings + amt);
 
 			clamp_money_vars();
 		}
@@ -67,8 +71,8 @@ namespace DORNEMEX.GameState
 
 		public int CalculateMoneySum(int valueA, int valueB)
 		{
-			int result = valueA + valueB;
-			return clamp_to_max(result);
+			long result = (long)valueA + valueB;
+			return clamp_sum(result);
 		}
 
 		/////////////////////////////

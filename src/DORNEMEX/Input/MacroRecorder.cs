@@ -68,9 +68,7 @@ namespace DORNEMEX.Input {
 					int off_clock = m_clock - m_start_t;
 
 					if (off_clock >= m_list[m_playback_idx].t) {
-						// Between entries src passes through unchanged. Recorded input overrides
-						// it only on the ticks when an entry fires.
-						src.Copy(m_list[m_playback_idx].vcs);
+						// Each entry stays applied on every tick until the next entry fires.
 						++m_playback_idx;
 
 						if (m_playback_idx == m_list.Count) {
@@ -78,6 +76,8 @@ namespace DORNEMEX.Input {
 							m_start_t = m_clock; //loop
 						}
 		            }
+					int cur_idx = (m_playback_idx == 0 ? m_list.Count : m_playback_idx) - 1;
+					src.Copy(m_list[cur_idx].vcs);
 		        }
 		        return src;
 

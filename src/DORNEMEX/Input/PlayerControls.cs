@@ -480,7 +480,7 @@ namespace DORNEMEX.Input {
       game.SetButton(GameDigitalControlType.FREE_SHIFT_5,     virt.GetButton(ControllerDigitalControlType.SHIFT_5));
 
       game.SetButton(GameDigitalControlType.BLIMP_R_BUMPER,      virt.GetButton(ControllerDigitalControlType.R_BUMPER) || virt.GetButton(ControllerDigitalControlType.BLIMP_R_BUMPER));
-      game.SetButton(GameDigitalControlType.BLIMP_L_BUMPER,      virt.GetButton(ControllerDigitalControlType.TOGGLE_MIRROR) || virt.GetButton(ControllerDigitalControlType.BLIMP_L_BUMPER));
+      game.SetButton(GameDigitalControlType.BLIMP_L_BUMPER,      virt.GetButton(ControllerDigitalControlType.L_BUMPER) || virt.GetButton(ControllerDigitalControlType.BLIMP_L_BUMPER));
       game.SetButton(GameDigitalControlType.BLIMP_DPAD_LEFT,     virt.GetButton(ControllerDigitalControlType.DPAD_LEFT));
       game.SetButton(GameDigitalControlType.BLIMP_DPAD_RIGHT,    virt.GetButton(ControllerDigitalControlType.DPAD_RIGHT));
       game.SetButton(GameDigitalControlType.BLIMP_DPAD_UP,       virt.GetButton(ControllerDigitalControlType.DPAD_UP));

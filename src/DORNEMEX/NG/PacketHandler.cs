@@ -61,8 +61,8 @@ namespace DORNEMEX.NG
 
         void ISyncPointHandler.RequestSyncPoint(SyncPointType t)
         {
-            // Rally starts request an 8000 ms lead; every other sync point type requests 5000 ms.
-            int default_sync_point_ms = (t == SyncPointType.SP_RALLY_START) ? 8000 : 5000;
+            // Race starts request an 8000 ms lead; every other sync point type requests 5000 ms.
+            int default_sync_point_ms = (t == SyncPointType.RaceStart) ? 8000 : 5000;
             m_sync_id = PhysDLL.MultiRequestNewSyncPoint(default_sync_point_ms);
         }
 

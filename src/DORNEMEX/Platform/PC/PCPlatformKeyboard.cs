@@ -16,6 +16,10 @@ namespace DORNEMEX.Platform.PC {
             m_result = new PlatformKeyboardResult();
             m_h = new UI.Screens.Popups.PCTextInputPopup.PCTextInputPopupHandler(UI.MachUI.HandlerAction.HA_CONFIRM, title, description, max_length);
             yield return UI.MachUI.MachUIWindowManager.DoScreen(m_h);
+            if (m_h == null) {
+                // CancelKeyboard already set the result.
+                yield break;
+            }
 
             var ret = m_h.GetReturnValue();
             if (ret.canceled) {

@@ -91,9 +91,9 @@ namespace DORNEMEX
 
         static GameObject get_car_go_by_pos(DORNEMEXPhysXProvider px, int pos, int car_count)
         {
-            // The place is clamped before the search. The upper bound is car_count + 1, one past
-            // the last place, and that value can find no car and yield index -1.
-            pos = DORNEMEXMath.iBound(pos, 1, car_count + 1);
+            // The place is clamped before the search. The upper bound is car_count, the last
+            // place.
+            pos = DORNEMEXMath.iBound(pos, 1, car_count);
 
             var car_idx = find_car_by_pos(px, pos, car_count);
             return px.GetCarGameObject(car_idx);

@@ -1506,8 +1506,8 @@ namespace DORNEMEX.UI
 
     void create_fake_race_return()
     {
-      int currentEvtIndex = SeasonProgressUtil.GetValidPreviousEventIndex();
-      // A negative previous index falls back to the first event.
+      int currentEvtIndex = SeasonProgressUtil.GetValidCurrentEventIndex();
+      // A negative index falls back to the first event.
       IEventInfo nextEvent = GSProxy.gameState.GetSeasonProgress().GetSeasonInfo().seasonEventList[currentEvtIndex < 0 ? 0 : currentEvtIndex].eventInfo;
       TrackId trackId = nextEvent.track.id;
 

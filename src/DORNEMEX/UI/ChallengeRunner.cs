@@ -247,7 +247,10 @@ namespace DORNEMEX.UI
         {
             GSProxy.ClearCacheWinsAtCurrentTrack();
 
-            AwardManager.CheckForGenericAwards(m_race_return.GetPlayerResult());
+            if (m_race_return != null)
+            {
+                AwardManager.CheckForGenericAwards(m_race_return.GetPlayerResult());
+            }
 
             yield return MemCardSystem.Save();
         }

@@ -360,9 +360,9 @@ public static class UIRaceEntryPoint
 
             DORNEMEXOptionsHub.GetGlobal().Destroy();
 
-            // Checks the singleton, not the local, so character_manager is null here if an
-            // instance already existed before the race.
-            if( BaseSingleton<CharacterManager.CharacterManager>.isInstantiated )
+            // Checks the local, so only an instance created above is cleaned up; one that
+            // existed before the race is left alone.
+            if( character_manager != null )
             {
                 yield return character_manager.CleanUp();
                 character_manager = null;

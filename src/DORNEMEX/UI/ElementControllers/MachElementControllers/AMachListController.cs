@@ -830,8 +830,11 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers {
                 // when the list moved.
                 if(m_list_keeps_selected_centered) {
                     play_decrement_arrow_anim();
-                    m_selected_data_idx = get_next_selectable_low_idx(m_selected_data_idx, 1);
-                    update_list_with_selected_as_center();
+                    int next_low_idx = get_next_selectable_low_idx(m_selected_data_idx, 1);
+                    if(next_low_idx > -1) {
+                        m_selected_data_idx = next_low_idx;
+                        update_list_with_selected_as_center();
+                    }
                 }
                 else if(m_selected_data_idx > m_low_selectable_edge_idx || m_list_loops) {
                     play_decrement_arrow_anim();

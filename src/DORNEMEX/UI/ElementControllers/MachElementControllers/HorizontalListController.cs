@@ -104,7 +104,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
 			bool success = base.update_scroll_window(display_low_idx, display_high_idx);
 			// Shifts the wrapper by whole bar widths for each visible entry before the window's
 			// low end; hidden entries take no space.
-			m_wrapper_attach_rect_transform.anchoredPosition = new Vector3(m_width_of_bars * find_count_from_top(display_low_idx), 0f, 0f);
+			m_wrapper_attach_rect_transform.anchoredPosition = new Vector3(-m_width_of_bars * find_count_from_top(display_low_idx), 0f, 0f);
 			return success;
 		}
 

@@ -49,7 +49,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers
             MachHorizontalMenuTwoLineButton button = GameObject.Instantiate(is_highlighted ? m_button_selected_prefab : m_button_deselected_prefab, p_xform);
             button.transform.position = Vector3.zero;
             button.transform.localScale = Vector3.one;
-            button.transform.position = new Vector3(x, 0, 0);
+            button.transform.localPosition = new Vector3(x, 0, 0);
             return button;
         }
 

@@ -27,7 +27,7 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers {
             MachHorizontalMenuButtonVisualElement button = GameObject.Instantiate( this.m_button_prefab, p_xform );
             button.transform.position = Vector3.zero;
             button.transform.localScale = Vector3.one;
-            button.transform.position = new Vector3( x, 0, 0 );
+            button.transform.localPosition = new Vector3( x, 0, 0 );
             return button;
         }
 

@@ -77,7 +77,7 @@ namespace DORNEMEX.UI.Elements
 				m_parent_canvas_group = GetComponentInParent<CanvasGroup>();
 			}
 			// Interactions are dropped while the parent CanvasGroup is not interactable.
-			if(!m_parent_canvas_group.interactable)
+			if(m_parent_canvas_group != null && !m_parent_canvas_group.interactable)
 			{
 				return;
 			}

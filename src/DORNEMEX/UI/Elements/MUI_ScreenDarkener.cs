@@ -23,6 +23,8 @@ namespace DORNEMEX.UI.Elements
         private float m_max = 1.0f;
         public float m_time = 1.0f;
 
+        private Coroutine m_fade;
+
         /// <summary>
         /// Fades from the current alpha, so reversing partway through does not jump. instantOn sets
         /// full alpha and skips the loop.
@@ -90,7 +92,11 @@ namespace DORNEMEX.UI.Elements
         {
     		if(darkenerList.Count == 0)
     		{
-    			StartCoroutine(fade_in(instantOn));
+    			if (m_fade != null)
+    			{
+    				StopCoroutine(m_fade);
+    			}
+    			m_fade = StartCoroutine(fade_in(instantOn));
             }
             darkenerList.Add(name);
     	}
@@ -104,7 +110,7 @@ namespace DORNEMEX.UI.Elements
     		
     		if(darkenerList.Count < 1)
     			{
-    				StartCoroutine(fade_out());
+    				m_fade = StartCoroutine(fade_out());
     			}
     		}
     	}

@@ -23,6 +23,8 @@ namespace DORNEMEX.UI.Elements
 
         private bool m_enabled = true;
 
+        private Coroutine m_fade;
+
         protected override void Element_Awake()
         {
             m_image = gameObject.GetComponent<Image>();
@@ -105,6 +107,19 @@ namespace DORNEMEX.UI.Elements
 
         private void clear_and_stop_fader()
         {
+            if (this == null)
+            {
+                ApplicationState.e_returning_to_screen -= clear_and_stop_fader;
+                ApplicationState.e_screen_returned_to -= start_fader;
+                return;
+            }
+
+            if (m_fade != null)
+            {
+                StopCoroutine(m_fade);
+                m_fade = null;
+            }
+
             faderList.Clear();
             // Alpha drops to zero immediately rather than fading, and UI input is forced back on.
             m_image.color = new Color(m_image.color.r, m_image.color.g, m_image.color.b, 0.0f);
@@ -157,7 +172,11 @@ namespace DORNEMEX.UI.Elements
 
             if (faderList.Count == 0)
             {
-                StartCoroutine(fade_in());
+                if (m_fade != null)
+                {
+                    StopCoroutine(m_fade);
+                }
+                m_fade = StartCoroutine(fade_in());
             }
 
             faderList.Add(name);
@@ -176,7 +195,11 @@ namespace DORNEMEX.UI.Elements
 
                 if (faderList.Count < 1)
                 {
-                    StartCoroutine(fade_out());
+                    if (m_fade != null)
+                    {
+                        StopCoroutine(m_fade);
+                    }
+                    m_fade = StartCoroutine(fade_out());
                 }
             }
         }

@@ -143,7 +143,10 @@ namespace DORNEMEX.UI.Elements
             if (!is_selectable && is_selected)
             {
                 is_selected = false;
-                m_anim.Play("Normal");
+                if (m_anim != null)
+                {
+                    m_anim.Play("Normal");
+                }
                 foreach (var toggle in verticalMenuElements)
                 {
                     toggle.OnDeselect();

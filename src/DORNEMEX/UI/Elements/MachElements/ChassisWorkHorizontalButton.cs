@@ -359,6 +359,7 @@ namespace DORNEMEX.UI.Elements.MachElements
 					}
 					else
 					{
+						m_engine_work_complete_checkmark.gameObject.SetActive(false);
 						m_engine_caret.SetActive(false);
 						// A non-null sprite is used as the signal that a worker was shown before,
 						// so the hide flag is only sent when there is something to hide.

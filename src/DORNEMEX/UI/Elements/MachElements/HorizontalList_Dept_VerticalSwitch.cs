@@ -181,6 +181,11 @@ namespace DORNEMEX.UI.Elements.MachElements
             gameObject.SetActive(m_data.IsVisible());
             if (m_data.IsEnabled())
             {
+                CanvasGroup canvas = GetComponent<CanvasGroup>();
+                if (canvas != null)
+                {
+                    canvas.alpha = 1f;
+                }
                 if (m_is_selected)
                 {
                     set_state_to_selected();

@@ -38,7 +38,9 @@ namespace DORNEMEX.UI.Elements.MachElements {
 		private void set_state_to_selected()
 		{
 			m_is_selected = true;
-			m_switch.OnSelected();
+			if (m_switch != null) {
+				m_switch.OnSelected();
+			}
 		}
 
 		/// <summary>
@@ -58,7 +60,9 @@ namespace DORNEMEX.UI.Elements.MachElements {
 		private void set_state_to_regular()
 		{
 			m_is_selected = false;
-			m_switch.OnDeselected();
+			if (m_switch != null) {
+				m_switch.OnDeselected();
+			}
 		}
 
         public override void SetData(IMachMenuButtonDisplayable data)

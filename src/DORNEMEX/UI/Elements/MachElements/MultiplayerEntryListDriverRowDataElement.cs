@@ -148,8 +148,8 @@ namespace DORNEMEX.UI.Elements.MachElements
 			m_multiplayer_idx	= -1;
 			m_is_enabled			= true;
 			m_is_selectable			= false;
-            // An AI row updated here is also flagged as a blank line.
-            m_is_blank_line         = true;
+            // An AI row updated here is not a blank line.
+            m_is_blank_line         = false;
 		}
 
 		//===============================================================

@@ -85,9 +85,9 @@ namespace DORNEMEX.UI.Elements.MachElements {
                 m_label_text.text = string.Empty;
             }
 
-            // Selected plays the highlight. Every other case plays normal, disabled included.
+            // Selected and enabled plays the highlight. Every other case plays normal, disabled included.
             if (m_should_update_visuals) {
-                if (m_is_selected) {
+                if (m_is_selected && (m_data == null || m_data.IsEnabled())) {
                     m_anim.Play(highlighted_anim);
                 } else if (!m_is_selected || !m_data.IsEnabled()) {
                     m_anim.Play(normal_anim);

@@ -37,6 +37,7 @@ namespace DORNEMEX.UI.Elements
                 {
                     m_state_checked[i].SetActive(false);
                     m_state_unchecked[i].SetActive(false);
+                    m_main_display[i].SetActive(i < total);
                     m_state_displayonly[i].SetActive(i < total);
                 }
             }

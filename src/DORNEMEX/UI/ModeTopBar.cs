@@ -151,7 +151,10 @@ namespace DORNEMEX.UI
 
         private void deactivate_header(int value)
         {
-            m_header_animators[value].gameObject.SetActive(false);
+            if (value >= m_curr_header_idx)
+            {
+                m_header_animators[value].gameObject.SetActive(false);
+            }
         }
 
         /// <summary>
@@ -207,20 +210,19 @@ namespace DORNEMEX.UI
         }
 
         /// <summary>
-        /// Pops two slots (separator and heading) and clamps at 0. The first pass deactivates the
-        /// slot at m_curr_header_idx, which is the next free one, not the last one used.
+        /// Pops two slots (separator and heading), deactivating each, and clamps at 0.
         /// </summary>
         public void ChangeLatestSubHeading(string new_sub_heading)
         {
             // remove the last two things we put in
             for (int i = 0; i < 2; i++)
             {
-                m_header_animators[m_curr_header_idx].gameObject.SetActive(false);
                 m_curr_header_idx--;
                 if (m_curr_header_idx < 0)
                 {
                     m_curr_header_idx = 0;
                 }
+                m_header_animators[m_curr_header_idx].gameObject.SetActive(false);
             }
 
             // need to shrink existing heading!

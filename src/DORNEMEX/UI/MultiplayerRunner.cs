@@ -649,13 +649,13 @@ namespace DORNEMEX.UI
             int nextEventIndex = 0;
             for (int i = 0; i < list_of_events.Count; ++i)
             {
-                if (list_of_events[i].track.id == raceReturn.TrackId)
+                if (raceReturn != null && list_of_events[i].track.id == raceReturn.TrackId)
                 {
                     // Skip past every event on the just-raced track, wrapping to index 0 at the
                     // end of the list. Events sharing a track sit next to each other after sorting
                     // by Compare, so this lands on the first event of the next track. If every
-                    // event in the list uses the same track, this loop never ends.
-                    while (list_of_events[i].track.id == raceReturn.TrackId)
+                    // event in the list uses the same track, this loop stops after one full pass.
+                    for (int n = 0; n < list_of_events.Count && list_of_events[i].track.id == raceReturn.TrackId; ++n)
                     {
                         i = (i + 1 >= list_of_events.Count) ? (0) : (i + 1); //0 is a valid index!
                         nextEventIndex = i;

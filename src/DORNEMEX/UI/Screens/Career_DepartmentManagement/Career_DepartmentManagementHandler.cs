@@ -69,13 +69,14 @@ namespace DORNEMEX.UI.Screens.Career_DepartmentManagement
         protected override IEnumerator mach_update()
         {
             bool should_exit = false;
-            // The wallet is read once when the loop starts and is never refreshed, so the
-            // affordability check below compares against the money held when the screen opened.
+            // The wallet is read again every frame, so the affordability check below compares
+            // against the money currently held.
             int wallet = get_career_progress().GetCareerPlayerState().GetMoney();
 
             while (should_exit == false)
             {
                 bool did_yield = false;
+                wallet = get_career_progress().GetCareerPlayerState().GetMoney();
                 // This is recomputed every frame because the selected levels can change through
                 // Left and Right input on the screen.
                 int total_cost = calculate_total_cost(m_desired_series, m_desired_bay_index);
@@ -211,11 +212,13 @@ namespace DORNEMEX.UI.Screens.Career_DepartmentManagement
                 {
                     m_screen.DoImmediateAction("SelectLeft");
                     update_description(m_desired_series, m_desired_bay_index);
+                    update_cost_display(m_desired_series, m_desired_bay_index);
                 }
                 else if(m_player_is_owner && m_input_state.RIGHT)
                 {
                     m_screen.DoImmediateAction("SelectRight");
                     update_description(m_desired_series, m_desired_bay_index);
+                    update_cost_display(m_desired_series, m_desired_bay_index);
                 }
 
                 if(!did_yield)

@@ -99,11 +99,14 @@ namespace DORNEMEX.UI.Screens.Career_EmployeeHire
                 m_list_controller.SetVisibleListSize(iter);
             }
 
-            // The count shown is the number of visible cards, which can be less than the number of
-            // applicants.
-            m_applicant_count.text = iter + " APPLICANTS";
-            // Selects the first applicant at start; an empty list throws here.
-            m_list_controller.Initialize(hireable_list_element, hireable_list_element[0].GetId(), m_anim_system);
+            // The count shown is the number of applicants, which can be more than the number of
+            // visible cards.
+            m_applicant_count.text = hireable_list_element.Count + " APPLICANTS";
+            // Selects the first applicant at start; an empty list is not initialized.
+            if (hireable_list_element.Count > 0)
+            {
+                m_list_controller.Initialize(hireable_list_element, hireable_list_element[0].GetId(), m_anim_system);
+            }
         }
 
         EmployeeCardDataElement create_hireable_employee_card_data(HireableEmployee emp_info, int wallet_total)

@@ -57,8 +57,8 @@ namespace DORNEMEX.UI.Screens.Career_EmployeeHire
         {
             base.mach_init();
 
-            // The post-season layout is shown only when this is not the popup version.
-            m_screen.DoImmediateAction<bool>("SetPostSeasonDisplay", !m_is_popup);
+            // The post-season layout is shown only when a post-season offset is set.
+            m_screen.DoImmediateAction<bool>("SetPostSeasonDisplay", m_post_season_wallet_offset != 0);
 
             ICareerProgress cp = get_career_progress();
             m_current_series = DORNEMEX.Types.InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetCurrentLeagueInfo().leagueType;

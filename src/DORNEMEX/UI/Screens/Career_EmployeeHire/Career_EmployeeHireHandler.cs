@@ -58,11 +58,11 @@ namespace DORNEMEX.UI.Screens.Career_EmployeeHire
                                 bool employee_was_hired = false;
                                 // Checks every prospect with a matching id. Duplicate ids could
                                 // add the employee twice, yet the cost is charged only once.
-                                foreach(Employee employee in career_progress.GetCareerPlayerState().GetCurrentTeam().prospects)
+                                foreach(HireableEmployee prospect in career_progress.GetCareerPlayerState().GetCurrentTeam().prospects)
                                 {
-                                    if(employee.id.Equals(hireable_employee.employee.id))
+                                    if(prospect.employee.id.Equals(hireable_employee.employee.id))
                                     {
-                                        if(!career_progress.GetCareerPlayerState().GetCurrentTeam().AddEmployee(employee))
+                                        if(!career_progress.GetCareerPlayerState().GetCurrentTeam().AddEmployee(prospect.employee))
                                         {
                                             Logger.LogError("Team is at maximum employee capacity.");
                                         }

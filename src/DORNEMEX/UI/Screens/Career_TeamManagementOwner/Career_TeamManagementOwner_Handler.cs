@@ -228,6 +228,11 @@ namespace DORNEMEX.UI.Screens.Career_TeamManagementOwner
 		{
 			GameState.ICareerProgress cp = get_career_progress();
 
+			if (m_player_is_owner)
+			{
+				m_desired_bay_idx = cp.GetPlayerBayIndex(m_desired_series);
+			}
+
 			// Non-owners see no employees and are treated as having room.
 			m_full_employee_list = m_player_is_owner ? new List<EmployeeDisplay>(cp.GetAllEmployees(m_desired_series, m_desired_bay_idx)) : new List<EmployeeDisplay>();
 			m_space_for_more_employees = m_player_is_owner ? m_full_employee_list.Count < cp.GetEmployeeCountMax(m_desired_series, m_desired_bay_idx) : true;

@@ -364,13 +364,14 @@ namespace DORNEMEX.UI.Screens.Challenge_MachSelection
         void update_challenge_card(bool animate)
         {
             int payload = get_selected_payload();
-            m_track_logo_image.SetNewImage(challenge_menu_data_list[payload].GetImage(), animate);
-            m_challenge_image.SetNewImage(challenge_menu_data_list[payload].GetImage2(), animate);
-            m_challenge_title_text.text = challenge_menu_data_list[payload].GetLabel5();
-            m_challenge_body_text.text = challenge_menu_data_list[payload].GetLabel4();
+            MachChallengeMenuDataElement row = m_vert_menu.GetDataElement(payload.ToString());
+            m_track_logo_image.SetNewImage(row.GetImage(), animate);
+            m_challenge_image.SetNewImage(row.GetImage2(), animate);
+            m_challenge_title_text.text = row.GetLabel5();
+            m_challenge_body_text.text = row.GetLabel4();
             if(m_should_do_unlocks)
             {
-                if(challenge_menu_data_list[payload].GetBool())
+                if(row.GetBool())
                 {
                     m_challenge_lock_animator.Play("LockImage_Unlocked");
                     m_challenge_paintscheme_name_animator.Play("UnlockChallengeFader_On");

@@ -519,7 +519,9 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 									m_save_outfit_after_transition_off = true;
 
 									set_zoom_level(NORMAL_VIEW_DISTANCE, true);
+									active_zoom_amt = NORMAL_VIEW_DISTANCE;
 									m_camera_animator.Play(normal_anim, 0, active_zoom_amt);
+									adjust_our_pivot();
 									AwardManager.NotifyAwardCompleted(AwardType.CREATE_CHARACTER);
 
 									// The snapshot is stored in the career state before the memory

@@ -361,7 +361,7 @@ public class Common_GridMainMenu : AMachScreen
             // tile's id is looked up here.
             if (in_future_year)
             {
-                set_as_on_or_off("Switch To 2019");
+                set_as_on_or_off("Switch To 2020");
             }
             else
             {
@@ -432,7 +432,7 @@ public class Common_GridMainMenu : AMachScreen
         {
             if (in_future_year)
             {
-                set_as_disabled("Switch To 2019");
+                set_as_disabled("Switch To 2020");
             }
             else
             {
@@ -449,6 +449,7 @@ public class Common_GridMainMenu : AMachScreen
         //or up/down.  The exception is switching the "Switch To 2020" item, since that element is
         //removed from the geometry.
         m_main_menu.SetSelected("Quick Race");
+        update_reset_career_prompt();
         m_main_menu.FindYourNeighbors();
     }
 

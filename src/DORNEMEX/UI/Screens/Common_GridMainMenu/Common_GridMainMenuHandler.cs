@@ -77,6 +77,7 @@ namespace DORNEMEX.UI.Screens.Common_GridMainMenu
             {
                 if( m_our_news_items[ i ].news_pic != null )
                 {
+                    Object.Destroy( m_our_news_items[ i ].news_pic.texture );
                     Object.Destroy( m_our_news_items[ i ].news_pic );
                     m_our_news_items[ i ].news_pic = null;
                 }

@@ -106,6 +106,7 @@ namespace DORNEMEX.UI.Screens.Common_MachLeagueSelection
             {
                 if (m_input_state.ACCEPT_BTN)
                 {
+                    ClearInput();
                     bool continue_to_contracts = true;
                     Common_MachLeagueSelectionReturn return_value = new Common_MachLeagueSelectionReturn(HandlerAction.HA_ACCEPT);
                     return_value.selection = m_screen.GetValue<Common_MachLeagueSelectionReturnValue>(
@@ -145,15 +146,18 @@ namespace DORNEMEX.UI.Screens.Common_MachLeagueSelection
                 }
                 else if (m_input_state.CANCEL_BTN)
                 {
+                    ClearInput();
                     SetReturnValue(new Common_MachLeagueSelectionReturn(HandlerAction.HA_BACK));
                     should_exit = true;
                 }
                 else if (m_input_state.LEFT)
                 {
+                    ClearInput();
                     yield return m_screen.DoAction("SelectLeft");
                 }
                 else if (m_input_state.RIGHT)
                 {
+                    ClearInput();
                     yield return m_screen.DoAction("SelectRight");
                 }
                 else

@@ -98,8 +98,8 @@ namespace DORNEMEX.UI.Screens.Common_MachTitle
 	public class Common_MachTitleHandler : AMachScreenHandler<Common_MachTitleReturn>
 	{
 		/// <summary>
-		/// Starts false, so SetAllowEntry is only sent when the controller count crosses zero. If
-		/// no controller is present at first, nothing is sent.
+		/// Set true when entry is forced on, so SetAllowEntry is only sent when the controller
+		/// count crosses zero. If no controller is present at first, entry is turned off.
 		/// </summary>
 		bool has_valid_controller;
 		public Common_MachTitleHandler() : base(typeof(Common_MachTitle).ToString(), HandlerAction.HA_PRESENT) {
@@ -192,6 +192,7 @@ namespace DORNEMEX.UI.Screens.Common_MachTitle
 				ApplicationState.ClearErrorState();
 			}
             m_screen.DoImmediateAction("SetAllowEntry", true);
+            has_valid_controller = true;
 			yield return base.mach_transition_on();
         }
         protected override IEnumerator mach_transition_off()

@@ -193,6 +193,7 @@ namespace DORNEMEX.UI.Screens.Common_News
             {
                 if (m_news_stories[loop].news_image != null)
                 {
+                    Destroy(m_news_stories[loop].news_image.texture);
                     Destroy(m_news_stories[loop].news_image);
                     m_news_stories[loop].news_image = null;
                 }

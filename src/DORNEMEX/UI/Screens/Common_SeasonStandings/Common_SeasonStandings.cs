@@ -285,7 +285,7 @@ namespace DORNEMEX.UI.Screens.Common_SeasonStandings
                         if (plus_minus_int > 0) plus_minus_string = "+";
                         plus_minus_string += plus_minus_int.ToString();
 
-                        bool playoff_complete = (selected_bracket_pos == (season_info.seasonBracketList.Count - 1));
+                        bool playoff_complete = (selected_bracket_pos + sp_view_model.GetFirstChaseBracketIdx() == (season_info.seasonBracketList.Count - 1));
                         // A driver who is already advancing shows "ADV." instead of +/-. In the
                         // final bracket, once the season is finished, it shows "CHAMPION".
                         if (shot.standings[i].advancing == true)

@@ -271,7 +271,8 @@ namespace DORNEMEX.UI.Screens.Multiplayer_CompetitionStats
                             if (leaderboard.RegularSeasonRank != null && leaderboard.RegularSeasonRank.Rank >= CompetitonStatsConstants.MAX_USERS)
                             {
                                 // remove the last result item
-                                leaderboard_for_screen.RemoveAt(leaderboard_for_screen.Count - 1);
+                                if (leaderboard_for_screen.Count > 0)
+                                    leaderboard_for_screen.RemoveAt(leaderboard_for_screen.Count - 1);
 
                                 int players_rank_index = leaderboard_for_screen.Count;
 
@@ -300,7 +301,8 @@ namespace DORNEMEX.UI.Screens.Multiplayer_CompetitionStats
                             if (leaderboard.FinalRank != null && leaderboard.FinalRank.Rank >= CompetitonStatsConstants.MAX_USERS)
                             {
                                 // remove the last result item
-                                leaderboard_for_screen.RemoveAt(leaderboard_for_screen.Count - 1);
+                                if (leaderboard_for_screen.Count > 0)
+                                    leaderboard_for_screen.RemoveAt(leaderboard_for_screen.Count - 1);
 
                                 int players_rank_index = leaderboard_for_screen.Count;
 

@@ -343,11 +343,11 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 			{
 				if (entry_info.boardType == LeaderboardSearchParams.LeaderboardType.FASTESTLAP)
 				{
-					m_data_list[i].UpdateData(i, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, VSUtil.FormatLapTime(entry_info.entryList[i].val));
+					m_data_list[i].UpdateData(i + 1, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, VSUtil.FormatLapTime(entry_info.entryList[i].val));
 				}
 				else
 				{
-					m_data_list[i].UpdateData(i, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, Mathf.FloorToInt(entry_info.entryList[i].val).ToString());
+					m_data_list[i].UpdateData(i + 1, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, Mathf.FloorToInt(entry_info.entryList[i].val).ToString());
 				}
 
 				// Rows backed by an entry are always selectable, and their payload becomes the

@@ -263,12 +263,12 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 			{
 				if( entry_info.boardType == LeaderboardSearchParams.LeaderboardType.FASTESTLAP )
 				{
-					m_data_list[i].UpdateData( i, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, VSUtil.FormatLapTime( entry_info.entryList[i].val ) );
+					m_data_list[i].UpdateData( i + 1, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, VSUtil.FormatLapTime( entry_info.entryList[i].val ) );
 				}
 				else
 				{
 					int wpv = Mathf.FloorToInt( entry_info.entryList[i].val );
-					m_data_list[i].UpdateData( i, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, wpv.ToString() );
+					m_data_list[i].UpdateData( i + 1, entry_info.entryList[i].display_name, entry_info.entryList[i].is_verified_user, wpv.ToString() );
 				}
 				m_data_list[i].SetSelectable( true );
 				m_data_list[i].SetPayload( entry_info.entryList[i].platform_user_id );
@@ -276,8 +276,9 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Leaderboards
 			}
 			for( ; i < 10; i++ )
 			{
-				m_data_list[i].UpdateData( i );
+				m_data_list[i].UpdateData( i + 1 );
 				m_data_list[i].SetSelectable( false );
+				m_data_list[i].SetPayload( string.Empty );
 				if( i == 0 )
 				{
 					m_data_list[i].SetSelectable( true );

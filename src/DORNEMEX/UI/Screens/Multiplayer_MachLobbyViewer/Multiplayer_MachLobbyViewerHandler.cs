@@ -899,7 +899,11 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
         {
             INetGameConnection c;
 
-            while ((c = get_connection ()) == null);
+            c = get_connection ();
+            if (c == null)
+            {
+                return;
+            }
 
             NGMSessionConfigureParams cfg_param = new NGMSessionConfigureParams ();
             INetLobby l = c.GetInfo ();

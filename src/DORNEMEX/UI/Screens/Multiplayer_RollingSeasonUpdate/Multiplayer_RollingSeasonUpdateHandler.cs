@@ -53,7 +53,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_RollingSeasonUpdate
             {
                 yield return handle_mp_errors(ngm);
             }
-            SetReturnValue(new Multiplayer_RollingSeasonUpdateReturn(HandlerAction.HA_ERROR));
+            SetReturnValue(retVal);
         }
 
         protected override IEnumerator mach_update()

@@ -123,6 +123,10 @@ namespace DORNEMEX.UI.Screens.Multiplayer_TabRoot
                 if (ngm != null && ngm.HasError())
                 {
                     yield return handle_mp_errors(ngm);
+                    if (m_should_exit)
+                    {
+                        break;
+                    }
                 }
 
                 // While a subscreen popup is up, input goes only to the subscreen; cancel and the

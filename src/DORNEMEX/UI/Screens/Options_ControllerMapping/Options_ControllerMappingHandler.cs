@@ -16,10 +16,10 @@ namespace DORNEMEX.UI.Screens.Options_ControllerMapping
 
 		protected override IEnumerator save_changes(bool save)
 		{
-			for ( int c = 0; c != MAX_PLAYER_COUNT; ++c )
+			for ( int c = 0; m_pc_con_man != null && c != MAX_PLAYER_COUNT; ++c )
 			{
 				// The result is used without a null check, unlike mach_init; this relies on both
-				// players having a virtual controller and on m_pc_con_man having been set.
+				// players having a virtual controller whenever m_pc_con_man has been set.
 				var vcon = m_pc_con_man.GetVirtualController(c);
 				vcon.SaveMappings();
 				// Have to call this since we just saved different mappings to PlayerPrefs.
@@ -30,7 +30,7 @@ namespace DORNEMEX.UI.Screens.Options_ControllerMapping
 
 		protected override IEnumerator cancel_changes(bool save)
 		{
-			for ( int c = 0; c != MAX_PLAYER_COUNT; ++c )
+			for ( int c = 0; m_pc_con_man != null && c != MAX_PLAYER_COUNT; ++c )
 			{
 				var vcon = m_pc_con_man.GetVirtualController(c);
 				vcon.LoadMappings();

@@ -246,7 +246,10 @@ namespace DORNEMEX.UI.Screens.Options_MachVisualSettings
             // A fresh patch object is filled with defaults for the player's experience, so the
             // stored patch data is never touched here.
             var patch = new SettingsAddenda.Day1PatchData();
-            patch.SetDefaults(settings_data.experience);
+            if (settings_data != null)
+            {
+                patch.SetDefaults(settings_data.experience);
+            }
 
             // cheesy way of getting the default.
             return patch.gfxOptimization;
@@ -328,7 +331,7 @@ namespace DORNEMEX.UI.Screens.Options_MachVisualSettings
                         // if they are sure they want to cancel the updates
                         if (popupHandler.GetReturnValue().Accepted())
                         {
-                            yield return this.save_changes(true);
+                            yield return this.cancel_changes(true);
 
                             should_exit = exit_screen(HandlerAction.HA_CONFIRM);
                         }

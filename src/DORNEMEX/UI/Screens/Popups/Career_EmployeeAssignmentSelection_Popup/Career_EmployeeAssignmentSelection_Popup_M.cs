@@ -412,10 +412,11 @@ namespace DORNEMEX.UI.Screens.Popups.Career_EmployeeAssignmentSelection_Popup
 		void update_display()
 		{
 			EmployeeId employee_name = m_screen.GetValue<EmployeeId>("GetSelectedEmployee");
-			// The selected id is looked up in m_employee_list; a missing match leaves employee at
-			// its default before its fields are read.
+			// The selected id is looked up in m_employee_list; a missing match, such as an empty
+			// card, leaves the department stat at 0.
 			var employee = m_employee_list.Find(x => x.employee.id == employee_name);
 			int department_stat = 0;
+			if (employee != null)
 			switch (m_selected_department)
 			{
 				case TeamDepartmentType.TDT_ENGINE:

@@ -181,12 +181,12 @@ namespace DORNEMEX.UI.Screens.Popups.Career_EmployeeTraining_Popup {
 		}
 		/// <summary>
 		/// Builds one node per level from min_value to max_value inclusive. Example: skill 3, cap
-		/// 8, step 1 gives 3,4,5,6,7,8. In post-season the cap is cut to 5, giving 3,4,5. If min
-		/// exceeds the capped max, the list is empty.
+		/// 8, step 1 gives 3,4,5,6,7,8. In post-season the cap is cut to 5, giving 3,4,5. The
+		/// capped max never drops below min, so the current level is always offered.
 		/// </summary>
 		List<MachVListIntControlNode> create_control_nodes( int min_value, int max_value, int step_value ) {
 			if ( m_is_post_season ) {
-				max_value = DORNEMEXMath.iMin( max_value, 5 );
+				max_value = DORNEMEXMath.iMax( min_value, DORNEMEXMath.iMin( max_value, 5 ) );
 			}
 
 			List<MachVListIntControlNode> nodes = new List<MachVListIntControlNode>();

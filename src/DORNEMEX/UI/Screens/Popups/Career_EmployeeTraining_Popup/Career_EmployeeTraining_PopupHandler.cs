@@ -136,12 +136,14 @@ namespace DORNEMEX.UI.Screens.Popups.Career_EmployeeTraining_Popup {
 					update_cost_display();
 				}
 				else if ( m_input_state.LEFT ) {
-					// Left and right do not refresh the cost display, so prices and
-					// m_has_the_money stay as they were until the next up or down move.
+					// Left and right change the chosen level, so prices and
+					// m_has_the_money are refreshed after each change.
 					m_screen.DoImmediateAction( "SelectLeft" );
+					update_cost_display();
 				}
 				else if ( m_input_state.RIGHT ) {
 					m_screen.DoImmediateAction( "SelectRight" );
+					update_cost_display();
 				}
 
 				yield return null;

@@ -339,6 +339,11 @@ namespace DORNEMEX.UI.Screens.Popups.Career_TweetFeed_Popup
                                 (m_previous_tweet.persona != m_selected_tweet.persona) ||
                                 (m_previous_tweet.messageIndex != m_selected_tweet.messageIndex);
                 }
+                else if (!show)
+                {
+                    // A hide clears the previous selection so the next show is always sent.
+                    m_previous_tweet = null;
+                }
 
                 if (do_action)
                 {

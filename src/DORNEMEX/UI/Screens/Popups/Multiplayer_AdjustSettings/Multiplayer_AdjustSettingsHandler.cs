@@ -193,7 +193,7 @@ namespace DORNEMEX.UI.Screens.Popups.Multiplayer_AdjustSettings
         /// <summary>
         /// Enforces the length rules. At 2-4%, tire wear is forced to 1x, flags off and stages off,
         /// and all three are locked. At 7%, wear and flags are unlocked but stages stay off. At
-        /// 13%, stages are unlocked. Longer lengths change nothing.
+        /// 13% and longer, all three are unlocked.
         /// </summary>
         private IEnumerator run_tests_and_adjustments() {
 
@@ -237,16 +237,18 @@ namespace DORNEMEX.UI.Screens.Popups.Multiplayer_AdjustSettings
                     break;
 
                 case TrackSettingsConfig.RaceLengthType.PERCENT_13:
+                case TrackSettingsConfig.RaceLengthType.PERCENT_25:
+                case TrackSettingsConfig.RaceLengthType.PERCENT_50:
+                case TrackSettingsConfig.RaceLengthType.PERCENT_100:
+                    if (!m_screen.GetValue<string, bool>("IsOptionSelectable", Multiplayer_AdjustSettingsConstants.TIRE_WEAR_ID))
+                    {
+                        m_screen.DoImmediateAction("SetOptionAsEnabled", Multiplayer_AdjustSettingsConstants.TIRE_WEAR_ID);
+                        m_screen.DoImmediateAction("SetOptionAsEnabled", Multiplayer_AdjustSettingsConstants.FLAGS_ID);
+                    }
                     if (!m_screen.GetValue<string, bool>("IsOptionSelectable", Multiplayer_AdjustSettingsConstants.STAGES_ID))
                     {
                         m_screen.DoImmediateAction("SetOptionAsEnabled", Multiplayer_AdjustSettingsConstants.STAGES_ID);
                     }
-                    // 13% only unlocks stages; wear and flags are left as they are, so going
-                    // straight from 2-4% to 13% leaves them locked.
-                    break;
-                case TrackSettingsConfig.RaceLengthType.PERCENT_25:
-                case TrackSettingsConfig.RaceLengthType.PERCENT_50:
-                case TrackSettingsConfig.RaceLengthType.PERCENT_100:
                     break;
             }
             yield break;

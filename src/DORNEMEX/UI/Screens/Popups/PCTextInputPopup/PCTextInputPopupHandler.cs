@@ -72,6 +72,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
         DORNEMEXKeyCode.ESC
       };
       bool should_exit = false;
+      bool accept_armed = false;
       while (!should_exit)
       {
         IMGIKeyboard kb = InputSys.Global().GetKeyboard();
@@ -79,14 +80,19 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
         {
           bool retval1 = false;
           bool retval2 = false;
+          bool accept_held = false;
           for (int index = 0; index < acceptKeys.Length; ++index)
           {
             if (kb.GetKeyDown(acceptKeys[index]))
             {
-              retval1 = true;
+              accept_held = true;
               break;
             }
           }
+          // An accept key already held when the popup opens must be released before it counts.
+          retval1 = accept_held && accept_armed;
+          if (!accept_held)
+            accept_armed = true;
           for (int index = 0; index < cancelKeys.Length; ++index)
           {
             if (kb.GetKeyDown(cancelKeys[index]))

@@ -202,12 +202,12 @@ public class FrontEndFlowTests
 	}
 
 	[Fact]
-	public void P_on_a_controller_page_tests_the_controller_the_throttle_following_W()
+	public void P_on_player_2s_controller_page_tests_player_2s_controller_not_the_keyboards_W()
 	{
 		using (BootedGame.PaidLicence())
 		{
 			OpenOptions();
-			// Player 2's controller page: Enter keeps its device, P tests it.
+			// Player 2's controller page: Enter keeps its device, P tests it; its throttle reads player 2, so player 1's W leaves it at 0.
 			for (int i = 0; i < 3; i++) BootedGame.Press(KeyCode.E);
 			BootedGame.Press(KeyCode.Return);
 			Step(KeyCode.P, "TestInput_PopupHandler");
@@ -215,9 +215,8 @@ public class FrontEndFlowTests
 			Func<float> throttle = () => ((DORNEMEX.UI.Elements.MUI_Slider)slider.GetValue(UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Popups.TestInput_Popup.TestInput_Popup>())).selectedAmt;
 			Assert.Equal(0f, throttle());
 			Input.SetKey(KeyCode.W, true);
-			Assert.True(BootedGame.RunUntil(() => throttle() == 1f, 120), "throttle " + throttle());
+			Assert.False(BootedGame.RunUntil(() => throttle() != 0f, 120), "throttle " + throttle());
 			Input.SetKey(KeyCode.W, false);
-			Assert.True(BootedGame.RunUntil(() => throttle() == 0f, 120), "throttle " + throttle());
 			Step(KeyCode.Escape, "Options_TabRootHandler");
 			ToTab(0);
 			Step(KeyCode.Escape, "Common_GridMainMenuHandler");

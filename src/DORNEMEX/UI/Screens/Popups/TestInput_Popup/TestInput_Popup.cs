@@ -49,7 +49,9 @@ namespace DORNEMEX.UI.Screens.Popups.TestInput_Popup
     /// </summary>
     private void FixedUpdate()
     {
-      IGameControllerState gameControllerState = InputSys.Global().GetPlayerControls(0).GetGameControllerState();
+      if (this.m_player_idx < 0)
+        return;
+      IGameControllerState gameControllerState = InputSys.Global().GetPlayerControls(this.m_player_idx).GetGameControllerState();
       if (this.m_throttle_input != null)
         this.m_throttle_input.UpdateVal(gameControllerState.GetAnalog(GameAnalogControlType.THROTTLE));
       if (this.m_brake_input == null)

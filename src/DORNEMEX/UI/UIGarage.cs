@@ -41,6 +41,10 @@ namespace DORNEMEX.UI
         static public UIGarageScene GetGarageUIScript()
         {
             Scene garage_scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(GARAGE_SCENE);
+            if (!garage_scene.IsValid() || !garage_scene.isLoaded)
+            {
+                return null;
+            }
             GameObject[] objs = garage_scene.GetRootGameObjects();
             for (int i = 0; i < objs.Length; ++i)
             {

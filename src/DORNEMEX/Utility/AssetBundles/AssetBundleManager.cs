@@ -21,9 +21,17 @@ namespace DORNEMEX.Utility.AssetBundles
 		{
 			string name = m_filename;
 			FileIO.FileReader reader = new FileIO.FileReader();
-			reader.Open(name);
-			bytes = reader.GetBytes();
-			reader.Close();
+			try
+			{
+				reader.Open(name);
+				bytes = reader.GetBytes();
+				reader.Close();
+			}
+			catch (Exception e)
+			{
+				bytes = null;
+				UnityEngine.Debug.LogException(e);
+			}
 			m_file_is_loaded = true;
 		}
 
@@ -214,6 +222,12 @@ namespace DORNEMEX.Utility.AssetBundles
 			AssetBundleCreateRequest abcr = AssetBundle.LoadFromFileAsync(filepath);
 			yield return abcr;
 			AssetBundle asset_bundle = abcr.assetBundle;
+			if (asset_bundle == null)
+			{
+				remove_pending(pending);
+				pending = null;
+				yield break;
+			}
 
 			m_bundles.Add(bundleName, new AssetBundleNode(asset_bundle, path, bundleName));
 			m_bundles[bundleName].refCnt += pending.ref_count;
@@ -343,6 +357,10 @@ namespace DORNEMEX.Utility.AssetBundles
 				if (pending != null)
 				{
 					pending.AddRef();
+					while (m_pending_bundles.Contains(pending))
+					{
+						yield return null;
+					}
 				}
 				else //if all else....
 				{

@@ -32,7 +32,7 @@ namespace DORNEMEX.Utility.AssetBundles
 			{
 				foreach (AssetBundleObjectExporter.ExportObjectPair expPair in ex.exportObjects)
 				{
-					m_dict.Add(expPair.name, expPair.obj);
+					m_dict[expPair.name] = expPair.obj;
 				}
 			}
 
@@ -50,6 +50,7 @@ namespace DORNEMEX.Utility.AssetBundles
 		public static T GetObject<T>(string name) where T:class
 		{
 			if (Singleton<AssetBundleObjectImporter>.isInstantiated && 
+				Instance.m_dict != null &&
 				Instance.m_dict.ContainsKey(name))
 			{
 				return Instance.m_dict[name] as T;

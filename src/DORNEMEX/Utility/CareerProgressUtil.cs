@@ -262,13 +262,17 @@ namespace DORNEMEX.Utility
 			LeagueType series = get_next_valid_series(start_series, false, 0); // not including hotSeat and 0 is the first iteration
 			// get_next_valid_series without the hot seat returns only leagues with a joined team,
 			// so GetJoinedTeamByLeague is non-null inside the loop. The loop exits on reaching
-			// start_series or MAX, and each step restarts the iteration count at 0.
+			// start_series or MAX, or returns MAX on coming back to the first series found, and
+			// each step restarts the iteration count at 0.
+			LeagueType first_series = series;
 			while (series != start_series && series != LeagueType.MAX)
 			{
 				if (get_career_player_progress().GetJoinedTeamByLeague(series).isPlayerOwned)
 					return series;
 				else
 					series = get_next_valid_series(series, false, 0);
+				if (series == first_series)
+					return LeagueType.MAX;
 			}
 			// if series isn't found... return series which equals start_series
 			return series;

@@ -25,9 +25,13 @@ namespace DORNEMEX.Utility.FileIO
 			catch (System.Exception e)
 			{
 				Log.LogErrorFormat("FileBase.file_open() exception: {0}", e);
+				m_file = null;
 			}
 
-			FileManager.AddFile (m_filename, m_file);
+			if (m_file != null)
+			{
+				FileManager.AddFile (m_filename, m_file);
+			}
 		}
 
 		protected void file_close()

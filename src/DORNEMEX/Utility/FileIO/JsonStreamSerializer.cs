@@ -28,7 +28,7 @@ namespace DORNEMEX.Utility.FileIO {
 
 		object deserialize<T>(Stream stream) {
             m_deserialize_exception = null;
-			var sr = new StreamReader(stream, Encoding.ASCII);
+			var sr = new StreamReader(stream, Encoding.UTF8);
 			var data = sr.ReadToEnd();
 
 			try {
@@ -44,7 +44,7 @@ namespace DORNEMEX.Utility.FileIO {
 		}
 
         static void serialize(Stream stream, object data) {
-            var sr = new StreamWriter(stream, Encoding.ASCII);
+            var sr = new StreamWriter(stream, new UTF8Encoding(false));
             var s = JsonConvert.SerializeObject(data, Formatting.Indented, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
             sr.Write(s);
             sr.Flush();

@@ -596,6 +596,7 @@ public class MemCardSystem : Types.Singleton<MemCardSystem> {
                     if (i < m_cached_serials.Length) {
                         if (i == year_idx) {
                             hdr.serial[i] = ticks;
+                            m_cached_serials[i] = ticks;
                         } else {
                             hdr.serial[i] = m_cached_serials[i];
                         }

@@ -31,6 +31,7 @@ public class DORNEMEXAnimationSystem
     }
 
     List<IAnimatable> m_decorations = new List<IAnimatable>();
+    Dictionary<IAnimatable, int> m_decoration_runs = new Dictionary<IAnimatable, int>();
     List<TransitionClass> m_transitions = new List<TransitionClass>();
 
 
@@ -77,7 +78,19 @@ public class DORNEMEXAnimationSystem
         }
 
         m_decorations.Add(anim);
-        DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(anim.Animate());
+        int run;
+        m_decoration_runs.TryGetValue(anim, out run);
+        m_decoration_runs[anim] = ++run;
+        DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(run_decoration(anim, run));
+    }
+
+    IEnumerator run_decoration(IAnimatable anim, int run)
+    {
+        IEnumerator routine = anim.Animate();
+        while (m_decoration_runs[anim] == run && routine.MoveNext())
+        {
+            yield return routine.Current;
+        }
     }
 
     bool is_decoration_playing(IAnimatable anim)
@@ -218,8 +231,8 @@ public class DORNEMEXAnimationSystem
     public bool PressSkipButtonAndPlayTransition(IAnimatable anim, bool is_skippable)
     {
         bool did_cancel_an_animation = press_skip_button(); ;
-        // The added transition is never removed by this class except through KillAllAnimations.
-        m_transitions.Add(new TransitionClass(anim, is_skippable, 0));
+        // The transition is listed while it plays and removed when it finishes.
+        DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(play_transition(anim, is_skippable, 0));
         return did_cancel_an_animation;
     }
 

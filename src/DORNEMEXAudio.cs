@@ -555,6 +555,9 @@ public class DORNEMEXTransmissionSoundController : MonoBehaviour, IPauseListener
     }
 
     private void OnDestroy() {
+        if (DORNEMEXRaceMessageRelayer.IsInstantiated)
+            DORNEMEXRaceMessageRelayer.Instance.e_OnUpdate -= cb_update;
+
         if (!m_is_enabled)
             return;
 

@@ -135,6 +135,12 @@ public class DORNEMEXCrowdNoise : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (m_burnout != null && MonoLazySingleton<DORNEMEXRaceMessageRelayer>.IsInstantiated)
+        {
+            MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance.e_OnLateStart -= notify_late_start;
+            MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance.e_OnUpdate -= notify_update;
+        }
+
         if (m_crowd_snapshot != null)
         {
             m_crowd_snapshot.Stop(false);

@@ -212,8 +212,11 @@ public class DORNEMEXCrowdSoundController : MonoBehaviour, IPauseListener
         }
 
         DORNEMEXPauseController pc = DORNEMEXPauseController.TryGlobal();
-        // TryGlobal may return null; the result is used here without a check.
-        pc.Register(this);
+        // TryGlobal may return null; registration is skipped when no controller exists.
+        if (pc != null)
+        {
+            pc.Register(this);
+        }
     }
 
     private void cb_update()

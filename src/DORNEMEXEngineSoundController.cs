@@ -173,8 +173,7 @@ public class DORNEMEXEngineSoundController : MonoBehaviour, IPauseListener
 			if (is_pitting == OverlayFactory.PittingState.InPitStall ||
 				is_pitting == OverlayFactory.PittingState.EnteringPitStall)
 			{
-                m_is_in_cockpit = false;
-                m_cockpit_filter.Stop();
+                in_cockpit = false;
 			}
 
             // Play and Stop are issued only when the cockpit flag changes, not on every frame.
@@ -202,10 +201,21 @@ public class DORNEMEXEngineSoundController : MonoBehaviour, IPauseListener
 	
 	private void OnDestroy()
 	{
+		if (DORNEMEXRaceMessageRelayer.IsInstantiated)
+		{
+			DORNEMEXRaceMessageRelayer relayer = DORNEMEXRaceMessageRelayer.Instance;
+			relayer.e_OnLateStart -= cb_late_start;
+			relayer.e_OnUpdate -= cb_update;
+		}
+
 		// Nothing was created when sound was disabled at late start, so there is nothing to tear
 		// down.
 		if (!m_is_enabled)
 			return;
+
+		DORNEMEXPauseController pc = DORNEMEXPauseController.TryGlobal();
+		if (pc != null)
+			pc.Unregister(this);
 
 		m_events.DestroyEvents();
 

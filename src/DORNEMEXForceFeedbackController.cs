@@ -134,6 +134,9 @@ public class DORNEMEXForceFeedbackController : MonoLazySingleton<DORNEMEXForceFe
 	{
 		if (m_is_paused)
 			return;
+
+		if (m_controller == null)
+			return;
 		
         if (!GSProxy.isInstantiated)
             return;

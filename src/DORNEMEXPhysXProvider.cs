@@ -453,7 +453,9 @@ public class DORNEMEXPhysXProvider : IPhysXProvider
             bool off_course = (cp.status_flags & 4) != 0;
 
             m_rco[i].esc.UpdateState(focused, am_in, manual_shift, focused_and_visible, cp);
-            m_rco[i].tsc.UpdateState(focused, am_in, cp);
+            if (m_rco[i].tsc != null) {
+                m_rco[i].tsc.UpdateState(focused, am_in, cp);
+            }
             m_rco[i].tmsc.UpdateState(focused, cp);
             m_rco[i].msc.UpdateState(focused, am_in, off_course, i, cp);
         }

@@ -65,6 +65,13 @@ public class DORNEMEXPitboxController : MonoSingleton<DORNEMEXPitboxController>
         // initialize graphical objects
         CarList car_list = CarList.GetGlobal();
         DORNEMEXPitStalls pit_stalls_ = DORNEMEXUtil.FindObjectComponent<DORNEMEXPitStalls>("PitStalls", DORNEMEXUtil.FindObjectComponentVerbosity.WARN_ON_MISSING_OBJECTS);
+        if (pit_stalls_ == null)
+        {
+            m_anim_attach = new GameObject[0];
+            m_pit_stalls = new Vector3[0];
+            m_anim_controllers = new PitAnimController[0];
+            return;
+        }
         ReadOnlyCollection<DORNEMEXPitStalls.PitStall> raster_pit_stall_list = pit_stalls_.GetSortedPitStallList();
         List<GameObject> anim_attach_list = new List<GameObject>();
         List<Vector3> pit_stall_list = new List<Vector3>();

@@ -923,14 +923,15 @@ public class DORNEMEXReplayHighlightsController : IReplayableElement, ICarCollis
                     CarPacket incident_car_data = was_incident ? m_car_data_buffer_2[m_recent_incidents[incident_idx].carsInvolved[0]] : new CarPacket();
                     var eval_tick = tick;
 
-                    // If the most recent flag is green, the event is measured against the last
-                    // snapshot instead of the current one. Its tick is also pinned to just before
-                    // the green flag, so the clip ends at the restart.
+                    // If the most recent flag is green and was raised since the last awake, the
+                    // event is measured against the last snapshot instead of the current one. Its
+                    // tick is also pinned to just before the green flag, so the clip ends at the
+                    // restart.
                     if(m_flags.Count > 0)
                     {
                         FlagPacket flag_packet = m_flags[m_flags.Count - 1];
 
-                        if (flag_packet.flag == PhysType.RaceFlag.RF_GREEN)
+                        if (flag_packet.flag == PhysType.RaceFlag.RF_GREEN && flag_packet.tick > tick - SLEEP_INTERVAL)
                         {
                             car_data_2 = m_car_data_buffer_1[i];
                             eval_tick = flag_packet.tick - 1;
@@ -1030,9 +1031,9 @@ public class DORNEMEXReplayHighlightsController : IReplayableElement, ICarCollis
                     bool ended_in_higher_place = (ep.focusInitPlace > ep.focusEndPlace);
                     int indexed_at = ended_in_higher_place ? ep.focusInitPlace : ep.focusEndPlace;
 
-                    // This loop counts j downward with j-- while testing j <= an upper bound. Its
-                    // exit depends on j falling below 1, and active_places is indexed with j - 1.
-                    for (int j = indexed_at; j <= (ended_in_higher_place ? ep.focusEndPlace : ep.focusInitPlace); j--)
+                    // This loop counts j downward with j-- from the larger place to the smaller
+                    // one, and active_places is indexed with j - 1.
+                    for (int j = indexed_at; j >= (ended_in_higher_place ? ep.focusEndPlace : ep.focusInitPlace); j--)
                     {
                         int passing_car = active_places[j - 1];
                         if (passing_car != ep.focusDriver.car_idx)
@@ -1187,12 +1188,12 @@ public class DORNEMEXReplayHighlightsController : IReplayableElement, ICarCollis
 
     public string GetCurrentClipDescription()
     {
-        if (m_current_clip_idx < 0 || m_replay_clips == null)
+        if (m_current_clip_idx < 0 || !we_have_valid_clips())
         {
             return string.Empty;
         }
 
-        // Assumes that while m_replay_clips is set, m_current_clip_idx is a valid index into it.
+        // Assumes that while m_replay_clips holds clips, m_current_clip_idx is a valid index into it.
         var clip = m_replay_clips[m_current_clip_idx];
         return create_clip_message(clip.eventPacket);
     }

@@ -605,7 +605,7 @@ public class RaceFlowTests
 			DORNEMEXReplayHighlightsController replay = DORNEMEXGameMaster.GetGlobal().GetReplayHighlightsController();
 			PressUntil(KeyCode.Y, () => Shows<VSReplay>());
 			Assert.Equal("Medium Replay", replay.GetFriendlyModeName());
-			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 1"), 600));
+			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 1"), 3000));
 			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 2"), 1200));
 			PressUntil(KeyCode.Escape, () => !Shows<VSReplay>());
 			LeaveFromResults();

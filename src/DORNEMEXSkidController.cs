@@ -433,6 +433,18 @@ public class DORNEMEXSkidController : MonoBehaviour {
 
   private void OnDestroy() {
     if (m_sg != null) {
+      var rc = DORNEMEXReplayController.GetGlobal();
+      if (rc != null) {
+        rc.StatusListener -= notify_replay_status;
+        rc.PlaybackRestartedListener -= notify_replay_restarted;
+        rc.ShuttleListener -= notify_replay_shuttle;
+      }
+
+      var gm = DORNEMEXGameMaster.GetGlobal();
+      if (gm != null) {
+        gm.RestartNewRaceModeEvent -= notify_new_race_mode;
+      }
+
       m_sg.DestroyMesh();
     }
   }

@@ -107,7 +107,7 @@ public class DORNEMEXTrackRatingController
     }
 
     // This is true only when a win held the result at the base while the lap rated lower.
-    m_is_clamped = (calculated_rating > computed_track_rating);
+    m_is_clamped = (calculated_rating < computed_track_rating);
 
 
     // The base only rises or stays the same; a slower result is kept in the recent list but never

@@ -30,10 +30,9 @@ public class DORNEMEX_PulseCanvasGroup : MonoBehaviour
     void Update()
     {
 		if (m_cg != null) {
-			float alphaBefore = m_cg.alpha;
 			// PingPong runs 0 to 1 and back, one full cycle every 2/m_speed seconds.
 			float alphaAfter = DORNEMEXMath.Map(0.0f, 1.0f, m_minAlpha, m_maxAlpha, Mathf.PingPong(Time.time * m_speed, 1.0f));
-			m_cg.alpha = alphaBefore * alphaAfter;
+			m_cg.alpha = alphaAfter;
 		}
     }
 }

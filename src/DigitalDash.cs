@@ -32,4 +32,13 @@ public class DigitalDash : MonoBehaviour
         // Always fixed to viewport 0.
         m_viewport_idx = 0;
     }
+
+    private void OnDestroy()
+    {
+        DORNEMEXGameMaster gm = DORNEMEXGameMaster.GetGlobal();
+        if (gm != null)
+        {
+            gm.CameraChangedEvent -= cb_notify_camera_change;
+        }
+    }
 }

@@ -24,6 +24,7 @@ public class GPUAnimInstance : MonoBehaviour
     private float m_current_frame = 0.0f;
     private float m_prev_frame = 0.0f;
     private float m_scale_knob;
+    private DORNEMEXRaceMessageRelayer m_relayer = null;
 
     /// <summary>
     /// Must not be called before Awake, while m_mpb is still null. The value reaches the renderer
@@ -92,6 +93,15 @@ public class GPUAnimInstance : MonoBehaviour
         m_renderer.SetPropertyBlock(m_mpb);
 
         // We need to interpolate our position between sim frames
-        DORNEMEX.Types.MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance.e_OnLateUpdate += do_late_update;
+        m_relayer = DORNEMEX.Types.MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance;
+        m_relayer.e_OnLateUpdate += do_late_update;
+    }
+
+    void OnDestroy()
+    {
+        if (m_relayer != null)
+        {
+            m_relayer.e_OnLateUpdate -= do_late_update;
+        }
     }
 }

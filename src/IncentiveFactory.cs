@@ -93,9 +93,11 @@ public class Incentive : IIncentiveInfo, IIdResourceType<IncentiveId>
 		init(incentive_info.id, incentive_info.races, incentive_info.goals, _payout);
 		m_races_completed = races_completed;
 		m_success = _success;
+		m_remaining_goal_count = 0;
 		for(int i=0;i<m_goals.Count;i++)
 		{
 			m_goals[i].successes = _goals[i].successes;
+			m_remaining_goal_count = DORNEMEXMath.iMax(m_remaining_goal_count, m_goals[i].races - m_goals[i].successes);
 		}
 	}
 	

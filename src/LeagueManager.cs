@@ -215,12 +215,16 @@ public class LeagueManager : InterfaceSingleton<LeagueManager, ILeagueManager>, 
 	/// </summary>
 	IEnumerator reload()
 	{
+		m_inited = false;
 		m_cur_league_info = null;
+		m_cur_data_store = null;
 
 		yield return PersonaAssetWarehouse.UnloadAssets();
 		destroy_stores();
 		yield return init_stores();
 		yield return init_default_league(false);
+
+		m_inited = true;
 	}
 
 	IEnumerator set_league(LeagueType league)

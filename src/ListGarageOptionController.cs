@@ -84,12 +84,22 @@ public class ListGarageOptionController : AFloatGarageOptionController
             {
                 m_leftArrow.SetActive(false);
             }
+
+            if (!m_rightArrow.activeSelf)
+            {
+                m_rightArrow.SetActive(true);
+            }
         }
         else if (m_idx == m_list_object.Count() - 1)
         {
             if (m_rightArrow.activeSelf)
             {
                 m_rightArrow.SetActive(false);
+            }
+
+            if (!m_leftArrow.activeSelf)
+            {
+                m_leftArrow.SetActive(true);
             }
         }
         else

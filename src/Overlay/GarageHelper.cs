@@ -69,7 +69,7 @@ namespace Overlay {
 		}
 
 		private static IOverlay make_garage_options(IVisualLibrary vl, IOverlay return_to_overlay, int player_idx) {
-			var garage_opt = OverlayHelper.GetComponentFromVisualPackage<VSGarage>(vl["Garage"]);
+			var garage_opt = OverlayHelper.GetComponentFromVisualPackage<VSGarage>(vl["GarageOptions"]);
 			return new GenericOverlay(vl["GarageOptions"], k => {
 				k = OverlayMessage.FilterForPlayer(k, player_idx);
 				if (garage_opt.isActiveAndEnabled) {

@@ -98,7 +98,7 @@ namespace Overlay {
 
     /// <summary>
     /// After the season ends this is the last event; otherwise the one before the current. At the
-    /// first event (index 0) it yields -1, which the indexers below would reject.
+    /// first event (index 0) it yields -1, which the indexers below clamp to 0.
     /// </summary>
     int get_previous_event_idx(ISeasonProgress season_progress) {
       return season_progress.IsSeasonFinished() ?
@@ -141,7 +141,7 @@ namespace Overlay {
     int ISeasonStandingState.SeasonGetCurrentBracketTotalDrivers() {
       ISeasonProgress sp = get_season_progress();
 
-      int prev_event_idx = get_previous_event_idx(sp);
+      int prev_event_idx = Mathf.Max(0, get_previous_event_idx(sp));
       ISeasonInfo info = sp.GetSeasonInfo();
 
       SeasonEvent last_evt = info.seasonEventList[prev_event_idx];
@@ -210,7 +210,7 @@ namespace Overlay {
       ISeasonProgress sp = get_season_progress();
       ISeasonInfo info = sp.GetSeasonInfo();
 
-      int prev_event_idx = get_previous_event_idx(sp);
+      int prev_event_idx = Mathf.Max(0, get_previous_event_idx(sp));
 
       ISeasonProgressViewModel vm = get_season_progress_view_model();
       // Playoff bracket snapshots are numbered from the first chase bracket, so the season bracket

@@ -68,6 +68,9 @@ namespace Overlay {
 			if (OverlayHelper.IsSplitscreen()) {
 				return;
 			}
+			if (m_rd_anim == null) {
+				return;
+			}
       if (b) {
       	m_rd_anim.ActivateAnim();
       } else {

@@ -2111,7 +2111,7 @@ public class OverlayFactory {
           // Spectators restart when fewer milliseconds remain than the fade lasts. Activate and
           // Deactivate frames are excluded so entering or leaving this overlay does not
           // immediately start another fade.
-          if (nc.GetMillisecondsUntilRaceStart() < fade_delay) {
+          if (nc.GetMillisecondsUntilSYF() < fade_delay) {
             IEnumerator run_before_restart_enu = spectator_syf_action();
             string after_restart_overlay = "MultiplayerSpectator";
             return new Overlay.FadeTransitionOverlay(l["empty"], run_before_restart_enu, l[after_restart_overlay], vl["fade"]);

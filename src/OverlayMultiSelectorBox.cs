@@ -460,10 +460,12 @@ public class OverlayMultiSelectorBox : MonoBehaviour, IOverlaySelectable, IOverl
                 m_list_canvas_group.alpha = 1.0f;
                 // The focused box is scaled up slightly in x and y.
                 m_list_canvas_group.gameObject.transform.localScale = new Vector3(1.08f, 1.08f, 1.0f);
-                // Entering the selected state always returns the highlight to the first selector
-                // without demoting the previous one or playing a sound.
-                m_idx = 0;
-                m_selectors[m_idx].selector.SetSelected();
+                // Entering the selected state always returns the highlight to the first selectable
+                // selector without demoting the previous one or playing a sound.
+                var first_selectable = m_selectors.FindIndex(x => x.canBeSelected());
+                m_idx = Math.Max(0, first_selectable);
+                if (first_selectable >= 0)
+                    m_selectors[m_idx].selector.SetSelected();
 
                 break;
         }

@@ -201,17 +201,16 @@ namespace PitAnim {
 
 		void start_damage_animation() {
 			if (m_damage_anim != null) return;
-			int viewport_index = OverlayHelper.GetDefaultViewportForPlayer(m_player_idx);
-			// The value passed here is a viewport index, while the factory indexes player data
-			// with it.
-			var anim_go = PitAnimFactory.Instance.FabricateRepairAnimation(viewport_index);
+			// The value passed here is the player index, which the factory uses to index player
+			// data.
+			var anim_go = PitAnimFactory.Instance.FabricateRepairAnimation(m_player_idx);
 			anim_go.transform.SetParent(m_anim_attach.transform);
 			anim_go.transform.position = m_pit_location;
 			anim_go.transform.localRotation = Quaternion.identity;
 			// Placed at the pit stall, then pushed 1.5 units forward along its facing.
 			anim_go.transform.position += anim_go.transform.forward * 1.5f;
 			m_damage_anim = anim_go.GetComponent<IPitAnimInstance>();
-			m_damage_anim.Init(viewport_index);
+			m_damage_anim.Init(m_player_idx);
 
 			debug_log("Start damage animation!");
 		}

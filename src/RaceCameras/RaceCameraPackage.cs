@@ -59,14 +59,14 @@ namespace RaceCameras
 		}
 
 		/// <summary>
-		/// The pose is zeroed before reparenting with worldPositionStays false, so the camera ends
-		/// up exactly on the new parent's origin.
+		/// The local pose is zeroed after reparenting with worldPositionStays false, so the camera
+		/// ends up exactly on the new parent's origin.
 		/// </summary>
 		private static void reset_and_reparent_xform(Transform xf, Transform parent)
 		{
-			xf.position = Vector3.zero;
-			xf.rotation = Quaternion.identity;
 			xf.SetParent(parent, false);
+			xf.localPosition = Vector3.zero;
+			xf.localRotation = Quaternion.identity;
 		}
 
 		private static void activate_antialiasing(Camera c, bool b)
@@ -80,8 +80,8 @@ namespace RaceCameras
 		}
 
 		/// <summary>
-		/// Only bloom that is already active is changed. Once turned off here, a later call with
-		/// true cannot turn it back on.
+		/// Only bloom that is already active is changed. Its enabled value is switched, so a later
+		/// call with true turns it back on.
 		/// </summary>
 		private static void activate_bloom(Camera c, bool b)
 		{
@@ -94,7 +94,7 @@ namespace RaceCameras
 			v.profile.TryGetSettings(out bv);
 			if (bv != null && bv.active)
 			{
-				bv.active = b;
+				bv.enabled.value = b;
 			}
 		}
 

@@ -46,8 +46,12 @@ public class ScenarioPack : IScenarioPack, IIdResourceType<ScenarioPackId>
 
 			string label		= string.Format( "ScenarioPack: Scenario pack {0} at {1} tried loading {2}, but file couldn't be found!", m_cfg.pack_name, m_cfg.asset_bundle_path, thisPath );
 
-			// A missing file throws FileNotFoundException, ending the coroutine and leaving later
-			// scenarios unloaded.
+			// A missing file is logged and skipped, so later scenarios still load.
+			if ( !System.IO.File.Exists( thisPath ) )
+			{
+				Debug.LogError( label );
+				continue;
+			}
 			string json			= System.IO.File.ReadAllText( thisPath );
 			
 			DORNEMEXScenario file;

@@ -22,7 +22,7 @@ public class ScenarioWarehouse : Singleton<ScenarioWarehouse>, IDLCLoadable {
     bool m_marketing_scenario_exists;   // The Marketing scenario loads from streaming assets, not AssetBundles
 
     /// <summary>
-    /// This pack is tagged PLAYMODE; the others in the list are MONTHFREE.
+    /// This pack is tagged Standard; the others in the list are FreeUpdate.
     /// </summary>
     static string scenario_pack_with_challenges = DEFAULT_SCENARIO_PATH + "DORNEMEXDefaultScenarioPack.rab"; 
     static string[] free_scenario_packs = new string[] {
@@ -79,7 +79,7 @@ public class ScenarioWarehouse : Singleton<ScenarioWarehouse>, IDLCLoadable {
                     free_pack_config.display_order = pack_info.displayOrder;
                     free_pack_config.icon = pack_info.icon;
                     free_pack_config.pack_name = pack_info.packName;
-                    free_pack_config.set = free_scenario_packs[ pack_num ] == scenario_pack_with_challenges ? ScenarioSet.PLAYMODE : ScenarioSet.MONTHFREE;
+                    free_pack_config.set = free_scenario_packs[ pack_num ] == scenario_pack_with_challenges ? ScenarioSet.Standard : ScenarioSet.FreeUpdate;
                     free_pack_config.is_sponsored = pack_info.isSponsored;
                     free_pack_config.scenario_paths = pack_info.scenarioPaths;
 

@@ -131,8 +131,8 @@ public class VSPracticeTimes : MonoBehaviour
                 return ( lap - 1 );
             }
         }
-        // When every time is plausible the result is the row count, not the number of laps.
-        return m_rows.Length; 
+        // When every time is plausible the result is the index of the last lap.
+        return ( times.Length - 1 ); 
     }
 
     // Update the list of player and opponent times with the new list_idx indicting the top value

@@ -151,7 +151,8 @@ public class VSQualifySessionStandingsPanel : MonoBehaviour, IVisualRequiringVie
             r.driver.text = ( qr.time >= 1.0f ) ? cars[ qr.car ].driver_name : DEFAULT_STR;
             r.time.text   = VSUtil.FormatLapTime( qr.time );
             // The final round shows no ADV. tag.
-            r.adv.text    = ( qr.time >= 1.0f && status.current_round < status.round_cnt - 1 ) ? "ADV." : DEFAULT_STR;
+            r.adv.text    = ( qr.time >= 1.0f && status.current_round < status.round_cnt - 1
+                              && status.place_required_to_advance > 0 && qr.place <= status.place_required_to_advance ) ? "ADV." : DEFAULT_STR;
 
             bool is_highlighted= ( is_player && qr.time >= 1.0f );
             update_font_and_color( r, is_highlighted );

@@ -424,7 +424,7 @@ public class VSRaceDayFlow : MonoBehaviour, IVisualRequiringViewport
 
 					if (result_last.round < 2)
 					{
-						update_complete_circle("QualifyCircle3", qCircleCnt > 1 ? CircleState.INCOMPLETE : CircleState.DISABLED);
+						update_complete_circle("QualifyCircle3", qCircleCnt > 2 ? CircleState.INCOMPLETE : CircleState.DISABLED);
 					}
 
 				}
@@ -437,7 +437,7 @@ public class VSRaceDayFlow : MonoBehaviour, IVisualRequiringViewport
 				update_complete_circle("QualifyCircle1", CircleState.INCOMPLETE);
 				update_complete_circle("QualifyCircle2", qCircleCnt > 1 ? CircleState.INCOMPLETE : CircleState.DISABLED);
 				update_complete_line("QualifyCircle2Line", LineState.INCOMPLETE);
-				update_complete_circle("QualifyCircle3", qCircleCnt > 1 ? CircleState.INCOMPLETE : CircleState.DISABLED);
+				update_complete_circle("QualifyCircle3", qCircleCnt > 2 ? CircleState.INCOMPLETE : CircleState.DISABLED);
 				update_complete_line("QualifyCircle3Line", LineState.INCOMPLETE);
 				update_complete_line("QualifyLine", LineState.INCOMPLETE);
 			}

@@ -215,7 +215,7 @@ public class VSReplay : MachVisualComponent
     /// </summary>
     public void TransitionClip(HighlightOverlayParams p, Action work_during_overlay, bool should_transition_off, bool should_wait_before_start)
     {
-        if (gameObject.activeSelf)
+        if (gameObject.activeInHierarchy)
         {
             if (!m_is_playing)
             {

@@ -31,6 +31,12 @@ public class VSReplayFader : MachVisualComponent
     {
     }
 
+    private void OnDisable()
+    {
+        // Disabling the object stops the running sequence, so the fade is no longer in progress.
+        m_is_fading = false;
+    }
+
     /// <summary>
     /// When inactive, the callback runs at once with no fade. While a fade is running, a second
     /// request is dropped and its callback never runs.

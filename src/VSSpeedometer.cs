@@ -38,4 +38,13 @@ public class VSSpeedometer : MonoBehaviour, IVisualRequiringViewport
         DORNEMEXGameMaster.GetGlobal().CameraChangedEvent += new System.Action<int, CamTypeProperties>(cb_camera_changed);
         cb_camera_changed(m_viewport_idx, DORNEMEXGameMaster.GetGlobal().GetCameraProperties(m_viewport_idx));
     }
+
+    private void OnDestroy()
+    {
+        DORNEMEXGameMaster gm = DORNEMEXGameMaster.TryGlobal();
+        if (gm != null)
+        {
+            gm.CameraChangedEvent -= new System.Action<int, CamTypeProperties>(cb_camera_changed);
+        }
+    }
 }

@@ -44,6 +44,8 @@ namespace DORNEMEX
         int[] m_start_transition2 = new int[SLOT_MAX];
         int[] m_end_transition2 = new int[SLOT_MAX]; 
 
+        DORNEMEXRaceMessageRelayer m_relayer;
+
         /// <summary>
         /// Builds one loop in ticks. With the defaults and a 30-tick transition, m_period is 4*30 +
         /// 60+60+60+300 = 600.
@@ -92,7 +94,16 @@ namespace DORNEMEX
 
             update_timeline();
 
-            MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance.e_OnUpdate += update;
+            m_relayer = MonoLazySingleton<DORNEMEXRaceMessageRelayer>.Instance;
+            m_relayer.e_OnUpdate += update;
+        }
+
+        void OnDestroy()
+        {
+            if (m_relayer != null)
+            {
+                m_relayer.e_OnUpdate -= update;
+            }
         }
 
         void update()

@@ -100,6 +100,10 @@ public class DORNEMEXRumbleController : MonoLazySingleton<DORNEMEXRumbleControll
             return;
         }
 
+        if (m_controller == null) {
+            return;
+        }
+
         var pps = DORNEMEX.GameState.GSProxy.playerState.GetPerPlayerSettingsData(controller_idx);
         // Rumble disabled clears only the r1 inputs and skid; draft is governed by its own
         // setting.

@@ -34,6 +34,19 @@ namespace Tests.Utility
 		}
 
 		[Fact]
+		public void JsonWritesAndReadsBackAnAccentedName()
+		{
+			IStreamSerializer s = new JsonStreamSerializer();
+			using (var stream = new MemoryStream())
+			{
+				s.Serialize(stream, new Saved { name = "José Müller", laps = 3 });
+
+				stream.Position = 0;
+				Assert.Equal("José Müller", s.Deserialize<Saved>(stream).name);
+			}
+		}
+
+		[Fact]
 		public void UnreadableStreamGivesDefault()
 		{
 			IStreamSerializer s = new BinaryStreamSerializer();

@@ -152,6 +152,13 @@ namespace Tests.GameState
 		}
 
 		[Fact]
+		public void DefaultDriverReportsItsEyeShapeWeight()
+		{
+			// The default eye is the sixth shape, at 40.
+			Assert.Equal(40f, DORNEMEX.CharacterManager.CharacterState.GetDefaultCharacter().GetEyeWeight());
+		}
+
+		[Fact]
 		public void UnknownPersonaIdFindsNothingInTheLeagueList()
 		{
 			IPersonaList personas = GameDataManager.GetLeagueData().personaList;

@@ -200,7 +200,9 @@ namespace DORNEMEX.GameState {
                     team_chassis.aerodynamics = original_chassis.aerodynamics;
                     team_chassis.engine = original_chassis.engine;
                     team_chassis.suspension = original_chassis.suspension;
-                    degrade_chassis(team_chassis, race_results_handler.GetPlayerResult().DamageReport);
+                    if (race_results_handler.GetPlayerResult() != null) {
+                        degrade_chassis(team_chassis, race_results_handler.GetPlayerResult().DamageReport);
+                    }
                 }
                 // Work and staff assignments are reset only on a configured facility.
                 if (team_facility.IsConfigured()) {

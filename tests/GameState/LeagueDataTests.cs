@@ -67,5 +67,26 @@ namespace Tests.GameState
 			loaded.AddMoney(int.MaxValue);
 			Assert.Equal(999999999, loaded.GetBalance());
 		}
+
+		[Fact]
+		public void WalletSpentBelowZeroStaysBelowTheCap()
+		{
+			Wallet wallet = new Wallet();
+			wallet.AddMoney(1000);
+			wallet.RemoveMoney(3000);
+			wallet.AddMoney(500);
+			Assert.Equal(-1500, wallet.GetBalance());
+		}
+
+		[Fact]
+		public void IncentiveRestoredMidwayIsNotCompleteWhileItsGoalIsReachable()
+		{
+			IIncentiveInfo info = null;
+			foreach (IIncentiveInfo i in Resources.Load<DORNEMEX.IncentiveResourceList>("Leagues/Incentives"))
+				if (info == null && i.races == 3 && i.goals[0].races == 3) info = i;
+			// A goal met in each of three races: after one race that met it, two races remain for the two still needed.
+			Incentive incentive = new Incentive(info, 10000, 1, false, new[] { new CareerPlayerState.IncentiveGoalSaveable(info.goals[0].goal.id, 1) });
+			Assert.False(incentive.complete);
+		}
 	}
 }

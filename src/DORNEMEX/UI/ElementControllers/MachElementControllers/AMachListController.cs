@@ -859,8 +859,11 @@ namespace DORNEMEX.UI.ElementControllers.MachElementControllers {
                 bool success = false;
                 if(m_list_keeps_selected_centered) {
                     play_increment_arrow_anim();
-                    m_selected_data_idx = get_next_selectable_high_idx(m_selected_data_idx, 1);
-                    update_list_with_selected_as_center();
+                    int next_high_idx = get_next_selectable_high_idx(m_selected_data_idx, 1);
+                    if(next_high_idx > -1) {
+                        m_selected_data_idx = next_high_idx;
+                        update_list_with_selected_as_center();
+                    }
                 }
                 else if(m_selected_data_idx < m_high_selectable_edge_idx || m_list_loops) {
                     play_increment_arrow_anim();

@@ -44,7 +44,9 @@ namespace DORNEMEX.UI.Elements.MachElements {
 		private void set_state_to_selected()
 		{
 			m_is_selected = true;
-			m_switch.OnSelected();           
+			if (m_switch != null) {
+				m_switch.OnSelected();
+			}
 		}
 
 		private void set_state_to_disabled()
@@ -55,7 +57,9 @@ namespace DORNEMEX.UI.Elements.MachElements {
 		private void set_state_to_regular()
 		{
 			m_is_selected = false;
-			m_switch.OnDeselected();
+			if (m_switch != null) {
+				m_switch.OnDeselected();
+			}
 		}
 
         public override void SetData(IMachMenuButtonDisplayable data)

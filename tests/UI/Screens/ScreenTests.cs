@@ -43,6 +43,27 @@ namespace Tests.UI.Screens
 		}
 
 		[Fact]
+		public void Pc_text_popup_opened_with_enter_still_held_waits_for_the_next_enter()
+		{
+			DORNEMEX.IPlatformKeyboard keyboard = DORNEMEX.PlatformProxy.platformUserFeatures.GetKeyboard();
+			bool done = false;
+			// Enter went down a few frames before the popup opens, as the press that opened it did.
+			UnityEngine.Input.SetKey(UnityEngine.KeyCode.Return, true);
+			try
+			{
+				BootedGame.RunUntil(() => false, 5);
+				DORNEMEX.Utility.Coroutines.DORNEMEXCoroutine.StartCoroutine(BootedGame.Wrap(keyboard.ShowKeyboard("Name Entry", "", 20), () => done = true));
+				Assert.False(BootedGame.RunUntil(() => done, 60));
+				UnityEngine.Input.SetKey(UnityEngine.KeyCode.Return, false);
+				Assert.False(BootedGame.RunUntil(() => done, 10));
+				UnityEngine.Input.SetKey(UnityEngine.KeyCode.Return, true);
+				Assert.True(BootedGame.RunUntil(() => done, 600));
+			}
+			finally { UnityEngine.Input.SetKey(UnityEngine.KeyCode.Return, false); }
+			Assert.Equal(DORNEMEX.PlatformKeyboardExitState.ACCEPTED, keyboard.GetLastResult().exit_state);
+		}
+
+		[Fact]
 		public void Main_menu_hands_back_the_selected_tile_on_a_pressed_affirm()
 		{
 			var handler = new Common_GridMainMenuHandler(Common_GridMainMenuReturn.ReturnValue.NONE);

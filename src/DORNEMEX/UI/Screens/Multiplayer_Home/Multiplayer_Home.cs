@@ -361,8 +361,9 @@ namespace DORNEMEX.UI.Screens.Multiplayer_Home
 			// selectable.
 			for (; i < 7; ++i)
 			{
-				m_data_list[i].UpdateData(i);
+				m_data_list[i].UpdateData(i + 1);
 				m_data_list[i].SetSelectable(false);
+				m_data_list[i].SetPayload<string>(string.Empty);
 				// -!- For the sake of honesty but of forcing the 'top' choice to be able to 'pop_out'
 				// if they are the only persons a head... since we are making them selectable...
 				if (i == 0)

@@ -152,6 +152,10 @@ public class RearViewMirror : VisualComponent {
     private void OnDestroy() {
         Camera.onPreCull -= on_pre_cull;
         Camera.onPostRender -= on_post_render;
+        DORNEMEXGameMaster gm = DORNEMEXGameMaster.TryGlobal();
+        if( gm != null ) {
+            gm.CameraChangedEvent -= cb_camera_changed;
+        }
         // Releases the render texture. The camera instance is parented to the car and is not
         // destroyed here.
         if( m_rear_cam_obj != null && m_rear_cam_obj.targetTexture != null ) {

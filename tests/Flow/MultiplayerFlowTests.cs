@@ -539,6 +539,8 @@ namespace Tests.Flow
 			BootedGame.Press(KeyCode.DownArrow);
 			BootedGame.Press(KeyCode.RightArrow);
 			Assert.Contains(me + " 1", board_rows("Weekly Races Raced"));
+			// Another period refills the rows, still ranked from 1.
+			Assert.Equal(1, first_rank());
 			BootedGame.Press(KeyCode.RightArrow);
 			Assert.Contains(me + " 1", board_rows("All Time Races Raced"));
 			BootedGame.Press(KeyCode.UpArrow);
@@ -577,6 +579,14 @@ namespace Tests.Flow
 			Func<string[]> shown = () => rows.Where(r => r.GetTitle() != null && r.GetTitle() != "--").Select(r => r.GetTitle() + " " + r.GetSubHeading()).ToArray();
 			Assert.True(until(() => bar.text == title && shown().Length > 0), bar.text + ": " + string.Join(", ", shown()));
 			return shown();
+		}
+
+		/// <summary>The rank the leaderboards page's first row shows.</summary>
+		internal static int first_rank()
+		{
+			var page = UnityEngine.Object.FindObjectOfType<DORNEMEX.UI.Screens.Multiplayer_Leaderboards.Multiplayer_Leaderboards>();
+			var rows = (System.Collections.Generic.List<DORNEMEX.UI.Elements.MachElements.MachMultiplayerGlobalLeaderboardRowDataElement>)typeof(DORNEMEX.UI.Screens.Multiplayer_Leaderboards.Multiplayer_Leaderboards).GetField("m_data_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+			return rows[0].GetInt();
 		}
 	}
 }

@@ -605,6 +605,8 @@ public class RaceFlowTests
 			DORNEMEXReplayHighlightsController replay = DORNEMEXGameMaster.GetGlobal().GetReplayHighlightsController();
 			PressUntil(KeyCode.Y, () => Shows<VSReplay>());
 			Assert.Equal("Medium Replay", replay.GetFriendlyModeName());
+			// Its passes of the first laps come first.
+			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().Contains("makes a pass"), 600));
 			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 1"), 3000));
 			Assert.True(BootedGame.RunUntil(() => replay.GetCurrentClipDescription().EndsWith("wins stage 2"), 1200));
 			PressUntil(KeyCode.Escape, () => !Shows<VSReplay>());

@@ -56,9 +56,9 @@ public class CareerPostSeasonProgressBar : MonoBehaviour
 	/// </summary>
 	public void SetSeries(LeagueType league)
 	{
-		bool flag = league != LeagueType.MAX;
-		m_series_logo.gameObject.SetActive(flag);
-		if (flag)
+		bool has_series = league != LeagueType.MAX;
+		m_series_logo.gameObject.SetActive(has_series);
+		if (has_series)
 		{
 			ILeagueInfo leagueInfo = InterfaceSingleton<LeagueManager, ILeagueManager>.Instance.GetLeagueInfo(league);
 			m_series_logo.sprite = leagueInfo.logo;

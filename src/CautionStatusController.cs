@@ -36,8 +36,8 @@ public class CautionStatusController : ACautionController, IVisualRequiringViewp
     /// </summary>
     private static string make_tire_wear_string(float f)
     {
-        float num = f * 100f;
-        return num.ToString("n0") + "%";
+        float percent = f * 100f;
+        return percent.ToString("n0") + "%";
     }
 
     /// <summary>

@@ -30,29 +30,29 @@ public class CautionSummaryController : ACautionController
         Array.Resize<PhysType.YFLeaderboardElement>(ref leaderboard.e, leaderboard.cnt);
         Array.Sort(leaderboard.e, (PhysType.YFLeaderboardElement a, PhysType.YFLeaderboardElement b) => a.place - b.place);
         // If no focus car is found, the window starts at the leader.
-        int num = 0;
+        int focus_idx = 0;
         for (int i = 0; i < leaderboard.e.Length; i++)
         {
             if (dorneMexGameMaster.IsFocusCar(leaderboard.e[i].car))
             {
-                num = i;
+                focus_idx = i;
                 break;
             }
         }
         // With 5 rows, 20 cars and the focus at index 18, 18 - 2 = 16 is clamped to 20 - 5 = 15,
         // so the last row is the last car.
-        int num2 = num - m_summary_rows.Length / 2;
-        num2 = DORNEMEXMath.iMin(leaderboard.cnt - m_summary_rows.Length, num2);
+        int first_idx = focus_idx - m_summary_rows.Length / 2;
+        first_idx = DORNEMEXMath.iMin(leaderboard.cnt - m_summary_rows.Length, first_idx);
         // Applied after the upper clamp, so a field smaller than the row count starts at 0 and the
         // extra rows are cleared.
-        num2 = DORNEMEXMath.iMax(0, num2);
+        first_idx = DORNEMEXMath.iMax(0, first_idx);
         for (int j = 0; j < m_summary_rows.Length; j++)
         {
-            int num3 = j + num2;
-            if (num3 < leaderboard.e.Length)
+            int entry_idx = j + first_idx;
+            if (entry_idx < leaderboard.e.Length)
             {
-                PhysType.YFLeaderboardElement yFLeaderboardElement = leaderboard.e[num3];
-                m_summary_rows[j].SetInformation(yFLeaderboardElement.place, carList[yFLeaderboardElement.car].driver_name, yFLeaderboardElement.laps_down, yFLeaderboardElement.action_summary, yFLeaderboardElement.place_change_during_this_yellow, dorneMexGameMaster.IsFocusCar(yFLeaderboardElement.car), carList[yFLeaderboardElement.car].persona.isVerifiedPlayer);
+                PhysType.YFLeaderboardElement entry = leaderboard.e[entry_idx];
+                m_summary_rows[j].SetInformation(entry.place, carList[entry.car].driver_name, entry.laps_down, entry.action_summary, entry.place_change_during_this_yellow, dorneMexGameMaster.IsFocusCar(entry.car), carList[entry.car].persona.isVerifiedPlayer);
             }
             else
             {

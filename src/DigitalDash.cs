@@ -18,9 +18,9 @@ public class DigitalDash : MonoBehaviour
     {
         if (viewport == m_viewport_idx)
         {
-            bool flag = props.IsFocusCarCockpitVisible();
-            m_digital_dash_cam.SetActive(flag);
-            m_digital_dash_canvas.SetActive(flag);
+            bool cockpit_visible = props.IsFocusCarCockpitVisible();
+            m_digital_dash_cam.SetActive(cockpit_visible);
+            m_digital_dash_canvas.SetActive(cockpit_visible);
         }
     }
 

@@ -59,7 +59,7 @@ public class DriverStandingsRow : MonoBehaviour
     public void UpdateRow(SeasonStandingsHelper.DriverStandingsInfo driver_standings_info, bool promote_highlight, bool elim_highlight)
     {
         // A "+" is added for zero or positive points, so zero shows as "+0".
-        string text = ((driver_standings_info.plusMinusPoints >= 0) ? "+" : string.Empty);
+        string sign = ((driver_standings_info.plusMinusPoints >= 0) ? "+" : string.Empty);
         // Zero positions, wins and points show blank instead of "0".
         m_position.text = ((driver_standings_info.position != 0) ? driver_standings_info.position.ToString() : string.Empty);
         // The number sprite stays assigned but goes transparent when none is given.
@@ -75,12 +75,12 @@ public class DriverStandingsRow : MonoBehaviour
         m_num_texture.sprite = driver_standings_info.numTexture;
         m_driver_text.text = driver_standings_info.driver;
         m_wins.text = ((driver_standings_info.wins != 0) ? driver_standings_info.wins.ToString() : string.Empty);
-        string text2 = (seasonProgress.IsSeasonFinished() ? "Champion" : "Adv.");
+        string advancing_text = (seasonProgress.IsSeasonFinished() ? "Champion" : "Adv.");
         // Advancing drivers show "Adv.", or "Champion" once the season is finished, in place of
         // the points delta.
-        string text3 = (driver_standings_info.advancing ? text2 : (text + driver_standings_info.plusMinusPoints));
+        string points_delta_text = (driver_standings_info.advancing ? advancing_text : (sign + driver_standings_info.plusMinusPoints));
         // A row with no driver shows no points delta.
-        m_plus_minus_points.text = ((driver_standings_info.driver != null) ? text3 : string.Empty);
+        m_plus_minus_points.text = ((driver_standings_info.driver != null) ? points_delta_text : string.Empty);
         m_championship_points.text = ((driver_standings_info.championshipPoints != 0) ? driver_standings_info.championshipPoints.ToString() : string.Empty);
         m_playoff_points.text = ((driver_standings_info.playoffPoints != 0) ? driver_standings_info.playoffPoints.ToString() : string.Empty);
         // Bar flags are cleared on each update so a reused row does not keep the previous driver's

@@ -52,14 +52,14 @@ public class FuelPittingOptionsController : MonoBehaviour, IVisualRequiringViewp
 	/// </summary>
 	private static int calc_laps_added(float tank_pct, float max_laps, float est_laps_left, out bool full)
 	{
-		float num = tank_pct * max_laps;
-		if (num >= max_laps - est_laps_left)
+		float fill_laps = tank_pct * max_laps;
+		if (fill_laps >= max_laps - est_laps_left)
 		{
 			full = true;
 			return Mathf.RoundToInt(max_laps - est_laps_left);
 		}
 		full = false;
-		return Mathf.FloorToInt(num);
+		return Mathf.FloorToInt(fill_laps);
 	}
 
 	/// <summary>
@@ -69,11 +69,11 @@ public class FuelPittingOptionsController : MonoBehaviour, IVisualRequiringViewp
 	private static void get_fuel_stats(int car, out float est_fuel_laps, out float full_tank_laps)
 	{
 		PhysicsObjects.Chassis defaultChassis = DORNEMEXProviderManager.GetGlobal().GetDefaultChassis();
-		float num = defaultChassis.fuel_capacity * 3.79f;
+		float capacity_liters = defaultChassis.fuel_capacity * 3.79f;
 		PhysType.LCarComponentStatus carComponentStatus = default(PhysType.LCarComponentStatus);
 		PhysDLL.LMPhysicsGetCarComponentStatus(out carComponentStatus, car);
 		est_fuel_laps = carComponentStatus.fuel / carComponentStatus.est_fuel_per_lap;
-		full_tank_laps = num / carComponentStatus.est_fuel_per_lap;
+		full_tank_laps = capacity_liters / carComponentStatus.est_fuel_per_lap;
 	}
 
 	private static string plural_suffix(int n)
@@ -95,31 +95,31 @@ public class FuelPittingOptionsController : MonoBehaviour, IVisualRequiringViewp
 		float est_fuel_laps;
 		float full_tank_laps;
 		get_fuel_stats(dorneMexGameMaster.GetFocusCar(m_vp), out est_fuel_laps, out full_tank_laps);
-		NHostData.PitFuel[] array = (NHostData.PitFuel[])Enum.GetValues(typeof(NHostData.PitFuel));
-		string[] array2 = new string[m_base_options.Length];
+		NHostData.PitFuel[] fuel_values = (NHostData.PitFuel[])Enum.GetValues(typeof(NHostData.PitFuel));
+		string[] labels = new string[m_base_options.Length];
 		// m_base_options needs one entry for each PitFuel value from 2 up, or indexing throws.
-		for (int i = 2; i < array.Length; i++)
+		for (int i = 2; i < fuel_values.Length; i++)
 		{
-			int num = i - 2;
-			float tank_fill_f = get_tank_fill_f(array[i]);
+			int option_idx = i - 2;
+			float tank_fill_f = get_tank_fill_f(fuel_values[i]);
 			// Zero fuel shows just the base label, without a lap estimate.
 			if (Mathf.Approximately(tank_fill_f, 0f))
 			{
-				array2[num] = string.Format("{0}", m_base_options[num]);
+				labels[option_idx] = string.Format("{0}", m_base_options[option_idx]);
 				continue;
 			}
 			bool full;
-			int num2 = calc_laps_added(tank_fill_f, full_tank_laps, est_fuel_laps, out full);
+			int laps_added = calc_laps_added(tank_fill_f, full_tank_laps, est_fuel_laps, out full);
 			if (full)
 			{
-				array2[num] = string.Format("{0}  /  Full", m_base_options[num]);
+				labels[option_idx] = string.Format("{0}  /  Full", m_base_options[option_idx]);
 			}
 			else
 			{
-				array2[num] = string.Format("{0}  /  +{1} Lap{2}", m_base_options[num], num2, plural_suffix(num2));
+				labels[option_idx] = string.Format("{0}  /  +{1} Lap{2}", m_base_options[option_idx], laps_added, plural_suffix(laps_added));
 			}
 		}
-		m_fuel_controller.SetOptions(array2);
+		m_fuel_controller.SetOptions(labels);
 		m_fuel_controller.SetDefaultValue();
 	}
 
@@ -134,10 +134,10 @@ public class FuelPittingOptionsController : MonoBehaviour, IVisualRequiringViewp
 		float full_tank_laps;
 		get_fuel_stats(dorneMexGameMaster.GetFocusCar(m_vp), out est_fuel_laps, out full_tank_laps);
 		bool full;
-		float num = est_fuel_laps + (float)calc_laps_added(tank_fill_f, full_tank_laps, est_fuel_laps, out full);
+		float total_laps = est_fuel_laps + (float)calc_laps_added(tank_fill_f, full_tank_laps, est_fuel_laps, out full);
 		// The total never exceeds a full tank.
-		num = Mathf.Min(num, full_tank_laps);
-		return Mathf.RoundToInt(num);
+		total_laps = Mathf.Min(total_laps, full_tank_laps);
+		return Mathf.RoundToInt(total_laps);
 	}
 
 	void IVisualRequiringViewport.SetViewportIndex(int vp)

@@ -13,8 +13,8 @@ public class VisualComponent : MonoBehaviour, IVisual
 
     public virtual IEnumerator StartTransition(Vis v, TransitionType tt)
     {
-        bool flag = v == Vis.On;
-        gameObject.SetActive(flag);
+        bool on = v == Vis.On;
+        gameObject.SetActive(on);
         yield break;
     }
 

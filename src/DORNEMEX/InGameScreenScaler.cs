@@ -68,8 +68,8 @@ namespace DORNEMEX
                 var go = m_element_parent.transform.GetChild(i).gameObject;
                 var rt = go.gameObject.GetComponent<RectTransform>();
                 if (rt != null) {
-                    var trrut = rt.GetComponent<InGameScreenScalerAbstainer>();
-                    if (trrut == null) {
+                    var abstainer = rt.GetComponent<InGameScreenScalerAbstainer>();
+                    if (abstainer == null) {
                         RectTransformScaleData data = new RectTransformScaleData(rt);
                         m_rts.Add(data);
                     }

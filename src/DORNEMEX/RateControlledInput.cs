@@ -21,27 +21,27 @@ namespace DORNEMEX
 
     public void UpdateVal(float new_val)
     {
-      float num1 = this.m_val;
+      float old_val = this.m_val;
       RateControlledInput.UpdateParams updateParams;
-      int num2;
-      if ((double) new_val > (double) num1)
+      int direction;
+      if ((double) new_val > (double) old_val)
       {
         updateParams = this.m_inc_params;
-        num2 = 1;
+        direction = 1;
       }
       else
       {
         updateParams = this.m_dec_params;
-        num2 = -1;
+        direction = -1;
       }
-      float num3 = new_val - num1;
-      float num4 = updateParams.rate * (float) num2;
+      float delta = new_val - old_val;
+      float max_step = updateParams.rate * (float) direction;
       // Example: time 0.3, fixedDeltaTime 0.02 and rate_f 1 give a step of about 0.0667, so 0 to 1
       // takes 15 calls.
-      if ((double) Mathf.Abs(num3) > (double) Mathf.Abs(num4))
-        num3 = num4;
+      if ((double) Mathf.Abs(delta) > (double) Mathf.Abs(max_step))
+        delta = max_step;
       // Inputs outside 0..1 saturate at the ends.
-      this.m_val = Mathf.Clamp01(num1 + num3);
+      this.m_val = Mathf.Clamp01(old_val + delta);
     }
 
     public float GetVal()

@@ -29,8 +29,8 @@ namespace DORNEMEX.UI
 			{
 				// Uses the last entry of the resolution list, in fullscreen.
 				Resolution[] resolutions = Screen.resolutions;
-				int num = resolutions.Length - 1;
-				Screen.SetResolution(resolutions[num].width, resolutions[num].height, true);
+				int last_idx = resolutions.Length - 1;
+				Screen.SetResolution(resolutions[last_idx].width, resolutions[last_idx].height, true);
 			}
 		}
 

@@ -587,14 +587,14 @@ namespace DORNEMEX.UI.Screens.Common_CharacterCreator
 		/// </summary>
 		private void update_switch_options(SwitchOptionsSetter opt_setter)
 		{
-			List<int> list = new List<int>();
-			List<string> list2 = new List<string>();
+			List<int> payloads = new List<int>();
+			List<string> labels = new List<string>();
 			for (int i = 0; i < opt_setter.m_total_values; i++)
 			{
-				list.Add(i);
-				list2.Add(opt_setter.m_labels[i].label);
+				payloads.Add(i);
+				labels.Add(opt_setter.m_labels[i].label);
 			}
-			m_menu_controller.UpdateDataElement(opt_setter.m_menu_option_id, MachDataElementUtil.MakeVListSubDataElement(opt_setter.m_menu_option_id, opt_setter.m_menu_option_label, MachDataElementUtil.CreateControlNodes(list.ToArray(), list2.ToArray()), opt_setter.m_cur_value.ToString()));
+			m_menu_controller.UpdateDataElement(opt_setter.m_menu_option_id, MachDataElementUtil.MakeVListSubDataElement(opt_setter.m_menu_option_id, opt_setter.m_menu_option_label, MachDataElementUtil.CreateControlNodes(payloads.ToArray(), labels.ToArray()), opt_setter.m_cur_value.ToString()));
 			m_menu_controller.SetSubControlNumberOfChoices(opt_setter.m_menu_option_id, opt_setter.m_total_values);
 		}
 

@@ -130,7 +130,7 @@ namespace DORNEMEX.UI.Screens.RaceLoader
 		{
 			install_shared_options_hub_elements(options_hub);
 			// Competition mode later overrides several player choices with fixed, harder values.
-			bool flag = CompetitionMode.IsCompetitionModeEnabled();
+			bool competition_mode = CompetitionMode.IsCompetitionModeEnabled();
 			if (GSProxy.gameState.GetScenarioManager() != null && GSProxy.gameState.GetScenarioManager().GetCurrentScenario() != null)
 			{
 				options_hub.SetScenario(GSProxy.gameState.GetScenarioManager().GetCurrentScenario());
@@ -155,8 +155,8 @@ namespace DORNEMEX.UI.Screens.RaceLoader
 				int lapCountForEvent = raceLengthInfo.GetLapCountForEvent(eventInfo.id);
 				options_hub.SetRaceLaps(lapCountForEvent);
 				// Superspeedways take a separate draft factor from every other track type.
-				bool flag2 = eventInfo.track.trackType == DORNEMEX.TrackData.TrackType.SUPERSPEEDWAY;
-				if (flag2)
+				bool is_superspeedway = eventInfo.track.trackType == DORNEMEX.TrackData.TrackType.SUPERSPEEDWAY;
+				if (is_superspeedway)
 				{
 					options_hub.SetDraftInfluenceFactor(day3PatchData.draftFactorSuperSpeedway);
 				}
@@ -175,13 +175,13 @@ namespace DORNEMEX.UI.Screens.RaceLoader
 				}
 				options_hub.SetStageConfiguration(stageConfiguration);
 				// These overrides must come after the user values so they replace them.
-				if (flag)
+				if (competition_mode)
 				{
 					CarBlender.SetDamageMode(PhysType.DamageMode.DMG_FULL);
 					options_hub.SetDamageMode(PhysType.DamageMode.DMG_FULL);
 					options_hub.SetPlayerTireWear(PhysType.PlayerTireWear.PTW_FASTER);
 					options_hub.SetPlayerTireWearGripFalloff(PhysType.PlayerTireWearGripFalloff.PTG_MORE);
-					if (flag2)
+					if (is_superspeedway)
 					{
 						options_hub.SetDraftInfluenceFactor(PhysType.DraftInfluenceFactor.DIF_LOW);
 					}
@@ -199,7 +199,7 @@ namespace DORNEMEX.UI.Screens.RaceLoader
 			DORNEMEX.GameState.Settings.Data settingsData = GSProxy.playerState.GetSettingsData();
 			// Competition mode forces normal pack spread. AI fuel and tire settings still come
 			// from the player.
-			PhysType.AIPackSpread aiPackSpread = (!flag) ? settingsData.aiPackSpread : PhysType.AIPackSpread.AIPS_NORMAL;
+			PhysType.AIPackSpread aiPackSpread = (!competition_mode) ? settingsData.aiPackSpread : PhysType.AIPackSpread.AIPS_NORMAL;
 			options_hub.SetMiscellaneousAIOptions(aiPackSpread, settingsData.aiFuelConsumption, settingsData.aiTireWear);
 		}
 

@@ -44,9 +44,9 @@ namespace DORNEMEX.UI.Screens.Popups.MachPopup
 		{
 			m_player_idx = player_idx;
 			// player_idx is 0-based while the text is 1-based, so index 1 shows "PLAYER 2".
-			int num = player_idx + 1;
-			m_title = "PLAYER " + num;
-			m_message = $"Player {num}: Please press {MachStyleSupplier.GetButtonTag(GameDigitalControlType.UI_ACCEPT)} to continue.";
+			int player_number = player_idx + 1;
+			m_title = "PLAYER " + player_number;
+			m_message = $"Player {player_number}: Please press {MachStyleSupplier.GetButtonTag(GameDigitalControlType.UI_ACCEPT)} to continue.";
 		}
 
 		/// <summary>

@@ -628,7 +628,7 @@ public class DORNEMEXReplayHighlightsController : IReplayableElement, ICarCollis
     {
 		bool should_trans_off = force_no_trans_off ? false : replay_is_highlight(prev_mode);
 		bool should_trans_on = replay_is_highlight(next_mode);
-	    const float delay = (float)1f/3f;
+	    const float delay = 1f/3f;
 
         return create_clip_overlay_params(0, m_replay_clips, true, delay, true, should_trans_off, should_trans_on, show_cover_up);
     }

@@ -162,7 +162,7 @@ public class DORNEMEXTireSmokeController : MonoBehaviour, IPauseListener {
 
 			float dist_squared = m_safe_particle_distance * m_safe_particle_distance;
 
-			for ( int i = 0; i < (int) DORNEMEXMainView.Count; ++i ) {
+			for ( int i = 0; i < DORNEMEXMainView.Count; ++i ) {
 
 				// don't render for cameras that aren't allowed to render --
 				Camera c = BaseMonoSingleton<RaceCameras.RaceCameraPackage, RaceCameras.RaceCameraPackage>.Instance.GetCamera( (DORNEMEXMainView.Enum) i );

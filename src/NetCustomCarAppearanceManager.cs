@@ -43,7 +43,7 @@ internal class NetCustomCarAppearanceManager {
 		yield return CarAppearanceLoader.CustomCarWarWagonHelper.LoadBundle ();
 		// One texture set per car model, indexed by the model's integer value, so
 		// get_warwagon_textures relies on every model cast falling in 0..NUM_CAR_MODELS-1.
-		m_warwagon_textures = new CarAppearanceLoader.CustomCarWarWagonHelper.Textures [(int)NUM_CAR_MODELS];
+		m_warwagon_textures = new CarAppearanceLoader.CustomCarWarWagonHelper.Textures [NUM_CAR_MODELS];
 		for (int i = 0; i < m_warwagon_textures.Length; ++i) {
 			ProductiveCoroutine<CarAppearanceLoader.CustomCarWarWagonHelper.Textures> load_object =
 				CarAppearanceLoader.CustomCarWarWagonHelper.LoadTextures (

@@ -277,7 +277,7 @@ public class VSCarStatusPanel : MonoBehaviour, IVisualRequiringViewport
 		// Nothing guards a zero est_fuel_per_lap here; the float division then gives infinity or
 		// NaN before rounding.
 		set_val(RowID.EstimatedFuel, get_fuel_display(cs.fuel / cs.est_fuel_per_lap));
-		set_val(RowID.WaterTemp, string.Format("{0}°", ((int)Mathf.RoundToInt(cs.oil_temp)).ToString()));
+		set_val(RowID.WaterTemp, string.Format("{0}°", Mathf.RoundToInt(cs.oil_temp).ToString()));
 
 		// The state only advances once the timer goes below zero, so each entry stays up slightly
 		// longer than the switch time.

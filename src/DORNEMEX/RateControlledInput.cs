@@ -24,7 +24,7 @@ namespace DORNEMEX
       float old_val = this.m_val;
       RateControlledInput.UpdateParams updateParams;
       int direction;
-      if ((double) new_val > (double) old_val)
+      if (new_val > old_val)
       {
         updateParams = this.m_inc_params;
         direction = 1;
@@ -38,7 +38,7 @@ namespace DORNEMEX
       float max_step = updateParams.rate * (float) direction;
       // Example: time 0.3, fixedDeltaTime 0.02 and rate_f 1 give a step of about 0.0667, so 0 to 1
       // takes 15 calls.
-      if ((double) Mathf.Abs(delta) > (double) Mathf.Abs(max_step))
+      if (Mathf.Abs(delta) > Mathf.Abs(max_step))
         delta = max_step;
       // Inputs outside 0..1 saturate at the ends.
       this.m_val = Mathf.Clamp01(old_val + delta);

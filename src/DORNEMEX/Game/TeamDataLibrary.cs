@@ -142,7 +142,7 @@ namespace DORNEMEX.Game
         /// </summary>
         public static TeamFacilityConfig GetFacilityConfigForTeam( ITeamDisplay team )
         {
-            return m_team_facility_configs.GetByLeague( team.league ).GetByRank( (int)team.ranking );
+            return m_team_facility_configs.GetByLeague( team.league ).GetByRank( team.ranking );
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace DORNEMEX.Utility
                 {
                     if ((temp & 1) == 1)
                     {
-                        temp = (uint)((temp >> 1) ^ poly);
+                        temp = (temp >> 1) ^ poly;
                     }
                     else
                     {
@@ -35,7 +35,7 @@ namespace DORNEMEX.Utility
             for(int i = 0; i < bytes.Length; ++i)
             {
                 byte index = (byte)(((crc) & 0xff) ^ bytes[i]);
-                crc = (uint)((crc >> 8) ^ table[index]);
+                crc = (crc >> 8) ^ table[index];
             }
             return ~crc;
         }

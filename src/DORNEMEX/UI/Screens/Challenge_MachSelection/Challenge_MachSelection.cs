@@ -176,7 +176,7 @@ namespace DORNEMEX.UI.Screens.Challenge_MachSelection
         void clear_checkmark()
         {
             set_selected_completion(false);
-            m_completed_text.text = MachStyleSupplier.challengePackCompleteNumberFont + (int)m_challenges_total_prev_start + MachStyleSupplier.challengePackTotalNumberFont + " / " + m_challengesTotalCount;
+            m_completed_text.text = MachStyleSupplier.challengePackCompleteNumberFont + m_challenges_total_prev_start + MachStyleSupplier.challengePackTotalNumberFont + " / " + m_challengesTotalCount;
             m_challenge_pack_fillbar.SetFillBar((float)m_challenges_total_prev_start, (float)m_challengesTotalCount);
 
             m_challenge_lock_animator.Play("LockImage_Locked");
@@ -335,7 +335,7 @@ namespace DORNEMEX.UI.Screens.Challenge_MachSelection
                 m_show_popup_on_transition_on = true;
                 // Assumes the just-beaten challenge is already in the completed count. For
                 // example, 5 completed gives start 4 and end 5, and 0 completed gives 0 and 0.
-                m_challenges_total_prev_start = DORNEMEXMath.iMax((int)0, m_challengesCompletedCount - 1);
+                m_challenges_total_prev_start = DORNEMEXMath.iMax(0, m_challengesCompletedCount - 1);
                 m_challenges_total_prev_end = m_challengesCompletedCount;
                 // initialize UI with initial data
                 m_completed_text.text = MachStyleSupplier.challengePackCompleteNumberFont  + m_challengesCompletedCount + MachStyleSupplier.challengePackTotalNumberFont + " / " + m_challengesTotalCount;

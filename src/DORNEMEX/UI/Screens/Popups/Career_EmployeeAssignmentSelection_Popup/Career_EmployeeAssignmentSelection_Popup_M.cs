@@ -181,7 +181,7 @@ namespace DORNEMEX.UI.Screens.Popups.Career_EmployeeAssignmentSelection_Popup
 				get_employee_department_stat(emp_info.employee, highlight_department),
 				(int)highlight_department,
 				(int)find_employee_speciality(emp_info.employee),
-				emp_info.isAssigned? (int)emp_info.department :(int)(-1)
+				emp_info.isAssigned? (int)emp_info.department :-1
 				);
 			data.SetPayload(emp_info.employee.id);
 

@@ -50,7 +50,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
       this.m_desc_text.text = displayParam.messageText;
       // The message box only grows. Example: preferred height 80 in a 60-high rect sets the height
       // to 80 + 26 = 106.
-      if ((double) this.m_desc_text.preferredHeight < (double) this.m_message_rect.sizeDelta.y)
+      if (this.m_desc_text.preferredHeight < this.m_message_rect.sizeDelta.y)
         return;
       Vector2 sizeDelta = this.m_message_rect.sizeDelta;
       sizeDelta.y = this.m_desc_text.preferredHeight + 26f;
@@ -142,7 +142,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
         else if (this.m_rpt_key != DORNEMEXKeyCode.NONE && keyboard.GetKeyDown(this.m_rpt_key))
         {
           float realtimeSinceStartup = Time.realtimeSinceStartup;
-          if ((double) realtimeSinceStartup >= (double) this.m_rpt_time)
+          if (realtimeSinceStartup >= this.m_rpt_time)
           {
             Nullable<char> charForKeyCode = PCTextInputKeyboardHelper.GetCharForKeyCode(this.m_rpt_key, shifted);
             c = charForKeyCode.HasValue ? charForKeyCode.Value : char.MinValue;

@@ -225,7 +225,7 @@ namespace DORNEMEX
 
 			//lighten (positive range)
 			const float SATURATION_BALANCE = 0.55f;
-			return UnityEngine.Color.Lerp(base_color, UnityEngine.Color.white, (((float)(shading_idx-7) / (float)SHADE_STEPS) * SATURATION_BALANCE));
+			return UnityEngine.Color.Lerp(base_color, UnityEngine.Color.white, (((float)(shading_idx-SHADE_STEPS) / (float)SHADE_STEPS) * SATURATION_BALANCE));
 		}
 
 		public UnityEngine.Color GetColorDisplay()

@@ -95,9 +95,8 @@ namespace GarneVio
 					min_skill -= DIFFICULTY_MOD_DECREASE;
 					max_skill -= DIFFICULTY_MOD_DECREASE;
 				}
-				// These literals equal the SRO_LAPTIME_ADJUST constants, which are not used here.
-				// Change both together. A lap time of 20.0 with ducts becomes 19.9.
-				var laptime_adjust = ( dp==DuctPackage.WITH_DUCTS ? 0.10f : 0.05f);
+				// A lap time of 20.0 with ducts becomes 19.9.
+				var laptime_adjust = ( dp==DuctPackage.WITH_DUCTS ? SRO_LAPTIME_ADJUST_WITH_DUCTS : SRO_LAPTIME_ADJUST_NO_DUCTS);
 		  		st = MakeMinMaxWithSRO ( 
 			  		min_skill, max_skill,
 			  		sr_laptime - laptime_adjust

@@ -169,9 +169,9 @@ namespace DORNEMEX.Input {
       float t = 0f;
       float sensitivity = rate;
       if (sensitivity > 0.5f) {
-        t = DORNEMEXMath.Map(0.5f, 1f, 0.1f, 1, sensitivity);
+        t = DORNEMEXMath.Map(0.5f, 1f, Consts.STEER_K_MID, Consts.STEER_K_MAX, sensitivity);
       } else {
-        t = DORNEMEXMath.Map(0, 0.5f, 0.025f, 0.1f, sensitivity);
+        t = DORNEMEXMath.Map(0, 0.5f, Consts.STEER_K_MIN, Consts.STEER_K_MID, sensitivity);
       }
       return ((val - old_val) * t) + old_val;
     }

@@ -53,7 +53,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
       if (this.m_desc_text.preferredHeight < this.m_message_rect.sizeDelta.y)
         return;
       Vector2 sizeDelta = this.m_message_rect.sizeDelta;
-      sizeDelta.y = this.m_desc_text.preferredHeight + 26f;
+      sizeDelta.y = this.m_desc_text.preferredHeight + SPACE_AROUND_MESSAGE;
       this.m_message_rect.sizeDelta = sizeDelta;
     }
 
@@ -137,7 +137,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
         if (dornemexKeyCode != DORNEMEXKeyCode.NONE)
         {
           this.m_rpt_key = dornemexKeyCode;
-          this.m_rpt_time = Time.realtimeSinceStartup + 0.3f;
+          this.m_rpt_time = Time.realtimeSinceStartup + INITIAL_RPT_DELAY;
         }
         else if (this.m_rpt_key != DORNEMEXKeyCode.NONE && keyboard.GetKeyDown(this.m_rpt_key))
         {
@@ -146,7 +146,7 @@ namespace DORNEMEX.UI.Screens.Popups.PCTextInputPopup
           {
             Nullable<char> charForKeyCode = PCTextInputKeyboardHelper.GetCharForKeyCode(this.m_rpt_key, shifted);
             c = charForKeyCode.HasValue ? charForKeyCode.Value : char.MinValue;
-            this.m_rpt_time = realtimeSinceStartup + 0.1f;
+            this.m_rpt_time = realtimeSinceStartup + RPT_DELAY;
           }
         }
         else

@@ -688,8 +688,8 @@ namespace Overlay
 				// restart providers.
 				PhysType.PhysicsRestartType restart_type = ( frt == RestartType.EntireWeekend ? PhysType.PhysicsRestartType.COMPLETE : PhysType.PhysicsRestartType.ONLY_PROVIDERS )  ;
 
-				// we have to Unpause prior to the restart due to a known bug (#2389) : unpausing apparently doesn't
-				// clear the paused states for simp things; in 2389 we found that it miss clearing the paused state on APEs 
+				// we have to Unpause prior to the restart due to a known bug: unpausing apparently doesn't
+				// clear the paused states for simp things; we found that it miss clearing the paused state on APEs 
 				// when we rejoined the contest after having left (even via the walk away cam).
 				DORNEMEXPauseController.GetGlobal().Unpause() ;
 				

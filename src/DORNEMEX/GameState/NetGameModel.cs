@@ -75,7 +75,7 @@ namespace DORNEMEX.GameState
 		/// round reports as usual. It runs before m_conn.Update each frame.
 		/// </summary>
 		void
-		inhibit_round_reporting_for_sce_4604()
+		inhibit_round_reporting_without_player_focus()
 		{
 			if (m_conn == null) {
 				return;
@@ -121,7 +121,7 @@ namespace DORNEMEX.GameState
 			m_ng.Update();
 
 			if (m_conn != null) {
-				inhibit_round_reporting_for_sce_4604();
+				inhibit_round_reporting_without_player_focus();
 
 				m_conn.Update();
 				// A dropped connection is only destroyed here. It does not leave the session or

@@ -103,13 +103,12 @@ namespace DORNEMEX.UI.Elements
 
             for (long i = m_money + 1; i <= new_money; i += calculate_increase(i, new_money))
             {
-                long num = i;
                 // The string is formatted now and captured per iteration, so each action shows its
                 // own step rather than the final loop value.
-                string new_string = num.ToString("N0");
+                string new_string = i.ToString("N0");
                 // The step rule always lands exactly on the target, so only the final step gets
                 // the completion sound.
-                bool is_last = num == new_money;
+                bool is_last = i == new_money;
                 money_update_anim.Add(new DORNEMEXAnimSequenceSound(is_last ? UISound.COMPLETE_CAREER_RACE : UISound.MONEY_FIELD_UP, !is_last));
                 money_update_anim.Add(new DORNEMEXAnimSequenceAction(
                     delegate
@@ -131,9 +130,8 @@ namespace DORNEMEX.UI.Elements
 
             for (long i = m_fans + 1; i <= new_fans; i += calculate_increase(i, new_fans))
             {
-                long num = i;
-                string new_string = num.ToString("N0");
-                bool is_last = num == new_fans;
+                string new_string = i.ToString("N0");
+                bool is_last = i == new_fans;
                 //play sound here
                 fan_update_anim.Add(new DORNEMEXAnimSequenceSound(is_last ? UISound.COMPLETE_CAREER_RACE : UISound.MONEY_FIELD_UP , !is_last));
                 fan_update_anim.Add(new DORNEMEXAnimSequenceAction(

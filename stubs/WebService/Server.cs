@@ -156,7 +156,7 @@ namespace WebServiceStandIn
 			}
 			return d;
 		}
-		static string q1(Dictionary<string, List<string>> q, string k, string def = null) { return q.TryGetValue(k, out var l) ? l[0] : def; }
+		static string query_value(Dictionary<string, List<string>> q, string k, string def = null) { return q.TryGetValue(k, out var l) ? l[0] : def; }
 		static List<string> keys_of(Dictionary<string, List<string>> q) { return q.TryGetValue("val", out var l) ? l : new List<string>(); }
 		static string str(JsonNode n, string k) { return n?[k]?.GetValue<string>(); }
 		static Dictionary<string, string> dict(JsonNode n)
@@ -234,7 +234,7 @@ namespace WebServiceStandIn
 				case "stats":
 				{
 					authenticate(token);
-					string category = q1(q, "category");
+					string category = query_value(q, "category");
 					DateTime now = DateTime.UtcNow;
 					return new JsonObject
 					{
@@ -289,8 +289,8 @@ namespace WebServiceStandIn
 			}
 			if (p.Length == 1)
 			{
-				int start = int.Parse(q1(q, "start_idx", "0"), CultureInfo.InvariantCulture), max = int.Parse(q1(q, "max_results", "20"), CultureInfo.InvariantCulture);
-				string category = q1(q, "category");
+				int start = int.Parse(query_value(q, "start_idx", "0"), CultureInfo.InvariantCulture), max = int.Parse(query_value(q, "max_results", "20"), CultureInfo.InvariantCulture);
+				string category = query_value(q, "category");
 				var games = new JsonArray();
 				foreach (Game g in m_games.Values.Where(g => category == "ALL_PLATFORMS" || g.category == category).Skip(start).Take(max))
 					games.Add(game_info(g, keys_of(q)));
@@ -568,7 +568,7 @@ namespace WebServiceStandIn
 			}
 			if (p.Length == 3 && !post)
 			{
-				int start = int.Parse(q1(q, "start_at", "0"), CultureInfo.InvariantCulture), count = int.Parse(q1(q, "count", "10"), CultureInfo.InvariantCulture);
+				int start = int.Parse(query_value(q, "start_at", "0"), CultureInfo.InvariantCulture), count = int.Parse(query_value(q, "count", "10"), CultureInfo.InvariantCulture);
 				var entries = new JsonArray();
 				foreach (var kv in board(p[1], p[2]).Skip(start).Take(count)) entries.Add(entry(m_users[kv.Key], kv.Value));
 				return new JsonObject { ["entries"] = entries };

@@ -9,6 +9,5 @@ namespace DORNEMEX.NG
         /// </summary>
         RaceStart = 0,
         SYF             = 1,
-        SP_RALLY_START  = RaceStart,
     }
 }

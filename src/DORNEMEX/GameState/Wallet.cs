@@ -25,18 +25,13 @@ namespace DORNEMEX.GameState
 		{
 		}
 
-		private static int clamp_to_max(int m)
+		private static int clamp_to_max(long m)
 		{
 			// Results above the cap map to 999,999,999; a balance below zero stays as it is.
 			if(m > MAX_MONEY)
 				return MAX_MONEY;
 
-			return m;
-		}
-
-		private static int clamp_sum(long m)
-		{
-			return (int)System.Math.Min(m, (long)MAX_MONEY);
+			return (int)m;
 		}
 
 		private void clamp_money_vars()
@@ -52,9 +47,9 @@ namespace DORNEMEX.GameState
 
 		public void AddMoney(int amt)
 		{
-			m_balance = clamp_sum((long)m_balance + amt);
+			m_balance = clamp_to_max((long)m_balance + amt);
 			// Total earnings counts every amount added, regardless of later spending.
-			m_total_earnings = clamp_sum((long)m_total_earnings + amt);
+			m_total_earnings = clamp_to_max((long)m_total_earnings + amt);
 
 			clamp_money_vars();
 		}
@@ -72,7 +67,7 @@ namespace DORNEMEX.GameState
 		public int CalculateMoneySum(int valueA, int valueB)
 		{
 			long result = (long)valueA + valueB;
-			return clamp_sum(result);
+			return clamp_to_max(result);
 		}
 
 		/////////////////////////////

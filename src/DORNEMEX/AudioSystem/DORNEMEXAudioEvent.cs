@@ -116,15 +116,16 @@ namespace DORNEMEX.AudioSystem
 
         public void PlayAt(UnityEngine.Vector3 position)
         {
-            Play();
-
-            // Detach after Play so the position set below is not overwritten by the attachment
-            // tracking the old transform.
+            // Detach so the position set below is not overwritten by the attachment tracking the
+            // old transform.
             if (m_xform != null) DetachFromGameObject();
 
             // Orientation is fixed to world forward and up with zero velocity; only the position
             // comes from the caller.
             set_3D_attr(UnityEngine.Vector3.forward, UnityEngine.Vector3.up, UnityEngine.Vector3.zero, position);
+
+            // Played last, so Play's range check measures from the new position.
+            Play();
         }
         
         public void PlayAt(UnityEngine.Transform xform)

@@ -130,12 +130,12 @@ namespace DORNEMEX.AudioSystem
         
         public void PlayAt(UnityEngine.Transform xform)
         {
-            Play();
-
             if (m_xform != null) DetachFromGameObject();
 
             // Uses the transform's pose once; the sound does not follow the transform afterwards.
             set_3D_attr(xform.forward, xform.up, UnityEngine.Vector3.zero, xform.position);
+
+            Play();
         }
 
         public void AttachToGameObject(UnityEngine.Transform xform, UnityEngine.Rigidbody rbody)

@@ -982,8 +982,8 @@ namespace DORNEMEX.Platform.PC
                 {
                     IPCController c = m_di_devs[i];
                     m_vcs[j].RemoveController(c);
-                    m_di_devs[i].ReleaseDevice();
                 }
+                m_di_devs[i].ReleaseDevice();
             }
 
             m_di_devs.Clear();

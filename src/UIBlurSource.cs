@@ -114,10 +114,11 @@ public class UIBlurSource : MonoBehaviour
         Shader.SetGlobalTexture("_BlurredBackground", m_blurred_rt);
 
         m_cmd_buffer.Clear();
-        m_cmd_buffer.SetRenderTarget(m_temp_rt);
-        // The horizontal pass reads the camera's current image; the vertical pass then reads the
-        // temp result, and this order makes the separable blur.
+        // The horizontal pass reads the camera's current image, bound before the temp target
+        // becomes the active one; the vertical pass then reads the temp result, and this order
+        // makes the separable blur.
         m_cmd_buffer.SetGlobalTexture("_MainTex", BuiltinRenderTextureType.CurrentActive);
+        m_cmd_buffer.SetRenderTarget(m_temp_rt);
         m_cmd_buffer.DrawMesh(m_fullscreen, Matrix4x4.identity, m_blur_mat, 0, (int)Pass.HorizontalBlur);
 
         m_cmd_buffer.SetRenderTarget(m_blurred_rt);

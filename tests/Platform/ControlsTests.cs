@@ -1,5 +1,6 @@
 // The title screen entered from the keyboard through the shipped standard keyboard profile.
 using DORNEMEX.Globals;
+using DORNEMEX.Input;
 using DORNEMEX.UI.MachUI;
 using DORNEMEX.UI.Screens.Common_MachTitle;
 using DORNEMEX.Utility.Coroutines;
@@ -25,6 +26,19 @@ namespace Tests.Platform
 			UnityEngine.Input.SetKey(KeyCode.Return, false);
 			Assert.True(entered);
 			Assert.Equal(HandlerAction.HA_ACCEPT_NO_ANIM, handler.GetReturnValue().actionToExit);
+		}
+
+		[Fact]
+		public void Input_at_track_leaves_the_global_fixed_update_outside_the_game_project()
+		{
+			// UI mode hooks the global fixed update; at-track mode must unhook it, or the states update twice a step.
+			AppManager.SetAppRunMode(AppManager.AppRunModeType.TRACK_PROJECT);
+			IInputSystem input = new DORNEMEXInput2();
+			input.SetUpdateMode(InputSystemUpdateModeType.UI);
+			input.SetUpdateMode(InputSystemUpdateModeType.AT_TRACK);
+			AppManager.SetAppRunMode(AppManager.AppRunModeType.GAME_PROJECT);
+			var handlers = (System.Delegate)typeof(MessageRelay).GetField("e_OnFixedUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MessageRelay.Instance);
+			Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target == input);
 		}
 	}
 }

@@ -84,11 +84,8 @@ public class DORNEMEXInput2 : IInputSystem {
 		m_update_mode = mode;
 
 		if (m_update_mode == InputSystemUpdateModeType.AT_TRACK) {
-			if (AppManager.AppRunModeIsGameProject()) {
-				// Unhooking happens only in the game project, because only there could the
-				// constructor have hooked the global fixed update.
-				MessageRelay.Instance.e_OnFixedUpdate -= update_states;
-			}
+			// Unhooked in every run mode, as UI mode hooks the global fixed update in any of them.
+			MessageRelay.Instance.e_OnFixedUpdate -= update_states;
 
 			if (DORNEMEXRaceMessageRelayer.IsInstantiated) {
 				DORNEMEXRaceMessageRelayer.Instance.e_OnEarlyFixedUpdate += update_states;

@@ -59,9 +59,9 @@ public class VSLapPanelHelper : VisualComponent
                     x = config.end_lap[stage - 1];
                 }
 
-                // Laps between stage end laps, less one. end_lap 20 then 40: stage 0 gives 19,
-                // stage 1 gives 19.
-                return config.end_lap[stage] - x - 1;
+                // Laps between stage end laps. end_lap 20 then 40: stage 0 gives 20,
+                // stage 1 gives 20.
+                return config.end_lap[stage] - x;
             }
             else
             {

@@ -571,6 +571,8 @@ public class RaceFlowTests
 			var status = new PhysType.StageStatus();
 			PhysDLL.StageGetStatus(status);
 			Assert.Equal(new[] { 3, 5, 10, 20 }, new[] { status.cfg.stage_cnt, status.cfg.end_lap[0], status.cfg.end_lap[1], status.cfg.end_lap[2] });
+			// Each stage has its laps up to its end lap: 5, 5 and 10.
+			Assert.Equal(new[] { 5, 5, 10 }, new[] { VSLapPanelHelper.GetLapsInStage(0), VSLapPanelHelper.GetLapsInStage(1), VSLapPanelHelper.GetLapsInStage(2) });
 
 			// The player drives on the throttle (W held); the first stage ends under a stage yellow: the player's live, then final stage results.
 			Input.SetKey(KeyCode.W, true);

@@ -78,8 +78,8 @@ namespace DORNEMEX.UI.Elements.MachElements {
 
             if (m_data.IsEnabled()) {
                 m_name.text = m_data.GetTitle();
-                // The unassigned tag is always hidden for enabled data.
-                m_unassigned_tag.SetActive(false);
+                // The unassigned tag shows the data's unassigned flag (GetBool).
+                m_unassigned_tag.SetActive(m_data.GetBool());
 
                 // A null image leaves the current headshot sprite in place.
                 if (m_data.GetImage() != null) {

@@ -124,11 +124,15 @@ namespace DORNEMEX.UI.Screens.Career_SponsorInterest
                 data_element_list.Add(create_data_element(display_list[i]));
             }
                      
-            // This loop runs over the fixed card array, not the data. display_list must have at
-            // least as many entries as m_sponsor_displays, and any extra entries are not shown.
+            // This loop runs over the fixed card array, not the data. Cards past the last entry are
+            // hidden, and any extra entries are not shown.
             for (int i = 0; i < m_sponsor_displays.Length; i++)
             {
-                ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_sponsor_displays[i]).SetData(data_element_list[i]);
+                m_sponsor_displays[i].gameObject.SetActive(i < data_element_list.Count);
+                if (i < data_element_list.Count)
+                {
+                    ((DORNEMEX.UI.Elements.MachElements.IMachListable<DORNEMEX.UI.Elements.MachElements.IMachMenuButtonDisplayable>)m_sponsor_displays[i]).SetData(data_element_list[i]);
+                }
             }
         }
     }

@@ -250,6 +250,29 @@ namespace Tests.Flow
 		}
 
 		[Fact]
+		public void A_lobby_created_with_AI_cars_fills_its_open_slots_with_AI_drivers()
+		{
+			using var paid = BootedGame.PaidLicence();
+			to_multiplayer_home();
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			var list = UnityEngine.Object.FindObjectOfType<MachBasicVerticalListController>();
+			Assert.True(press_until(KeyCode.DownArrow, () => list.GetCurrentSelectedID() == "AI Cars", 16), list.GetCurrentSelectedID());
+			Assert.True(press_until(KeyCode.RightArrow, () => list.GetPayloadById<bool>("AI Cars"), 2));
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1 && BootedGame.ScreenOf("Multiplayer_MachLobbyViewerHandler") != null), BootedGame.TopScreen);
+			// The rows below the player's are AI drivers, not open slots.
+			var rows = field<System.Collections.Generic.List<DORNEMEX.UI.Elements.MachElements.MultiplayerEntryListDriverRowDataElement>>(BootedGame.ScreenOf("Multiplayer_MachLobbyViewerHandler"), "m_data_list");
+			Assert.True(until(() => rows.Count > 1 && rows.Skip(1).All(r => r.GetTitle() != null), 5));
+			Assert.True(press_until(KeyCode.Escape, () => top("MachPopupHandler")), BootedGame.TopScreen);
+			BootedGame.Press(KeyCode.Return);
+			Assert.True(until(() => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Escape, () => top("Multiplayer_TabRootHandler")), BootedGame.TopScreen);
+			back_to_main_menu();
+		}
+
+		[Fact]
 		public void Joins_a_lobby_another_player_made_from_the_lobby_list()
 		{
 			using var paid = BootedGame.PaidLicence();

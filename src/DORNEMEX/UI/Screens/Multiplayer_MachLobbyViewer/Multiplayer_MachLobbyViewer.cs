@@ -176,7 +176,7 @@ namespace DORNEMEX.UI.Screens.Multiplayer_MachLobbyViewer
         {
             m_has_special_settings = m_has_special_settings || uses;
             m_ai_display.SetActive(uses);
-            m_uses_ai = false;
+            m_uses_ai = uses;
         }
 
         void set_has_damage(bool has_damage)

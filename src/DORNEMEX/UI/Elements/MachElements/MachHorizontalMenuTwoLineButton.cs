@@ -54,9 +54,9 @@ namespace DORNEMEX.UI.Elements.MachElements
 
         protected virtual void set_state_to_selected()
         {
-            m_label_1_text.font = MachStyleSupplier.TMProHorizontalMenuDisabledFont;
+            m_label_1_text.font = MachStyleSupplier.TMProHorizontalMenuSelectedFont;
             m_label_1_text.color = MachStyleSupplier.horizontalMenuSelectedTextColor;
-            m_label_1_text.transform.localScale = MachStyleSupplier.horizontalMenuDisabledTextScale;
+            m_label_1_text.transform.localScale = MachStyleSupplier.horizontalMenuSelectedTextScale;
 
             m_label_2_text.color = MachStyleSupplier.horizontalMenuSelectedTextColor;
             // The length check reads the text currently shown, which is whatever do_update last

@@ -39,8 +39,7 @@ namespace DORNEMEX.UI.Elements.MachElements{
         }
 
         /// <summary>
-        /// Disabled plays the same normal state as regular; the two differ only in that SetData
-        /// writes the title just for enabled data.
+        /// Disabled plays the same normal state as regular.
         /// </summary>
         private void set_state_to_disabled(bool instant)
         {
@@ -79,9 +78,9 @@ namespace DORNEMEX.UI.Elements.MachElements{
             m_data = data;
 
             // Every branch dereferences m_data, so SetData needs non-null data.
+            m_title.text = m_data.GetLabel();
             if(m_data.IsEnabled())
             {
-                m_title.text = m_data.GetLabel();
                 if(m_is_selected)
                 {
                     set_state_to_selected();

@@ -484,10 +484,10 @@ namespace DORNEMEX.UI.Screens.Options_DrivingSettings
 
         void set_drivingsettings( DrivingSettings gs )
         {
-            set_driving_aids( gs );
-            // This runs after set_driving_aids, so the backup ends up holding the given aid values
-            // for the next switch back to CUSTOM.
+            // This runs before set_driving_aids, whose CUSTOM rows are restored from the backup,
+            // so they and the next switch back to CUSTOM get the given aid values.
             backup_custom_driver_aid_values( gs );
+            set_driving_aids( gs );
         }
 
         void set_driving_aids( DrivingSettings gs )

@@ -34,10 +34,12 @@ namespace DORNEMEX
 
         public bool NotifyLoad(object data)
         {
-            // Anything that is not a Data leaves m_data null and returns false, and later calls
-            // will then fail until a valid load.
-            m_data = data as Data;
-            return m_data != null;
+            // Anything that is not a Data returns false and keeps the current state.
+            Data loaded = data as Data;
+            if (loaded == null)
+                return false;
+            m_data = loaded;
+            return true;
         }
     }
 }

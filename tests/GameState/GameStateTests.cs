@@ -152,6 +152,15 @@ namespace Tests.GameState
 		}
 
 		[Fact]
+		public void TutorialLoadWithoutSaveDataKeepsTheShownTutorials()
+		{
+			var tutorials = new TutorialManager();
+			tutorials.NotifyTutorialShown(TutorialType.MESSAGES);
+			Assert.False(tutorials.NotifyLoad(null));
+			Assert.False(tutorials.ShouldShowTutorial(TutorialType.MESSAGES));
+		}
+
+		[Fact]
 		public void DefaultDriverReportsItsEyeShapeWeight()
 		{
 			// The default eye is the sixth shape, at 40.

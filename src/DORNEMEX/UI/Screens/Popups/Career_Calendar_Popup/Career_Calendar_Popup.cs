@@ -157,13 +157,13 @@ namespace DORNEMEX.UI.Screens.Popups.Career_Calendar_Popup
 
         private List<IAnimatableSequenceBlock> update_to_new_day(DayOfWeek start_day, CalendarUpdateParams update_params)
         {
-            // True once the target day is reached inside the shown week. If it stays false, the
-            // walk continues into a new week.
-            bool ends_anim = false;
+            // True once the target day is reached inside the shown week, the start day itself
+            // included. If it stays false, the walk continues into a new week.
+            bool ends_anim = update_params.is_current_week && update_params.next_day == start_day;
             List<IAnimatableSequenceBlock> update_anims = new List<IAnimatableSequenceBlock>();
             // Each step fades today's tile to past and then lights the next tile as today,
             // starting from the current tile.
-            for (int i = (int)start_day; i < m_weekday_tiles.Length; i++)
+            for (int i = (int)start_day; !ends_anim && i < m_weekday_tiles.Length; i++)
             {
                 DORNEMEXAnimator prevAnim = (DORNEMEXAnimator)m_weekday_tiles[i].Anim_FadeToPast();
                 update_anims.Add(new DORNEMEXAnimSequenceSound(UISound.BlockAdvance, true));

@@ -1361,11 +1361,13 @@ public class TweetManager {
   // Save State
   //===========
   public bool NotifyLoad(object save) {
-    // A save of the wrong type leaves m_data null, and the method returns false. Any later check
-    // that touches the data would then fail.
-    m_data = save as Data;
+    // A save of the wrong type returns false and keeps the current data.
+    Data loaded = save as Data;
+    if (loaded == null)
+      return false;
+    m_data = loaded;
 
-    return (m_data != null);
+    return true;
   }
 
   public object GetSaveData() {

@@ -55,5 +55,17 @@ namespace Tests.Utility
 				Assert.Null(s.Deserialize<Saved>(stream));
 			}
 		}
+
+		[Fact]
+		public void ReadsNoTypeOutsideTheSavedOnes()
+		{
+			IStreamSerializer s = new BinaryStreamSerializer();
+			using (var stream = new MemoryStream())
+			{
+				s.Serialize(stream, new System.Text.StringBuilder("Driver"));
+				stream.Position = 0;
+				Assert.Null(s.Deserialize<object>(stream));
+			}
+		}
 	}
 }

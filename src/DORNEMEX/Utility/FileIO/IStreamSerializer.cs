@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DORNEMEX.Debug;
 
@@ -44,6 +45,7 @@ namespace DORNEMEX.Utility.FileIO
 		public T Deserialize<T>(Stream stream)
 		{
 			BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new StreamTypeBinder(typeof(T));
 			try
 			{
 				return (T) formatter.Deserialize(stream);
@@ -56,5 +58,53 @@ namespace DORNEMEX.Utility.FileIO
 		}
 
 		#endregion
+	}
+
+	/// <summary>
+	/// Lets only the type being read, the game's own types, and the primitives, strings, enums,
+	/// arrays and generic collections that hold them through when a stream is read back.
+	/// </summary>
+	public class StreamTypeBinder : SerializationBinder
+	{
+		private readonly Type m_read_type;
+
+		public StreamTypeBinder(Type read_type)
+		{
+			m_read_type = read_type;
+		}
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type t = Type.GetType(typeName + ", " + assemblyName, false);
+			if (t == null || IsAllowed(t) == false)
+			{
+				throw new SerializationException("Unexpected type in stream: " + typeName);
+			}
+			return t;
+		}
+
+		public bool IsAllowed(Type t)
+		{
+			if (t.IsArray)
+			{
+				return IsAllowed(t.GetElementType());
+			}
+			if (t == m_read_type || t == typeof(object) || t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime))
+			{
+				return true;
+			}
+			if (t.IsGenericType && (t.Namespace == "System.Collections.Generic" || t.GetGenericTypeDefinition() == typeof(Nullable<>)))
+			{
+				foreach (Type arg in t.GetGenericArguments())
+				{
+					if (IsAllowed(arg) == false)
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+			return t.Assembly == typeof(StreamTypeBinder).Assembly;
+		}
 	}
 }

@@ -47,6 +47,18 @@ namespace Tests.Utility
 		}
 
 		[Fact]
+		public void JsonReadsNoTypeOutsideTheSavedOnes()
+		{
+			IStreamSerializer s = new JsonStreamSerializer();
+			using (var stream = new MemoryStream())
+			{
+				s.Serialize(stream, new System.Text.StringBuilder("Driver"));
+				stream.Position = 0;
+				Assert.Null(s.Deserialize<object>(stream));
+			}
+		}
+
+		[Fact]
 		public void UnreadableStreamGivesDefault()
 		{
 			IStreamSerializer s = new BinaryStreamSerializer();

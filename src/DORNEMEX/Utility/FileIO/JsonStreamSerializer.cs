@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using System.Text;
 using System.Collections;
 using System.Threading;
@@ -20,6 +21,24 @@ namespace DORNEMEX.Utility.FileIO {
 			}
 		}
 
+		// Binds a file's type names as Json.NET does, then lets only those the stream type binder
+		// allows through.
+		private class SaveTypeBinder : DefaultSerializationBinder {
+			private readonly StreamTypeBinder m_allowed;
+
+			public SaveTypeBinder(Type read_type) {
+				m_allowed = new StreamTypeBinder(read_type);
+			}
+
+			public override Type BindToType(string assemblyName, string typeName) {
+				Type t = base.BindToType(assemblyName, typeName);
+				if (m_allowed.IsAllowed(t) == false) {
+					throw new JsonSerializationException("Unexpected type in stream: " + typeName);
+				}
+				return t;
+			}
+		}
+
 		private bool m_is_serializing;
 		private bool m_error;
 		private object m_deserialize_out;
@@ -32,7 +51,7 @@ namespace DORNEMEX.Utility.FileIO {
 			var data = sr.ReadToEnd();
 
 			try {
-                var o = JsonConvert.DeserializeObject<T>(data, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
+                var o = JsonConvert.DeserializeObject<T>(data, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All, SerializationBinder = new SaveTypeBinder(typeof(T)) });
 				return o;
 			} catch (Exception e) {
                 m_deserialize_exception = e;

@@ -151,6 +151,31 @@ namespace Tests.GameState
 			Assert.Equal(TrackSettingsConfig.DamageSettings.LIGHT_DAMAGE, GSProxy.gameState.GetTrackSettingsData().damage);
 		}
 
+		// A savable with nothing to save, as a game update adds one.
+		class AddedSavable : IMemCardSavable
+		{
+			public void ResetSaveDataGameYearAgnostic() { }
+			public void ResetSaveDataGameYearDependent() { }
+			public object GetSaveDataGameYearAgnostic() { return null; }
+			public object GetSaveDataGameYearDependent() { return null; }
+			public bool NotifyLoadGameYearAgnostic(object data) { return true; }
+			public bool NotifyLoadGameYearDependent(object data) { return true; }
+		}
+
+		[Fact]
+		public void SaveLoadsBackWithASavableRegisteredSinceIt()
+		{
+			GSProxy.SetCurrentGameMode(GSProxy.GameMode.QUICK_RACE);
+			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_50;
+			Assert.True(BootedGame.Run(MemCardSystem.Save(), 50000));
+
+			// The save now holds one entry fewer than are registered.
+			MemCardSystem.RegisterSavable("AddedSavable", 0, 0, new AddedSavable());
+			GSProxy.gameState.GetTrackSettingsData().raceLength = TrackSettingsConfig.RaceLengthType.PERCENT_2;
+			Assert.True(BootedGame.Run(MemCardSystem.Load(), 50000));
+			Assert.Equal(TrackSettingsConfig.RaceLengthType.PERCENT_50, GSProxy.gameState.GetTrackSettingsData().raceLength);
+		}
+
 		[Fact]
 		public void TutorialLoadWithoutSaveDataKeepsTheShownTutorials()
 		{

@@ -461,6 +461,9 @@ public class MemCardSystem : Types.Singleton<MemCardSystem> {
                 for (int j = 0; j < chunk_list.Count; ++j) {
                     MemCardDataHeader registered_header = chunk_list[j].hdr;
                     if(loaded_header.name == registered_header.name) {
+                        if (loaded_header.version != registered_header.version || get_load_fn(chunk_list[j].savable,dep)(loaded_header.data) == false) {
+                            return false;
+                        }
                         found = true;
                         break;
                     }
@@ -486,6 +489,9 @@ public class MemCardSystem : Types.Singleton<MemCardSystem> {
                     var o = loaded_list[j];
                     MemCardDataHeader loaded_header = (MemCardDataHeader)o;
                     if(loaded_header.name == registered_header.name) {
+                        if (loaded_header.version != registered_header.version || get_load_fn(chunk_list[i].savable,dep)(loaded_header.data) == false) {
+                            return false;
+                        }
                         found = true;
                         break;
                     }

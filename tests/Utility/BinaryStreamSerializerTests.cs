@@ -47,18 +47,6 @@ namespace Tests.Utility
 		}
 
 		[Fact]
-		public void JsonReadsNoTypeOutsideTheSavedOnes()
-		{
-			IStreamSerializer s = new JsonStreamSerializer();
-			using (var stream = new MemoryStream())
-			{
-				s.Serialize(stream, new System.Text.StringBuilder("Driver"));
-				stream.Position = 0;
-				Assert.Null(s.Deserialize<object>(stream));
-			}
-		}
-
-		[Fact]
 		public void UnreadableStreamGivesDefault()
 		{
 			IStreamSerializer s = new BinaryStreamSerializer();
@@ -71,12 +59,15 @@ namespace Tests.Utility
 		[Fact]
 		public void ReadsNoTypeOutsideTheSavedOnes()
 		{
-			IStreamSerializer s = new BinaryStreamSerializer();
-			using (var stream = new MemoryStream())
+			// The binary serializer and the JSON one the saves use.
+			foreach (IStreamSerializer s in new IStreamSerializer[] { new BinaryStreamSerializer(), new JsonStreamSerializer() })
 			{
-				s.Serialize(stream, new System.Text.StringBuilder("Driver"));
-				stream.Position = 0;
-				Assert.Null(s.Deserialize<object>(stream));
+				using (var stream = new MemoryStream())
+				{
+					s.Serialize(stream, new System.Text.StringBuilder("Driver"));
+					stream.Position = 0;
+					Assert.Null(s.Deserialize<object>(stream));
+				}
 			}
 		}
 	}

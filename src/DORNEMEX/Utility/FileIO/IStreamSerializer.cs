@@ -1,12 +1,17 @@
 using System;
 using System.IO;
 using System.Collections;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DORNEMEX.Debug;
+using UnityEngine;
 
 namespace DORNEMEX.Utility.FileIO
 {
+	/// <summary>
+	/// The async forms are coroutines for spreading the work over frames.
+	/// </summary>
 	public interface IStreamSerializer
 	{
 		IEnumerator SerializeAsync(Stream stream, object data);

@@ -176,6 +176,15 @@ namespace Tests.Flow
 		/// <summary>Pages with the right bumper to a tab: 0 home, 1 e-sports, 2 leaderboards.</summary>
 		internal static void to_tab(int tab) { Assert.True(press_until(KeyCode.E, () => selected_tab() == tab, 6)); }
 
+		/// <summary>From the tile through the home's lobby list to the create-lobby screen.</summary>
+		internal static void to_create_lobby()
+		{
+			to_multiplayer_home();
+			to_tab(0);
+			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
+			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+		}
+
 		/// <summary>The home's e-sports page (null before it opens).</summary>
 		internal static Multiplayer_ESportsHandler esports_page()
 		{
@@ -210,10 +219,7 @@ namespace Tests.Flow
 		public void Creates_a_lobby_a_second_player_joins_and_it_is_listed_when_browsing()
 		{
 			using var paid = BootedGame.PaidLicence();
-			to_multiplayer_home();
-			to_tab(0);
-			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
-			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			to_create_lobby();
 			BootedGame.Press(KeyCode.Return);
 			Assert.True(until(() => top("Multiplayer_MachLobbyViewerHandler") && lobby_users() == 1), BootedGame.TopScreen);
 			var (game, second) = second_player_joins();
@@ -253,10 +259,7 @@ namespace Tests.Flow
 		public void A_lobby_created_with_AI_cars_fills_its_open_slots_with_AI_drivers()
 		{
 			using var paid = BootedGame.PaidLicence();
-			to_multiplayer_home();
-			to_tab(0);
-			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
-			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			to_create_lobby();
 			var list = UnityEngine.Object.FindObjectOfType<MachBasicVerticalListController>();
 			Assert.True(press_until(KeyCode.DownArrow, () => list.GetCurrentSelectedID() == "AI Cars", 16), list.GetCurrentSelectedID());
 			Assert.True(press_until(KeyCode.RightArrow, () => list.GetPayloadById<bool>("AI Cars"), 2));
@@ -526,10 +529,7 @@ namespace Tests.Flow
 		{
 			using var paid = BootedGame.PaidLicence();
 			string lap = null;
-			to_multiplayer_home();
-			to_tab(0);
-			Assert.True(press_until(KeyCode.Return, () => top("Multiplayer_MachLobbySelectHandler")), BootedGame.TopScreen);
-			Assert.True(press_until(KeyCode.Y, () => top("Multiplayer_MachCreateLobbyHandler")), BootedGame.TopScreen);
+			to_create_lobby();
 			choose_shortest_race_length();
 			// The test's service: a short lobby timer and post-race wait.
 			FlowWebService.Server.LobbySeconds = FlowWebService.Server.PostRaceSeconds = 3;

@@ -1,11 +1,9 @@
 using System;
 using System.IO;
 using System.Collections;
-using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DORNEMEX.Debug;
-using UnityEngine;
 
 namespace DORNEMEX.Utility.FileIO
 {
